@@ -1,0 +1,6 @@
+namespace Accounts
+{
+    using BackendAPI;
+
+    public delegate void OperationFinished(bool successful, APIRequest request, string message);
+}

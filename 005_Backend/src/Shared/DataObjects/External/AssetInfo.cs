@@ -1,0 +1,10 @@
+namespace BackendAPI
+{
+    public enum AssetPlatform
+    {
+        Shared = 0,
+        Android,
+        iOS,
+        Standalone,
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace GaldeVio
+{
+	[AttributeUsage(AttributeTargets.Class)]
+	public class CommunicationInitializerAttribute : Attribute
+	{}
+}

@@ -1,0 +1,26 @@
+namespace CalmScript
+{
+	[ScriptNode("Actions/UI/CanvasScaler/Get/Get CanvasScaler DynamicPixelsPerUnit", "Gets the dynamic pixels per unit from a Canvas Scaler.")]
+	internal sealed class CanvasScalerGetDynamicPixelsPerUnit : ScriptAction
+	{
+		[ScriptPort("canvasScaler", "The Canvas Scaler.")]
+		private InputPort<global::UnityEngine.UI.CanvasScaler> canvasScaler = new InputPort<global::UnityEngine.UI.CanvasScaler>();
+
+		[ScriptPort("dynamicPixelsPerUnit", "The resulting dynamic pixels per unit from the Canvas Scaler.")]
+		private OutputPort<float> result = new OutputPort<float>();
+
+		protected override void OnExecuted()
+		{
+			global::UnityEngine.UI.CanvasScaler canvasScaler = this.canvasScaler.GetValue();
+			if (canvasScaler != null)
+			{
+				result.Value = canvasScaler.dynamicPixelsPerUnit;
+			}
+			else
+			{
+				result.Value = 0f;
+			}
+			this.SetAsDone();
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using CalmUI;
+using UnityEngine;
+
+namespace CalmScript
+{
+    /// <summary>
+    /// Action to call the Calculate Layout Input Horizontal in a Text.
+    /// </summary>
+    [ScriptNode("Actions/UI/Text/Text Calculate Layout Input Horizontal", "Calls the Calculate Layout Input Horizontal in Text.")]
+    sealed class TextCallCalculateLayoutInputHorizontal : ScriptAction
+    {
+        [ScriptPort("text", "The Text.")]
+        readonly InputPort<global::UnityEngine.UI.Text> text = new InputPort<global::UnityEngine.UI.Text>();
+
+        protected override void OnExecuted()
+        {
+            global::UnityEngine.UI.Text _cs_text = text.GetValue();
+            if (_cs_text != null)
+            {
+                _cs_text.CalculateLayoutInputHorizontal();
+            }
+            SetAsDone();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using CalmScript;
+using UnityEngine;
+using UnityEngine.UI;
+namespace CalmScript
+{
+	/// <summary>
+	/// Represents the "GraphicSetMaterialDirty" script node.
+	/// </summary>
+	[ScriptNodeAttribute("Actions/UI/Graphic/Graphic Set Material Dirty", "Mark the Material in a graphic as dirty.")]
+	internal sealed class GraphicCallSetMaterialDirty : ScriptAction
+	{
+		[ScriptPortAttribute("graphic", "The Graphic.")]
+		private InputPort<Graphic> graphic = new InputPort<Graphic>();
+
+		/// <summary>
+		/// Performs the script action.
+		/// </summary>
+		protected override void OnExecuted()
+		{
+			Graphic _graphic = this.graphic.GetValue();
+			if (_graphic != null) _graphic.SetMaterialDirty();
+			base.SetAsDone();
+		}
+	}
+}

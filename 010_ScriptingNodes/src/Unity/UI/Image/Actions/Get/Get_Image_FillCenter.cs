@@ -1,0 +1,36 @@
+using CalmUI;
+using UnityEngine;
+
+namespace CalmScript
+{
+    /// <summary>
+    /// This action gets the fill center from an Image.
+    /// </summary>
+    [ScriptNode("Actions/UI/Image/Get/Get Image FillCenter", "Gets the fill center from an Image.")]
+    internal sealed class ImageGetFillCenter : ScriptAction
+    {
+        [ScriptPort("image", "The Image.")]
+        private InputPort<UnityEngine.UI.Image> image = new InputPort<UnityEngine.UI.Image>();
+
+        [ScriptPort("fillCenter", "The resulting fill center from the Image.")]
+        private OutputPort<bool> result = new OutputPort<bool>();
+
+        /// <summary>
+        /// Called when the action is executed.
+        /// </summary>
+        protected override void OnExecuted()
+        {
+            UnityEngine.UI.Image obj = this.image.GetValue();
+            if (obj != null)
+            {
+                this.result.Value = obj.fillCenter;
+            }
+            else
+            {
+                this.result.Value = false;
+            }
+
+            SetAsDone();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections;
+
+namespace CurlysWeather.State
+{
+    public interface IState
+    {
+        IEnumerator OnEnter();
+        IEnumerator OnExit();
+    }
+}

@@ -1,0 +1,7 @@
+namespace CurlysWeather
+{
+    public interface ICondition
+    {
+        bool IsMatched(int id);
+    }
+}

@@ -1,0 +1,7 @@
+namespace CurlysWeather.BehaviourTree
+{
+    public interface IRunnable
+    {
+        bool Run();
+    }
+}

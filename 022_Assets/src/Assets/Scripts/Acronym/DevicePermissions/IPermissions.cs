@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Acronym.DevicePermissions {
+    public interface IPermissions {
+        bool CheckRecordAudio();
+        void RequestRecordAudio(Permissions.PermissionCallback callback);
+        bool OpenSettings();
+    }
+}

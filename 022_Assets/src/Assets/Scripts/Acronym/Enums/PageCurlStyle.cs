@@ -1,0 +1,3 @@
+namespace Acronym {
+    public enum PageCurlStyle { SinglePage, DoublePage };
+}

@@ -1,0 +1,3 @@
+namespace Acronym {
+    public enum ReplacementType { Image, Text }
+}

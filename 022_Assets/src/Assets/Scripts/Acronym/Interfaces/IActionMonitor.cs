@@ -1,0 +1,5 @@
+namespace Acronym {
+    public interface IActionMonitor {
+        bool IsComplete { get; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Acronym {
+    public interface IDisableTime {
+        float GetDisableTime();
+    }
+}

@@ -1,0 +1,4 @@
+namespace Acronym
+{
+    public enum DisableScope { OnDevice, Always }
+}

@@ -1,0 +1,5 @@
+namespace Acronym {
+    public interface IOidScannedListener {
+        void OnOidScanned(uint oid);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Acronym {
+    public interface IRenderTextureClient {
+        int Width { get; }
+        int Height { get; }
+        Camera Camera { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Acronym
+{
+    public interface IStructuralComparable
+    {
+        int CompareTo(object other, System.Collections.IComparer comparer);
+    }
+}

@@ -1,0 +1,4 @@
+namespace FenlaTra.MVVM.Data
+{
+    public delegate void DataChangedEventHandler(IDataContext context, string property);
+}

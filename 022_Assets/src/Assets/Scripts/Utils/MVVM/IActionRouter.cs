@@ -1,0 +1,7 @@
+namespace FenlaTra.MVVM
+{
+    public interface IActionRouter
+    {
+        void InvokeAction(string action, params object[] args);
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+namespace ApplicationUI
+{
+    public class ToggleSound : Toggle
+    {
+        [SerializeField]
+        private bool playSound = true;
+
+        public override void OnPointerClick( PointerEventData eventData )
+	    {
+            base.OnPointerClick(eventData);
+
+            if(playSound)
+            {
+                ButtonSoundOn();    
+            }
+        }
+
+        private void ButtonSoundOn()
+        {
+            if(playSound)
+            {
+                CommonUI.Instance.ButtonSound();            
+            }
+        }
+    }
+}

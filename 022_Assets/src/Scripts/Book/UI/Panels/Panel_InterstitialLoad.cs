@@ -1,0 +1,6 @@
+namespace Acronym
+{
+    public class Panel_InterstitialLoad : Panel_Base
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CurlysWeather.BehaviourTree
+{
+    public class Clock
+    {
+    }
+
+}

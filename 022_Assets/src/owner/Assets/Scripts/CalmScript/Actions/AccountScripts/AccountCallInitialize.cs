@@ -1,0 +1,26 @@
+using CalmScript;
+using UnityEngine;
+
+/// <summary>
+/// Calls the Initialize in Account.
+/// </summary>
+[ScriptNodeAttribute("Actions/Account/Account Initialize", "Calls the Initialize in Account.")]
+public sealed class AccountCallInitialize : ScriptAction
+{
+	#region Input Ports
+
+	[ScriptPortAttribute("account", "The Account.")]
+	InputPort<Account> account = new InputPort<Account>();	// The Account.
+
+	#endregion Input Ports
+
+	#region Overrides
+
+	protected override void OnExecuted()
+	{
+		Account account = this.account.GetValue();
+		SetAsDone();
+	}
+
+	#endregion Overrides
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using LibraryContent;
+using XD.CORE.Utilities;
+using CalmScript;
+
+namespace LibraryContent.ScriptingNodes
+{
+	[ScriptNodeAttribute("Actions/LibraryContent/ContentApplication/ContentAnalytics Report Incorrect Interaction", "Report interaction with object and ID which was incorrect.")]
+	internal sealed class ContentAnalyticsCallReportIncorrectInteraction : ScriptAction
+	{
+		/* Ports */
+		
+		[ScriptPort("id", "The ID of the interaction.")]
+		private InputPort<string> idPort = new InputPort<string>();
+
+		[ScriptPort("context", "The object which was interacted.")]
+		private InputPort<object> contextPort = new InputPort<object>();
+		
+		/* Overrides. */
+		
+		/// <summary>
+		/// Called when this ScriptAction has been executed.
+		/// </summary>
+		protected override void OnExecuted()
+		{
+			object context = contextPort.GetValue();
+			ContentAnalytics.ReportIncorrectInteraction(idPort.GetValue(), context);
+            SetAsDone();
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using LibraryContent.Database;
+using CalmScript;
+
+namespace LibraryContent.ScriptingNodes
+{
+    /// <summary>
+    /// Gets the id from a Learning Path.
+    /// </summary>
+    [ScriptNode("Actions/LibraryContent/Database/LearningPath/Get/Get LearningPath ID", "Gets the id from a Learning Path.")]
+    internal sealed class LearningPathGetID : ScriptAction
+    {
+        [ScriptPort("learningPath", "The Learning Path.")]
+        private InputPort<LearningPath> learningPath = new InputPort<LearningPath>();
+
+        [ScriptPort("iD", "The resulting id from the Learning Path.")]
+        private OutputPort<int> result = new OutputPort<int>();
+
+        protected override void OnExecuted()
+        {
+            LearningPath learningPath = this.learningPath.GetValue();
+            if (learningPath != null)
+            {
+                this.result.Value = learningPath.ID;
+            }
+            else
+            {
+                LogError("Instance 'learningPath' is null!");
+                this.result.Value = 0; 
+            }
+            SetAsDone();
+        }
+    }
+}

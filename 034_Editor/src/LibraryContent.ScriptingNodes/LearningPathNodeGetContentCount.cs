@@ -1,0 +1,33 @@
+using LibraryContent.Database;
+using CalmScript;
+
+namespace LibraryContent.ScriptingNodes
+{
+    /// <summary>
+    /// Gets the content count from a Learning Path Node.
+    /// </summary>
+    [ScriptNode("Actions/LibraryContent/Database/LearningPathNode/Get/Get LearningPathNode ContentCount", "Gets the content count from a Learning Path Node.")]
+    internal sealed class LearningPathNodeGetContentCount : ScriptAction
+    {
+        [ScriptPort("learningPathNode", "The Learning Path Node.")]
+        private InputPort<LearningPathNode> learningPathNode = new InputPort<LearningPathNode>();
+
+        [ScriptPort("contentCount", "The resulting content count from the Learning Path Node.")]
+        private OutputPort<int> result = new OutputPort<int>();
+
+        protected override void OnExecuted()
+        {
+            LearningPathNode learningPathNode = this.learningPathNode.GetValue();
+            if (learningPathNode != null)
+            {
+                this.result.Value = learningPathNode.ContentCount;
+            }
+            else
+            {
+                LogError("Instance 'learningPathNode' is null!");
+                this.result.Value = 0; 
+            }
+            SetAsDone();
+        }
+    }
+}

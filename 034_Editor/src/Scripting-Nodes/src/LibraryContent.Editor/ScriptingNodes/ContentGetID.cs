@@ -1,0 +1,34 @@
+using CalmScript;
+using LibraryContent;
+using LibraryContent.Database;
+
+namespace LibraryContent.ScriptingNodes
+{
+    [ScriptNode("Actions/LibraryContent/Database/Content/Get/Get Content ID", "Gets the id from a Content.")]
+    sealed class ContentGetID : ScriptAction
+    {
+        [ScriptPort("content", "The Content.")]
+        private InputPort<Content> content = new InputPort<Content>();
+        [ScriptPort("iD", "The resulting id from the Content.")]
+        private OutputPort<int> result = new OutputPort<int>();
+
+        protected override void OnExecuted()
+        {
+            Content content = this.content.GetValue();
+
+            if (content != null)
+            {
+                int result = content.ID;
+
+                this.result.Value = result;
+            }
+            else
+            {
+                LogError("Instance 'content' is null!");
+                result.Value = 0;
+            }
+
+            SetAsDone();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Localization
+{
+	/// <summary>
+	/// Localization callback.
+	/// </summary>
+	public delegate void LocalizationCallback();
+}

@@ -1,0 +1,10 @@
+namespace Payment {
+	public enum ProductValidationStatus {
+		Unknown = 0,
+		Invalid = 1,
+		Purchased = 2,
+		Cancelled = 3,
+		SubscriptionActive = 4,
+		SubscriptionExpired = 5
+	}
+}

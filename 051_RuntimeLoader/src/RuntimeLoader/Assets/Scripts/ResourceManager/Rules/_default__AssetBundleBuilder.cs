@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace ResourceManager.Rules
+{
+	/// <summary>
+	/// Builtin resource rule types
+	/// </summary>
+	public enum ResourceRuleTypes
+	{
+		HasTag,
+		InGroup,
+		NameContains,
+		FileNameContains,
+		PathContains,
+	}
+}
