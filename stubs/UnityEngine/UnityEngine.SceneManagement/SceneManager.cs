@@ -1,0 +1,94 @@
+// Stand-in for Unity's SceneManager. Scenes aren't written here: loading one records it and raises the events,
+// and it holds no objects. The player starts in the boot scene.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        static readonly List<Scene> scenes = new List<Scene>();
+        static Scene active;
+        static int nextHandle = 1;
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        static SceneManager() { Clear(); }
+
+        public static int sceneCount { get { return scenes.Count; } }
+        public static Scene GetActiveScene() { return active; }
+        public static Scene GetSceneAt(int index) { return scenes[index]; }
+        public static Scene GetSceneByName(string name) { return scenes.FirstOrDefault(s => s.name == name || s.path == name); }
+
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (!scene.isLoaded) return false;
+            Scene previous = active;
+            active = scene;
+            activeSceneChanged?.Invoke(previous, scene);
+            return true;
+        }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(sceneName, mode); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            if (string.IsNullOrEmpty(sceneName)) return null;
+            return new AsyncOperation(() => Load(sceneName, mode));
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            Scene scene = GetSceneByName(sceneName);
+            if (!scene.isLoaded) return null;
+            return new AsyncOperation(() => Unload(scene));
+        }
+
+        public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadSceneAsync(scene.path); }
+
+        static void Load(string sceneName, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+            {
+                Engine.DestroyLoadedSceneObjects();
+                foreach (Scene s in scenes.ToArray()) Unload(s);
+            }
+            var scene = new Scene(nextHandle++, Path.GetFileNameWithoutExtension(sceneName), sceneName);
+            scenes.Add(scene);
+            if (mode == LoadSceneMode.Single) active = scene;
+            Debug.LogFormat("SceneManager: loaded scene {0} ({1})", scene.name, mode);
+            sceneLoaded?.Invoke(scene, mode);
+        }
+
+        static void Unload(Scene scene)
+        {
+            scenes.RemoveAll(s => s.handle == scene.handle);
+            if (active.handle == scene.handle) active = scenes.FirstOrDefault();
+            sceneUnloaded?.Invoke(scene);
+        }
+
+        internal static void Clear()
+        {
+            scenes.Clear();
+            active = new Scene(nextHandle++, "Boot", "Assets/Scenes/Boot.unity");
+            scenes.Add(active);
+            AssetBundle.UnloadAllForReset();
+        }
+
+        internal static bool IsLoaded(int handle) { return scenes.Any(s => s.handle == handle); }
+    }
+
+    public enum LoadSceneMode
+    {
+        Single = 0,
+        Additive = 1
+    }
+}

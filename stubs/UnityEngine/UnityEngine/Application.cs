@@ -1,0 +1,69 @@
+// Stand-in for Unity's Application: data folders beside the program (or where environment variables point),
+// the platform, and the log event.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        public static string dataPath { get { return Folder("UNITY_DATA_PATH", ""); } }
+        public static string streamingAssetsPath { get { return Folder("UNITY_STREAMING_ASSETS_PATH", "StreamingAssets"); } }
+        public static string persistentDataPath { get { return Folder("UNITY_PERSISTENT_DATA_PATH", "PersistentData"); } }
+        public static string temporaryCachePath { get { return Folder("UNITY_TEMPORARY_CACHE_PATH", "Cache"); } }
+
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static string version { get { return Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0"; } }
+        public static string productName { get { return "LearningPlatform"; } }
+        public static string companyName { get { return "DefaultCompany"; } }
+        public static string identifier { get { return "com.DefaultCompany.LearningPlatform"; } }
+        public static string unityVersion { get { return "2017.4.0f1"; } }
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+
+        public static void Quit() { Engine.Quit(); }
+        public static void OpenURL(string url) { Debug.LogFormat("Application.OpenURL: {0}", url); }
+
+        static string Folder(string variable, string defaultName)
+        {
+            string path = Environment.GetEnvironmentVariable(variable);
+            if (string.IsNullOrEmpty(path)) path = Path.Combine(AppContext.BaseDirectory, defaultName);
+            Directory.CreateDirectory(path);
+            return path.Replace('\\', '/').TrimEnd('/');
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+        }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17,
+        tvOS = 31
+    }
+
+    public enum SystemLanguage
+    {
+        English = 10,
+        Korean = 23,
+        Unknown = 43
+    }
+}

@@ -1,0 +1,121 @@
+// Stand-in for Unity's Transform: the object hierarchy, with local and world position, rotation and scale composed.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> children = new List<Transform>();
+        Transform parentTransform;
+
+        public Vector3 localPosition { get; set; } = Vector3.zero;
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
+        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+        public int childCount { get { return children.Count; } }
+
+        public Transform GetChild(int index) { return children[index]; }
+        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == parentTransform) return;
+            Vector3 worldPos = position;
+            Quaternion worldRot = rotation;
+            Vector3 worldScale = lossyScale;
+            bool wasActive = gameObject.activeInHierarchy;
+            parentTransform?.children.Remove(this);
+            parentTransform = p;
+            p?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = worldPos;
+                rotation = worldRot;
+                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                localScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
+            }
+            bool isActive = gameObject.activeInHierarchy;
+            if (isActive != wasActive)
+            {
+                foreach (GameObject g in gameObject.Subtree().Where(g => g.activeSelf))
+                {
+                    if (isActive) g.OnBecameActive(); else g.OnBecameInactive();
+                }
+            }
+        }
+
+        static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+        public Vector3 position
+        {
+            get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
+            set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+            set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
+        }
+
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
+        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 s = lossyScale;
+            Vector3 local = Quaternion.Inverse(rotation) * (p - position);
+            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
+        }
+
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public void Translate(Vector3 translation) { localPosition += translation; }
+        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
+
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (string part in path.Split('/'))
+            {
+                current = current.children.FirstOrDefault(c => c.gameObject.name == part);
+                if (current == null) return null;
+            }
+            return current;
+        }
+
+        public bool IsChildOf(Transform other)
+        {
+            for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
+            return false;
+        }
+
+        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null) return;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
+        }
+
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+    }
+}
