@@ -1,0 +1,50 @@
+// Stand-in for Unity's JsonUtility: JSON read into an object's public and [SerializeField] fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
+            using (JsonDocument document = JsonDocument.Parse(json)) Fill(document.RootElement, objectToOverwrite);
+        }
+
+        static void Fill(JsonElement json, object target)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsNotSerialized && json.TryGetProperty(field.Name, out JsonElement value))
+                        field.SetValue(target, Read(value, field.FieldType, field.GetValue(target)));
+        }
+
+        static object Read(JsonElement json, Type type, object existing)
+        {
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)) return json.Deserialize(type);
+            if (typeof(Object).IsAssignableFrom(type) || json.ValueKind == JsonValueKind.Null) return existing;
+            if (type.IsArray || typeof(IList).IsAssignableFrom(type))
+            {
+                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var items = new List<object>();
+                foreach (JsonElement item in json.EnumerateArray()) items.Add(Read(item, element, null));
+                if (type.IsArray)
+                {
+                    Array array = Array.CreateInstance(element, items.Count);
+                    for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                    return array;
+                }
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (object item in items) list.Add(item);
+                return list;
+            }
+            object result = existing ?? Activator.CreateInstance(type, true);
+            Fill(json, result);
+            return result;
+        }
+    }
+}
