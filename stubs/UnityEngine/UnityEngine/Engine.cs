@@ -97,6 +97,7 @@ namespace UnityEngine
             coroutines.Clear();
             operations.Clear();
             SceneManager.Clear();
+            started = false; // the next run starts anew: RuntimeInitializeOnLoadMethods run again
         }
 
         internal static IEnumerable<Object> AllObjects() { return objects.Where(o => !o.destroyed).ToArray(); }

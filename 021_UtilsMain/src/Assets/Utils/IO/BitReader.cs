@@ -170,6 +170,8 @@ namespace Utils.IO
             int newBitIndex = (int)(bitPosition & 7);
 
             chunkStartPosition = stream.Seek(byteOffset, SeekOrigin.Begin);
+            chunkSizeBytes = chunkSizeBits = bitIndex = 0;
+            endOfStream = false;
 
             ReadNextChunk();
 
