@@ -178,7 +178,7 @@ namespace Utils.Profiling
 
 			root.stopwatch.Stop();
 			root.runCount++;
-			root.totalTicks += root.stopwatch.ElapsedTicks;
+			root.totalTicks += root.stopwatch.Elapsed.Ticks;
 
 			if(current != root)
 				Logging.LogError("[Utils-Profiler] Mismatch between the amount of BeginRoot and EndRoot for profiler.");
@@ -240,7 +240,7 @@ namespace Utils.Profiling
 			{
 				current.stopwatch.Stop();
 				current.runCount++;
-				current.totalTicks += current.stopwatch.ElapsedTicks;
+				current.totalTicks += current.stopwatch.Elapsed.Ticks;
 
 				current = current.parent;
 
