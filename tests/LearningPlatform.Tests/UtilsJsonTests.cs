@@ -33,8 +33,8 @@ public class UtilsJsonTests
         {
             return new Sample
             {
-                count = 3, label = "Hello \"world\"\n", writeOnly = "w", skipped = 9,
-                when = new DateTime(2024, 5, 6, 7, 8, 9, 123, DateTimeKind.Utc), mood = Mood.Busy, maybe = 7, ratio = 0.1,
+                count = 3, label = "Hello \"world\"\n", writeOnly = "w", optional = null, skipped = 9,
+                when = new DateTime(2024, 5, 6, 7, 8, 9, 123, DateTimeKind.Utc), mood = Mood.Busy, maybe = 7, none = null, ratio = 0.1,
                 numbers = new[] { 1, 2 }, pets = new List<Pet> { new Pet { name = "Rex", legs = 4 } },
                 scores = new Dictionary<string, int> { { "a", 1 } }
             };

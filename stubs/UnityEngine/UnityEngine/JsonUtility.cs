@@ -19,7 +19,7 @@ namespace UnityEngine
         {
             for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsNotSerialized && json.TryGetProperty(field.Name, out JsonElement value))
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)) && json.TryGetProperty(field.Name, out JsonElement value))
                         field.SetValue(target, Read(value, field.FieldType, field.GetValue(target)));
         }
 

@@ -163,7 +163,7 @@ namespace Utils.Unity.ScreenDistribution
                 float newScreenPositionX = width + viewPortObject.Width * 0.5f;
                 Vector3 newScreenPoint = new Vector3(newScreenPositionX, screenPoint.y, screenPoint.z);
                 Vector3 newWorldPoint = camera.ViewportToWorldPoint(newScreenPoint) - viewPortObject.worldBoundsCenter;
-                viewPortObject.transform.position += meshDifference + newWorldPoint;
+                viewPortObject.transform.position += newWorldPoint;
                 width += viewPortObject.Width;
             }
         }
