@@ -119,8 +119,8 @@ public class UnityUtilsTests
         var gaps = new List<float>();
         foreach (Collider c in colliders)
         {
-            gaps.Add(camera.WorldToViewportPoint(c.bounds.min).x - left);
-            left = camera.WorldToViewportPoint(c.bounds.max).x;
+            gaps.Add(camera.WorldToViewportPoint(c.bounds.center - c.bounds.extents).x - left);
+            left = camera.WorldToViewportPoint(c.bounds.center + c.bounds.extents).x;
         }
         gaps.Add(1f - left);
         Assert.All(gaps, gap => Assert.Equal(gaps[0], gap, 4));
