@@ -1,0 +1,168 @@
+using System;
+using System.Globalization;
+using System.Reflection;
+
+namespace CalmScript
+{
+	/// <summary>
+	/// Input of a script node: a constant set in the script, or a data link to another node's output port.
+	/// </summary>
+	public abstract class InputPort
+	{
+		private string fieldName;
+		private ScriptPortAttribute info;
+		private bool allowNull;
+		private bool allowOnlyPositive;
+		private OutputPort link;
+
+		internal ScriptNode Node { get; private set; }
+
+		internal string FieldName { get { return fieldName; } }
+
+		internal string Name { get { return info.Name; } }
+
+		internal OutputPort Link { get { return link; } set { link = value; } }
+
+		internal abstract Type ValueType { get; }
+
+		internal void Attach(ScriptNode node, FieldInfo field, ScriptPortAttribute attribute)
+		{
+			Node = node;
+			fieldName = field.Name;
+			info = attribute;
+			allowNull = field.IsDefined(typeof(AllowNullAttribute), true);
+			allowOnlyPositive = field.IsDefined(typeof(AllowOnlyPositiveAttribute), true);
+		}
+
+		/// <summary>
+		/// Sets the constant from its text in the script definition.
+		/// </summary>
+		internal abstract void SetConstant(string text);
+
+		/// <summary>
+		/// The constant or default value, or null when the port is linked or names a scene object.
+		/// </summary>
+		internal abstract object ConstantValue { get; }
+
+		internal abstract bool HasSceneReference { get; }
+
+		/// <summary>
+		/// Returns a warning about the port's setting, or null.
+		/// </summary>
+		internal string Evaluate()
+		{
+			if (link != null || HasSceneReference)
+			{
+				return null;
+			}
+
+			object value = ConstantValue;
+			if (value == null && !allowNull && !ValueType.IsValueType)
+			{
+				return "No value is set.";
+			}
+
+			if (allowOnlyPositive && value is IConvertible && Convert.ToDouble(value, CultureInfo.InvariantCulture) < 0)
+			{
+				return "The value must not be negative.";
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Converts the value of a linked output port to the type of this port.
+		/// </summary>
+		internal object ConvertLinkedValue(object value)
+		{
+			if (value == null || ValueType.IsInstanceOfType(value))
+			{
+				return value;
+			}
+
+			if (ValueType == typeof(string))
+			{
+				return value.ToString();
+			}
+
+			if (ScriptLoader.IsNumeric(ValueType) && value is IConvertible)
+			{
+				return Convert.ChangeType(value, ValueType, CultureInfo.InvariantCulture);
+			}
+
+			Node.LogNodeError(string.Format("Port {0} can't take a value of type {1}.", Name, value.GetType()));
+			return null;
+		}
+	}
+
+	public class InputPort<T> : InputPort
+	{
+		private readonly T defaultValue;
+		private T constant;
+		private bool hasConstant;
+		private string scenePath;
+
+		public InputPort()
+		{
+		}
+
+		public InputPort(T defaultValue)
+		{
+			this.defaultValue = defaultValue;
+		}
+
+		internal override Type ValueType { get { return typeof(T); } }
+
+		internal override object ConstantValue { get { return Link != null || scenePath != null ? null : (object)(hasConstant ? constant : defaultValue); } }
+
+		internal override bool HasSceneReference { get { return scenePath != null; } }
+
+		/// <summary>
+		/// The value of the linked output port, the constant, or the default value.
+		/// </summary>
+		public T GetValue()
+		{
+			if (Link != null)
+			{
+				object value = ConvertLinkedValue(Link.RawValue);
+				return value == null ? default(T) : (T)value;
+			}
+
+			if (scenePath != null)
+			{
+				object sceneObject = Node.OwnerScript.FindSceneObject(scenePath, typeof(T));
+				if (sceneObject == null)
+				{
+					Node.LogNodeError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, scenePath, typeof(T).Name));
+					return default(T);
+				}
+
+				return (T)sceneObject;
+			}
+
+			return hasConstant ? constant : defaultValue;
+		}
+
+		internal override void SetConstant(string text)
+		{
+			if (typeof(UnityEngine.Object).IsAssignableFrom(typeof(T)))
+			{
+				scenePath = text;
+				return;
+			}
+
+			constant = (T)ScriptLoader.ParseConstant(typeof(T), text);
+			hasConstant = true;
+		}
+
+		public static implicit operator T(InputPort<T> port)
+		{
+			return port.GetValue();
+		}
+
+		public override string ToString()
+		{
+			return Convert.ToString(GetValue(), CultureInfo.InvariantCulture);
+		}
+	}
+}

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace CalmScript
+{
+	/// <summary>
+	/// A loaded script: its stages with their nodes, the flow links between nodes, and the executor running its flows.
+	/// </summary>
+	public sealed class Script
+	{
+		private static readonly ScriptAction[] NoTargets = new ScriptAction[0];
+
+		private readonly List<ScriptStage> stages = new List<ScriptStage>();
+		private readonly Dictionary<KeyValuePair<ScriptNode, string>, List<ScriptAction>> flowLinks = new Dictionary<KeyValuePair<ScriptNode, string>, List<ScriptAction>>();
+		private readonly Component host;
+
+		internal Script(string name, Component host)
+		{
+			Name = name;
+			this.host = host;
+			Executor = new ScriptExecutor(this);
+		}
+
+		internal string Name { get; private set; }
+
+		internal ScriptExecutor Executor { get; private set; }
+
+		internal List<ScriptStage> Stages { get { return stages; } }
+
+		/// <summary>
+		/// The active stage, or null while the script is not running.
+		/// </summary>
+		public ScriptStage CurrentStage { get; private set; }
+
+		/// <summary>
+		/// Runs the flows of the events fired since the last tick now.
+		/// </summary>
+		public void ExecuteTriggers()
+		{
+			Executor.ExecuteTriggers();
+		}
+
+		internal IEnumerable<ScriptNode> AllNodes
+		{
+			get
+			{
+				return stages.SelectMany(s => s.Nodes);
+			}
+		}
+
+		internal void AddFlowLink(ScriptNode from, string output, ScriptAction to)
+		{
+			var key = new KeyValuePair<ScriptNode, string>(from, output);
+			List<ScriptAction> targets;
+			if (!flowLinks.TryGetValue(key, out targets))
+			{
+				targets = new List<ScriptAction>();
+				flowLinks.Add(key, targets);
+			}
+
+			targets.Add(to);
+		}
+
+		internal IEnumerable<ScriptAction> GetFlowTargets(ScriptNode from, string output)
+		{
+			List<ScriptAction> targets;
+			return output != null && flowLinks.TryGetValue(new KeyValuePair<ScriptNode, string>(from, output), out targets) ? targets : (IEnumerable<ScriptAction>)NoTargets;
+		}
+
+		/// <summary>
+		/// Initializes the nodes and activates the first stage.
+		/// </summary>
+		internal void Start()
+		{
+			foreach (ScriptNode node in AllNodes)
+			{
+				node.Init(false);
+			}
+
+			CurrentStage = stages[0];
+			foreach (ScriptNode node in CurrentStage.Nodes)
+			{
+				node.Init(true);
+			}
+		}
+
+		/// <summary>
+		/// One frame: runs the flows fired since the last one, updates the running actions, then the stage's events.
+		/// </summary>
+		internal void Update(float dt)
+		{
+			if (CurrentStage == null)
+			{
+				return;
+			}
+
+			Executor.ExecuteTriggers();
+			Executor.UpdateRunning(dt);
+			foreach (ScriptNode node in CurrentStage.Nodes.ToArray())
+			{
+				if (node is ScriptEvent)
+				{
+					node.Tick(dt);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Leaves the active stage and deinitializes the nodes.
+		/// </summary>
+		internal void Stop()
+		{
+			if (CurrentStage == null)
+			{
+				return;
+			}
+
+			Executor.Clear();
+			foreach (ScriptNode node in CurrentStage.Nodes)
+			{
+				node.Deinit(true);
+			}
+
+			CurrentStage = null;
+			foreach (ScriptNode node in AllNodes)
+			{
+				node.Deinit(false);
+			}
+		}
+
+		/// <summary>
+		/// Finds the scene object a port constant names by its path: under the object hosting the script first, then
+		/// in the scene. For a component type, the component of that type on the object.
+		/// </summary>
+		internal object FindSceneObject(string path, Type type)
+		{
+			Transform found = host != null ? host.transform.Find(path) : null;
+			GameObject gameObject = found != null ? found.gameObject : GameObject.Find(path);
+			if (gameObject == null)
+			{
+				return null;
+			}
+
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				Component component = gameObject.GetComponent(type);
+				return component != null ? component : null;
+			}
+
+			return type.IsInstanceOfType(gameObject) ? gameObject : null;
+		}
+	}
+}

@@ -1,0 +1,48 @@
+namespace CalmScript
+{
+	/// <summary>
+	/// A node that starts flows: when it occurs, the flow linked to its "occurred" output runs. The event is busy
+	/// until that flow has ended, and does not occur again meanwhile.
+	/// </summary>
+	public abstract class ScriptEvent : ScriptNode
+	{
+		internal const string Output = "occurred";
+
+		internal bool Busy { get; set; }
+
+		protected bool IsBusy
+		{
+			get
+			{
+				return Busy;
+			}
+		}
+
+		/// <summary>
+		/// The executor that runs the flows of this event.
+		/// </summary>
+		protected ScriptExecutor LinkedExecutor
+		{
+			get
+			{
+				return OwnerScript != null ? OwnerScript.Executor : null;
+			}
+		}
+
+		/// <summary>
+		/// Fires the event on the given executor: its flow runs when the executor next executes its triggers.
+		/// Returns false when the event is busy or its stage is not active.
+		/// </summary>
+		protected bool OnEventOccured(ScriptExecutor executor)
+		{
+			if (Busy || executor == null || OwnerScript.CurrentStage != Stage)
+			{
+				return false;
+			}
+
+			Busy = true;
+			executor.Trigger(this);
+			return true;
+		}
+	}
+}

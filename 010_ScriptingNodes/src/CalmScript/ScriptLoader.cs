@@ -1,0 +1,348 @@
+// A script definition is a JSON text:
+// {
+//   "stages": [ "Main" ],                       optional, default one stage "Main"; the first stage is the active one
+//   "nodes": [                                  nodes by full class name (or a ScriptNode OldClassFullName)
+//     { "id": "activated", "type": "Screens.ScriptingNodes.ScreenActivatedEvent" },
+//     { "id": "show", "type": "Screens.ScriptingNodes.ActivateScreenParameterAction", "stage": "Main",
+//       "ports": { "screenID": "screen_Home" } }
+//   ],
+//   "flow": [                                   from a node's flow output to an action
+//     { "from": "activated", "output": "occurred", "to": "show" }
+//   ],
+//   "data": [                                   from a node's output port to a node's input port
+//     { "from": "activated", "output": "screenIDPort", "to": "show", "input": "parameter" }
+//   ]
+// }
+// Flow outputs: "occurred" of an event, "done" of an action (SetAsDone), "true" and "false" of a branch action
+// (ExecuteOnTrue, ExecuteOnFalse); "output" may be left out where the node has only one.
+// Ports are named by field name, or by their ScriptPort name. A port constant is text: a string as it is; a number,
+// bool or char in invariant form; an enum by member name(s); a struct or class as JSON of its public and
+// [SerializeField] fields (e.g. {"x":1,"y":2}); a scene object by its path, under the object hosting the script
+// first, then in the scene (for a component port, the component on that object). A JSON value that is not a string
+// is taken as its JSON text.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using UnityEngine;
+
+namespace CalmScript
+{
+	/// <summary>
+	/// Builds scripts from their definitions.
+	/// </summary>
+	internal static class ScriptLoader
+	{
+		private static Dictionary<string, Type> nodeTypes = new Dictionary<string, Type>();
+
+		public static Script Load(string definition, string name, Component host)
+		{
+			var options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
+			using (JsonDocument document = JsonDocument.Parse(definition, options))
+			{
+				JsonElement root = document.RootElement;
+				var script = new Script(name, host);
+				JsonElement stageNames;
+				if (root.TryGetProperty("stages", out stageNames))
+				{
+					script.Stages.AddRange(stageNames.EnumerateArray().Select(s => new ScriptStage(s.GetString())));
+				}
+
+				if (script.Stages.Count == 0)
+				{
+					script.Stages.Add(new ScriptStage("Main"));
+				}
+
+				var nodes = new Dictionary<string, ScriptNode>();
+				foreach (JsonElement entry in Elements(root, "nodes"))
+				{
+					ScriptNode node = CreateNode(script, entry);
+					if (nodes.ContainsKey(node.Id))
+					{
+						throw new FormatException("Two nodes with id " + node.Id + ".");
+					}
+
+					nodes.Add(node.Id, node);
+				}
+
+				foreach (JsonElement link in Elements(root, "flow"))
+				{
+					ScriptNode from = Find(nodes, Text(link, "from"));
+					ScriptAction to = Find(nodes, Text(link, "to")) as ScriptAction;
+					if (to == null)
+					{
+						throw new FormatException("Flow link to " + Text(link, "to") + ": only actions take flow.");
+					}
+
+					string[] outputs = FlowOutputs(from);
+					string output = OptionalText(link, "output") ?? (outputs.Length == 1 ? outputs[0] : null);
+					if (!outputs.Contains(output))
+					{
+						throw new FormatException(string.Format("Flow link from {0}: no flow output {1} (it has {2}).", from.Id, output, string.Join(", ", outputs)));
+					}
+
+					script.AddFlowLink(from, output, to);
+				}
+
+				foreach (JsonElement link in Elements(root, "data"))
+				{
+					ScriptNode from = Find(nodes, Text(link, "from"));
+					ScriptNode to = Find(nodes, Text(link, "to"));
+					OutputPort output = from.FindOutput(Text(link, "output"));
+					InputPort input = to.FindInput(Text(link, "input"));
+					if (output == null || input == null)
+					{
+						throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: no such port.", from.Id, Text(link, "output"), to.Id, Text(link, "input")));
+					}
+
+					if (!CanLink(output.ValueType, input.ValueType))
+					{
+						throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: a {4} can't go to a {5}.", from.Id, output.FieldName, to.Id, input.FieldName, output.ValueType, input.ValueType));
+					}
+
+					input.Link = output;
+				}
+
+				foreach (ScriptNode node in script.AllNodes)
+				{
+					node.Modified();
+					node.Validate();
+				}
+
+				return script;
+			}
+		}
+
+		private static ScriptNode CreateNode(Script script, JsonElement entry)
+		{
+			string id = Text(entry, "id");
+			string typeName = Text(entry, "type");
+			Type type = FindNodeType(typeName);
+			if (type == null)
+			{
+				throw new FormatException(string.Format("Node {0}: no node class {1}.", id, typeName));
+			}
+
+			string stageName = OptionalText(entry, "stage");
+			ScriptStage stage = stageName == null ? script.Stages[0] : script.Stages.FirstOrDefault(s => s.Name == stageName);
+			if (stage == null)
+			{
+				throw new FormatException(string.Format("Node {0}: no stage {1}.", id, stageName));
+			}
+
+			var node = (ScriptNode)Activator.CreateInstance(type, true);
+			node.Attach(script, stage, id);
+			stage.Nodes.Add(node);
+
+			JsonElement ports;
+			if (entry.TryGetProperty("ports", out ports))
+			{
+				foreach (JsonProperty port in ports.EnumerateObject())
+				{
+					InputPort input = node.FindInput(port.Name);
+					if (input == null)
+					{
+						throw new FormatException(string.Format("Node {0}: no input port {1}.", id, port.Name));
+					}
+
+					if (port.Value.ValueKind == JsonValueKind.Null)
+					{
+						continue;
+					}
+
+					string text = port.Value.ValueKind == JsonValueKind.String ? port.Value.GetString() : port.Value.GetRawText();
+					try
+					{
+						input.SetConstant(text);
+					}
+					catch (Exception e) when (e is FormatException || e is ArgumentException || e is JsonException || e is OverflowException || e is InvalidCastException)
+					{
+						throw new FormatException(string.Format("Node {0}, port {1}: can't read {2} as {3}: {4}", id, port.Name, text, input.ValueType, e.Message));
+					}
+				}
+			}
+
+			return node;
+		}
+
+		private static string[] FlowOutputs(ScriptNode node)
+		{
+			if (node is ScriptEvent)
+			{
+				return new[] { ScriptEvent.Output };
+			}
+
+			if (node is BranchScriptAction)
+			{
+				return new[] { BranchScriptAction.TrueOutput, BranchScriptAction.FalseOutput };
+			}
+
+			return node is ScriptAction ? new[] { ScriptAction.DoneOutput } : new string[0];
+		}
+
+		private static Type FindNodeType(string name)
+		{
+			Type type;
+			if (!nodeTypes.TryGetValue(name, out type))
+			{
+				// Assemblies may have been loaded since the last look.
+				nodeTypes = FindNodeTypes();
+				nodeTypes.TryGetValue(name, out type);
+			}
+
+			return type;
+		}
+
+		private static Dictionary<string, Type> FindNodeTypes()
+		{
+			var types = new Dictionary<string, Type>();
+			Assembly core = typeof(ScriptNode).Assembly;
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (assembly != core && !assembly.GetReferencedAssemblies().Any(r => r.FullName == core.FullName))
+				{
+					continue;
+				}
+
+				Type[] all;
+				try
+				{
+					all = assembly.GetTypes();
+				}
+				catch (ReflectionTypeLoadException e)
+				{
+					all = e.Types.Where(t => t != null).ToArray();
+				}
+
+				foreach (Type type in all.Where(t => typeof(ScriptNode).IsAssignableFrom(t) && !t.IsAbstract))
+				{
+					types[type.FullName] = type;
+				}
+
+				foreach (Type type in all.Where(t => typeof(ScriptNode).IsAssignableFrom(t) && !t.IsAbstract))
+				{
+					ScriptNodeAttribute info = type.GetCustomAttribute<ScriptNodeAttribute>();
+					if (info != null && info.OldClassFullName != null && !types.ContainsKey(info.OldClassFullName))
+					{
+						types.Add(info.OldClassFullName, type);
+					}
+				}
+			}
+
+			return types;
+		}
+
+		private static bool CanLink(Type from, Type to)
+		{
+			return to.IsAssignableFrom(from) || from.IsAssignableFrom(to) || to == typeof(string) || (IsNumeric(from) && IsNumeric(to));
+		}
+
+		internal static bool IsNumeric(Type type)
+		{
+			return (type.IsPrimitive && type != typeof(bool) && type != typeof(char)) || type == typeof(decimal);
+		}
+
+		/// <summary>
+		/// Reads a port constant from its text.
+		/// </summary>
+		internal static object ParseConstant(Type type, string text)
+		{
+			if (type == typeof(string) || type == typeof(object))
+			{
+				return text;
+			}
+
+			if (type.IsEnum)
+			{
+				return Enum.Parse(type, text, true);
+			}
+
+			if (type.IsPrimitive || type == typeof(decimal))
+			{
+				return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+			}
+
+			using (JsonDocument document = JsonDocument.Parse(text))
+			{
+				return FromJson(type, document.RootElement);
+			}
+		}
+
+		private static object FromJson(Type type, JsonElement json)
+		{
+			if (json.ValueKind == JsonValueKind.Null)
+			{
+				return type.IsValueType ? Activator.CreateInstance(type) : null;
+			}
+
+			if (type.IsArray && json.ValueKind == JsonValueKind.Array)
+			{
+				object[] items = json.EnumerateArray().Select(item => FromJson(type.GetElementType(), item)).ToArray();
+				Array array = Array.CreateInstance(type.GetElementType(), items.Length);
+				Array.Copy(items, array, items.Length);
+				return array;
+			}
+
+			if (json.ValueKind != JsonValueKind.Object || typeof(UnityEngine.Object).IsAssignableFrom(type))
+			{
+				if (type == typeof(string) || type == typeof(object) || type.IsEnum || type.IsPrimitive || type == typeof(decimal))
+				{
+					return ParseConstant(type, json.ValueKind == JsonValueKind.String ? json.GetString() : json.GetRawText());
+				}
+
+				throw new FormatException(string.Format("a {0} is written as a JSON object of its fields.", type));
+			}
+
+			object value = Activator.CreateInstance(type, true);
+			for (Type declaring = type; declaring != null && declaring != typeof(object) && declaring != typeof(ValueType); declaring = declaring.BaseType)
+			{
+				foreach (FieldInfo field in declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					JsonElement fieldJson;
+					if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && json.TryGetProperty(field.Name, out fieldJson))
+					{
+						field.SetValue(value, FromJson(field.FieldType, fieldJson));
+					}
+				}
+			}
+
+			return value;
+		}
+
+		private static IEnumerable<JsonElement> Elements(JsonElement root, string name)
+		{
+			JsonElement array;
+			return root.TryGetProperty(name, out array) ? array.EnumerateArray() : Enumerable.Empty<JsonElement>();
+		}
+
+		private static string Text(JsonElement entry, string name)
+		{
+			string text = OptionalText(entry, name);
+			if (text == null)
+			{
+				throw new FormatException(string.Format("{0} has no \"{1}\".", entry.GetRawText(), name));
+			}
+
+			return text;
+		}
+
+		private static string OptionalText(JsonElement entry, string name)
+		{
+			JsonElement value;
+			return entry.TryGetProperty(name, out value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
+		}
+
+		private static ScriptNode Find(Dictionary<string, ScriptNode> nodes, string id)
+		{
+			ScriptNode node;
+			if (!nodes.TryGetValue(id, out node))
+			{
+				throw new FormatException("No node with id " + id + ".");
+			}
+
+			return node;
+		}
+	}
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace CalmScript
+{
+	/// <summary>
+	/// Base of every script node. A node belongs to a stage of a script; its ports are the fields marked with
+	/// <see cref="ScriptPortAttribute"/>, found when the script is loaded.
+	/// </summary>
+	public abstract class ScriptNode
+	{
+		private const BindingFlags PortFieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		private readonly List<InputPort> inputs = new List<InputPort>();
+		private readonly List<OutputPort> outputs = new List<OutputPort>();
+
+		internal Script OwnerScript { get; private set; }
+
+		internal ScriptStage Stage { get; private set; }
+
+		internal string Id { get; private set; }
+
+		internal IEnumerable<InputPort> Inputs { get { return inputs; } }
+
+		internal string Title
+		{
+			get
+			{
+				ScriptNodeAttribute info = GetType().GetCustomAttribute<ScriptNodeAttribute>();
+				return info != null ? info.Path.Substring(info.Path.LastIndexOf('/') + 1) : GetType().Name;
+			}
+		}
+
+		/// <summary>
+		/// Script initialization method: called with false once the script is loaded, with true when the node's stage
+		/// becomes active.
+		/// </summary>
+		protected virtual void OnInit(bool stage)
+		{
+		}
+
+		/// <summary>
+		/// Called when the script node should exit and clean up any custom data: with true when the node's stage is
+		/// left, with false when the script is unloaded.
+		/// </summary>
+		protected virtual void OnDeinit(bool stage)
+		{
+		}
+
+		/// <summary>
+		/// Called when the node's port settings and links have changed, and once after the script is loaded.
+		/// </summary>
+		protected virtual void OnModified()
+		{
+		}
+
+		/// <summary>
+		/// Called every frame for events, and for actions while they are running.
+		/// </summary>
+		public virtual void Update(float dt)
+		{
+		}
+
+		/// <summary>
+		/// Checks the node's settings; returns true with the port name (or null) and the text of the first warning.
+		/// </summary>
+		protected virtual bool EvaluateWarnings(out string errorParam, out string errorText)
+		{
+			foreach (InputPort port in inputs)
+			{
+				string warning = port.Evaluate();
+				if (warning != null)
+				{
+					errorParam = port.Name;
+					errorText = warning;
+					return true;
+				}
+			}
+
+			errorParam = null;
+			errorText = null;
+			return false;
+		}
+
+		protected void LogError(string message)
+		{
+			Debug.LogError(Describe(message));
+		}
+
+		protected void LogWarning(string message)
+		{
+			Debug.LogWarning(Describe(message));
+		}
+
+		private string Describe(string message)
+		{
+			string script = OwnerScript != null ? OwnerScript.Name : "(no script)";
+			return string.Format("CalmScript {0}, node {1} ({2}): {3}", script, Id, Title, message);
+		}
+
+		internal void LogNodeError(string message)
+		{
+			LogError(message);
+		}
+
+		internal void Attach(Script script, ScriptStage stage, string id)
+		{
+			OwnerScript = script;
+			Stage = stage;
+			Id = id;
+
+			for (Type type = GetType(); type != typeof(ScriptNode); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(PortFieldFlags))
+				{
+					ScriptPortAttribute info = field.GetCustomAttribute<ScriptPortAttribute>();
+					if (info == null)
+					{
+						continue;
+					}
+
+					object port = field.GetValue(this);
+					if (port is InputPort)
+					{
+						((InputPort)port).Attach(this, field, info);
+						inputs.Add((InputPort)port);
+					}
+					else if (port is OutputPort)
+					{
+						((OutputPort)port).Attach(this, field, info);
+						outputs.Add((OutputPort)port);
+					}
+					else
+					{
+						throw new FormatException(string.Format("{0}: port field {1} holds no port.", GetType().FullName, field.Name));
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Finds an input port by its field name, or else by its port name.
+		/// </summary>
+		internal InputPort FindInput(string name)
+		{
+			return inputs.FirstOrDefault(p => p.FieldName == name) ?? inputs.FirstOrDefault(p => p.Name == name);
+		}
+
+		/// <summary>
+		/// Finds an output port by its field name, or else by its port name.
+		/// </summary>
+		internal OutputPort FindOutput(string name)
+		{
+			return outputs.FirstOrDefault(p => p.FieldName == name) ?? outputs.FirstOrDefault(p => p.Name == name);
+		}
+
+		internal void Init(bool stage)
+		{
+			Guard(() => OnInit(stage));
+		}
+
+		internal void Deinit(bool stage)
+		{
+			Guard(() => OnDeinit(stage));
+		}
+
+		internal void Modified()
+		{
+			Guard(OnModified);
+		}
+
+		internal void Tick(float dt)
+		{
+			Guard(() => Update(dt));
+		}
+
+		internal void Validate()
+		{
+			string param;
+			string text;
+			if (EvaluateWarnings(out param, out text))
+			{
+				LogWarning(param != null ? param + ": " + text : text);
+			}
+		}
+
+		/// <summary>
+		/// Runs a node method; an exception is logged, as the engine does for components, and does not stop the script.
+		/// </summary>
+		internal static bool Guard(Action call)
+		{
+			try
+			{
+				call();
+				return true;
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+				return false;
+			}
+		}
+	}
+}
