@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using AppSystem;
 using CalmScript;
 using Screens;
+using Versioning;
 using UnityEngine;
 using Xunit;
 
@@ -84,6 +88,268 @@ namespace LearningPlatform.Tests
 
             CalmScene.Activate("screen_B");
             Assert.True(FirstPlayPersistence.GetFirstPlayStatus());
+        }
+
+        [Fact]
+        public void ScreensNodesActivateScreensAndGoBack()
+        {
+            FirstPlayPersistence.SetFirstPlayStatusOn();
+            CalmScene.Host(@"{
+                ""nodes"": [
+                    { ""id"": ""activated"", ""type"": """ + Activated + @""" },
+                    { ""id"": ""first"", ""type"": ""AppSystem.ScriptingNodes.Actions.FirstPlayPersistenceGetAction"" },
+                    { ""id"": ""off"", ""type"": ""AppSystem.ScriptingNodes.Actions.FirstPlayPersistenceSetAction"", ""ports"": { ""firstPlayStatus"": ""false"" } },
+                    { ""id"": ""toB"", ""type"": ""Screens.ScriptingNodes.ActivateScreenAction"", ""ports"": { ""screenID"": ""screen_B"" } },
+                    { ""id"": ""back"", ""type"": ""Screens.ScriptingNodes.ActivatePreviousScreenAction"" },
+                    { ""id"": ""toC"", ""type"": ""Screens.ScriptingNodes.ActivateScreenParameterAction"", ""ports"": { ""screenID"": ""screen_C"" } }
+                ],
+                ""flow"": [
+                    { ""from"": ""activated"", ""to"": ""first"" },
+                    { ""from"": ""first"", ""output"": ""true"", ""to"": ""off"" },
+                    { ""from"": ""off"", ""to"": ""toB"" },
+                    { ""from"": ""toB"", ""to"": ""back"" },
+                    { ""from"": ""back"", ""to"": ""toC"" }
+                ],
+                ""data"": [ { ""from"": ""activated"", ""output"": ""screenIDPort"", ""to"": ""toC"", ""input"": ""parameter"" } ]
+            }");
+
+            CalmScene.Activate("screen_A");
+
+            ScreenManager manager = ScreenManager.Global;
+            Assert.Equal("screen_C", manager.CurrentActiveScreen.ScreenID);
+            Assert.Equal("screen_A", manager.ScreenActivation.ActiveScreenParameter);
+            Assert.Equal(4, manager.ScreenActivation.Sequence); // A, then B, A again, C
+            Assert.Equal("screen_A", manager.Stack.Pop().ID);
+            Assert.Equal("", manager.Stack.Peek());
+        }
+
+        [Fact]
+        public void VersionGettersOutputVersionInfo()
+        {
+            string resources = Path.Combine(Path.GetTempPath(), "calm-version-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(resources, "SolvoVex"));
+            File.WriteAllText(Path.Combine(resources, "SolvoVex", "Version.json"), @"{ ""androidVersionCode"": 42, ""buildNumber"": 7, ""revision"": 1234,
+                ""buildDateTicks"": " + new DateTime(2024, 5, 6, 0, 0, 0, DateTimeKind.Utc).Ticks + @", ""fullBuildVersion"": ""2.3.4.5"", ""shortBuildVersion"": """",
+                ""buildService"": ""Jenkins"", ""gitCommitHash"": ""abc123"", ""gitBranch"": ""release/2.3"", ""releaseName"": ""Spring"" }");
+            string previous = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", resources);
+            try
+            {
+                VersionInfo.Refresh();
+                Assert.Equal("release/2.3", VersionInfo.GitBranch);
+                var getters = new (string node, string output, object expected)[]
+                {
+                    ("GetFullBuildVersionScriptAction", "fullBuildVersion", VersionInfo.FullBuildVersion),
+                    ("GetBuildVersionScriptAction", "buildVersion", VersionInfo.BuildVersion),
+                    ("GetShortBuildVersionScriptAction", "shortBuildVersion", VersionInfo.ShortBuildVersion),
+                    ("GetAndroidVersionCodeScriptAction", "versionCode", VersionInfo.AndroidVersionCode),
+                    ("GetIOSBuildNumberScriptAction", "buildNumber", VersionInfo.IOSBuildNumber),
+                    ("GetBuildNumberScriptAction", "buildNumber", VersionInfo.BuildNumber),
+                    ("GetBuildServiceScriptAction", "buildService", VersionInfo.BuildService),
+                    ("GetGitCommitHashScriptAction", "commitHash", VersionInfo.GitCommitHash),
+                    ("GetGitBranchScriptAction", "gitBranch", VersionInfo.GitBranch),
+                    ("GetReleaseNameScriptAction", "releaseName", VersionInfo.ReleaseName),
+                    ("GetRevisionScriptAction", "revision", VersionInfo.Revision),
+                    ("GetSVNRevisionScriptAction", "svnRevision", VersionInfo.SVNRevision),
+                    ("GetBuildDateScriptAction", "buildDate", VersionInfo.BuildDate),
+                    ("GetCloudBuildNumberScriptAction", "buildNumber", 0),
+                };
+                // activated -> not built with Cloud Build -> each getter, then a recorder reading its output.
+                var nodes = new List<string> { Node("activated", Activated), Node("cloud", "Versioning.Nodes.IsBuiltWithCloudBuildScriptAction") };
+                var flow = new List<string> { Flow("activated", "cloud"), Flow("cloud", "g0", "false") };
+                var data = new List<string>();
+                for (int i = 0; i < getters.Length; i++)
+                {
+                    nodes.Add(Node("g" + i, "Versioning.Nodes." + getters[i].node));
+                    nodes.Add(Node("r" + i, typeof(RecordAction).FullName));
+                    flow.Add(Flow("g" + i, "r" + i));
+                    if (i + 1 < getters.Length) flow.Add(Flow("r" + i, "g" + (i + 1)));
+                    data.Add(string.Format(@"{{ ""from"": ""g{0}"", ""output"": ""{1}"", ""to"": ""r{0}"", ""input"": ""value"" }}", i, getters[i].output));
+                }
+                RecordAction.Values.Clear();
+                CalmScene.Host("{ \"nodes\": [" + string.Join(",", nodes) + "], \"flow\": [" + string.Join(",", flow) + "], \"data\": [" + string.Join(",", data) + "] }");
+
+                CalmScene.Activate("screen_A");
+
+                Assert.Equal(getters.Select(g => g.expected), RecordAction.Values);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", previous);
+                VersionInfo.Refresh();
+                Directory.Delete(resources, true);
+            }
+        }
+
+        static string Node(string id, string type) { return string.Format(@"{{ ""id"": ""{0}"", ""type"": ""{1}"" }}", id, type); }
+
+        static string Flow(string from, string to, string output = null)
+        {
+            return string.Format(@"{{ ""from"": ""{0}"", ""to"": ""{1}""{2} }}", from, to, output == null ? "" : @", ""output"": """ + output + @"""");
+        }
+    }
+
+    /// <summary>Test-only node: records the value it gets and its typed constants, in flow order.</summary>
+    [ScriptNode("Actions/Tests/Record", "Records its inputs.", OldClassFullName = "Tests.Record")]
+    sealed class RecordAction : ScriptAction
+    {
+        public static readonly List<object> Values = new List<object>();
+
+        [AllowNull, ScriptPort("value", "The value to record.")]
+        readonly InputPort<object> value = new InputPort<object>();
+
+        [ScriptPort("kind", "An enum constant to record.")]
+        readonly InputPort<LogType> kind = new InputPort<LogType>(LogType.Log);
+
+        [ScriptPort("point", "A struct constant to record.")]
+        readonly InputPort<Vector2> point = new InputPort<Vector2>();
+
+        public static LogType Kind;
+        public static Vector2 Point;
+
+        protected override void OnExecuted()
+        {
+            Values.Add(value.GetValue());
+            Kind = kind;
+            Point = point;
+            SetAsDone();
+        }
+    }
+
+    /// <summary>Test-only latent node: ends from Update once it ran the given number of frames.</summary>
+    [ScriptNode("Actions/Tests/Wait Frames", "Waits for frames.")]
+    sealed class WaitFramesAction : ScriptAction
+    {
+        public static int Executions;
+
+        [AllowOnlyPositive, ScriptPort("frames", "Frames to wait.")]
+        readonly InputPort<int> frames = new InputPort<int>(1);
+
+        int waited;
+
+        protected override void OnExecuted()
+        {
+            Executions++;
+            waited = 0;
+        }
+
+        public override void Update(float dt)
+        {
+            if (++waited >= frames)
+            {
+                SetAsDone();
+            }
+        }
+    }
+
+    [Collection("Engine")]
+    public class CalmScriptRuleTests
+    {
+        const string Head = @"{ ""nodes"": [ { ""id"": ""activated"", ""type"": ""Screens.ScriptingNodes.ScreenActivatedEvent"" },";
+
+        public CalmScriptRuleTests()
+        {
+            CalmScene.Reset();
+            CalmScene.AddScreen("screen_A");
+            CalmScene.AddScreen("screen_B");
+            RecordAction.Values.Clear();
+            WaitFramesAction.Executions = 0;
+        }
+
+        [Fact]
+        public void DataLinkReadsTheUpstreamOutputWhenTheNodeRuns()
+        {
+            CalmScene.Host(Head + @"
+                { ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" } ],
+                ""flow"": [ { ""from"": ""activated"", ""to"": ""record"" } ],
+                ""data"": [ { ""from"": ""activated"", ""output"": ""Screen ID"", ""to"": ""record"", ""input"": ""value"" } ] }");
+
+            CalmScene.Activate("screen_A");
+            CalmScene.Activate("screen_B");
+
+            Assert.Equal(new object[] { "screen_A", "screen_B" }, RecordAction.Values);
+        }
+
+        [Fact]
+        public void EnumAndStructConstantsAreReadFromTheirText()
+        {
+            CalmScene.Host(Head + @"
+                { ""id"": ""record"", ""type"": ""Tests.Record"", ""ports"": { ""kind"": ""Warning"", ""point"": { ""x"": 1.5, ""y"": -2 } } } ],
+                ""flow"": [ { ""from"": ""activated"", ""to"": ""record"" } ] }");
+
+            CalmScene.Activate("screen_A");
+
+            Assert.Equal(LogType.Warning, RecordAction.Kind);
+            Assert.Equal(new Vector2(1.5f, -2f), RecordAction.Point);
+        }
+
+        [Fact]
+        public void BranchTakesOnlyItsSide()
+        {
+            FirstPlayPersistence.SetFirstPlayStatusOff();
+            CalmScene.Host(Head + @"
+                { ""id"": ""first"", ""type"": ""AppSystem.ScriptingNodes.Actions.FirstPlayPersistenceGetAction"" },
+                { ""id"": ""onTrue"", ""type"": ""LearningPlatform.Tests.RecordAction"", ""ports"": { ""value"": ""true side"" } },
+                { ""id"": ""onFalse"", ""type"": ""LearningPlatform.Tests.RecordAction"", ""ports"": { ""value"": ""false side"" } } ],
+                ""flow"": [ { ""from"": ""activated"", ""to"": ""first"" },
+                    { ""from"": ""first"", ""output"": ""true"", ""to"": ""onTrue"" }, { ""from"": ""first"", ""output"": ""false"", ""to"": ""onFalse"" } ] }");
+
+            CalmScene.Activate("screen_A");
+
+            Assert.Equal(new object[] { "false side" }, RecordAction.Values);
+        }
+
+        [Fact]
+        public void LatentActionRunsUntilItEndsFromUpdate()
+        {
+            CalmScene.Host(Head + @"
+                { ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": 10 } },
+                { ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" } ],
+                ""flow"": [ { ""from"": ""activated"", ""to"": ""wait"" }, { ""from"": ""wait"", ""to"": ""record"" } ] }");
+
+            CalmScene.Activate("screen_A", 8);
+            Assert.Equal(1, WaitFramesAction.Executions);
+            Assert.Empty(RecordAction.Values);
+
+            Engine.RunFrames(5);
+            Assert.Single(RecordAction.Values);
+        }
+
+        [Fact]
+        public void BusyEventWaitsForItsFlowToEnd()
+        {
+            CalmScene.Host(Head + @"
+                { ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": 10 } },
+                { ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" } ],
+                ""flow"": [ { ""from"": ""activated"", ""to"": ""wait"" }, { ""from"": ""wait"", ""to"": ""record"" } ] }");
+
+            CalmScene.Activate("screen_A");
+            CalmScene.Activate("screen_B");
+            Assert.Equal(1, WaitFramesAction.Executions);
+
+            Engine.RunFrames(25);
+            Assert.Equal(2, WaitFramesAction.Executions);
+            Assert.Equal(2, RecordAction.Values.Count);
+        }
+
+        [Fact]
+        public void ScriptThatFailsToLoadIsNotRun()
+        {
+            var errors = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
+            Application.logMessageReceived += log;
+            try
+            {
+                ScriptComponent host = CalmScene.Host(Head + @"
+                    { ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": ""many"" } } ] }");
+
+                Assert.Null(host.Script);
+                Assert.Contains(errors, e => e.Contains("wait") && e.Contains("frames"));
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
         }
     }
 }

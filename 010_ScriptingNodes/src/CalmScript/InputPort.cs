@@ -62,7 +62,7 @@ namespace CalmScript
 				return "No value is set.";
 			}
 
-			if (allowOnlyPositive && value is IConvertible && Convert.ToDouble(value, CultureInfo.InvariantCulture) < 0)
+			if (allowOnlyPositive && ScriptLoader.IsNumeric(ValueType) && Convert.ToDouble(value, CultureInfo.InvariantCulture) < 0)
 			{
 				return "The value must not be negative.";
 			}

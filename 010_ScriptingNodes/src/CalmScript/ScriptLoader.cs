@@ -17,9 +17,9 @@
 // (ExecuteOnTrue, ExecuteOnFalse); "output" may be left out where the node has only one.
 // Ports are named by field name, or by their ScriptPort name. A port constant is text: a string as it is; a number,
 // bool or char in invariant form; an enum by member name(s); a struct or class as JSON of its public and
-// [SerializeField] fields (e.g. {"x":1,"y":2}); a scene object by its path, under the object hosting the script
-// first, then in the scene (for a component port, the component on that object). A JSON value that is not a string
-// is taken as its JSON text.
+// [SerializeField] fields, as JsonUtility reads it (e.g. {"x":1,"y":2}); a scene object by its path, under the
+// object hosting the script first, then in the scene (for a component port, the component on that object).
+// A JSON value that is not a string is taken as its JSON text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -157,7 +157,7 @@ namespace CalmScript
 					{
 						input.SetConstant(text);
 					}
-					catch (Exception e) when (e is FormatException || e is ArgumentException || e is JsonException || e is OverflowException || e is InvalidCastException)
+					catch (Exception e)
 					{
 						throw new FormatException(string.Format("Node {0}, port {1}: can't read {2} as {3}: {4}", id, port.Name, text, input.ValueType, e.Message));
 					}
@@ -264,50 +264,8 @@ namespace CalmScript
 				return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 			}
 
-			using (JsonDocument document = JsonDocument.Parse(text))
-			{
-				return FromJson(type, document.RootElement);
-			}
-		}
-
-		private static object FromJson(Type type, JsonElement json)
-		{
-			if (json.ValueKind == JsonValueKind.Null)
-			{
-				return type.IsValueType ? Activator.CreateInstance(type) : null;
-			}
-
-			if (type.IsArray && json.ValueKind == JsonValueKind.Array)
-			{
-				object[] items = json.EnumerateArray().Select(item => FromJson(type.GetElementType(), item)).ToArray();
-				Array array = Array.CreateInstance(type.GetElementType(), items.Length);
-				Array.Copy(items, array, items.Length);
-				return array;
-			}
-
-			if (json.ValueKind != JsonValueKind.Object || typeof(UnityEngine.Object).IsAssignableFrom(type))
-			{
-				if (type == typeof(string) || type == typeof(object) || type.IsEnum || type.IsPrimitive || type == typeof(decimal))
-				{
-					return ParseConstant(type, json.ValueKind == JsonValueKind.String ? json.GetString() : json.GetRawText());
-				}
-
-				throw new FormatException(string.Format("a {0} is written as a JSON object of its fields.", type));
-			}
-
 			object value = Activator.CreateInstance(type, true);
-			for (Type declaring = type; declaring != null && declaring != typeof(object) && declaring != typeof(ValueType); declaring = declaring.BaseType)
-			{
-				foreach (FieldInfo field in declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					JsonElement fieldJson;
-					if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && json.TryGetProperty(field.Name, out fieldJson))
-					{
-						field.SetValue(value, FromJson(field.FieldType, fieldJson));
-					}
-				}
-			}
-
+			JsonUtility.FromJsonOverwrite(text, value);
 			return value;
 		}
 

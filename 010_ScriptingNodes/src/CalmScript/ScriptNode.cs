@@ -23,8 +23,6 @@ namespace CalmScript
 
 		internal string Id { get; private set; }
 
-		internal IEnumerable<InputPort> Inputs { get { return inputs; } }
-
 		internal string Title
 		{
 			get
