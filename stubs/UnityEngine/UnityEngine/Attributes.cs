@@ -1,5 +1,5 @@
 // Stand-in for Unity's script attributes: inspector and menu metadata that the stand-in only keeps, and
-// RuntimeInitializeOnLoadMethod, which the stand-in's Engine.Start honours.
+// RuntimeInitializeOnLoadMethod, which the stand-in's Engine.Start honours, and RequireComponent, which AddComponent honours.
 using System;
 
 namespace UnityEngine
@@ -70,8 +70,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public RequireComponent(Type requiredComponent) { }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { }
+        internal readonly Type[] types;
+        public RequireComponent(Type requiredComponent) { types = new[] { requiredComponent }; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { types = new[] { requiredComponent, requiredComponent2 }; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

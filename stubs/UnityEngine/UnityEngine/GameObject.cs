@@ -78,6 +78,9 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             if (componentType == typeof(Transform)) return null;
+            if (componentType == typeof(RectTransform)) return transform as RectTransform ?? UseRectTransform();
+            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type type in required.types) if (!type.IsAbstract && GetComponent(type) == null) AddComponent(type);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
             c.name = name;
@@ -85,6 +88,18 @@ namespace UnityEngine
             Engine.Register(c);
             if (activeInHierarchy) Engine.Activate(c);
             return c;
+        }
+
+        RectTransform UseRectTransform()
+        {
+            Transform old = transform;
+            var rt = new RectTransform { gameObject = this, name = name };
+            old.HandOver(rt);
+            components[components.IndexOf(old)] = rt;
+            transform = rt;
+            Engine.Register(rt);
+            old.destroyed = true;
+            return rt;
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -158,6 +173,12 @@ namespace UnityEngine
             clone.layer = layer;
             clone.hideFlags = hideFlags;
             map[this] = clone;
+            if (transform is RectTransform rect)
+            {
+                RectTransform cloneRect = clone.UseRectTransform();
+                cloneRect.sizeDelta = rect.sizeDelta;
+                cloneRect.pivot = rect.pivot;
+            }
             map[transform] = clone.transform;
             clone.transform.localPosition = transform.localPosition;
             clone.transform.localRotation = transform.localRotation;

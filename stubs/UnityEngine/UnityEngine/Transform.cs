@@ -50,6 +50,19 @@ namespace UnityEngine
             }
         }
 
+        internal void HandOver(Transform other)
+        {
+            other.localPosition = localPosition;
+            other.localRotation = localRotation;
+            other.localScale = localScale;
+            other.parentTransform = parentTransform;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = other;
+            foreach (Transform child in children) child.parentTransform = other;
+            other.children.AddRange(children);
+            children.Clear();
+            parentTransform = null;
+        }
+
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public Vector3 position

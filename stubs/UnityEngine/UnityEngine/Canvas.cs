@@ -1,0 +1,11 @@
+// Stand-in for Unity's Canvas: the root of a UI tree, keeping its scale settings; worldCamera is null for a
+// screen-space overlay canvas, whose rectangles are in screen pixels. Nothing is drawn.
+namespace UnityEngine
+{
+    public sealed class Canvas : Behaviour
+    {
+        public float scaleFactor { get; set; } = 1f;
+        public float referencePixelsPerUnit { get; set; } = 100f;
+        public Camera worldCamera { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's Material: keeps its name and main texture; nothing is drawn.
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        internal Material(string name) { this.name = name; }
+
+        public Material(Material source) : this(source.name) { mainTexture = source.mainTexture; }
+
+        public Texture mainTexture { get; set; }
+    }
+}

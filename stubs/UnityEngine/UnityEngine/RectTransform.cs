@@ -1,0 +1,17 @@
+// Stand-in for Unity's RectTransform: a UI object's transform with a rectangle of sizeDelta around its pivot
+// (anchors are taken as all at one point, so the size is sizeDelta).
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+
+        internal bool ContainsScreenPoint(Vector2 screenPoint)
+        {
+            return rect.Contains(InverseTransformPoint(screenPoint));
+        }
+    }
+}
