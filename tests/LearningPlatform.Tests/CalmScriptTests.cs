@@ -15,33 +15,21 @@ namespace LearningPlatform.Tests
     /// <summary>Scene set-up shared by the CalmScript tests: screens and script hosts as a scene holds them.</summary>
     static class CalmScene
     {
-        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic;
-
         public static void Reset()
         {
-            Engine.Reset();
-            typeof(ScreenManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Boot.Fresh();
         }
 
         /// <summary>A BasicScreen with the given ID, registered with the ScreenManager when it awakes.</summary>
         public static void AddScreen(string id)
         {
-            var go = new GameObject(id);
-            go.SetActive(false);
-            Component screen = go.AddComponent(typeof(ScreenManager).Assembly.GetType("Screens.BasicScreen"));
-            screen.GetType().GetField("uniqueScreenID", Fields).SetValue(screen, id);
-            go.SetActive(true);
+            Boot.Add(new GameObject(id), "Screens.BasicScreen", ("uniqueScreenID", id));
         }
 
         /// <summary>A ScriptComponent holding the script definition, as the scene loader sets it up before Awake.</summary>
         public static ScriptComponent Host(string definition)
         {
-            var go = new GameObject("Script Host");
-            go.SetActive(false);
-            var host = go.AddComponent<ScriptComponent>();
-            typeof(ScriptComponent).GetField("scriptAsset", Fields).SetValue(host, new TextAsset(definition) { name = "TestScript" });
-            go.SetActive(true);
-            return host;
+            return (ScriptComponent)Boot.Add(new GameObject("Script Host"), typeof(ScriptComponent), ("scriptAsset", new TextAsset(definition) { name = "TestScript" }));
         }
 
         /// <summary>Activates a screen as the app does, and runs frames for the script to react.</summary>
