@@ -14,6 +14,8 @@ namespace CalmScript
 		private bool allowNull;
 		private bool allowOnlyPositive;
 		private OutputPort link;
+		private TypeFilterAttribute typeFilter;
+		private bool allowBindings = true;
 
 		internal ScriptNode Node { get; private set; }
 
@@ -32,7 +34,34 @@ namespace CalmScript
 			info = attribute;
 			allowNull = field.IsDefined(typeof(AllowNullAttribute), true);
 			allowOnlyPositive = field.IsDefined(typeof(AllowOnlyPositiveAttribute), true);
+			typeFilter = field.GetCustomAttribute<TypeFilterAttribute>(true);
 		}
+
+		/// <summary>
+		/// False when the port takes only a constant and no data link.
+		/// </summary>
+		public bool AllowBindings
+		{
+			get { return allowBindings; }
+			set { allowBindings = value; }
+		}
+
+		/// <summary>
+		/// True when a constant is set or the port is linked.
+		/// </summary>
+		public abstract bool IsSet();
+
+		/// <summary>
+		/// The type of the value the port gets: of the linked output, or of the constant; null when nothing is set.
+		/// </summary>
+		public abstract Type GetValueType();
+
+		/// <summary>
+		/// The port's value, untyped.
+		/// </summary>
+		public abstract object GetRawValue();
+
+		internal TypeFilterAttribute TypeFilter { get { return typeFilter; } }
 
 		/// <summary>
 		/// Sets the constant from its text in the script definition.
@@ -151,8 +180,33 @@ namespace CalmScript
 				return;
 			}
 
-			constant = (T)ScriptLoader.ParseConstant(typeof(T), text);
+			constant = (T)ScriptLoader.ParseConstant(typeof(T), text, TypeFilter);
 			hasConstant = true;
+		}
+
+		public override bool IsSet()
+		{
+			return Link != null || scenePath != null || hasConstant;
+		}
+
+		public override Type GetValueType()
+		{
+			if (Link != null)
+			{
+				return Link.ValueType;
+			}
+
+			if (scenePath != null)
+			{
+				return typeof(T);
+			}
+
+			return hasConstant && constant != null ? constant.GetType() : null;
+		}
+
+		public override object GetRawValue()
+		{
+			return GetValue();
 		}
 
 		public static implicit operator T(InputPort<T> port)

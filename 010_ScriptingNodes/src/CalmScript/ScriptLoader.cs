@@ -17,8 +17,9 @@
 // (ExecuteOnTrue, ExecuteOnFalse); "output" may be left out where the node has only one.
 // Ports are named by field name, or by their ScriptPort name. A port constant is text: a string as it is; a number,
 // bool or char in invariant form; an enum by member name(s); a struct or class as JSON of its public and
-// [SerializeField] fields, as JsonUtility reads it (e.g. {"x":1,"y":2}); a scene object by its path, under the
-// object hosting the script first, then in the scene (for a component port, the component on that object).
+// [SerializeField] fields, as JsonUtility reads it (e.g. {"x":1,"y":2}); an array as a JSON array of its elements;
+// a System.Type by its full name; a scene object by its path, under the object hosting the script first, then in the
+// scene (for a component port, the component on that object).
 // A JSON value that is not a string is taken as its JSON text.
 using System;
 using System.Collections.Generic;
@@ -36,9 +37,11 @@ namespace CalmScript
 	internal static class ScriptLoader
 	{
 		private static Dictionary<string, Type> nodeTypes = new Dictionary<string, Type>();
+		private static bool initialized;
 
 		public static Script Load(string definition, string name, Component host)
 		{
+			InitializeScripting();
 			var options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
 			using (JsonDocument document = JsonDocument.Parse(definition, options))
 			{
@@ -86,6 +89,7 @@ namespace CalmScript
 					script.AddFlowLink(from, output, to);
 				}
 
+				var dataLinks = new List<KeyValuePair<ScriptNode, ScriptNode>>();
 				foreach (JsonElement link in Elements(root, "data"))
 				{
 					ScriptNode from = Find(nodes, Text(link, "from"));
@@ -102,10 +106,16 @@ namespace CalmScript
 						throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: a {4} can't go to a {5}.", from.Id, output.FieldName, to.Id, input.FieldName, output.ValueType, input.ValueType));
 					}
 
+					if (!input.AllowBindings)
+					{
+						throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: the input takes only a constant.", from.Id, output.FieldName, to.Id, input.FieldName));
+					}
+
 					input.Link = output;
+					dataLinks.Add(new KeyValuePair<ScriptNode, ScriptNode>(from, to));
 				}
 
-				foreach (ScriptNode node in script.AllNodes)
+				foreach (ScriptNode node in InDataOrder(script.AllNodes, dataLinks))
 				{
 					node.Modified();
 					node.Validate();
@@ -247,11 +257,45 @@ namespace CalmScript
 		/// <summary>
 		/// Reads a port constant from its text.
 		/// </summary>
-		internal static object ParseConstant(Type type, string text)
+		internal static object ParseConstant(Type type, string text, TypeFilterAttribute filter = null)
 		{
 			if (type == typeof(string) || type == typeof(object))
 			{
 				return text;
+			}
+
+			if (type == typeof(Type))
+			{
+				Type named = FindType(text);
+				if (named == null)
+				{
+					throw new FormatException("No type " + text + ".");
+				}
+
+				if (filter != null && !filter.Accepts(named))
+				{
+					throw new FormatException(string.Format("{0} is not a {1}{2}.", named, filter.SubclassType, filter.AllowArrayTypes ? "" : " (no arrays)"));
+				}
+
+				return named;
+			}
+
+			if (type.IsArray)
+			{
+				Type elementType = type.GetElementType();
+				using (JsonDocument document = JsonDocument.Parse(text))
+				{
+					JsonElement[] elements = document.RootElement.EnumerateArray().ToArray();
+					Array array = Array.CreateInstance(elementType, elements.Length);
+					for (int i = 0; i < elements.Length; i++)
+					{
+						JsonElement element = elements[i];
+						string elementText = element.ValueKind == JsonValueKind.String ? element.GetString() : element.GetRawText();
+						array.SetValue(element.ValueKind == JsonValueKind.Null ? null : ParseConstant(elementType, elementText, filter), i);
+					}
+
+					return array;
+				}
 			}
 
 			if (type.IsEnum)
@@ -267,6 +311,88 @@ namespace CalmScript
 			object value = Activator.CreateInstance(type, true);
 			JsonUtility.FromJsonOverwrite(text, value);
 			return value;
+		}
+
+		/// <summary>
+		/// Finds a type by its full name (or assembly-qualified name) in the loaded assemblies.
+		/// </summary>
+		private static Type FindType(string name)
+		{
+			Type type = Type.GetType(name);
+			if (type != null)
+			{
+				return type;
+			}
+
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				type = assembly.GetType(name);
+				if (type != null)
+				{
+					return type;
+				}
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Runs the static constructors of the [InitializeWithScript] classes, once, before the first script loads.
+		/// </summary>
+		private static void InitializeScripting()
+		{
+			if (initialized)
+			{
+				return;
+			}
+
+			initialized = true;
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] all;
+				try
+				{
+					all = assembly.GetTypes();
+				}
+				catch (ReflectionTypeLoadException e)
+				{
+					all = e.Types.Where(t => t != null).ToArray();
+				}
+
+				foreach (Type type in all.Where(t => t.IsDefined(typeof(InitializeWithScriptAttribute), false)))
+				{
+					System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The nodes in an order where every node comes after the nodes its data links come from.
+		/// </summary>
+		private static List<ScriptNode> InDataOrder(IEnumerable<ScriptNode> nodes, List<KeyValuePair<ScriptNode, ScriptNode>> links)
+		{
+			var ordered = new List<ScriptNode>();
+			var visited = new HashSet<ScriptNode>();
+			Action<ScriptNode> visit = null;
+			visit = node =>
+			{
+				if (visited.Add(node))
+				{
+					foreach (KeyValuePair<ScriptNode, ScriptNode> link in links.Where(l => l.Value == node))
+					{
+						visit(link.Key);
+					}
+
+					ordered.Add(node);
+				}
+			};
+
+			foreach (ScriptNode node in nodes)
+			{
+				visit(node);
+			}
+
+			return ordered;
 		}
 
 		private static IEnumerable<JsonElement> Elements(JsonElement root, string name)

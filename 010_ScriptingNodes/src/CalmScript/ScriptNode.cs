@@ -12,6 +12,21 @@ namespace CalmScript
 	/// </summary>
 	public abstract class ScriptNode
 	{
+		/// <summary>
+		/// How the editor and the core treat a node class; set through <see cref="ScriptNodeAttribute.Flags"/>.
+		/// </summary>
+		[Flags]
+		public enum NodeFlags
+		{
+			InitialFlags = 0,
+			HideMainInspector = 1,
+			Runtime = 2,
+			CanBeUsedAsFlow = 4,
+			RequiredEvent = 8,
+			DisallowUserCreation = 16,
+			CreateOutputWhenLinked = 32
+		}
+
 		private const BindingFlags PortFieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		private readonly List<InputPort> inputs = new List<InputPort>();

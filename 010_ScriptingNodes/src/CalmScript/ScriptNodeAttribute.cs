@@ -27,5 +27,7 @@ namespace CalmScript
 		/// Full class name the node had before it was renamed; scripts naming it still load.
 		/// </summary>
 		public string OldClassFullName { get; set; }
+
+		public ScriptNode.NodeFlags Flags { get; set; }
 	}
 }

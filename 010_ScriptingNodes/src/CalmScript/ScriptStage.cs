@@ -26,5 +26,13 @@ namespace CalmScript
 		{
 			return nodes.OfType<T>().FirstOrDefault();
 		}
+
+		/// <summary>
+		/// All nodes of the type in this stage.
+		/// </summary>
+		public T[] FindNodesOfType<T>() where T : ScriptNode
+		{
+			return nodes.OfType<T>().ToArray();
+		}
 	}
 }
