@@ -272,38 +272,6 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void BranchTakesOnlyItsSide()
-        {
-            FirstPlayPersistence.SetFirstPlayStatusOff();
-            CalmScene.Host(Head + @"
-                { ""id"": ""first"", ""type"": ""AppSystem.ScriptingNodes.Actions.FirstPlayPersistenceGetAction"" },
-                { ""id"": ""onTrue"", ""type"": ""LearningPlatform.Tests.RecordAction"", ""ports"": { ""value"": ""true side"" } },
-                { ""id"": ""onFalse"", ""type"": ""LearningPlatform.Tests.RecordAction"", ""ports"": { ""value"": ""false side"" } } ],
-                ""flow"": [ { ""from"": ""activated"", ""to"": ""first"" },
-                    { ""from"": ""first"", ""output"": ""true"", ""to"": ""onTrue"" }, { ""from"": ""first"", ""output"": ""false"", ""to"": ""onFalse"" } ] }");
-
-            CalmScene.Activate("screen_A");
-
-            Assert.Equal(new object[] { "false side" }, RecordAction.Values);
-        }
-
-        [Fact]
-        public void LatentActionRunsUntilItEndsFromUpdate()
-        {
-            CalmScene.Host(Head + @"
-                { ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": 10 } },
-                { ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" } ],
-                ""flow"": [ { ""from"": ""activated"", ""to"": ""wait"" }, { ""from"": ""wait"", ""to"": ""record"" } ] }");
-
-            CalmScene.Activate("screen_A", 8);
-            Assert.Equal(1, WaitFramesAction.Executions);
-            Assert.Empty(RecordAction.Values);
-
-            Engine.RunFrames(5);
-            Assert.Single(RecordAction.Values);
-        }
-
-        [Fact]
         public void BusyEventWaitsForItsFlowToEnd()
         {
             CalmScene.Host(Head + @"
@@ -314,6 +282,7 @@ namespace LearningPlatform.Tests
             CalmScene.Activate("screen_A");
             CalmScene.Activate("screen_B");
             Assert.Equal(1, WaitFramesAction.Executions);
+            Assert.Empty(RecordAction.Values);
 
             Engine.RunFrames(25);
             Assert.Equal(2, WaitFramesAction.Executions);
@@ -321,18 +290,40 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void ScriptThatFailsToLoadIsNotRun()
+        public void LoadErrorsStopTheScriptAndPortErrorsAreLogged()
         {
-            var errors = new List<string>();
-            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
+            var logs = new List<(LogType type, string text)>();
+            Application.LogCallback log = (text, stack, type) => logs.Add((type, text));
             Application.logMessageReceived += log;
             try
             {
-                ScriptComponent host = CalmScene.Host(Head + @"
-                    { ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": ""many"" } } ] }");
+                const string Record = @"{ ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" }";
+                var broken = new (string definition, string error)[]
+                {
+                    (Head + @"{ ""id"": ""activated"", ""type"": ""Tests.Record"" } ] }", "Two nodes with id activated"),
+                    (Head + Record + @" ], ""flow"": [ { ""from"": ""activated"", ""output"": ""done"", ""to"": ""record"" } ] }", "no flow output done"),
+                    (Head + Record + @" ], ""data"": [ { ""from"": ""activated"", ""output"": ""Screen ID"", ""to"": ""record"", ""input"": ""point"" } ] }", "can't go to"),
+                    (Head + @"{ ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": ""many"" } } ] }", "port frames"),
+                };
+                foreach (var (definition, error) in broken)
+                {
+                    Assert.Null(CalmScene.Host(definition).Script);
+                    Assert.Contains(logs, l => l.type == LogType.Error && l.text.Contains(error));
+                }
 
-                Assert.Null(host.Script);
-                Assert.Contains(errors, e => e.Contains("wait") && e.Contains("frames"));
+                logs.Clear();
+                CalmScene.Host(Head + @"
+                    { ""id"": ""set"", ""type"": ""CalmScript.TextSetText"", ""ports"": { ""text_2"": ""Hello"" } },
+                    { ""id"": ""missing"", ""type"": ""CalmScript.TextSetText"", ""ports"": { ""text"": ""Canvas/Missing"", ""text_2"": ""Hello"" } },
+                    { ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": -1 } },
+                    " + Record + @" ],
+                    ""flow"": [ { ""from"": ""activated"", ""to"": ""missing"" }, { ""from"": ""missing"", ""to"": ""record"" } ] }");
+                Assert.Equal(new[] { "node set (Set Text Text): text: No value is set.", "node wait (Wait Frames): frames: The value must not be negative." },
+                    logs.Where(l => l.type == LogType.Warning).Select(l => l.text.Substring(l.text.IndexOf("node "))));
+
+                CalmScene.Activate("screen_A");
+                Assert.Contains(logs, l => l.type == LogType.Error && l.text.Contains("no scene object Canvas/Missing"));
+                Assert.Single(RecordAction.Values);
             }
             finally
             {

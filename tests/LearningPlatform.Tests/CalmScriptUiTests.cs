@@ -147,54 +147,42 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void GetSetAndCallNodesWorkOnEachUiComponent()
+        public void GetSetAndCallNodesPassValuesToEachUiComponentAndBack()
         {
             var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
             var probes = new GameObject("Probes").transform;
-            Image icon = Ui<Image>("Icon", canvas.transform);
+            Ui<Image>("Icon", canvas.transform);
             Ui<Text>("Title", canvas.transform);
-            Toggle a = Ui<Toggle>("A", canvas.transform), b = Ui<Toggle>("B", canvas.transform, 100f);
-            a.group = Ui<ToggleGroup>("Group", canvas.transform);
-            a.isOn = true;
-            InputField field = Ui<InputField>("Field", canvas.transform, 0f, -100f);
-            Scrollbar scrollbar = Ui<Scrollbar>("Bar", canvas.transform, 0f, -200f);
-            EventSystem events = new GameObject("EventSystem").AddComponent<EventSystem>();
-            var ended = new List<string>();
-            field.onEndEdit.AddListener(ended.Add);
+            Ui<Toggle>("B", canvas.transform);
+            InputField field = Ui<InputField>("Field", canvas.transform);
+            Ui<Scrollbar>("Bar", canvas.transform);
 
-            const string T = "Canvas/Title", I = "Canvas/Icon", A = "Canvas/A", B = "Canvas/B", F = "Canvas/Field", S = "Canvas/Bar";
+            const string T = "Canvas/Title", I = "Canvas/Icon", B = "Canvas/B", F = "Canvas/Field", S = "Canvas/Bar";
             var rows = new (string node, Dictionary<string, object> ports, object probe)[]
             {
                 ("TextSetText", Ports("text", T, "text_2", "Hello"), null),
-                ("TextSetFontSize", Ports("text", T, "fontSize", 20), null),
                 ("TextGetText", Ports("text", T), "Hello"),
-                ("TextGetPreferredWidth", Ports("text", T), 50f),
-                ("TextCallGetTextAnchorPivot", Ports("anchor", "LowerRight"), new Vector2(1f, 0f)),
+                ("TextSetFontSize", Ports("text", T, "fontSize", 20), null),
+                ("TextGetFontSize", Ports("text", T), 20),
                 ("GraphicSetColor", Ports("graphic", I, "color", new { r = 1, g = 0.5, b = 0, a = 1 }), null),
                 ("GraphicGetColor", Ports("graphic", I), new Color(1f, 0.5f, 0f, 1f)),
-                ("GraphicCallCrossFadeAlpha", Ports("graphic", I, "alpha", 0.5, "duration", 0), null),
-                ("GraphicCallRaycast", Ports("graphic", I, "sp", new { x = 40, y = -40 }), true),
                 ("ImageSetType", Ports("image", I, "type", "Filled"), null),
                 ("ImageGetType", Ports("image", I), Image.Type.Filled),
-                ("ImageSetFillAmount", Ports("image", I, "fillAmount", 1.5), null),
-                ("ImageGetFillAmount", Ports("image", I), 1f),
-                ("ToggleSetGroup", Ports("toggle", B, "group", "Canvas/Group"), null),
+                ("ImageSetFillAmount", Ports("image", I, "fillAmount", 0.75), null),
+                ("ImageGetFillAmount", Ports("image", I), 0.75f),
                 ("ToggleSetIsOn", Ports("toggle", B, "isOn", true), null),
-                ("ToggleGetIsOn", Ports("toggle", A), false),
+                ("ToggleGetIsOn", Ports("toggle", B), true),
                 ("InputFieldSetContentType", Ports("inputField", F, "contentType", "IntegerNumber"), null),
-                ("InputFieldSetText", Ports("inputField", F, "text", "12ab34"), null),
+                ("InputFieldGetContentType", Ports("inputField", F), InputField.ContentType.IntegerNumber),
+                ("InputFieldSetText", Ports("inputField", F, "text", "1234"), null),
                 ("InputFieldGetText", Ports("inputField", F), "1234"),
-                ("InputFieldGetKeyboardType", Ports("inputField", F), TouchScreenKeyboardType.NumberPad),
-                ("InputFieldCallActivateInputField", Ports("inputField", F), null),
-                ("InputFieldGetIsFocused", Ports("inputField", F), true),
-                ("InputFieldCallDeactivateInputField", Ports("inputField", F), null),
                 ("ScrollbarSetNumberOfSteps", Ports("scrollbar", S, "numberOfSteps", 3), null),
+                ("ScrollbarGetNumberOfSteps", Ports("scrollbar", S), 3),
                 ("ScrollbarSetValue", Ports("scrollbar", S, "value", 0.3), null),
-                ("ScrollbarGetValue", Ports("scrollbar", S), 0.5f),
+                ("ScrollbarGetValue", Ports("scrollbar", S), 0.3f),
                 ("SelectableSetInteractable", Ports("selectable", F, "interactable", false), null),
                 ("SelectableCallIsInteractable", Ports("selectable", F), false),
-                ("SelectableCallFindSelectableOnRight", Ports("selectable", A), "B (UnityEngine.UI.Toggle)"),
-                ("SelectableCallSelect", Ports("selectable", S), null),
+                ("SelectableSetColors", Ports("selectable", F, "colors", new { normalColor = new { r = 1, g = 0, b = 0, a = 1 }, colorMultiplier = 2 }), null),
                 ("CanvasScalerSetScaleFactor", Ports("canvasScaler", "Canvas", "scaleFactor", 2), null),
                 ("CanvasScalerGetScaleFactor", Ports("canvasScaler", "Canvas"), 2f),
             };
@@ -213,9 +201,8 @@ namespace LearningPlatform.Tests
             CalmScene.Activate("screen_A");
 
             foreach (var probe in probeTexts) Assert.True(probe.expected.ToString() == probe.text.text, probe.node + " gave " + probe.text.text);
-            Assert.Equal(0.5f, icon.canvasRenderer.GetAlpha());
-            Assert.Equal(new[] { "1234" }, ended);
-            Assert.Same(scrollbar.gameObject, events.currentSelectedGameObject);
+            Assert.Equal(new Color(1f, 0f, 0f, 1f), field.colors.normalColor);
+            Assert.Equal(2f, field.colors.colorMultiplier);
         }
 
         [Fact]

@@ -30,35 +30,25 @@ public class UnityUtilsTests
     }
 
     [Fact]
-    public void TimedTasksRunOnceOrUntilAborted()
+    public void TimedTasksRunOnceOrEachIntervalUntilAbortedOrUnscheduled()
     {
-        int once = 0, recurring = 0;
+        int once = 0, aborting = 0, runs = 0;
         TimedTasks.Schedule(() => once++, false, 2 * Engine.FrameTime);
-        TimedTasks.Schedule(() => { if (++recurring == 3) throw new AbortTimedTaskException(); }, true, Engine.FrameTime);
-
-        Engine.Frame();
-        Assert.Equal((0, 1), (once, recurring));
-        Engine.RunFrames(9);
-        Assert.Equal((1, 3), (once, recurring));
-        Assert.Equal(0, TimedTasks.TaskCount);
-    }
-
-    [Fact]
-    public void RecurringTimedTaskRunsEachIntervalUntilStopped()
-    {
-        int runs = 0;
+        TimedTasks.Schedule(() => { if (++aborting == 3) throw new AbortTimedTaskException(); }, true, Engine.FrameTime);
         TimedTasks.Task task = TimedTasks.Schedule(() => runs++, true, 2 * Engine.FrameTime);
-        var counts = new List<int>();
+        var counts = new List<(int, int, int)>();
         for (int i = 0; i < 6; i++)
         {
             Engine.Frame();
-            counts.Add(runs);
+            counts.Add((once, aborting, runs));
         }
-        Assert.Equal(new[] { 0, 1, 1, 2, 2, 3 }, counts);
+        Assert.Equal(new[] { (0, 1, 0), (1, 2, 1), (1, 3, 1), (1, 3, 2), (1, 3, 2), (1, 3, 3) }, counts);
+        Assert.Equal(1, TimedTasks.TaskCount);
 
         TimedTasks.Unschedule(task);
         Engine.RunFrames(4);
         Assert.Equal(3, runs);
+        Assert.Equal(0, TimedTasks.TaskCount);
     }
 
     [Fact]

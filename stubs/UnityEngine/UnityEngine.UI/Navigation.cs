@@ -1,5 +1,6 @@
 // Stand-in for Unity's Navigation: how a Selectable finds its neighbours (by direction, or the ones set explicitly).
 using System;
+using UnityEngine.Serialization;
 
 namespace UnityEngine.UI
 {
@@ -16,11 +17,16 @@ namespace UnityEngine.UI
             Explicit = 4
         }
 
-        public Mode mode { get; set; }
-        public Selectable selectOnUp { get; set; }
-        public Selectable selectOnDown { get; set; }
-        public Selectable selectOnLeft { get; set; }
-        public Selectable selectOnRight { get; set; }
+        [FormerlySerializedAs("mode")] [SerializeField] private Mode m_Mode;
+        public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
+        [FormerlySerializedAs("selectOnUp")] [SerializeField] private Selectable m_SelectOnUp;
+        public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }
+        [FormerlySerializedAs("selectOnDown")] [SerializeField] private Selectable m_SelectOnDown;
+        public Selectable selectOnDown { get { return m_SelectOnDown; } set { m_SelectOnDown = value; } }
+        [FormerlySerializedAs("selectOnLeft")] [SerializeField] private Selectable m_SelectOnLeft;
+        public Selectable selectOnLeft { get { return m_SelectOnLeft; } set { m_SelectOnLeft = value; } }
+        [FormerlySerializedAs("selectOnRight")] [SerializeField] private Selectable m_SelectOnRight;
+        public Selectable selectOnRight { get { return m_SelectOnRight; } set { m_SelectOnRight = value; } }
 
         public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
     }

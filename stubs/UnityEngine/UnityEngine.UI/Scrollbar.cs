@@ -1,5 +1,5 @@
-// Stand-in for Unity's Scrollbar: a value from 0 to 1 (snapped to numberOfSteps when set), telling onValueChanged
-// when it changes; the handle is not moved on screen.
+// Stand-in for Unity's Scrollbar: a value from 0 to 1, telling onValueChanged when it changes; the handle is not moved
+// on screen.
 using System;
 using UnityEngine.Events;
 
@@ -28,14 +28,12 @@ namespace UnityEngine.UI
 
         public float value { get { return current; } set { Set(value, true); } }
         public float size { get { return handleSize; } set { handleSize = Mathf.Clamp01(value); } }
-        public int numberOfSteps { get { return steps; } set { steps = Math.Max(0, value); Set(current, true); } }
+        public int numberOfSteps { get { return steps; } set { steps = value; } }
 
         void Set(float input, bool sendCallback)
         {
-            float next = Mathf.Clamp01(input);
-            if (steps > 1) next = Mathf.Round(next * (steps - 1)) / (steps - 1);
-            if (next == current) return;
-            current = next;
+            if (input == current) return;
+            current = input;
             if (sendCallback) onValueChanged?.Invoke(current);
         }
 

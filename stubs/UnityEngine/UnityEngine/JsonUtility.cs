@@ -19,8 +19,17 @@ namespace UnityEngine
         {
             for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)) && json.TryGetProperty(field.Name, out JsonElement value))
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)) && TryGetValue(json, field, out JsonElement value))
                         field.SetValue(target, Read(value, field.FieldType, field.GetValue(target)));
+        }
+
+        // A field's value in the data under its name, or under a name it had before ([FormerlySerializedAs]).
+        static bool TryGetValue(JsonElement json, FieldInfo field, out JsonElement value)
+        {
+            if (json.TryGetProperty(field.Name, out value)) return true;
+            foreach (Serialization.FormerlySerializedAsAttribute former in field.GetCustomAttributes<Serialization.FormerlySerializedAsAttribute>())
+                if (json.TryGetProperty(former.oldName, out value)) return true;
+            return false;
         }
 
         static object Read(JsonElement json, Type type, object existing)

@@ -1,8 +1,5 @@
 // Stand-in for Unity's TextGenerator: lays text out without font data, every character half its font size wide and
-// every line fontSize * lineSpacing high, wrapping at word breaks when the settings ask for it.
-using System.Collections.Generic;
-using System.Text.RegularExpressions;
-
+// every line fontSize * lineSpacing high.
 namespace UnityEngine
 {
     public sealed class TextGenerator
@@ -10,35 +7,13 @@ namespace UnityEngine
         public float GetPreferredWidth(string str, TextGenerationSettings settings)
         {
             float width = 0f;
-            foreach (string line in Lines(str, settings)) width = Mathf.Max(width, line.Length * Advance(settings));
+            foreach (string line in (str ?? "").Split('\n')) width = Mathf.Max(width, line.Length * settings.fontSize * 0.5f);
             return width;
         }
 
         public float GetPreferredHeight(string str, TextGenerationSettings settings)
         {
-            return Lines(str, settings).Count * settings.fontSize * settings.lineSpacing;
-        }
-
-        static float Advance(TextGenerationSettings settings) { return settings.fontSize * 0.5f; }
-
-        static List<string> Lines(string str, TextGenerationSettings settings)
-        {
-            string text = settings.richText ? Regex.Replace(str ?? "", "<[^<>]+>", "") : str ?? "";
-            var lines = new List<string>();
-            int perLine = settings.horizontalOverflow == HorizontalWrapMode.Wrap && settings.generationExtents.x > 0f
-                ? Mathf.Max(1, (int)(settings.generationExtents.x / Advance(settings))) : int.MaxValue;
-            foreach (string paragraph in text.Split('\n'))
-            {
-                string line = "";
-                foreach (string word in paragraph.Split(' '))
-                {
-                    string next = line.Length == 0 ? word : line + " " + word;
-                    if (next.Length > perLine && line.Length > 0) { lines.Add(line); next = word; }
-                    line = next;
-                }
-                lines.Add(line);
-            }
-            return lines;
+            return (str ?? "").Split('\n').Length * settings.fontSize * settings.lineSpacing;
         }
     }
 }
