@@ -20,7 +20,8 @@
 // [SerializeField] fields, as JsonUtility reads it (e.g. {"x":1,"y":2}); an array as a JSON array of its elements;
 // a System.Type by its full name; a scene object by its path, under the object hosting the script first, then in the
 // scene (for a component port, the component on that object).
-// A JSON value that is not a string is taken as its JSON text.
+// A JSON value that is not a string is taken as its JSON text. A type with a registered ScriptSerializationCodec is
+// read by that codec.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -262,6 +263,12 @@ namespace CalmScript
 			if (type == typeof(string) || type == typeof(object))
 			{
 				return text;
+			}
+
+			ScriptSerializationCodec codec = ScriptSerializationCodec.Find(type);
+			if (codec != null)
+			{
+				return codec.Deserialize(type, text);
 			}
 
 			if (type == typeof(Type))

@@ -2169,5 +2169,27 @@ namespace Utils
 			
 			return sb.ToString();
 		}
+
+		// Deserializing without options
+
+		public static bool TryDeserialize<T>(TextReader reader, out T obj)
+		{
+			return TryDeserialize<T>(reader, false, out obj);
+		}
+
+		/// <summary>
+		/// Deserializes the JSON into the value, which is left as it was if the JSON can't be read.
+		/// </summary>
+		public static bool TryDeserialize<T>(string json, ref T obj)
+		{
+			T result;
+			if(!TryDeserialize<T>(json, false, out result))
+			{
+				return false;
+			}
+
+			obj = result;
+			return true;
+		}
 	}
 }

@@ -1,5 +1,9 @@
 // Stand-in for Unity's AssetBundle. A bundle file here is the stand-in's own plain text: one entry a line,
 // "scene: <scene path>" or "asset: <asset name>"; blank lines and lines starting with # are skipped.
+// An asset loads by its name (or its file name without extension) as a blank placeholder of the kind its extension
+// names: an image a Texture2D (and a Sprite of it), .mat a Material, .prefab a GameObject showing a unit cube,
+// .wav/.mp3/.ogg a second of silence, .controller an animator controller. Unloading with its objects destroys them.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -36,6 +40,8 @@ namespace UnityEngine
         {
             loaded.Remove(path);
             destroyed = true;
+            if (unloadAllLoadedObjects) foreach (Object asset in assets.Values) Engine.DestroyNow(asset);
+            assets.Clear();
         }
 
         public static AssetBundle LoadFromFile(string path) { return LoadFromFile(path, 0); }
@@ -64,6 +70,59 @@ namespace UnityEngine
         {
             var request = new AssetBundleCreateRequest();
             request.load = () => request.assetBundle = LoadFromFile(path, crc);
+            return request;
+        }
+
+        readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
+
+        /// <summary>The named asset of the type, the same object each time while the bundle is loaded; null if none.</summary>
+        public Object LoadAsset(string name, Type type)
+        {
+            string lower = name.ToLowerInvariant();
+            string entry = assetNames.FirstOrDefault(a => a.ToLowerInvariant() == lower || Path.GetFileNameWithoutExtension(a).ToLowerInvariant() == lower);
+            if (entry == null || destroyed) return null;
+            string extension = Path.GetExtension(entry).ToLowerInvariant();
+            bool image = extension == ".png" || extension == ".jpg" || extension == ".jpeg" || extension == ".tga" || extension == ".psd";
+            string key = entry + (image && type == typeof(Sprite) ? ":sprite" : "");
+            if (!assets.TryGetValue(key, out Object asset))
+            {
+                asset = CreateAsset(entry, extension, image && type == typeof(Sprite));
+                if (asset == null) return null;
+                asset.name = Path.GetFileNameWithoutExtension(entry);
+                assets.Add(key, asset);
+            }
+            return type.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        Object CreateAsset(string entry, string extension, bool sprite)
+        {
+            switch (extension)
+            {
+                case ".png": case ".jpg": case ".jpeg": case ".tga": case ".psd":
+                    var texture = (Texture2D)(sprite ? LoadAsset(entry, typeof(Texture2D)) : new Texture2D(4, 4));
+                    return sprite ? Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f)) : texture;
+                case ".mat":
+                    return new Material(Path.GetFileNameWithoutExtension(entry));
+                case ".prefab":
+                    var prefab = new GameObject(Path.GetFileNameWithoutExtension(entry)) { isAsset = true, dontDestroyOnLoad = true };
+                    prefab.AddComponent<MeshRenderer>();
+                    return prefab;
+                case ".wav": case ".mp3": case ".ogg":
+                    return new AudioClip(Path.GetFileNameWithoutExtension(entry), 44100, 1, 44100);
+                case ".controller":
+                    return new RuntimeAnimatorController();
+                default:
+                    return null;
+            }
+        }
+
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            var request = new AssetBundleRequest();
+            request.load = () => request.asset = LoadAsset(name, type);
             return request;
         }
 

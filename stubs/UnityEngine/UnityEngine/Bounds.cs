@@ -11,5 +11,15 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 extents { get; set; }
         public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
+
+        /// <summary>Grows the box to hold the other box too.</summary>
+        public void Encapsulate(Bounds bounds)
+        {
+            Vector3 low = Vector3.Min(min, bounds.min), high = Vector3.Max(max, bounds.max);
+            center = (low + high) * 0.5f;
+            extents = (high - low) * 0.5f;
+        }
     }
 }

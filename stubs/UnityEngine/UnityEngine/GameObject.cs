@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool dontDestroyOnLoad;
+        internal bool isAsset; // a prefab asset: in no scene, so never active in the hierarchy
         bool active = true;
 
         public GameObject() : this("New Game Object") { }
@@ -38,7 +39,7 @@ namespace UnityEngine
         public int layer { get; set; }
         public Scene scene { get; internal set; }
         public bool activeSelf { get { return active; } }
-        public bool activeInHierarchy { get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        public bool activeInHierarchy { get { return active && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
         public bool CompareTag(string tag) { return this.tag == tag; }
 

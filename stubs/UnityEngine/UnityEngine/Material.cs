@@ -8,5 +8,10 @@ namespace UnityEngine
         public Material(Material source) : this(source.name) { mainTexture = source.mainTexture; }
 
         public Texture mainTexture { get; set; }
+
+        readonly System.Collections.Generic.Dictionary<int, Texture> textures = new System.Collections.Generic.Dictionary<int, Texture>();
+
+        public void SetTexture(int nameID, Texture value) { textures[nameID] = value; }
+        public Texture GetTexture(int nameID) { return textures.TryGetValue(nameID, out Texture value) ? value : null; }
     }
 }

@@ -30,5 +30,8 @@ namespace UnityEngine
             if (asset != null) asset.name = Path.GetFileNameWithoutExtension(file);
             return asset as T;
         }
+
+        /// <summary>Frees a loaded asset; a later Load reads it anew.</summary>
+        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

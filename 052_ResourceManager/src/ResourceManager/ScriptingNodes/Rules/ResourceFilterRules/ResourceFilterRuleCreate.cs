@@ -27,7 +27,7 @@ namespace ResourceManager.ScriptingNodes
 		/// Gets the rule type.
 		/// </summary>
 		[CalmScript.ScriptPort("ruleType", "The rule type.")]
-		private InputPort<ResourceManager.Rules.ResourceRuleTypes> ruleType = new InputPort<ResourceManager.Rules.ResourceRuleTypes>(ResourceManager.Rules.ResourceRuleTypes.Tag);
+		private InputPort<ResourceManager.Rules.ResourceRuleTypes> ruleType = new InputPort<ResourceManager.Rules.ResourceRuleTypes>(ResourceManager.Rules.ResourceRuleTypes.HasTag);
 
 		/// <summary>
 		/// Gets if the rule is reversed.

@@ -29,7 +29,7 @@ namespace ResourceManager.ScriptingNodes
 		readonly InputPort<float> boundsSize = new InputPort<float>(1);
 
 		[ScriptPort("positionInBounds", "The way the resource is to be positioned within the spawn bounds.")]
-		readonly InputPort<ResourcePrefabSpawnBounds.Positioning> positionInBounds = new InputPort<ResourcePrefabSpawnBounds.Positioning>(ResourcePrefabSpawnBounds.Positioning.Within);
+		readonly InputPort<ResourcePrefabSpawnBounds.Positioning> positionInBounds = new InputPort<ResourcePrefabSpawnBounds.Positioning>(ResourcePrefabSpawnBounds.Positioning.Center);
 
 		[ScriptPort("assumePreloaded", "If the resource is assumed to be preloaded already.")]
 		readonly InputPort<bool> assumePreloaded = new InputPort<bool>(false);

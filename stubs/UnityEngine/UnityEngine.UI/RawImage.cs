@@ -1,0 +1,10 @@
+// Stand-in for Unity's RawImage: a Graphic showing a texture; nothing is drawn.
+namespace UnityEngine.UI
+{
+    public class RawImage : Graphic
+    {
+        public Texture texture { get; set; }
+
+        public override Texture mainTexture { get { return texture; } }
+    }
+}

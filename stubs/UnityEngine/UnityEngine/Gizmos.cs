@@ -1,0 +1,11 @@
+// Stand-in for Unity's Gizmos: scene-view drawing in the editor; the player draws none.
+namespace UnityEngine
+{
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+
+        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+    }
+}
