@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ResourceManager;
 using ResourceManager.Components;
 using ResourceManager.Databases;
@@ -55,10 +56,16 @@ namespace LearningPlatform.Tests
             }
         }
 
-        /// <summary>Starts the resource database anew, as a new start of the app does.</summary>
+        /// <summary>Loads the resource database anew, as its static constructor does when the app starts.</summary>
         public static void RestartDatabase()
         {
-            typeof(ResourceDatabase).TypeInitializer.Invoke(null, null);
+            Call(typeof(ResourceDatabase), "UnregisterLoadedDatabase");
+            Call(typeof(ResourceDatabase), "LoadDatabase");
+        }
+
+        public static object Call(Type type, string method)
+        {
+            return type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
         }
 
         /// <summary>A database of the given resources, each "bundle/asset path".</summary>
@@ -111,6 +118,192 @@ namespace LearningPlatform.Tests
             Assert.Equal(new[] { "cow", "lion", "pig" }, ResourceScene.Names(ResourceDatabase.GetResources(typeof(Sprite), ResourceScene.Tags("animal"))));
             Assert.Equal(new[] { "clouds", "cow", "lion", "pig" }, ResourceScene.Names(ResourceDatabase.GetResources(typeof(Texture), ResourceScene.Rule(ResourceRuleTypes.HasTag, "sound", true))));
             Assert.Empty(ResourceDatabase.GetResources(typeof(Sprite), ResourceScene.Tags("animal"), true));
+        }
+
+        const string Cow = "Assets/Resources/Animals/Farm/cow.png";
+
+        [Fact]
+        public void DatabaseIsReplacedReloadedAndExtractedWhenTheBuildIsNewer()
+        {
+            string folder = ResourceScene.TempFolder("resource-data");
+            ResourceScene.WithPersistentData(folder, () =>
+            {
+                ResourceScene.RestartDatabase(); // first start: the bundled database is extracted
+                string downloaded = Path.Combine(folder, "resourcedb.data");
+                Assert.True(File.Exists(downloaded));
+                Assert.NotNull(ResourceDatabase.FindResource(Cow));
+
+                ResourceDatabase.ReplaceDatabase(ResourceScene.Database("animals/Assets/Resources/Test/new.png"));
+                Assert.Null(ResourceDatabase.FindResource(Cow));
+                Assert.NotNull(ResourceDatabase.FindResource("Assets/Resources/Test/new.png"));
+                ResourceDatabase.ReloadDatabase();
+                Assert.Equal(new[] { "new" }, ResourceScene.Names(ResourceDatabase.GetTaggedResources("test")));
+
+                ResourceScene.RestartDatabase(); // the saved database is newer than the build: kept
+                Assert.NotNull(ResourceDatabase.FindResource("Assets/Resources/Test/new.png"));
+                Assert.Null(ResourceDatabase.FindResource(Cow));
+
+                File.SetLastWriteTimeUtc(downloaded, new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc));
+                ResourceScene.RestartDatabase(); // older than the build: the bundled one replaces it
+                Assert.NotNull(ResourceDatabase.FindResource(Cow));
+                Assert.Null(ResourceDatabase.FindResource("Assets/Resources/Test/new.png"));
+            });
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void RulesMatchByTypeReversedAndThroughGlobalParameters()
+        {
+            Func<ResourceFilterRules, string[]> sprites = rules => ResourceScene.Names(ResourceDatabase.GetResources(typeof(Sprite), rules));
+            Assert.Equal(new[] { "cow", "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "FARM")));
+            Assert.Equal(new[] { "lion" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "farm", true)));
+            Assert.Equal(new[] { "cow", "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.InGroup, "Animals/Farm")));
+            Assert.Equal(new[] { "cow", "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.InGroup, "farm")));
+            Assert.Empty(sprites(ResourceScene.Rule(ResourceRuleTypes.InGroup, "Anim"))); // whole folders only
+            Assert.Equal(new[] { "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.NameContains, "IG")));
+            Assert.Equal(new[] { "moo" }, ResourceScene.Names(ResourceDatabase.GetResources(typeof(AudioClip), ResourceScene.Rule(ResourceRuleTypes.FileNameContains, ".wav"))));
+            Assert.Equal(new[] { "lion" }, sprites(ResourceScene.Rule(ResourceRuleTypes.PathContains, "/wild/")));
+            var farmButNotCow = new ResourceFilterRules(new[] { new ResourceFilterRule(ResourceRuleTypes.HasTag, false, "farm"), new ResourceFilterRule(ResourceRuleTypes.NameContains, true, "cow") });
+            Assert.Equal(new[] { "pig" }, sprites(farmButNotCow));
+
+            GlobalParameters.SetValues("kind", new[] { "cow", "{wild}" });
+            GlobalParameters.SetValue("wild", "lion");
+            Assert.Equal(new[] { "cow", "lion" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "kind", false, true)));
+            Assert.Equal(new[] { "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "kind", true, true)));
+            Assert.Empty(sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "nothing", false, true)));
+            Assert.Equal(2, ResourceScene.Rule(ResourceRuleTypes.HasTag, "kind", false, true).EvaluateAllMatches(typeof(Sprite)));
+        }
+
+        [Fact]
+        public void RandomChoicePrefersTheLeastReferencedAndLongestUnused()
+        {
+            ResourceFilterRules farm = ResourceScene.Tags("farm");
+            Resource cow = ResourceDatabase.FindResource(Cow);
+            var holder = new TestReference();
+            cow.AddReference(holder);
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Equal("pig", ResourceDatabase.GetRandomResource(typeof(Sprite), farm).Name);
+            }
+            cow.ReleaseReference(holder);
+
+            Engine.RunFrames(1);
+            Resource first = ResourceDatabase.GetRandomResource(typeof(Sprite), farm);
+            Assert.NotSame(first, ResourceDatabase.GetRandomResource(typeof(Sprite), farm)); // the one just chosen waits
+
+            Assert.Equal(new[] { "cow", "lion", "pig" }, ResourceScene.Names(ResourceDatabase.GetRandomResources(typeof(Sprite), ResourceScene.Tags("animal"), 5, false)));
+            Assert.Equal(5, ResourceDatabase.GetRandomResources(typeof(Sprite), ResourceScene.Tags("animal"), 5, true).Length);
+            Assert.Null(ResourceDatabase.GetRandomResource(typeof(Sprite), ResourceScene.Tags("nothing")));
+        }
+
+        [Fact]
+        public void ReferencesKeepResourcesAndBundlesWithTheirDependenciesLoaded()
+        {
+            Resource cow = ResourceDatabase.FindResource(Cow);
+            Resource pig = ResourceDatabase.FindResource("Assets/Resources/Animals/Farm/pig.png");
+            ResourceBundle animals = cow.Bundle, scenery = ResourceDatabase.FindBundle("scenery");
+            TestReference a = new TestReference(), b = new TestReference();
+            cow.AddReference(a);
+            cow.AddReference(b);
+            ResourceLoadRequest request = cow.LoadAsync(typeof(Sprite), false);
+            Assert.True(cow.IsLoading);
+            Assert.True(Engine.RunUntil(() => request.IsDone, 10));
+            Assert.IsType<Sprite>(request.Asset);
+            Assert.True(animals.IsLoaded);
+            Assert.True(scenery.IsLoaded); // "animals: scenery" in the local dependency map
+            Assert.True(cow.LoadAsync(typeof(Sprite), false).IsDone); // loaded: done at once
+
+            pig.AddReference(a);
+            ResourceLoadRequest preloaded = pig.LoadAsync(typeof(Texture2D), true);
+            Assert.True(preloaded.IsDone); // its bundle is loaded: done at once
+            Assert.IsType<Texture2D>(preloaded.Asset);
+            Resource lion = ResourceDatabase.FindResource("Assets/Resources/Animals/Wild/lion.png");
+            lion.AddReference(a);
+            ResourceLoadRequest aborted = lion.LoadAsync(typeof(Sprite), false);
+            aborted.Abort();
+            Engine.RunFrames(3);
+            Assert.False(aborted.IsDone);
+            Assert.False(lion.IsLoading);
+            lion.ReleaseReference(a);
+
+            cow.ReleaseReference(a);
+            Assert.True(cow.IsLoaded);
+            cow.ReleaseReference(b);
+            Assert.False(cow.IsLoaded);
+            Assert.True(animals.IsLoaded); // the pig still holds it
+            pig.ReleaseReference(a);
+            Assert.False(animals.IsLoaded);
+            Assert.False(scenery.IsLoaded);
+            Assert.True(request.Asset == null); // unloaded with its bundle
+        }
+
+        [Fact]
+        public void ExternalSourcesServeBundlesInTheirOrderAndFailuresReachTheEvents()
+        {
+            string folder = ResourceScene.TempFolder("resource-sources");
+            string bundlePath = Path.Combine(folder, "remote.bundle");
+            File.WriteAllText(bundlePath, "asset: assets/remote/star.png\n");
+            TestBundleSource later = new TestBundleSource(5, null), first = new TestBundleSource(-5, bundlePath);
+            var log = new ResourceEventLog();
+            ResourceScene.WithPersistentData(folder, () =>
+            {
+                ResourceDatabase.ReplaceDatabase(ResourceScene.Database("remote/Assets/Remote/star.png", "animals/Assets/Remote/missing.png"));
+                ResourceDatabase.RegisterExternalSource(later);
+                ResourceDatabase.RegisterExternalSource(first);
+                ResourceEventManager.Subscribe(log);
+                try
+                {
+                    ResourceImageSprite star = ResourceImageSprite.SpawnSprite("star", ResourceScene.Rule(ResourceRuleTypes.NameContains, "star"), null);
+                    Assert.True(Engine.RunUntil(() => star.IsDone, 10));
+                    Assert.Equal("star", star.GetComponent<Image>().sprite.name);
+                    Assert.Equal(new[] { "remote" }, first.Asked);
+                    Assert.Empty(later.Asked);
+
+                    ResourceDatabase.UnregisterExternalSource(first);
+                    star.Respawn();
+                    Engine.RunFrames(3);
+                    Assert.Equal(new[] { "remote" }, later.Asked); // asked, had none: no source has the bundle
+                    Assert.Null(star.GetComponent<Image>().sprite);
+
+                    ResourceImageSprite missing = ResourceImageSprite.SpawnSprite("missing", ResourceScene.Rule(ResourceRuleTypes.NameContains, "missing"), null);
+                    Engine.RunFrames(3);
+                    Assert.Null(missing.GetComponent<Image>().sprite); // in the database, not in its bundle
+                    Assert.Equal(new[] { "loaded star", "all loaded", "failed star", "all loaded", "failed missing", "all loaded" }, log.Events);
+                }
+                finally
+                {
+                    ResourceEventManager.Unsubscribe(log);
+                    ResourceDatabase.UnregisterExternalSource(later);
+                    ResourceDatabase.UnregisterExternalSource(first);
+                }
+            });
+            Directory.Delete(folder, true);
+        }
+    }
+
+    /// <summary>Test-only external bundle source: serves one bundle file, if any, and records what it was asked.</summary>
+    sealed class TestBundleSource : IExternalBundleSource
+    {
+        readonly string bundlePath;
+
+        public TestBundleSource(int order, string bundlePath)
+        {
+            Order = order;
+            this.bundlePath = bundlePath;
+        }
+
+        public readonly List<string> Asked = new List<string>();
+        public int Order { get; private set; }
+
+        public string[] GetAssetBundleDependencies(string resourceBundleID) { return null; }
+
+        public ResourceBundleLoadRequest LoadAssetBundle(ResourceBundle resourceBundle, string resourceBundleID, uint crc)
+        {
+            Asked.Add(resourceBundleID);
+            if (bundlePath == null) return null;
+            var request = new ResourceBundleLoadRequest(resourceBundle);
+            request.StartLoadingBundle(bundlePath, crc);
+            return request;
         }
     }
 
