@@ -40,10 +40,11 @@ namespace LearningPlatform.Tests
             return path;
         }
 
-        /// <summary>Runs the action with the persistent data folder elsewhere, then reloads the app's own database.</summary>
+        /// <summary>Runs the action with the persistent data folder elsewhere, then loads the app's own database again.</summary>
         public static void WithPersistentData(string folder, Action action)
         {
             string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+            RestartDatabase();
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
             try
             {
@@ -52,7 +53,7 @@ namespace LearningPlatform.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-                ResourceDatabase.ReloadDatabase();
+                RestartDatabase();
             }
         }
 
