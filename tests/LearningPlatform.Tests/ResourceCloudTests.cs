@@ -129,7 +129,7 @@ namespace LearningPlatform.Tests
                         Assert.True(File.Exists(Path.Combine(cache, "LocalCloudBundles", "sky.bundle!12345678")));
 
                         ResourceImageSprite rainImage = ResourceImageSprite.SpawnSprite("rain", ResourceScene.Tags("rain"), null);
-                        Assert.True(WaitFor(() => log.Events.Contains("failed rain"))); // the server has no such bundle
+                        Assert.True(WaitFor(() => log.Events.Contains("failed rain at rain"))); // the server has no such bundle
                         Assert.Null(rainImage.GetComponent<Image>().sprite);
                         Assert.False(File.Exists(Path.Combine(cache, "LocalCloudBundles", "gone.bundle!00000001.temp")));
                     });

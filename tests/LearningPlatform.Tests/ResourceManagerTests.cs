@@ -73,7 +73,7 @@ namespace LearningPlatform.Tests
         public static ResourceDatabaseInfo Database(params string[] entries)
         {
             return new ResourceDatabaseInfo(entries.GroupBy(e => e.Substring(0, e.IndexOf('/')))
-                .Select(g => new ResourceBundleInfo(g.Key, g.Select(e => new ResourceInfo(e.Substring(e.IndexOf('/') + 1), new[] { typeof(Texture2D), typeof(Sprite) }, new[] { "test" }, new Dictionary<string, string>())).ToArray()))
+                .Select(g => new ResourceBundleInfo(g.Key, g.Select(e => new ResourceInfo(e.Substring(e.IndexOf('/') + 1), e.EndsWith(".prefab") ? new[] { typeof(GameObject) } : new[] { typeof(Texture2D), typeof(Sprite) }, new[] { "test" }, new Dictionary<string, string>())).ToArray()))
                 .ToArray());
         }
     }
@@ -85,7 +85,7 @@ namespace LearningPlatform.Tests
         public readonly List<float> Progress = new List<float>();
 
         public void OnResourceLoaded(ResourceBehaviour behaviour, Resource resource, Transform parent, UnityEngine.Object spawnedObject) { Events.Add("loaded " + resource.Name); }
-        public void OnResourceFailedToLoad(ResourceBehaviour behaviour, Resource resource, Transform parent) { Events.Add("failed " + (resource != null ? resource.Name : "none")); }
+        public void OnResourceFailedToLoad(ResourceBehaviour behaviour, Resource resource, Transform parent) { Events.Add("failed " + (resource != null ? resource.Name : "none") + " at " + parent.gameObject.name); }
         public void OnResourcesLoadingProgress(float progress) { Progress.Add(progress); }
         public void OnAllResourcesLoaded() { Events.Add("all loaded"); }
     }
@@ -248,7 +248,7 @@ namespace LearningPlatform.Tests
             var log = new ResourceEventLog();
             ResourceScene.WithPersistentData(folder, () =>
             {
-                ResourceDatabase.ReplaceDatabase(ResourceScene.Database("remote/Assets/Remote/star.png", "animals/Assets/Remote/missing.png"));
+                ResourceDatabase.ReplaceDatabase(ResourceScene.Database("remote/Assets/Remote/star.png", "animals/Assets/Remote/missing.png", "animals/Assets/Remote/gone.prefab"));
                 ResourceDatabase.RegisterExternalSource(later);
                 ResourceDatabase.RegisterExternalSource(first);
                 ResourceEventManager.Subscribe(log);
@@ -269,7 +269,11 @@ namespace LearningPlatform.Tests
                     ResourceImageSprite missing = ResourceImageSprite.SpawnSprite("missing", ResourceScene.Rule(ResourceRuleTypes.NameContains, "missing"), null);
                     Engine.RunFrames(3);
                     Assert.Null(missing.GetComponent<Image>().sprite); // in the database, not in its bundle
-                    Assert.Equal(new[] { "loaded star", "all loaded", "failed star", "all loaded", "failed missing", "all loaded" }, log.Events);
+                    var slots = new GameObject("slots");
+                    new GameObject("slot").transform.SetParent(slots.transform);
+                    ResourcePrefabGroup.SpawnPrefabs(ResourceScene.Rule(ResourceRuleTypes.NameContains, "gone"), true, false, slots.transform);
+                    Engine.RunFrames(3);
+                    Assert.Equal(new[] { "loaded star", "all loaded", "failed star at star", "all loaded", "failed missing at missing", "all loaded", "failed gone at slot", "all loaded" }, log.Events);
                 }
                 finally
                 {

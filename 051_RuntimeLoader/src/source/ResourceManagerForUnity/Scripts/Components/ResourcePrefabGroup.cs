@@ -347,7 +347,7 @@ namespace ResourceManager.Components
                         else if (loadRequest.HasError)
                         {
                             spawnedObjects[i] = null;
-                            OnFailedToLoad(loadRequest, transform);
+                            OnFailedToLoad(loadRequest, childTransform);
                             Debug.LogErrorFormat(this, "Unable to load prefab resource: {0}\nReason: {1}", loadRequest.Resource, loadRequest.Error);
                         }
                         else
