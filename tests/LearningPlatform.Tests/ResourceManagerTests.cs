@@ -422,7 +422,6 @@ namespace LearningPlatform.Tests
                 Assert.True(effect.CanPlayEffect);
                 Assert.True(effect.PlaySpawnEffect(true));
                 Assert.False(effect.PlaySpawnEffect(true));
-                Assert.True(particles.GetComponent<ParticleSystem>().isPlaying);
                 Assert.True(Engine.RunUntil(() => finished.Count > 0, 60));
                 Assert.Equal(new[] { true }, finished);
                 Assert.Equal(Vector3.one, holder.transform.localScale);

@@ -4,7 +4,5 @@ namespace UnityEngine.UI
     public class RawImage : Graphic
     {
         public Texture texture { get; set; }
-
-        public override Texture mainTexture { get { return texture; } }
     }
 }

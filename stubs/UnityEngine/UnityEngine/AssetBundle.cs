@@ -75,7 +75,6 @@ namespace UnityEngine
 
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 
         /// <summary>The named asset of the type, the same object each time while the bundle is loaded; null if none.</summary>
@@ -111,7 +110,7 @@ namespace UnityEngine
                     prefab.AddComponent<MeshRenderer>();
                     return prefab;
                 case ".wav": case ".mp3": case ".ogg":
-                    return new AudioClip(Path.GetFileNameWithoutExtension(entry), 44100, 1, 44100);
+                    return new AudioClip(Path.GetFileNameWithoutExtension(entry), 1f);
                 case ".controller":
                     return new RuntimeAnimatorController();
                 default:

@@ -1,19 +1,14 @@
-// Stand-in for Unity's AudioClip: a sound asset's length and format; it holds no samples.
+// Stand-in for Unity's AudioClip: a sound asset's length; it holds no samples.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        internal AudioClip(string name, int samples, int channels, int frequency)
+        internal AudioClip(string name, float length)
         {
             this.name = name;
-            this.samples = samples;
-            this.channels = channels;
-            this.frequency = frequency;
+            this.length = length;
         }
 
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length { get { return frequency > 0 ? samples / (float)frequency : 0f; } }
+        public float length { get; private set; }
     }
 }

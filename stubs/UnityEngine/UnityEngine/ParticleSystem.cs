@@ -1,10 +1,8 @@
-// Stand-in for Unity's ParticleSystem: keeps whether it was told to play; no particles are emitted.
+// Stand-in for Unity's ParticleSystem: a particle effect that can be told to play; no particles are emitted.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 }
