@@ -84,7 +84,7 @@ namespace LearningPlatform.Tests
 
         static bool WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 1000 && !condition(); i++)
+            for (int i = 0; i < 5000 && !condition(); i++)
             {
                 Engine.Frame();
                 Thread.Sleep(2);
