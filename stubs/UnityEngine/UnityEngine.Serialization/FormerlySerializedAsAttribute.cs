@@ -1,4 +1,4 @@
-// Stand-in for Unity's FormerlySerializedAs: the old name of a serialized field.
+// Stand-in for Unity's FormerlySerializedAs: an earlier name of a serialized field, still read from serialized data.
 using System;
 
 namespace UnityEngine.Serialization
@@ -8,6 +8,6 @@ namespace UnityEngine.Serialization
     {
         public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
 
-        public string oldName { get; private set; }
+        public string oldName { get; }
     }
 }
