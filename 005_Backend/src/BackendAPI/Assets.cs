@@ -147,7 +147,7 @@ namespace BackendAPI
 				throw new ArgumentOutOfRangeException("fileVersion");
 
 			APIRequest<AssetFileDownloadInfo> request = new APIRequest<AssetFileDownloadInfo>(session, doneAction, userData);
-			request.Priority = AssetDownloadPriority;
+			request.Priority = (int)AssetDownloadPriority;
 
 			QueryData reqData = new QueryData();
 			reqData.Add("msg", 0);

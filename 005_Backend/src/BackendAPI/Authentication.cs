@@ -442,7 +442,7 @@ namespace BackendAPI
 				deviceModel = deviceModel.Substring(0, MaxDeviceModelLength);
 
 			var request = new APIRequest<RefreshToken>(null, doneAction, userData);
-			request.Priority = AuthenticationPriority;
+			request.Priority = (int)AuthenticationPriority;
 
 			var reqData = new JsonObject();
 			reqData.Add("msg", MsgType.AUTH_AUTHENTICATE_REQ);
@@ -502,7 +502,7 @@ namespace BackendAPI
 				deviceModel = deviceModel.Substring(0, MaxDeviceModelLength);
 
 			var request = new APIRequest<RefreshToken>(null, doneAction, userData);
-			request.Priority = AuthenticationPriority;
+			request.Priority = (int)AuthenticationPriority;
 
 			var reqData = new JsonObject();
 			reqData.Add("msg", MsgType.AUTH_AUTHENTICATE_REQ);
@@ -543,7 +543,7 @@ namespace BackendAPI
 				throw new ArgumentException("The device ID cannot be empty.", "deviceID");
 
 			var request = new APIRequest<AccessToken>(null, doneAction, userData);
-			request.Priority = AuthenticationPriority;
+			request.Priority = (int)AuthenticationPriority;
 
 			var reqData = new JsonObject();
 			reqData.Add("msg", MsgType.AUTH_REAUTHENTICATE_REQ);
@@ -590,7 +590,7 @@ namespace BackendAPI
 
 			// Prepare and send the request.
 			var request = new APIRequest<AccessToken>(null, doneAction, userData);
-			request.Priority = AuthenticationPriority;
+			request.Priority = (int)AuthenticationPriority;
 
 			var reqData = new JsonObject();
 			reqData.Add("msg", MsgType.AUTH_AUTHENTICATE_KEY_REQ);
@@ -625,7 +625,7 @@ namespace BackendAPI
 			if (!RequestHelper.CheckAccountSession(request))
 				return request;
 
-			request.Priority = AuthOtherPriority;
+			request.Priority = (int)AuthOtherPriority;
 			request.MakeGetRequest<JsonObject>(APIEndpoint, "auth/listdevices", null, (req, internalReq, response) =>
 			{
 				AuthenticatedDeviceInfo[] deviceList;
@@ -667,7 +667,7 @@ namespace BackendAPI
 
 			var data = new JsonObject();
 			data.Add("deviceId", deviceID);
-			request.Priority = AuthOtherPriority;
+			request.Priority = (int)AuthOtherPriority;
 			request.MakePostRequest<JsonObject>(APIEndpoint, "auth/revokedevice", data);
 
 			return request;
@@ -690,7 +690,7 @@ namespace BackendAPI
 			APIRequest request = new APIRequest(session, doneAction, userData);
 			if (!RequestHelper.CheckAccountSession(request))
 				return request;
-			request.Priority = AuthOtherPriority;
+			request.Priority = (int)AuthOtherPriority;
 			request.MakePostRequest<JsonObject>(APIEndpoint, "auth/revokealldevices");
 
 			return request;

@@ -33,5 +33,16 @@ namespace CalmScript
 				OwnerScript.Executor.Finish(this, output);
 			}
 		}
+
+		/// <summary>
+		/// The executor running this action, or null when it is not running.
+		/// </summary>
+		protected ScriptExecutor CurrentExecutor
+		{
+			get
+			{
+				return Flow != null ? OwnerScript.Executor : null;
+			}
+		}
 	}
 }

@@ -94,7 +94,7 @@ namespace CalmScript
 
 			if (flow.Active == 0)
 			{
-				flow.Trigger.Busy = false;
+				flow.End();
 			}
 
 			Drain();
@@ -139,6 +139,14 @@ namespace CalmScript
 				draining = false;
 			}
 		}
+
+		/// <summary>
+		/// Runs the flow linked to a trigger port of a running action.
+		/// </summary>
+		internal void Trigger(TriggerPort port)
+		{
+			Continue(new ScriptFlow(port), port.Node, port.Name);
+		}
 	}
 
 	/// <summary>
@@ -154,5 +162,33 @@ namespace CalmScript
 		public ScriptEvent Trigger { get; private set; }
 
 		public int Active { get; set; }
+
+		public ScriptFlow(TriggerPort port)
+		{
+			Port = port;
+		}
+
+		/// <summary>
+		/// The trigger port that started the flow, when an action's port started it.
+		/// </summary>
+		public TriggerPort Port { get; private set; }
+
+		/// <summary>
+		/// The flow has ended: its event may occur again, or its trigger port completes.
+		/// </summary>
+		public void End()
+		{
+			if (Trigger != null)
+			{
+				Trigger.Busy = false;
+			}
+
+			if (Port != null)
+			{
+				TriggerPort port = Port;
+				Port = null;
+				port.OnCompleted();
+			}
+		}
 	}
 }

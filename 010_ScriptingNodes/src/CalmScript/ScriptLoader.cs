@@ -76,7 +76,7 @@ namespace CalmScript
 						throw new FormatException("Flow link to " + Text(link, "to") + ": only actions take flow.");
 					}
 
-					string[] outputs = FlowOutputs(from);
+					string[] outputs = FlowOutputs(from).Concat(from.TriggerNames).ToArray();
 					string output = OptionalText(link, "output") ?? (outputs.Length == 1 ? outputs[0] : null);
 					if (!outputs.Contains(output))
 					{

@@ -201,5 +201,16 @@ namespace CalmScript
 				return false;
 			}
 		}
+
+		/// <summary>
+		/// The names of the node's trigger ports, its flow outputs besides its own.
+		/// </summary>
+		internal IEnumerable<string> TriggerNames
+		{
+			get
+			{
+				return outputs.OfType<TriggerPort>().Select(p => p.Name);
+			}
+		}
 	}
 }

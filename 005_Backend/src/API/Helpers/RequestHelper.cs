@@ -73,10 +73,10 @@ namespace BackendAPI.Helpers
 
 
 			// Set user-agent
-			requestHeaders.Set(HttpRequestHeader.UserAgent, Configuration.UserAgent);
+			requestHeaders.Set(HttpRequestHeader.User_Agent, Configuration.UserAgent);
 
 			// Set language
-			requestHeaders.Set(HttpRequestHeader.AcceptLanguage, Configuration.AcceptedLanguagesString);
+			requestHeaders.Set(HttpRequestHeader.Accept_Language, Configuration.AcceptedLanguagesString);
 
 
 			// If the session is specified and provides an authorization header,
@@ -92,13 +92,17 @@ namespace BackendAPI.Helpers
 
 		private static void OnWebRequestDone(IWebRequest webRequest)
 		{
-			activeWebRequestList.Remove(webRequest);
-			UpdateRequestQueue();
+			lock (activeWebRequestList)
+			{
+				activeWebRequestList.Remove(webRequest);
+				UpdateRequestQueue();
+			}
 		}
 
 		private static void UpdateRequestQueue()
 		{
 			// Do anything we can to update the request queue
+			lock (activeWebRequestList)
 			while (activeWebRequestList.Count < Configuration.MaxConcurrentRequests &&
 			       webRequestQueue.Count > 0)
 			{
@@ -509,12 +513,12 @@ namespace BackendAPI.Helpers
 
 			// Apply request body content type
 			if (!string.IsNullOrEmpty(contentType))
-				requestHeaders.Set(HttpRequestHeader.ContentType, contentType);
+				requestHeaders.Set(HttpRequestHeader.Content_Type, contentType);
 
 			if (requestBodyStream != null)
 			{
 				requestHeaders.Set(
-					HttpRequestHeader.ContentLength,
+					HttpRequestHeader.Content_Length,
 					requestBodyStream.Length.ToString()
 				);
 			}

@@ -448,6 +448,10 @@ namespace BackendAPI
 			{
 				if (isDone)
 				{
+					// A request that finished before it was handed on here (a sync request) has already been handled.
+					if (webRequest.IsDone)
+						return;
+
 					throw new InvalidOperationException("Unable to start more internal requests when this request has already finished.");
 				}
 
@@ -1600,5 +1604,31 @@ namespace BackendAPI
 		}
 
 		#endregion Public functions
+		#region Public enums
+
+		/// <summary>
+		/// Named request priorities, on the scale of <see cref="Priority"/>: a higher priority is sent sooner.
+		/// </summary>
+		public enum RequestPriority
+		{
+			Lowest = 0,
+			Normal = 100,
+			Highest = 1000
+		}
+
+		#endregion Public enums
+		#region Internal short forms
+
+		internal void MakePostRequest<T>(string apiEndpoint, string function, object body = null)
+		{
+			MakePostRequest<T>(apiEndpoint, function, body, null, null);
+		}
+
+		internal void MakeDeleteRequest<T>(string apiEndpoint, string function, QueryData query)
+		{
+			MakeDeleteRequest<T>(apiEndpoint, function, query, null);
+		}
+
+		#endregion Internal short forms
 	}
 }

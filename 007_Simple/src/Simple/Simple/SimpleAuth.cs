@@ -1,7 +1,7 @@
 using System;
 using Utils;
 using CalmWeb;
-using BackendAPI.Core;
+using Core = BackendAPI;
 
 namespace BackendAPI.Simple
 {

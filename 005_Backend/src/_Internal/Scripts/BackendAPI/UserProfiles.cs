@@ -17,6 +17,7 @@ namespace BackendAPI
         /// </summary>
         public enum Gender
         {
+            Invalid = -1,
             Undetermined = 0,
             Female = 1,
             Male = 2
