@@ -41,5 +41,71 @@ namespace LearningPlatform.Tests
             Assert.Equal(1, init.Response.Version);
             Assert.Equal("APP_NOT_SUPPORTED", BackendStandIn.Done(Applications.InitializeApplication("com.other.app", 1, "1.0")).Error);
         }
+
+        [Fact]
+        public void QueuedRequestsRunHighestPriorityFirstWithinTheLimitAndTimeOut()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0); // accepts the connection, never answers
+            silent.Start();
+            try
+            {
+                Configuration.MaxConcurrentRequests = 1;
+                Configuration.RequestTimeout = 1; // the client's floor is 2 s
+                Assert.Equal(2000, Configuration.RequestTimeout);
+
+                var order = new List<string>();
+                APIRequest<int> blocker = Backend.Ping("http://localhost:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
+                var queued = new APIRequest[]
+                {
+                    Applications.InitializeApplication("com.DefaultCompany.LearningPlatform", 1, "1.0", (r, u) => { lock (order) order.Add("app/init"); }),
+                    Backend.GetRegionInfo((r, u) => { lock (order) order.Add("regioninfo"); }),
+                    Backend.Ping(ServerEndpoint.Regional, (r, u) => { lock (order) order.Add("ping"); }),
+                };
+
+                BackendStandIn.Done(blocker);
+                Assert.Equal("WEBREQUEST_CONNECT_TIMEOUT", blocker.Error);
+                foreach (APIRequest request in queued) Assert.True(BackendStandIn.Done(request).IsSuccessful);
+                BackendStandIn.Until(() => { lock (order) return order.Count == 3; });
+                Assert.Equal(new[] { "ping", "regioninfo", "app/init" }, order);
+            }
+            finally
+            {
+                silent.Stop();
+            }
+        }
+
+        [Fact]
+        public void HttpErrorsAndErrorBodiesMapToTheClientsErrors()
+        {
+            Assert.Equal("NOT_FOUND", BackendStandIn.Done(Backend.Ping(server.BaseUrl + "missing/")).Error);
+            Assert.Equal("WEBREQUEST_CONNECT_FAILURE", BackendStandIn.Done(Backend.Ping("http://localhost:" + BackendStandIn.ClosedPort() + "/")).Error);
+
+            // An API key session with a wrong secret: the server answers {"error": "AUTH_INVALID"} with 401.
+            Session wrongKey = Session.CreateSessionFromAPIKey(BackendStandIn.ApiKey, Convert.ToBase64String(new byte[] { 1, 2, 3 }), BackendStandIn.DeviceId);
+            APIRequest<bool> refused = BackendStandIn.Done(Accounts.IsEmailUsed(wrongKey, "someone@example.com"));
+            Assert.False(refused.IsSuccessful);
+            Assert.Equal("AUTH_INVALID", refused.Error);
+            BackendException thrown = Assert.Throws<BackendException>(() => refused.WaitUntilDone(0, true));
+            Assert.Contains("AUTH_INVALID", thrown.Message);
+
+            // Without a session the server refuses an account call with UNAUTHORIZED_ACCESS; the client checks first.
+            Assert.Equal("ACCOUNT_AUTH_REQUIRED", BackendStandIn.Done(Accounts.GetAccountInfo(BackendStandIn.KeySession())).Error);
+        }
+
+        [Fact]
+        public void CallbacksWaitForTheMainThreadWhenAsked()
+        {
+            Configuration.InvokeCallbacksOnMainThread = true;
+            int mainThread = Thread.CurrentThread.ManagedThreadId;
+            int calledOn = 0;
+            APIRequest<int> ping = BackendStandIn.Done(Backend.Ping(ServerEndpoint.Regional, (r, u) => calledOn = Thread.CurrentThread.ManagedThreadId));
+
+            Assert.True(ping.IsSuccessful);
+            BackendStandIn.Until(() => Callbacks.HasPendingCallbacks);
+            Assert.Equal(0, calledOn);
+            Callbacks.InvokePending();
+            Assert.Equal(mainThread, calledOn);
+            Assert.False(Callbacks.HasPendingCallbacks);
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using BackendAPI;
 using BackendServer;
 
@@ -34,8 +35,14 @@ namespace LearningPlatform.Tests
 
         public static T Done<T>(T request) where T : APIRequest
         {
-            Assert(request.WaitUntilDone(10000), "the request did not finish");
+            Xunit.Assert.True(request.WaitUntilDone(10000), "the request did not finish");
             return request;
+        }
+
+        /// <summary>Waits for what a request's callbacks do after it is done (they run on the request's thread).</summary>
+        public static void Until(Func<bool> condition)
+        {
+            Xunit.Assert.True(SpinWait.SpinUntil(condition, 10000), "timed out");
         }
 
         /// <summary>An API key session, as the app creates at start.</summary>
@@ -64,11 +71,6 @@ namespace LearningPlatform.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             return port;
-        }
-
-        static void Assert(bool condition, string message)
-        {
-            if (!condition) throw new TimeoutException(message);
         }
     }
 }

@@ -1326,8 +1326,8 @@ namespace BackendAPI
 				return;
 			}
 
-			isDone = true;
 			isSuccessful = true;
+			isDone = true;
 
 			OnDone();
 		}
@@ -1351,10 +1351,10 @@ namespace BackendAPI
 				error = APIRequest.UnknownError;
 			}
 
-			isDone = true;
 			isSuccessful = false;
 			this.error = error;
 			this.errorValue = errorValue;
+			isDone = true;
 
 			if (session != null)
 			{
@@ -1381,7 +1381,6 @@ namespace BackendAPI
 			}
 			else
 			{
-				isDone = true;
 				isSuccessful = false;
 				this.exception = exception;
 
@@ -1389,6 +1388,8 @@ namespace BackendAPI
 				{
 					error = GetErrorFromException(exception, out errorValue);
 				}
+
+				isDone = true;
 
 				if (!String.IsNullOrEmpty(error))
 				{
