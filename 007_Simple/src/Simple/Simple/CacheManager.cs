@@ -602,6 +602,9 @@ namespace BackendAPI.Simple
 		/// <param name="requiredSpace">The amount of space to allocate for the stream.</param>
 		internal void MakeSureFreeSpace(long space)
 		{
+			// Files written and deleted since the last evaluation count too
+			this.EvaluateUsedSpace();
+
 			// Calculate the amount of free space in relation to the reserved space,
 			// we still need to leave the reserved space after the operation.
 			long free = this.AvailableSpace - space;

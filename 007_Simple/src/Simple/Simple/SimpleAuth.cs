@@ -46,7 +46,7 @@ namespace BackendAPI.Simple
 					case BackendErrors.InternalServerError: reason = AuthFailureReason.ServerError; break;
 				}
 			}
-			else if (request.Exception != null)
+			if (reason == AuthFailureReason.Unknown && request.Exception != null)
 			{
 				return GetAuthFailureReason(request.Exception);
 			}

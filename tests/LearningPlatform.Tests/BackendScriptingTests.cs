@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using BackendAPI;
+using BackendAPI.ScriptingNodes;
+using BackendServer;
+using CalmScript;
+using UnityEngine;
+using Xunit;
+
+namespace LearningPlatform.Tests
+{
+    /// <summary>A request node as the app's node libraries subclass the request base: pings an endpoint.</summary>
+    [ScriptNode("Actions/Backend/Ping", "Pings a backend endpoint.")]
+    class PingScriptAction : APIRequestScriptAction<int>
+    {
+        [ScriptPort("endpoint", "The endpoint's URL.")]
+        InputPort<string> endpoint = new InputPort<string>();
+
+        protected override APIRequest ExecuteRequest()
+        {
+            return Backend.Ping(endpoint.GetValue());
+        }
+    }
+
+    /// <summary>Writes its text to the test's record when flow reaches it.</summary>
+    class RecordScriptAction : ScriptAction
+    {
+        public static readonly List<string> Record = new List<string>();
+
+        [ScriptPort("text", "The text to record.")]
+        InputPort<string> text = new InputPort<string>();
+
+        protected override void OnExecuted()
+        {
+            Record.Add(text.GetValue());
+            SetAsDone();
+        }
+    }
+
+    [Collection("Engine")]
+    public class BackendScriptingTests : IDisposable
+    {
+        readonly Server server = BackendStandIn.Start();
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        static List<string> Run(string endpoint)
+        {
+            RecordScriptAction.Record.Clear();
+            CalmScene.Reset();
+            CalmScene.AddScreen("screen_A");
+            CalmScene.Host(@"{
+                ""nodes"": [
+                    { ""id"": ""activated"", ""type"": ""Screens.ScriptingNodes.ScreenActivatedEvent"" },
+                    { ""id"": ""ping"", ""type"": ""LearningPlatform.Tests.PingScriptAction"", ""ports"": { ""endpoint"": """ + endpoint + @""" } },
+                    { ""id"": ""success"", ""type"": ""LearningPlatform.Tests.RecordScriptAction"", ""ports"": { ""text"": ""success"" } },
+                    { ""id"": ""failure"", ""type"": ""LearningPlatform.Tests.RecordScriptAction"" },
+                    { ""id"": ""done"", ""type"": ""LearningPlatform.Tests.RecordScriptAction"", ""ports"": { ""text"": ""done"" } }
+                ],
+                ""flow"": [
+                    { ""from"": ""activated"", ""to"": ""ping"" },
+                    { ""from"": ""ping"", ""output"": ""onSuccess"", ""to"": ""success"" },
+                    { ""from"": ""ping"", ""output"": ""onFailure"", ""to"": ""failure"" },
+                    { ""from"": ""ping"", ""output"": ""done"", ""to"": ""done"" }
+                ],
+                ""data"": [ { ""from"": ""ping"", ""output"": ""error"", ""to"": ""failure"", ""input"": ""text"" } ]
+            }");
+
+            CalmScene.Activate("screen_A", 1);
+            var clock = Stopwatch.StartNew();
+            while (!RecordScriptAction.Record.Contains("done") && clock.ElapsedMilliseconds < 10000)
+            {
+                Engine.Frame();
+                Thread.Sleep(2);
+            }
+            return RecordScriptAction.Record;
+        }
+
+        [Fact]
+        public void RequestNodeRunsItsRequestAndTriggersSuccessOrFailureBeforeDone()
+        {
+            Assert.Equal(new[] { "success", "done" }, Run(server.BaseUrl));
+            Assert.Equal(new[] { "WEBREQUEST_CONNECT_FAILURE", "done" }, Run("http://localhost:" + BackendStandIn.ClosedPort() + "/"));
+        }
+    }
+}
