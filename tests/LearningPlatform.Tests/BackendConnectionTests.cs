@@ -40,6 +40,11 @@ namespace LearningPlatform.Tests
             Assert.Equal(1, Applications.ApplicationID);
             Assert.Equal(1, init.Response.Version);
             Assert.Equal("APP_NOT_SUPPORTED", BackendStandIn.Done(Applications.InitializeApplication("com.other.app", 1, "1.0")).Error);
+
+            // A sync request is done when the call returns.
+            Configuration.PreferSyncRequests = true;
+            APIRequest<int> sync = Backend.Ping(ServerEndpoint.Regional);
+            Assert.True(sync.IsDone && sync.IsSuccessful, sync.Error);
         }
 
         [Fact]

@@ -29,6 +29,7 @@ namespace LearningPlatform.Tests
             Configuration.MaxConcurrentRequests = 12;
             Configuration.RequestTimeout = 10000;
             Configuration.InvokeCallbacksOnMainThread = false;
+            Configuration.PreferSyncRequests = false;
             Session.DefaultSession = null;
             return server;
         }

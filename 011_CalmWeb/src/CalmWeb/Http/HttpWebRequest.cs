@@ -9,7 +9,7 @@ namespace CalmWeb.Http
 {
 	/// <summary>
 	/// A web request sent through System.Net.Http. An async request runs on a worker thread and raises Done there;
-	/// a sync request runs in Send and raises Done before Send returns.
+	/// a sync request runs in Send and raises Done on the calling thread before Send returns.
 	/// </summary>
 	public sealed class HttpWebRequest : IWebRequest
 	{
@@ -93,11 +93,11 @@ namespace CalmWeb.Http
 
 			if (IsAsync)
 			{
-				Task.Run(Perform);
+				Task.Run(async () => Finish(await Perform()));
 			}
 			else
 			{
-				Perform().GetAwaiter().GetResult();
+				Finish(Perform().GetAwaiter().GetResult());
 			}
 		}
 
@@ -168,7 +168,8 @@ namespace CalmWeb.Http
 			}
 		}
 
-		private async Task Perform()
+		// Sends the request and reads its response; returns the failure, or null.
+		private async Task<Exception> Perform()
 		{
 			Exception failure = null;
 			try
@@ -248,7 +249,7 @@ namespace CalmWeb.Http
 				failure = new WebException(WebExceptionStatus.UnknownError, e.Message, e);
 			}
 
-			Finish(failure);
+			return failure;
 		}
 
 		private static WebExceptionStatus GetStatus(HttpRequestError error)
