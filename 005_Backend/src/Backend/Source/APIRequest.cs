@@ -448,6 +448,10 @@ namespace BackendAPI
 			{
 				if (isDone)
 				{
+					// A request that finished before it was handed on here (a sync request) has already been handled.
+					if (webRequest.IsDone)
+						return;
+
 					throw new InvalidOperationException("Unable to start more internal requests when this request has already finished.");
 				}
 
@@ -1322,8 +1326,8 @@ namespace BackendAPI
 				return;
 			}
 
-			isDone = true;
 			isSuccessful = true;
+			isDone = true;
 
 			OnDone();
 		}
@@ -1347,10 +1351,10 @@ namespace BackendAPI
 				error = APIRequest.UnknownError;
 			}
 
-			isDone = true;
 			isSuccessful = false;
 			this.error = error;
 			this.errorValue = errorValue;
+			isDone = true;
 
 			if (session != null)
 			{
@@ -1377,7 +1381,6 @@ namespace BackendAPI
 			}
 			else
 			{
-				isDone = true;
 				isSuccessful = false;
 				this.exception = exception;
 
@@ -1385,6 +1388,8 @@ namespace BackendAPI
 				{
 					error = GetErrorFromException(exception, out errorValue);
 				}
+
+				isDone = true;
 
 				if (!String.IsNullOrEmpty(error))
 				{
@@ -1600,5 +1605,31 @@ namespace BackendAPI
 		}
 
 		#endregion Public functions
+		#region Public enums
+
+		/// <summary>
+		/// Named request priorities, on the scale of <see cref="Priority"/>: a higher priority is sent sooner.
+		/// </summary>
+		public enum RequestPriority
+		{
+			Lowest = 0,
+			Normal = 100,
+			Highest = 1000
+		}
+
+		#endregion Public enums
+		#region Internal short forms
+
+		internal void MakePostRequest<T>(string apiEndpoint, string function, object body = null)
+		{
+			MakePostRequest<T>(apiEndpoint, function, body, null, null);
+		}
+
+		internal void MakeDeleteRequest<T>(string apiEndpoint, string function, QueryData query)
+		{
+			MakeDeleteRequest<T>(apiEndpoint, function, query, null);
+		}
+
+		#endregion Internal short forms
 	}
 }
