@@ -74,5 +74,10 @@ namespace CalmScript
 		{
 			constantText = text;
 		}
+
+		internal override void ClearConstant()
+		{
+			constantText = null;
+		}
 	}
 }

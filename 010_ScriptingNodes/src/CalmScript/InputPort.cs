@@ -122,6 +122,55 @@ namespace CalmScript
 			Node.LogNodeError(string.Format("Port {0} can't take a value of type {1}.", Name, value.GetType()));
 			return null;
 		}
+
+		/// <summary>
+		/// Attaches a port the node made when it was configured; its attributes are given as the field's would be.
+		/// </summary>
+		internal void Attach(ScriptNode node, string name, ScriptPortAttribute attribute, Attribute[] attributes)
+		{
+			Node = node;
+			fieldName = name;
+			info = attribute;
+			allowNull = Array.Exists(attributes, a => a is AllowNullAttribute);
+			allowOnlyPositive = Array.Exists(attributes, a => a is AllowOnlyPositiveAttribute);
+			typeFilter = (TypeFilterAttribute)Array.Find(attributes, a => a is TypeFilterAttribute);
+		}
+
+		/// <summary>
+		/// The port's name as the script editor shows it.
+		/// </summary>
+		public string DisplayName
+		{
+			get
+			{
+				return info.Name;
+			}
+		}
+
+		/// <summary>
+		/// True when the constant names an object of the scene outside the object hosting the script, so the script
+		/// depends on the scene around it.
+		/// </summary>
+		public bool IsSceneRef
+		{
+			get
+			{
+				return HasSceneReference && !Node.OwnerScript.HoldsObject(GetRawValue());
+			}
+		}
+
+		/// <summary>
+		/// Drops the port's constant and data link: it gets its default value again.
+		/// </summary>
+		public void ResetToOriginal()
+		{
+			link = null;
+			ClearConstant();
+		}
+
+		internal virtual void ClearConstant()
+		{
+		}
 	}
 
 	public class InputPort<T> : InputPort
@@ -198,7 +247,8 @@ namespace CalmScript
 
 			if (scenePath != null)
 			{
-				return typeof(T);
+				object sceneObject = Node.OwnerScript.FindSceneObject(scenePath, typeof(T));
+				return sceneObject != null ? sceneObject.GetType() : typeof(T);
 			}
 
 			return hasConstant && constant != null ? constant.GetType() : null;
@@ -217,6 +267,13 @@ namespace CalmScript
 		public override string ToString()
 		{
 			return Convert.ToString(GetValue(), CultureInfo.InvariantCulture);
+		}
+
+		internal override void ClearConstant()
+		{
+			constant = default(T);
+			hasConstant = false;
+			scenePath = null;
 		}
 	}
 }

@@ -24,6 +24,16 @@ namespace CalmScript
 			FieldName = field.Name;
 			Name = attribute.Name;
 		}
+
+		/// <summary>
+		/// Attaches a port the node made when it was configured.
+		/// </summary>
+		internal void Attach(ScriptNode node, string id, ScriptPortAttribute attribute)
+		{
+			Node = node;
+			FieldName = id;
+			Name = attribute.Name;
+		}
 	}
 
 	public class OutputPort<T> : OutputPort
@@ -33,5 +43,13 @@ namespace CalmScript
 		internal override Type ValueType { get { return typeof(T); } }
 
 		internal override object RawValue { get { return Value; } }
+
+		/// <summary>
+		/// Clears the value: the port holds its type's default.
+		/// </summary>
+		public void ResetValue()
+		{
+			Value = default(T);
+		}
 	}
 }

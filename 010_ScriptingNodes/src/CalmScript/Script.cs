@@ -151,5 +151,16 @@ namespace CalmScript
 
 			return type.IsInstanceOfType(gameObject) ? gameObject : null;
 		}
+
+		/// <summary>
+		/// True when the object is the object hosting the script, or one of its children or their components.
+		/// </summary>
+		internal bool HoldsObject(object value)
+		{
+			GameObject gameObject = value as GameObject;
+			Component component = value as Component;
+			Transform transform = gameObject != null ? gameObject.transform : component != null ? component.transform : null;
+			return host != null && transform != null && transform.IsChildOf(host.transform);
+		}
 	}
 }

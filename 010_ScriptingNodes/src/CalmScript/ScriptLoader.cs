@@ -15,7 +15,9 @@
 // }
 // Flow outputs: "occurred" of an event, "done" of an action (SetAsDone), "true" and "false" of a branch action
 // (ExecuteOnTrue, ExecuteOnFalse); "output" may be left out where the node has only one.
-// Ports are named by field name, or by their ScriptPort name. A port constant is text: a string as it is; a number,
+// Ports are named by field name, or by their ScriptPort name; the ports a node makes when it is configured (its extra
+// ports, such as the parameters of a view model's configuration methods) by the field name or label it gives them.
+// A port constant is text: a string as it is; a number,
 // bool or char in invariant form; an enum by member name(s); a struct or class as JSON of its public and
 // [SerializeField] fields, as JsonUtility reads it (e.g. {"x":1,"y":2}); an array as a JSON array of its elements;
 // a System.Type by its full name; a scene object by its path, under the object hosting the script first, then in the
@@ -89,36 +91,29 @@ namespace CalmScript
 					script.AddFlowLink(from, output, to);
 				}
 
-				var dataLinks = new List<KeyValuePair<ScriptNode, ScriptNode>>();
-				foreach (JsonElement link in Elements(root, "data"))
-				{
-					ScriptNode from = Find(nodes, Text(link, "from"));
-					ScriptNode to = Find(nodes, Text(link, "to"));
-					OutputPort output = from.FindOutput(Text(link, "output"));
-					InputPort input = to.FindInput(Text(link, "input"));
-					if (output == null || input == null)
-					{
-						throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: no such port.", from.Id, Text(link, "output"), to.Id, Text(link, "input")));
-					}
+				var links = Elements(root, "data").ToList();
+				var dataLinks = links.Select(l => new KeyValuePair<ScriptNode, ScriptNode>(Find(nodes, Text(l, "from")), Find(nodes, Text(l, "to")))).ToList();
 
-					if (!CanLink(output.ValueType, input.ValueType))
-					{
-						throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: a {4} can't go to a {5}.", from.Id, output.FieldName, to.Id, input.FieldName, output.ValueType, input.ValueType));
-					}
-
-					if (!input.AllowBindings)
-					{
-						throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: the input takes only a constant.", from.Id, output.FieldName, to.Id, input.FieldName));
-					}
-
-					input.Link = output;
-					dataLinks.Add(new KeyValuePair<ScriptNode, ScriptNode>(from, to));
-				}
-
+				// A node is configured after the nodes it takes data from, with its data links made: the ports it makes
+				// when configured can follow the ports and values of those nodes.
 				foreach (ScriptNode node in InDataOrder(script.AllNodes, dataLinks))
 				{
+					foreach (JsonElement link in links.Where(l => Find(nodes, Text(l, "to")) == node))
+					{
+						AddDataLink(nodes, link);
+					}
+
 					node.Modified();
 					node.Validate();
+				}
+
+				foreach (ScriptNode node in script.AllNodes)
+				{
+					string missing = node.PendingConstants.Keys.Concat(node.PendingLinks.Keys).FirstOrDefault(p => node.FindInput(p) == null);
+					if (missing != null)
+					{
+						throw new FormatException(string.Format("Node {0}: no input port {1}.", node.Id, missing));
+					}
 				}
 
 				return script;
@@ -152,17 +147,19 @@ namespace CalmScript
 				foreach (JsonProperty port in ports.EnumerateObject())
 				{
 					InputPort input = node.FindInput(port.Name);
-					if (input == null)
-					{
-						throw new FormatException(string.Format("Node {0}: no input port {1}.", id, port.Name));
-					}
-
 					if (port.Value.ValueKind == JsonValueKind.Null)
 					{
 						continue;
 					}
 
 					string text = port.Value.ValueKind == JsonValueKind.String ? port.Value.GetString() : port.Value.GetRawText();
+					if (input == null)
+					{
+						// A port the node makes when it is configured takes it then.
+						node.PendingConstants[port.Name] = text;
+						continue;
+					}
+
 					try
 					{
 						input.SetConstant(text);
@@ -175,6 +172,45 @@ namespace CalmScript
 			}
 
 			return node;
+		}
+
+		private static void AddDataLink(Dictionary<string, ScriptNode> nodes, JsonElement link)
+		{
+			ScriptNode from = Find(nodes, Text(link, "from"));
+			ScriptNode to = Find(nodes, Text(link, "to"));
+			OutputPort output = from.FindOutput(Text(link, "output"));
+			if (output == null)
+			{
+				throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: no such port.", from.Id, Text(link, "output"), to.Id, Text(link, "input")));
+			}
+
+			InputPort input = to.FindInput(Text(link, "input"));
+			if (input == null)
+			{
+				// A port the node makes when it is configured is linked then.
+				to.PendingLinks[Text(link, "input")] = output;
+				return;
+			}
+
+			Connect(output, input);
+		}
+
+		/// <summary>
+		/// Links an input port to an output port.
+		/// </summary>
+		internal static void Connect(OutputPort output, InputPort input)
+		{
+			if (!CanLink(output.ValueType, input.ValueType))
+			{
+				throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: a {4} can't go to a {5}.", output.Node.Id, output.FieldName, input.Node.Id, input.FieldName, output.ValueType, input.ValueType));
+			}
+
+			if (!input.AllowBindings)
+			{
+				throw new FormatException(string.Format("Data link {0}.{1} -> {2}.{3}: the input takes only a constant.", output.Node.Id, output.FieldName, input.Node.Id, input.FieldName));
+			}
+
+			input.Link = output;
 		}
 
 		private static string[] FlowOutputs(ScriptNode node)

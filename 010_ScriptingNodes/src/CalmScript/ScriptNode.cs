@@ -216,5 +216,150 @@ namespace CalmScript
 				return false;
 			}
 		}
+
+		/// <summary>
+		/// An input port a node makes when it is configured (see <see cref="GatherExtraInputPorts"/>); the script
+		/// definition names it by its field name.
+		/// </summary>
+		public sealed class ExtraInputPort
+		{
+			public readonly InputPort port;
+			internal readonly ScriptPortAttribute info;
+			internal readonly string fieldName;
+			internal readonly Attribute[] attributes;
+
+			public ExtraInputPort(InputPort port, string label, string doc, string fieldName)
+				: this(port, label, doc, fieldName, null)
+			{
+			}
+
+			public ExtraInputPort(InputPort port, string label, string doc, string fieldName, Attribute[] attributes)
+			{
+				this.port = port;
+				info = new ScriptPortAttribute(label, doc);
+				this.fieldName = fieldName;
+				this.attributes = attributes ?? new Attribute[0];
+			}
+		}
+
+		/// <summary>
+		/// An output port a node makes when it is configured (see <see cref="GatherExtraOutputPorts"/>); the script
+		/// definition names it by its id.
+		/// </summary>
+		public sealed class ExtraOutputPort
+		{
+			public readonly OutputPort port;
+			internal readonly ScriptPortAttribute info;
+			internal readonly string id;
+
+			public ExtraOutputPort(OutputPort port, string name, string desc, string id)
+			{
+				this.port = port;
+				info = new ScriptPortAttribute(name, desc);
+				this.id = id;
+			}
+		}
+
+		private ExtraInputPort[] extraInputs = new ExtraInputPort[0];
+		private ExtraOutputPort[] extraOutputs = new ExtraOutputPort[0];
+
+		/// <summary>
+		/// Constants and data links the script definition gives to ports the node makes when it is configured, by
+		/// port name; each is handed to its port when <see cref="ResetPorts"/> makes it.
+		/// </summary>
+		internal readonly Dictionary<string, string> PendingConstants = new Dictionary<string, string>();
+		internal readonly Dictionary<string, OutputPort> PendingLinks = new Dictionary<string, OutputPort>();
+
+		/// <summary>
+		/// The input ports the node's current configuration needs besides its port fields; called by
+		/// <see cref="ResetPorts"/>.
+		/// </summary>
+		protected virtual ExtraInputPort[] GatherExtraInputPorts()
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// The output ports the node's current configuration needs besides its port fields; called by
+		/// <see cref="ResetPorts"/>.
+		/// </summary>
+		protected virtual ExtraOutputPort[] GatherExtraOutputPorts()
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Drops the node's extra ports and gathers them anew for its current configuration; a new port takes the
+		/// constant or data link the script definition gives it.
+		/// </summary>
+		protected void ResetPorts()
+		{
+			foreach (ExtraInputPort extra in extraInputs)
+			{
+				inputs.Remove(extra.port);
+			}
+
+			foreach (ExtraOutputPort extra in extraOutputs)
+			{
+				outputs.Remove(extra.port);
+			}
+
+			extraInputs = GatherExtraInputPorts() ?? new ExtraInputPort[0];
+			extraOutputs = GatherExtraOutputPorts() ?? new ExtraOutputPort[0];
+
+			foreach (ExtraOutputPort extra in extraOutputs)
+			{
+				extra.port.Attach(this, extra.id, extra.info);
+				outputs.Add(extra.port);
+			}
+
+			foreach (ExtraInputPort extra in extraInputs)
+			{
+				extra.port.Attach(this, extra.fieldName, extra.info, extra.attributes);
+				inputs.Add(extra.port);
+
+				string text;
+				if (PendingConstants.TryGetValue(extra.fieldName, out text) || PendingConstants.TryGetValue(extra.info.Name, out text))
+				{
+					extra.port.SetConstant(text);
+				}
+
+				OutputPort link;
+				if (PendingLinks.TryGetValue(extra.fieldName, out link) || PendingLinks.TryGetValue(extra.info.Name, out link))
+				{
+					ScriptLoader.Connect(link, extra.port);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Finds an input port, a port field or an extra port, by its field name; null if there is none.
+		/// </summary>
+		protected InputPort FindInputPort(string fieldName)
+		{
+			return inputs.FirstOrDefault(p => p.FieldName == fieldName);
+		}
+
+		/// <summary>
+		/// The colour of the node in the script editor.
+		/// </summary>
+		public virtual Color BackgroundColor
+		{
+			get
+			{
+				return Color.white;
+			}
+		}
+
+		/// <summary>
+		/// The script the node belongs to.
+		/// </summary>
+		protected Script LinkedScript
+		{
+			get
+			{
+				return OwnerScript;
+			}
+		}
 	}
 }

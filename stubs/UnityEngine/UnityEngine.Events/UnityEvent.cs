@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     [Serializable]
-    public class UnityEvent
+    public class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     [Serializable]
-    public class UnityEvent<T0>
+    public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 

@@ -147,7 +147,7 @@ namespace Video.MVVM
                 DataContext.SetValue("IsPrepared", videoPlayer.isPrepared);
                 DataContext.SetValue("CanSetPlaybackSpeed", videoPlayer.canSetPlaybackSpeed);
                 DataContext.SetValue("CanSetTime", videoPlayer.canSetTime);
-                DataContext.SetValue("CanStep", videoPlayer.isPrepared);
+                DataContext.SetValue("CanStep", videoPlayer.canStep);
                 ignoreTime = true;
                 DataContext.SetValue("Time", (float)videoPlayer.time);
                 ignoreTime = false;
