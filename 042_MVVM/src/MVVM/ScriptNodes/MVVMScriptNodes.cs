@@ -637,10 +637,11 @@ namespace MVVM.ScriptNodes
 																		event_instance );
 						view_trigger.AttachEventTarget( event_target );
 						
-						return;
+						break;
 					}
 				}
 			}
+			SetAsDone();
 		}
 		#endregion //script node
 	}
