@@ -174,7 +174,7 @@ namespace CalmScript
 
 		internal override void SetConstant(string text)
 		{
-			if (typeof(UnityEngine.Object).IsAssignableFrom(typeof(T)))
+			if (typeof(UnityEngine.Object).IsAssignableFrom(typeof(T)) || typeof(T) == typeof(ScriptActor))
 			{
 				scenePath = text;
 				return;

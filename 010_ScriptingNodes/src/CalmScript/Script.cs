@@ -143,6 +143,11 @@ namespace CalmScript
 				return null;
 			}
 
+			if (type == typeof(ScriptActor))
+			{
+				return ScriptActorLink.GetActor(gameObject, this);
+			}
+
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				Component component = gameObject.GetComponent(type);

@@ -44,5 +44,13 @@ namespace CalmScript
 			executor.Trigger(this);
 			return true;
 		}
+
+		/// <summary>
+		/// Fires the event on the executor of its script.
+		/// </summary>
+		protected bool OnEventOccured()
+		{
+			return OnEventOccured(LinkedExecutor);
+		}
 	}
 }

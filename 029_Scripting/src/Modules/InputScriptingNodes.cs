@@ -1,7 +1,6 @@
 using CalmScript;
 using UnityEngine;
 using System;
-using InputModule.UI;
 
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

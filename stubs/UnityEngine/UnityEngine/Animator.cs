@@ -64,6 +64,19 @@ namespace UnityEngine
         public void SetTrigger(int id) { Set(id, true); }
         public void ResetTrigger(string name) { Set(StringToHash(name), false); }
         public void ResetTrigger(int id) { Set(id, false); }
+
+        int currentState;
+
+        /// <summary>True when the controller has the state on the layer; the stand-in's states are all on layer 0.</summary>
+        public bool HasState(int layerIndex, int stateID) { return layerIndex == 0 && controller != null && controller.states.Any(s => StringToHash(s) == stateID); }
+
+        public void Play(int stateNameHash, int layer)
+        {
+            if (!HasState(layer, stateNameHash)) { Debug.LogWarningFormat("Animator: state with hash {0} does not exist.", stateNameHash); return; }
+            currentState = stateNameHash;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(layerIndex == 0 ? currentState : 0); }
     }
 
     public class RuntimeAnimatorController : Object
@@ -71,7 +84,11 @@ namespace UnityEngine
         /// <summary>Stand-in only: a controller declaring the given parameters, as an animator controller asset does.</summary>
         public RuntimeAnimatorController(params AnimatorControllerParameter[] parameters) { this.parameters = parameters; }
 
+        /// <summary>Stand-in only: a controller with the given states on its layer 0 and the given parameters.</summary>
+        public RuntimeAnimatorController(string[] states, params AnimatorControllerParameter[] parameters) : this(parameters) { this.states = states; }
+
         internal AnimatorControllerParameter[] parameters { get; }
+        internal string[] states { get; } = new string[0];
     }
 
     public enum AnimatorControllerParameterType

@@ -25,6 +25,27 @@ namespace UnityEngine
             return new Vector3(0.5f + 0.5f * p.x / (h * Aspect), 0.5f + 0.5f * p.y / h, p.z);
         }
 
+        // The screen the view fills, in pixels.
+        const float ScreenWidth = 1920f, ScreenHeight = 1080f;
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 v = WorldToViewportPoint(position);
+            return new Vector3(v.x * ScreenWidth, v.y * ScreenHeight, v.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            return ViewportToWorldPoint(new Vector3(position.x / ScreenWidth, position.y / ScreenHeight, position.z));
+        }
+
+        /// <summary>The ray from the camera through a screen point.</summary>
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 through = ViewportToWorldPoint(new Vector3(position.x / ScreenWidth, position.y / ScreenHeight, 1f));
+            return new Ray(transform.position, through - transform.position);
+        }
+
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             float h = Mathf.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad) * position.z;

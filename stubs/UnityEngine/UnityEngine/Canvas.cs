@@ -7,5 +7,6 @@ namespace UnityEngine
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
         public Camera worldCamera { get; set; }
+        public RenderMode renderMode { get; set; }
     }
 }

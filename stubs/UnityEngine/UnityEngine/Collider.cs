@@ -6,5 +6,16 @@ namespace UnityEngine
         public Bounds bounds { get { return WorldBounds(); } }
 
         internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
+
+        public bool enabled { get; set; } = true;
+
+        /// <summary>Casts the ray against this collider alone, ignoring the others.</summary>
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default(RaycastHit);
+            if (!Physics.IntersectBox(ray, bounds, out float distance, out Vector3 normal) || distance > maxDistance) return false;
+            hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = this };
+            return true;
+        }
     }
 }

@@ -14,6 +14,7 @@ namespace UnityEngine
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 
         public static Color Lerp(Color a, Color b, float t)
         {

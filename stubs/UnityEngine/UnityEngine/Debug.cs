@@ -22,6 +22,8 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
 
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 

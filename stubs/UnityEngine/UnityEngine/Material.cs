@@ -8,5 +8,14 @@ namespace UnityEngine
         public Material(Material source) : this(source.name) { mainTexture = source.mainTexture; }
 
         public Texture mainTexture { get; set; }
+
+        public Material(Shader shader) : this(shader.name) { this.shader = shader; }
+
+        public Shader shader { get; set; }
+
+        readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color>();
+
+        public void SetColor(string name, Color value) { colors[name] = value; }
+        public Color GetColor(string name) { return colors.TryGetValue(name, out Color value) ? value : Color.clear; }
     }
 }

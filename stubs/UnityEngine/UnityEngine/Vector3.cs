@@ -44,6 +44,25 @@ namespace UnityEngine
         public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z)); }
         public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z)); }
         public static Vector3 Project(Vector3 v, Vector3 normal) { float d = Dot(normal, normal); return d < Mathf.Epsilon ? zero : normal * Dot(v, normal) / d; }
+        /// <summary>Moves toward the target as a critically damped spring reaching it in about smoothTime seconds of game time.</summary>
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
+        {
+            float dt = Time.deltaTime;
+            smoothTime = Mathf.Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime, x = omega * dt;
+            float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            Vector3 change = current - target;
+            Vector3 temp = (currentVelocity + omega * change) * dt;
+            currentVelocity = (currentVelocity - omega * temp) * decay;
+            Vector3 output = target + (change + temp) * decay;
+            if (Dot(target - current, output - target) > 0f)
+            {
+                output = target;
+                currentVelocity = zero;
+            }
+            return output;
+        }
+
         public static Vector3 ClampMagnitude(Vector3 v, float max) { return v.sqrMagnitude > max * max ? v.normalized * max : v; }
 
         public static float Angle(Vector3 from, Vector3 to)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CalmScript;
 
 using Movement.Components;
-using InputModule.Components;
 using InputModule.Movement.Components;
 using InputModule.Movement.ScriptingNodes.Events;
 

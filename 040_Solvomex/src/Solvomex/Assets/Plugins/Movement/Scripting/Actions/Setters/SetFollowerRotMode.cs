@@ -11,7 +11,7 @@ namespace Movement.ScriptingNodes
 		private InputPort<SplineFollower> follower = new InputPort<SplineFollower>();
 
 		[ScriptPort("rotMode", "The rotation mode of the spline follower.")]
-		private InputPort<SplineFollower.RotationModes> rotMode = new InputPort<SplineFollower.RotationModes>(SplineFollower.RotationModes.FollowMovement);
+		private InputPort<SplineFollower.RotationModes> rotMode = new InputPort<SplineFollower.RotationModes>(SplineFollower.RotationModes.Forward);
 
 		//////////////////////////////////////////////////////////////////////////
 

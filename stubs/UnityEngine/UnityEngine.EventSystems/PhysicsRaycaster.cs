@@ -1,0 +1,17 @@
+// Stand-in for Unity's PhysicsRaycaster: on a camera, finds the 3D colliders under a pointer.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public class PhysicsRaycaster : BaseRaycaster
+    {
+        public override Camera eventCamera { get { return GetComponent<Camera>(); } }
+
+        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            if (eventCamera == null) return;
+            foreach (RaycastHit hit in Physics.RaycastAll(eventCamera.ScreenPointToRay(eventData.position)))
+                resultAppendList.Add(new RaycastResult { gameObject = hit.collider.gameObject, distance = hit.distance, screenPosition = eventData.position });
+        }
+    }
+}
