@@ -707,7 +707,7 @@ namespace InputModule.ScriptingNodes.Actions
 			{
 				foreach (InputComponent component in inputComponents)
 				{
-					component.OriginalRotation = inputObject.GetValue().transform.localRotation;
+					component.OriginalRotation = inputObject.GetValue().transform.rotation;
 				}
 			}
 			SetAsDone();
@@ -800,7 +800,7 @@ namespace InputModule.ScriptingNodes.Actions
 			{
 				foreach (InputComponent component in inputComponents)
 				{
-					component.OriginalPosition = inputObject.GetValue().transform.localPosition;
+					component.OriginalPosition = inputObject.GetValue().transform.position;
 				}
 			}
 			SetAsDone();

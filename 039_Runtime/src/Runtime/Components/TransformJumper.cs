@@ -221,11 +221,11 @@ namespace Movement.Components
             }
             deactivatedGroundMover = null;
 
-            // Fire jump event
-            if (onFinishedJumpInvoker != null) onFinishedJumpInvoker(latestJumpStartPosition, transform.position);
-
             // We're finished
             isJumping = false;
+
+            // Fire jump event
+            if (onFinishedJumpInvoker != null) onFinishedJumpInvoker(latestJumpStartPosition, transform.position);
         }
 
         /// <summary>
