@@ -1,5 +1,5 @@
 // Stand-in for Unity's EventSystem: the scene's input event dispatcher; current is the last one enabled. It keeps the
-// selected object and finds its input module on its own object.
+// selected object and finds its input module on its own object; pointers its caller sends reach the objects under them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
