@@ -4,7 +4,6 @@ namespace UnityEngine
     public enum LineAlignment
     {
         View = 0,
-        Local = 1,
-        TransformZ = 1
+        Local = 1
     }
 }

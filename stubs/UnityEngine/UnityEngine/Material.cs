@@ -1,4 +1,4 @@
-// Stand-in for Unity's Material: keeps its name and main texture; nothing is drawn.
+// Stand-in for Unity's Material: keeps its name, main texture, shader and colours; nothing is drawn.
 namespace UnityEngine
 {
     public class Material : Object
@@ -9,13 +9,12 @@ namespace UnityEngine
 
         public Texture mainTexture { get; set; }
 
+        readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color>();
+
         public Material(Shader shader) : this(shader.name) { this.shader = shader; }
 
         public Shader shader { get; set; }
 
-        readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color>();
-
         public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) { return colors.TryGetValue(name, out Color value) ? value : Color.clear; }
     }
 }
