@@ -4,22 +4,19 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
-        Vector3 target;
+        Vector3 target, nextPosition;
+        bool hasPath;
 
         public float speed { get; set; } = 3.5f;
         public bool isStopped { get; set; }
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
-        public bool hasPath { get; private set; }
-        public Vector3 nextPosition { get; set; }
 
         public Vector3 destination
         {
             get { return hasPath ? target : transform.position; }
             set { target = value; hasPath = true; }
         }
-
-        public bool SetDestination(Vector3 target) { destination = target; return true; }
 
         public bool Warp(Vector3 newPosition)
         {

@@ -9,6 +9,7 @@ namespace UnityEngine.EventSystems
 
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
+            Camera eventCamera = GetComponent<Camera>();
             if (eventCamera == null) return;
             int count = Physics2D.GetRayIntersectionNonAlloc(eventCamera.ScreenPointToRay(eventData.position), hits);
             for (int i = 0; i < count; i++)

@@ -5,10 +5,9 @@ namespace UnityEngine.EventSystems
 {
     public class PhysicsRaycaster : BaseRaycaster
     {
-        public override Camera eventCamera { get { return GetComponent<Camera>(); } }
-
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
+            Camera eventCamera = GetComponent<Camera>();
             if (eventCamera == null) return;
             foreach (RaycastHit hit in Physics.RaycastAll(eventCamera.ScreenPointToRay(eventData.position)))
                 resultAppendList.Add(new RaycastResult { gameObject = hit.collider.gameObject, distance = hit.distance, screenPosition = eventData.position });

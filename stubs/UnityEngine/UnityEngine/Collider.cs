@@ -13,8 +13,8 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
-            if (!Physics.IntersectBox(ray, bounds, out float distance, out Vector3 normal) || distance > maxDistance) return false;
-            hitInfo = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = this };
+            if (!Physics.IntersectBox(ray, bounds, out float distance) || distance > maxDistance) return false;
+            hitInfo = new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = this };
             return true;
         }
     }

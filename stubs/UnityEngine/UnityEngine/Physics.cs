@@ -6,9 +6,7 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
+        public const int DefaultRaycastLayers = ~(1 << 2); // all but Ignore Raycast
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
@@ -45,11 +43,10 @@ namespace UnityEngine
         }
 
         /// <summary>Where a ray enters an axis-aligned box (or starts inside it), by the slab method.</summary>
-        internal static bool IntersectBox(Ray ray, Bounds box, out float distance, out Vector3 normal)
+        internal static bool IntersectBox(Ray ray, Bounds box, out float distance)
         {
             Vector3 min = box.center - box.extents, max = box.center + box.extents;
             float near = 0f, far = float.MaxValue;
-            normal = -ray.direction;
             for (int axis = 0; axis < 3; axis++)
             {
                 float o = ray.origin[axis], d = ray.direction[axis];
@@ -60,12 +57,7 @@ namespace UnityEngine
                 }
                 float t1 = (min[axis] - o) / d, t2 = (max[axis] - o) / d;
                 if (t1 > t2) { float swap = t1; t1 = t2; t2 = swap; }
-                if (t1 > near)
-                {
-                    near = t1;
-                    normal = Vector3.zero;
-                    normal[axis] = d > 0f ? -1f : 1f;
-                }
+                near = Mathf.Max(near, t1);
                 far = Mathf.Min(far, t2);
                 if (near > far) { distance = 0f; return false; }
             }
