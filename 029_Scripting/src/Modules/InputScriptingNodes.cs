@@ -1,7 +1,6 @@
 using CalmScript;
 using UnityEngine;
 using System;
-using InputModule.UI;
 
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -708,7 +707,7 @@ namespace InputModule.ScriptingNodes.Actions
 			{
 				foreach (InputComponent component in inputComponents)
 				{
-					component.OriginalRotation = inputObject.GetValue().transform.localRotation;
+					component.OriginalRotation = inputObject.GetValue().transform.rotation;
 				}
 			}
 			SetAsDone();
@@ -801,7 +800,7 @@ namespace InputModule.ScriptingNodes.Actions
 			{
 				foreach (InputComponent component in inputComponents)
 				{
-					component.OriginalPosition = inputObject.GetValue().transform.localPosition;
+					component.OriginalPosition = inputObject.GetValue().transform.position;
 				}
 			}
 			SetAsDone();

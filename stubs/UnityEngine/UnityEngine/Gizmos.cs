@@ -7,5 +7,7 @@ namespace UnityEngine
 
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
     }
 }

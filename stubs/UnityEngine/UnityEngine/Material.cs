@@ -1,4 +1,4 @@
-// Stand-in for Unity's Material: keeps its name and main texture; nothing is drawn.
+// Stand-in for Unity's Material: keeps its name, main texture, shader and colours; nothing is drawn.
 namespace UnityEngine
 {
     public class Material : Object
@@ -13,5 +13,13 @@ namespace UnityEngine
 
         public void SetTexture(int nameID, Texture value) { textures[nameID] = value; }
         public Texture GetTexture(int nameID) { return textures.TryGetValue(nameID, out Texture value) ? value : null; }
+
+        readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color>();
+
+        public Material(Shader shader) : this(shader.name) { this.shader = shader; }
+
+        public Shader shader { get; set; }
+
+        public void SetColor(string name, Color value) { colors[name] = value; }
     }
 }

@@ -1,4 +1,6 @@
 // Stand-in for Unity's Renderer: the materials of a shown object and the world-space box around it; nothing is drawn.
+using UnityEngine.Rendering;
+
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -37,5 +39,9 @@ namespace UnityEngine
 
         /// <summary>The box around what the renderer shows, in its object's space.</summary>
         internal virtual Bounds LocalBounds() { return new Bounds(Vector3.zero, Vector3.zero); }
+
+        public int sortingOrder { get; set; }
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public bool receiveShadows { get; set; } = true;
     }
 }

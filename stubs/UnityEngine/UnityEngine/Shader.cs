@@ -1,4 +1,5 @@
-// Stand-in for Unity's Shader: the number that stands for a shader property name.
+// Stand-in for Unity's Shader: a named shader (there is one for every name asked for; none runs) and the number that
+// stands for a shader property name.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,5 +17,9 @@ namespace UnityEngine
                 return id;
             }
         }
+
+        Shader(string name) { this.name = name; }
+
+        public static Shader Find(string name) { return new Shader(name); }
     }
 }
