@@ -1,5 +1,6 @@
 // Stand-in for Unity's Animator: keeps the parameter values set on it (the parameters its controller declares);
-// it plays no animation.
+// it plays no animation. It keeps layer 0's state, runs the states' StateMachineBehaviours, sends OnAnimatorIK and
+// keeps the IK goals set then.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -64,6 +65,66 @@ namespace UnityEngine
         public void SetTrigger(int id) { Set(id, true); }
         public void ResetTrigger(string name) { Set(StringToHash(name), false); }
         public void ResetTrigger(int id) { Set(id, false); }
+
+        public AnimatorCullingMode cullingMode { get; set; }
+        public Avatar avatar { get; set; }
+
+        // No root motion: the root is where the object is, and the animation moves it by nothing.
+        public Vector3 rootPosition { get { return transform.position; } }
+        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        public Quaternion deltaRotation { get { return Quaternion.identity; } }
+
+        // Layer 0's state. Play takes effect at the animator's next pass, as in Unity; no transitions are blended.
+        AnimatorStateInfo state;
+        AnimatorStateInfo? pendingState;
+
+        public void Play(int stateNameHash, int layer, float normalizedTime) { pendingState = new AnimatorStateInfo(stateNameHash, normalizedTime); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return state; }
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
+        public bool IsInTransition(int layerIndex) { return false; }
+        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return default(AnimatorTransitionInfo); }
+
+        // Inverse kinematics: the goals set in OnAnimatorIK are kept; no bone is moved.
+        readonly Dictionary<AvatarIKGoal, (Vector3 position, float weight)> ikGoals = new Dictionary<AvatarIKGoal, (Vector3, float)>();
+
+        /// <summary>Stand-in only: the look-at weights last set (weight, body, head, eyes, clamp).</summary>
+        public float[] lookAtWeights { get; private set; } = new float[5];
+
+        /// <summary>Stand-in only: the look-at position last set.</summary>
+        public Vector3 lookAtPosition { get; private set; }
+
+        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight)
+        {
+            lookAtWeights = new[] { weight, bodyWeight, headWeight, eyesWeight, clampWeight };
+        }
+
+        public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
+        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { ikGoals[goal] = (goalPosition, GetIKPositionWeight(goal)); }
+        public void SetIKPositionWeight(AvatarIKGoal goal, float value) { ikGoals[goal] = (GetIKPosition(goal), value); }
+        public Vector3 GetIKPosition(AvatarIKGoal goal) { return ikGoals.TryGetValue(goal, out var g) ? g.position : Vector3.zero; }
+        public float GetIKPositionWeight(AvatarIKGoal goal) { return ikGoals.TryGetValue(goal, out var g) ? g.weight : 0f; }
+
+        // The animator's pass, after the scripts' Update as in Unity: a state played since the last pass is entered
+        // (leaving the one before), or the current state is updated, through its StateMachineBehaviours; then the
+        // object's scripts get OnAnimatorIK for layer 0.
+        void LateUpdate()
+        {
+            if (controller == null) return;
+            if (pendingState.HasValue)
+            {
+                AnimatorStateInfo next = pendingState.Value;
+                pendingState = null;
+                bool changed = next.shortNameHash != state.shortNameHash;
+                if (changed) foreach (StateMachineBehaviour b in controller.BehavioursOf(state.shortNameHash)) b.OnStateExit(this, state, 0);
+                state = next;
+                if (changed) foreach (StateMachineBehaviour b in controller.BehavioursOf(state.shortNameHash)) b.OnStateEnter(this, state, 0);
+            }
+            else
+            {
+                foreach (StateMachineBehaviour b in controller.BehavioursOf(state.shortNameHash)) b.OnStateUpdate(this, state, 0);
+            }
+            foreach (Component c in gameObject.components.ToArray()) if (c is MonoBehaviour mb && mb.isActiveAndEnabled) Engine.Send(c, "OnAnimatorIK", 0);
+        }
     }
 
     public class RuntimeAnimatorController : Object
@@ -72,6 +133,18 @@ namespace UnityEngine
         public RuntimeAnimatorController(params AnimatorControllerParameter[] parameters) { this.parameters = parameters; }
 
         internal AnimatorControllerParameter[] parameters { get; }
+
+        readonly List<(int state, StateMachineBehaviour behaviour)> behaviours = new List<(int, StateMachineBehaviour)>();
+
+        /// <summary>Stand-in only: puts a StateMachineBehaviour on the named state, as the controller asset does.</summary>
+        public T AddStateMachineBehaviour<T>(string stateName) where T : StateMachineBehaviour
+        {
+            T behaviour = ScriptableObject.CreateInstance<T>();
+            behaviours.Add((Animator.StringToHash(stateName), behaviour));
+            return behaviour;
+        }
+
+        internal StateMachineBehaviour[] BehavioursOf(int stateHash) { return behaviours.Where(b => b.state == stateHash).Select(b => b.behaviour).ToArray(); }
     }
 
     public enum AnimatorControllerParameterType

@@ -11,5 +11,9 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 extents { get; set; }
         public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
-    }
+    
+
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
+}
 }

@@ -1,12 +1,48 @@
-// Stand-in for Unity's Material: keeps its name and main texture; nothing is drawn.
+// Stand-in for Unity's Material: keeps its name, shader, main texture and the colour, texture and float properties set
+// on it; nothing is drawn.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Material : Object
     {
         internal Material(string name) { this.name = name; }
 
-        public Material(Material source) : this(source.name) { mainTexture = source.mainTexture; }
+        public Material(Material source) : this(source.name)
+        {
+            mainTexture = source.mainTexture;
+            shader = source.shader;
+            colors = new Dictionary<string, Color>(source.colors);
+            textures = new Dictionary<string, Texture>(source.textures);
+            floats = new Dictionary<string, float>(source.floats);
+        }
 
         public Texture mainTexture { get; set; }
+
+        Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        Dictionary<string, float> floats = new Dictionary<string, float>();
+
+        public Material(Shader shader) : this(shader.name) { this.shader = shader; }
+
+        public Shader shader { get; set; }
+
+        /// <summary>The "_Color" property; white until set.</summary>
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+
+        public void SetColor(string name, Color value) { colors[name] = value; }
+        public Color GetColor(string name) { return colors.TryGetValue(name, out Color value) ? value : Color.white; }
+
+        /// <summary>"_MainTex" is the main texture.</summary>
+        public void SetTexture(string name, Texture value)
+        {
+            if (name == "_MainTex") mainTexture = value;
+            else textures[name] = value;
+        }
+
+        public Texture GetTexture(string name) { return name == "_MainTex" ? mainTexture : textures.TryGetValue(name, out Texture value) ? value : null; }
+
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0f; }
     }
 }

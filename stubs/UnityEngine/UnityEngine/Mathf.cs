@@ -70,5 +70,29 @@ namespace UnityEngine
 
         public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
         public static int NextPowerOfTwo(int value) { int p = 1; while (p < value) p <<= 1; return p; }
-    }
+    
+
+        /// <summary>Moves current towards target like a critically damped spring that takes about smoothTime to arrive.</summary>
+        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
+        {
+            smoothTime = Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime, x = omega * Time.deltaTime;
+            float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            float offset = current - target;
+            float pull = (currentVelocity + omega * offset) * Time.deltaTime;
+            currentVelocity = (currentVelocity - omega * pull) * decay;
+            float result = target + (offset + pull) * decay;
+            if ((target - current > 0f) == (result > target))
+            {
+                result = target;
+                currentVelocity = 0f;
+            }
+            return result;
+        }
+
+        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
+        {
+            return SmoothDamp(current, current + DeltaAngle(current, target), ref currentVelocity, smoothTime);
+        }
+}
 }

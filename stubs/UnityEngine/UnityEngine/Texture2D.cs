@@ -23,5 +23,25 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-    }
+    
+
+        public Color32[] GetPixels32() { return GetPixels32(0); }
+
+        public Color32[] GetPixels32(int miplevel)
+        {
+            var result = new Color32[pixels.Length];
+            for (int i = 0; i < pixels.Length; i++) result[i] = pixels[i];
+            return result;
+        }
+
+        /// <summary>The colour at (u, v), blended from the four nearest pixels; the texture repeats past its edges.</summary>
+        public Color GetPixelBilinear(float u, float v)
+        {
+            float x = u * width - 0.5f, y = v * height - 0.5f;
+            int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
+            float fx = x - x0, fy = y - y0;
+            Color Pixel(int px, int py) { return pixels[(((py % height) + height) % height) * width + ((px % width) + width) % width]; }
+            return Color.Lerp(Color.Lerp(Pixel(x0, y0), Pixel(x0 + 1, y0), fx), Color.Lerp(Pixel(x0, y0 + 1), Pixel(x0 + 1, y0 + 1), fx), fy);
+        }
+}
 }

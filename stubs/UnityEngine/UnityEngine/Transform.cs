@@ -130,5 +130,21 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-    }
+    
+
+        /// <summary>Turns the forward axis to the point, with the up axis towards worldUp.</summary>
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 direction = worldPosition - position;
+            if (direction.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(direction, worldUp);
+        }
+
+        /// <summary>Turns the object by angle degrees about the axis through point, moving it around that point.</summary>
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion turn = Quaternion.AngleAxis(angle, axis);
+            position = point + turn * (position - point);
+            rotation = turn * rotation;
+        }
+}
 }

@@ -74,5 +74,15 @@ namespace UnityEngine
         public override bool Equals(object other) { return other is Vector3 v && Equals(v); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
         public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z); }
-    }
+    
+
+        /// <summary>Mathf.SmoothDamp on each axis.</summary>
+        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
+        {
+            return new Vector3(
+                Mathf.SmoothDamp(current.x, target.x, ref currentVelocity.x, smoothTime),
+                Mathf.SmoothDamp(current.y, target.y, ref currentVelocity.y, smoothTime),
+                Mathf.SmoothDamp(current.z, target.z, ref currentVelocity.z, smoothTime));
+        }
+}
 }

@@ -1,0 +1,9 @@
+// Stand-in for Unity's Screen: a 1920x1080 display, the 16:9 view that the camera stand-in maps.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get { return 1920; } }
+        public static int height { get { return 1080; } }
+    }
+}
