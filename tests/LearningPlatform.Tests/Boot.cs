@@ -9,7 +9,7 @@ namespace LearningPlatform.Tests
     // and the boot scene's AppSystem as player/Program.cs creates it.
     static class Boot
     {
-        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        public const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
         public static void Fresh()
         {

@@ -159,7 +159,7 @@ namespace CalmScript
 
 			if (scenePath != null)
 			{
-				object sceneObject = Node.OwnerScript.FindSceneObject(scenePath, typeof(T));
+				object sceneObject = typeof(T).IsArray ? FindSceneObjects() : Node.OwnerScript.FindSceneObject(scenePath, typeof(T));
 				if (sceneObject == null)
 				{
 					Node.LogNodeError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, scenePath, typeof(T).Name));
@@ -174,7 +174,7 @@ namespace CalmScript
 
 		internal override void SetConstant(string text)
 		{
-			if (typeof(UnityEngine.Object).IsAssignableFrom(typeof(T)))
+			if (typeof(UnityEngine.Object).IsAssignableFrom(typeof(T)) || typeof(UnityEngine.Object).IsAssignableFrom(typeof(T).GetElementType()))
 			{
 				scenePath = text;
 				return;
@@ -217,6 +217,28 @@ namespace CalmScript
 		public override string ToString()
 		{
 			return Convert.ToString(GetValue(), CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// An array of scene objects, from a JSON array of their paths; null if one of them is not found.
+		/// </summary>
+		private object FindSceneObjects()
+		{
+			Type elementType = typeof(T).GetElementType();
+			string[] paths = System.Text.Json.JsonSerializer.Deserialize<string[]>(scenePath);
+			Array array = Array.CreateInstance(elementType, paths.Length);
+			for (int i = 0; i < paths.Length; i++)
+			{
+				object sceneObject = Node.OwnerScript.FindSceneObject(paths[i], elementType);
+				if (sceneObject == null)
+				{
+					return null;
+				}
+
+				array.SetValue(sceneObject, i);
+			}
+
+			return array;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
         readonly int instanceId = nextInstanceId++;
         internal bool destroyed;
 
-        public string name { get; set; }
+        public virtual string name { get; set; }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return instanceId; }
