@@ -84,7 +84,7 @@ namespace UnityEngine
             clone.name = sourceObject.name + "(Clone)";
             foreach (var pair in map)
             {
-                if (pair.Key is Component source) CopyFields(source, pair.Value, map);
+                if (pair.Key is Component source && !(source is Transform)) CopyFields(source, pair.Value, map); // the tree is already cloned
             }
             clone.transform.SetParent(parent, worldPositionStays);
             clone.ActivateClone(sourceObject.activeSelf);
