@@ -148,6 +148,8 @@ namespace LearningPlatform.Tests
             Boot.Add(character, typeof(ResponseListener), ("responses", new[] { new Response { responseType = ResponseType.NewTarget }, new Response { responseType = ResponseType.LookAt } }));
             Animator animator = character.GetComponent<Animator>();
             CharacterScene.Poi("Ball", new Vector3(0f, 1f, 8f), 1f);
+            PointOfInterest toy = CharacterScene.Poi("Toy", new Vector3(0f, 1f, 5f), 1f);
+            toy.AddAllowedCharacter(AddLookAt(CharacterScene.Character("Other", Vector3.zero), "Idle")); // not for this character
 
             Engine.RunFrames(10);
             Assert.False(animator.GetBool("NewTarget")); // within its reaction delay

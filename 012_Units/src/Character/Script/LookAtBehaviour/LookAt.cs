@@ -37,7 +37,7 @@ namespace Character
         protected virtual void Update()
         {
             previousTarget = newTarget;                                 // Cache old target.
-            newTarget = POIController.Instance.GetPriorityPOI(transform.position, null);	// Get new target.
+            newTarget = POIController.Instance.GetPriorityPOI(transform.position, this);	// Get new target.
 
             if (!ReferenceEquals(previousTarget, newTarget))            // A new target is here.
             {

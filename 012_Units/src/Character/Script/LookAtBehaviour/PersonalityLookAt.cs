@@ -31,7 +31,7 @@ namespace Character
             PointOfInterest previousLastTarget = this.newTarget;                // 'Cache'.
 
             // Let's get the priority target.
-            this.newTarget = POIController.Instance.GetPriorityPOI(transform.position, null);
+            this.newTarget = POIController.Instance.GetPriorityPOI(transform.position, this);
 
             if (this.newTarget != null)
             {
