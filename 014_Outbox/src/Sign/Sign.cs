@@ -166,11 +166,7 @@ namespace Effects.Sign
 		#region DefaultSettings
 		private TextMesh TextMeshCreate(string objectName, float depth, int fontElement)
 		{
-			GameObject textObject = new GameObject(objectName);
-			textObject.transform.parent = transform;
-			textObject.transform.localPosition = new Vector3(0, 0, depth);
-			textObject.transform.localRotation = Quaternion.identity;
-
+			GameObject textObject = ChildCreate(objectName, depth);
 			TextMesh textMesh = textObject.AddComponent<TextMesh>();
 			textMesh.anchor = TextAnchor.MiddleCenter;
 			textMesh.alignment = TextAlignment.Center;
@@ -186,11 +182,7 @@ namespace Effects.Sign
 
 		private GameObject QuadCreate(string objectName, float depth, Material material)
 		{
-			GameObject quadObject = new GameObject(objectName);
-			quadObject.transform.parent = transform;
-			quadObject.transform.localPosition = new Vector3(0, 0, depth);
-			quadObject.transform.localRotation = Quaternion.identity;
-
+			GameObject quadObject = ChildCreate(objectName, depth);
 			MeshRenderer renderer = quadObject.AddComponent<MeshRenderer>();
 			SignRenderer(renderer);
 			renderer.material = material;
@@ -205,6 +197,15 @@ namespace Effects.Sign
 			mesh.RecalculateNormals();
 			quadObject.AddComponent<MeshFilter>().sharedMesh = mesh;
 			return quadObject;
+		}
+
+		private GameObject ChildCreate(string objectName, float depth)
+		{
+			GameObject child = new GameObject(objectName);
+			child.transform.parent = transform;
+			child.transform.localPosition = new Vector3(0, 0, depth);
+			child.transform.localRotation = Quaternion.identity;
+			return child;
 		}
 
 		private void SignRenderer(Renderer renderer)
