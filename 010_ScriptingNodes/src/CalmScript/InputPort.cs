@@ -208,7 +208,7 @@ namespace CalmScript
 
 			if (scenePath != null)
 			{
-				object sceneObject = Node.OwnerScript.FindSceneObject(scenePath, typeof(T));
+				object sceneObject = typeof(T).IsArray ? FindSceneObjects() : Node.OwnerScript.FindSceneObject(scenePath, typeof(T));
 				if (sceneObject == null)
 				{
 					Node.LogNodeError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, scenePath, typeof(T).Name));
@@ -223,7 +223,7 @@ namespace CalmScript
 
 		internal override void SetConstant(string text)
 		{
-			if (typeof(UnityEngine.Object).IsAssignableFrom(typeof(T)) || typeof(T) == typeof(ScriptActor))
+			if (typeof(UnityEngine.Object).IsAssignableFrom(typeof(T)) || typeof(T) == typeof(ScriptActor) || typeof(UnityEngine.Object).IsAssignableFrom(typeof(T).GetElementType()))
 			{
 				scenePath = text;
 				return;
@@ -274,6 +274,28 @@ namespace CalmScript
 			constant = default(T);
 			hasConstant = false;
 			scenePath = null;
+		}
+
+		/// <summary>
+		/// An array of scene objects, from a JSON array of their paths; null if one of them is not found.
+		/// </summary>
+		private object FindSceneObjects()
+		{
+			Type elementType = typeof(T).GetElementType();
+			string[] paths = System.Text.Json.JsonSerializer.Deserialize<string[]>(scenePath);
+			Array array = Array.CreateInstance(elementType, paths.Length);
+			for (int i = 0; i < paths.Length; i++)
+			{
+				object sceneObject = Node.OwnerScript.FindSceneObject(paths[i], elementType);
+				if (sceneObject == null)
+				{
+					return null;
+				}
+
+				array.SetValue(sceneObject, i);
+			}
+
+			return array;
 		}
 	}
 }

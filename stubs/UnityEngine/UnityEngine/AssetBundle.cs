@@ -107,10 +107,11 @@ namespace UnityEngine
                     return new Material(Path.GetFileNameWithoutExtension(entry));
                 case ".prefab":
                     var prefab = new GameObject(Path.GetFileNameWithoutExtension(entry)) { isAsset = true, dontDestroyOnLoad = true };
+                    prefab.AddComponent<MeshFilter>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one) };
                     prefab.AddComponent<MeshRenderer>();
                     return prefab;
                 case ".wav": case ".mp3": case ".ogg":
-                    return new AudioClip(Path.GetFileNameWithoutExtension(entry), 1f);
+                    return AudioClip.Create(Path.GetFileNameWithoutExtension(entry), 44100, 1, 44100, false);
                 case ".controller":
                     return new RuntimeAnimatorController();
                 default:

@@ -9,5 +9,7 @@ namespace UnityEngine
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }

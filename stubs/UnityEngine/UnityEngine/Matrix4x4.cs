@@ -1,24 +1,48 @@
-// Stand-in for Unity's Matrix4x4: a 4x4 transformation matrix, rows by columns.
+// Stand-in for Unity's Matrix4x4: a 4x4 transformation matrix (also kept as data, a mesh's bind poses); mMN is row M,
+// column N.
+using System;
+
 namespace UnityEngine
 {
+    [Serializable]
     public struct Matrix4x4
     {
-        readonly float[,] m;
+        public float m00, m01, m02, m03;
+        public float m10, m11, m12, m13;
+        public float m20, m21, m22, m23;
+        public float m30, m31, m32, m33;
 
-        Matrix4x4(float[,] values) { m = values; }
-
-        public float this[int row, int column] { get { return m[row, column]; } }
+        public float this[int row, int column]
+        {
+            get
+            {
+                switch (row * 4 + column)
+                {
+                    case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
+                    case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
+                    case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
+                    case 12: return m30; case 13: return m31; case 14: return m32; case 15: return m33;
+                    default: throw new IndexOutOfRangeException();
+                }
+            }
+        }
 
         /// <summary>The matrix that scales, then rotates, then translates.</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             Vector3 x = q * new Vector3(s.x, 0f, 0f), y = q * new Vector3(0f, s.y, 0f), z = q * new Vector3(0f, 0f, s.z);
-            return new Matrix4x4(new float[,] { { x.x, y.x, z.x, pos.x }, { x.y, y.y, z.y, pos.y }, { x.z, y.z, z.z, pos.z }, { 0f, 0f, 0f, 1f } });
+            return new Matrix4x4
+            {
+                m00 = x.x, m01 = y.x, m02 = z.x, m03 = pos.x,
+                m10 = x.y, m11 = y.y, m12 = z.y, m13 = pos.y,
+                m20 = x.z, m21 = y.z, m22 = z.z, m23 = pos.z,
+                m33 = 1f
+            };
         }
 
         public Vector3 MultiplyVector(Vector3 v)
         {
-            return new Vector3(m[0, 0] * v.x + m[0, 1] * v.y + m[0, 2] * v.z, m[1, 0] * v.x + m[1, 1] * v.y + m[1, 2] * v.z, m[2, 0] * v.x + m[2, 1] * v.y + m[2, 2] * v.z);
+            return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
         }
     }
 }

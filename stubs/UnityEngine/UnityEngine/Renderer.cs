@@ -1,4 +1,6 @@
-// Stand-in for Unity's Renderer: the materials of a shown object and the world-space box around it; nothing is drawn.
+// Stand-in for Unity's Renderer: the materials and render settings of a shown object; nothing is drawn. Reading
+// material gives the renderer its own copy of a shared material the first time, as Unity does. bounds is the
+// world-space box around what it shows.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -6,20 +8,38 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] materials = new Material[0];
+        bool ownCopy;
 
         public Material sharedMaterial
         {
             get { return materials.Length > 0 ? materials[0] : null; }
-            set { materials = value == null ? new Material[0] : new[] { value }; }
+            set { materials = value == null ? new Material[0] : new[] { value }; ownCopy = false; }
         }
 
         public Material[] sharedMaterials
         {
             get { return (Material[])materials.Clone(); }
-            set { materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+            set { materials = value == null ? new Material[0] : (Material[])value.Clone(); ownCopy = false; }
         }
 
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+        /// <summary>The renderer's own material; a renderer without one gets a default material.</summary>
+        public Material material
+        {
+            get
+            {
+                if (sharedMaterial == null) sharedMaterial = new Material(Shader.Find("Standard"));
+                else if (!ownCopy) sharedMaterial = new Material(sharedMaterial);
+                ownCopy = true;
+                return sharedMaterial;
+            }
+            set { sharedMaterial = value; }
+        }
+
+        public int sortingOrder { get; set; }
+        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
+        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
+        public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
+        public bool receiveShadows { get; set; } = true;
 
         /// <summary>The box around what the renderer shows, in world space.</summary>
         public Bounds bounds
@@ -39,9 +59,5 @@ namespace UnityEngine
 
         /// <summary>The box around what the renderer shows, in its object's space.</summary>
         internal virtual Bounds LocalBounds() { return new Bounds(Vector3.zero, Vector3.zero); }
-
-        public int sortingOrder { get; set; }
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
     }
 }
