@@ -12,5 +12,15 @@ namespace UnityEngine
         }
 
         public Material material { get; set; }
+
+        /// <summary>There is no glyph texture to fill.</summary>
+        public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
+
+        /// <summary>Every character is half the size wide, as the stand-in TextGenerator lays it out.</summary>
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
+        {
+            info = new CharacterInfo { advance = Mathf.RoundToInt(size * 0.5f) };
+            return true;
+        }
     }
 }

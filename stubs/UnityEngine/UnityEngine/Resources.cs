@@ -30,5 +30,14 @@ namespace UnityEngine
             if (asset != null) asset.name = Path.GetFileNameWithoutExtension(file);
             return asset as T;
         }
+
+        /// <summary>The asset at path as Load&lt;Object&gt; finds it: a TextAsset from a file.</summary>
+        public static Object Load(string path)
+        {
+            return Load<Object>(path);
+        }
+
+        /// <summary>Nothing is held for a loaded asset, so there is nothing to free.</summary>
+        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

@@ -18,5 +18,6 @@ namespace UnityEngine
         public HorizontalWrapMode horizontalOverflow;
         public Vector2 generationExtents;
         public Vector2 pivot;
+        public bool updateBounds;
     }
 }

@@ -7,6 +7,23 @@ namespace UnityEngine
 {
     public sealed class TextGenerator
     {
+        UILineInfo[] lines = new UILineInfo[0];
+
+        /// <summary>The rectangle the text laid out by the last Populate covers.</summary>
+        public Rect rectExtents { get; private set; }
+
+        public bool Populate(string str, TextGenerationSettings settings)
+        {
+            List<string> laidOut = Lines(str, settings);
+            float lineHeight = settings.fontSize * settings.lineSpacing;
+            lines = new UILineInfo[laidOut.Count];
+            for (int i = 0; i < lines.Length; i++) lines[i] = new UILineInfo { height = lineHeight };
+            rectExtents = new Rect(0f, 0f, GetPreferredWidth(str, settings), laidOut.Count * lineHeight);
+            return true;
+        }
+
+        public UILineInfo[] GetLinesArray() { return (UILineInfo[])lines.Clone(); }
+
         public float GetPreferredWidth(string str, TextGenerationSettings settings)
         {
             float width = 0f;
