@@ -364,7 +364,7 @@ namespace Localization.Internal
                     continue;
                 }
 
-                lineMeasure.Append(nodes[i].ToString());
+                lineMeasure.Append((nodes[i] as Text).Data);
 
                 float lineWidth = MeasureLineWidth(lineMeasure.ToString());
                 if (lineWidth > maxWidth)
@@ -387,7 +387,7 @@ namespace Localization.Internal
                     continue;
                 }
 
-                string nodeString = nodes[i].ToString();
+                string nodeString = (nodes[i] as Text).Data;
 
                 int j = nodeString.Length;
                 while (j > 0)
