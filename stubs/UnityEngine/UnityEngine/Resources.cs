@@ -31,6 +31,12 @@ namespace UnityEngine
             return asset as T;
         }
 
+        /// <summary>The asset at path as Load&lt;Object&gt; finds it: a TextAsset from a file.</summary>
+        public static Object Load(string path)
+        {
+            return Load<Object>(path);
+        }
+
         /// <summary>Frees a loaded asset; a later Load reads it anew.</summary>
         public static void UnloadAsset(Object assetToUnload) { }
     }
