@@ -44,5 +44,13 @@ namespace CalmScript
 			executor.Trigger(this);
 			return true;
 		}
+
+		/// <summary>
+		/// Fires the event on its linked executor.
+		/// </summary>
+		protected bool OnEventOccured()
+		{
+			return OnEventOccured(LinkedExecutor);
+		}
 	}
 }
