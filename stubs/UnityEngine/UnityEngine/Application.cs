@@ -1,6 +1,7 @@
 // Stand-in for Unity's Application: data folders beside the program (or where environment variables point),
 // the platform, and the log event.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -44,6 +45,24 @@ namespace UnityEngine
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);
         }
+
+        // The user's answers: a request is answered on the next frame with the modes that the environment variable
+        // UNITY_USER_AUTHORIZATION lists (comma separated, e.g. "WebCam"); unset, the user allows nothing.
+        static readonly HashSet<UserAuthorization> authorized = new HashSet<UserAuthorization>();
+
+        public static bool HasUserAuthorization(UserAuthorization mode) { return authorized.Contains(mode); }
+
+        public static AsyncOperation RequestUserAuthorization(UserAuthorization mode)
+        {
+            return new AsyncOperation(() =>
+            {
+                string answer = Environment.GetEnvironmentVariable("UNITY_USER_AUTHORIZATION") ?? "";
+                foreach (string allowed in answer.Split(','))
+                    if (Enum.TryParse(allowed.Trim(), out UserAuthorization granted) && (mode & granted) != 0) authorized.Add(granted);
+            });
+        }
+
+        internal static void ClearUserAuthorization() { authorized.Clear(); }
     }
 
     public enum RuntimePlatform

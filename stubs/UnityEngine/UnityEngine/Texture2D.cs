@@ -23,5 +23,13 @@ namespace UnityEngine
         }
 
         public void Apply() { }
+
+        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+
+        public void SetPixels(Color[] colors)
+        {
+            if (colors.Length != pixels.Length) throw new System.ArgumentException("The array must hold width * height colors.");
+            colors.CopyTo(pixels, 0);
+        }
     }
 }
