@@ -31,9 +31,9 @@ namespace LearningPlatform.Tests
         /// <summary>A VideoPlayer object holding a clip of 90 frames at 30 per second (3 s), as a scene holds it.</summary>
         public static VideoPlayer Player(string name)
         {
-            var clip = new VideoClip();
-            JsonUtility.FromJsonOverwrite("{ \"m_FrameCount\": 90, \"m_FrameRate\": 30 }", clip);
+            var clip = new VideoClip(640, 360, 90, 30);
             VideoPlayer player = new GameObject(name).AddComponent<VideoPlayer>();
+            player.playOnAwake = false;
             player.clip = clip;
             return player;
         }
@@ -148,10 +148,12 @@ namespace LearningPlatform.Tests
             Assert.Equal(3f, viewModel.Time);
 
             viewModel.InvokeAction("Stop");
+            viewModel.InvokeAction("Prepare");
+            Engine.Frame();
             viewModel.InvokeAction("StepForward");
             viewModel.InvokeAction("StepForward");
             viewModel.InvokeAction("UpdatePlayerState");
-            Assert.Equal(1, viewModel.FrameIndex);
+            Assert.Equal(2, viewModel.FrameIndex);
             Assert.True(viewModel.IsPrepared);
 
             Object.Destroy(player.gameObject);

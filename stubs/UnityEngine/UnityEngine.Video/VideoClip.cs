@@ -1,16 +1,37 @@
-// Stand-in for Unity's VideoClip: a video asset known by its frame count and frame rate (read from its asset's
-// m_FrameCount and m_FrameRate fields); it holds no pictures.
+// Stand-in for Unity's VideoClip: a video asset's size, frames and audio tracks; it holds no pictures. A scene
+// or a test makes one with the stand-in's constructor.
 namespace UnityEngine.Video
 {
     public sealed class VideoClip : Object
     {
-#pragma warning disable CS0649 // set from the asset's fields
-        [SerializeField] ulong m_FrameCount;
-        [SerializeField] double m_FrameRate;
-#pragma warning restore CS0649
+        readonly ushort[] audioChannelCounts;
+        readonly string[] audioLanguages;
 
-        public ulong frameCount { get { return m_FrameCount; } }
-        public double frameRate { get { return m_FrameRate; } }
-        public double length { get { return m_FrameRate > 0 ? m_FrameCount / m_FrameRate : 0; } }
+        public VideoClip(uint width, uint height, ulong frameCount, double frameRate, ushort[] audioChannelCounts = null, string[] audioLanguages = null)
+        {
+            this.width = width;
+            this.height = height;
+            this.frameCount = frameCount;
+            this.frameRate = frameRate;
+            this.audioChannelCounts = audioChannelCounts ?? new ushort[0];
+            this.audioLanguages = audioLanguages ?? new string[0];
+        }
+
+        public uint width { get; private set; }
+        public uint height { get; private set; }
+        public ulong frameCount { get; private set; }
+        public double frameRate { get; private set; }
+        public double length { get { return frameRate > 0 ? frameCount / frameRate : 0; } }
+        public ushort audioTrackCount { get { return (ushort)audioChannelCounts.Length; } }
+
+        public ushort GetAudioChannelCount(ushort audioTrackIdx)
+        {
+            return audioTrackIdx < audioChannelCounts.Length ? audioChannelCounts[audioTrackIdx] : (ushort)0;
+        }
+
+        public string GetAudioLanguage(ushort audioTrackIdx)
+        {
+            return audioTrackIdx < audioLanguages.Length ? audioLanguages[audioTrackIdx] : string.Empty;
+        }
     }
 }

@@ -42,5 +42,13 @@ namespace UnityEngine
             Color Pixel(int px, int py) { return pixels[(((py % height) + height) % height) * width + ((px % width) + width) % width]; }
             return Color.Lerp(Color.Lerp(Pixel(x0, y0), Pixel(x0 + 1, y0), fx), Color.Lerp(Pixel(x0, y0 + 1), Pixel(x0 + 1, y0 + 1), fx), fy);
         }
+
+        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+
+        public void SetPixels(Color[] colors)
+        {
+            if (colors.Length != pixels.Length) throw new System.ArgumentException("The array must hold width * height colors.");
+            colors.CopyTo(pixels, 0);
+        }
     }
 }
