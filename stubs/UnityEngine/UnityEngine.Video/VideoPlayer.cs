@@ -13,7 +13,7 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
-        public event EventHandler started;
+        public new event EventHandler started; // hides the stand-in's own Component.started flag
         public event EventHandler prepareCompleted;
         public event EventHandler loopPointReached;
         public event EventHandler seekCompleted;
