@@ -7,6 +7,8 @@ using Xunit;
 
 namespace LearningPlatform.Tests
 {
+    using Accounts = BackendAPI.Accounts;
+
     [Collection("Engine")]
     public class BackendAccountsTests : IDisposable
     {

@@ -10,6 +10,8 @@ using Xunit;
 
 namespace LearningPlatform.Tests
 {
+    using Accounts = BackendAPI.Accounts;
+
     [Collection("Engine")]
     public class BackendConnectionTests : IDisposable
     {

@@ -11,6 +11,8 @@ using Xunit;
 
 namespace LearningPlatform.Tests
 {
+    using Accounts = BackendAPI.Accounts;
+
     [Collection("Engine")]
     public class BackendSimpleTests : IDisposable
     {

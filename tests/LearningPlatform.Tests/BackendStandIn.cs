@@ -8,6 +8,8 @@ using BackendServer;
 
 namespace LearningPlatform.Tests
 {
+    using Accounts = BackendAPI.Accounts;
+
     /// <summary>
     /// The backend server stand-in started in-process on a free localhost port, with the client's endpoints pointed
     /// at it as the app's backend configuration does, and the account flow the app's users go through.

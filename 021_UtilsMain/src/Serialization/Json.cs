@@ -2191,5 +2191,10 @@ namespace Utils
 			obj = result;
 			return true;
 		}
+
+		public static bool TryDeserialize<T>(string json, out T obj, bool optimized = false)
+		{
+			return TryDeserialize<T>(json, optimized, out obj);
+		}
 	}
 }

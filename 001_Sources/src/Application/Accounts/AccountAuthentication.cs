@@ -23,6 +23,8 @@ namespace Accounts
 
         private AccountChanged onAccountChanged = (string a, bool b) => { };
 
+        internal Action<OperationFinished> onAccountSessionActivated = (OperationFinished a) => { };
+
         private List<IAutoLoginImplementation> autoLoginImplementations = new List<IAutoLoginImplementation>();
 
         public event AccountChanged OnAccountChanged
@@ -397,6 +399,7 @@ namespace Accounts
                     {
                         finishedCallback(true, null, newSession.Email);
                     }
+                    onAccountSessionActivated(finishedCallback);
                 }
                 else
                 {

@@ -1,3 +1,5 @@
+using BackendAPI;
+
 namespace Accounts
 {
     using System;
@@ -6,8 +8,6 @@ namespace Accounts
     using UnityEngine;
 
     using Utils;
-
-    using BackendAPI;
 
     public class AccountPersistence
     {

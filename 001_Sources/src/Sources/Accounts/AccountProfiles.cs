@@ -51,6 +51,8 @@ namespace Accounts
                     if (request.IsSuccessful == false)
                     {
                         Debug.LogErrorFormat("Couldn't create profiles: {0}", request.Error);
+                        if (finishedCallback != null)
+                            finishedCallback(false, request, 0);
 
                         return;
                     }
@@ -77,7 +79,7 @@ namespace Accounts
                 UserProfiles.DeleteProfile(session, profileID, delegate (APIRequest request, object userData)
                     {
                         if (finishedCallback != null)
-                            finishedCallback(true, request, profileID);
+                            finishedCallback(request.IsSuccessful, request, profileID);
                     }, null
                 );
             }
@@ -109,6 +111,8 @@ namespace Accounts
                     if (request.IsSuccessful == false)
                     {
                         Debug.LogErrorFormat("Couldn't create profiles: {0}", request.Error);
+                        if (finishedCallback != null)
+                            finishedCallback(false, request, profileID);
 
                         return;
                     }
