@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Texture2D : Texture
     {
-        readonly Color[] pixels;
+        Color[] pixels;
 
         public Texture2D(int width, int height)
         {
@@ -49,6 +49,14 @@ namespace UnityEngine
         {
             if (colors.Length != pixels.Length) throw new System.ArgumentException("The array must hold width * height colors.");
             colors.CopyTo(pixels, 0);
+        }
+
+        /// <summary>Gives the texture a new size, all its pixels clear (ImageConversion.LoadImage loads into it).</summary>
+        internal void Reinitialize(int width, int height)
+        {
+            base.width = width;
+            base.height = height;
+            pixels = new Color[width * height];
         }
     }
 }

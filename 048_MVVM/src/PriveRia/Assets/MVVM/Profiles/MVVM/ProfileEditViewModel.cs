@@ -245,6 +245,7 @@ namespace Profiles.MVVM
                 }
             }
 
+            isAddingNewProfile = false;
             SetProfileID (-1);
         }
 
