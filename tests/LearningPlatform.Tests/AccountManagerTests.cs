@@ -42,13 +42,25 @@ namespace LearningPlatform.Tests
 
         public string File(string name) { return Path.Combine(Application.persistentDataPath, name); }
 
-        /// <summary>Logs in through the account manager and waits for the login's two calls (the login, the profiles' synchronisation).</summary>
-        public Calls Login(string email, string password = "Pencil-Tree-42")
+        /// <summary>
+        /// Waits for a login's calls: the login's and, when it succeeded, the profiles' synchronisation's, and for the
+        /// reload of the account's courses it starts.
+        /// </summary>
+        public Calls LoggedIn(Action<OperationFinished> login)
         {
             var calls = new Calls();
-            Manager.Authentication.AuthenticatePassword(email, password, calls.Callback);
-            calls.Wait(2);
+            login(calls.Callback);
+            if (calls[0].ok)
+            {
+                calls.Wait(2);
+                BackendStandIn.Until(() => Manager.Information.PurchasedCoursesInformation != null);
+            }
             return calls;
+        }
+
+        public Calls Login(string email, string password = "Pencil-Tree-42")
+        {
+            return LoggedIn(done => Manager.Authentication.AuthenticatePassword(email, password, done));
         }
 
         public void Dispose()
@@ -130,7 +142,7 @@ namespace LearningPlatform.Tests
             Assert.Equal(serverProfile, store.Persistence.SelectedProfile);
             Assert.Null(store.Persistence.ReadData(guest));
             Assert.Equal(1, profilesChanged);
-            BackendStandIn.Until(() => scene.Manager.Information.PurchasedCoursesInformation != null);
+            Assert.Empty(scene.Manager.Information.PurchasedCoursesInformation.PurchasedCourses);
 
             scene.Manager.Authentication.Deauthenticate();
 
@@ -152,20 +164,20 @@ namespace LearningPlatform.Tests
             admin.AdminRights = new[] { "content.test.*", "content.review" };
             AccountAuthentication authentication = scene.Manager.Authentication;
 
-            var hash = Calls.Of(done => authentication.AuthenticatePasswordHash(Email, BackendAPI.Authentication.GenerateUserPasswordHash(Email, "Pencil-Tree-42"), done));
+            var hash = scene.LoggedIn(done => authentication.AuthenticatePasswordHash(Email, BackendAPI.Authentication.GenerateUserPasswordHash(Email, "Pencil-Tree-42"), done))[0];
             Assert.Equal((true, Email), (hash.ok, hash.message));
             authentication.Deauthenticate();
 
             var notAdmin = Calls.Of(done => authentication.AuthenticateAdminPassword(Email, "Pencil-Tree-42", done));
             Assert.Equal((false, "AUTHENTICATE", "UNAUTHORIZED_ACCESS"), (notAdmin.ok, notAdmin.message, notAdmin.request.Error));
-            var asAdmin = Calls.Of(done => authentication.AuthenticateAdminPassword("admin@example.com", "Pencil-Tree-42", done));
+            var asAdmin = scene.LoggedIn(done => authentication.AuthenticateAdminPassword("admin@example.com", "Pencil-Tree-42", done))[0];
             Assert.True(asAdmin.ok, asAdmin.message);
             Assert.Equal(admin.AdminRights, scene.Manager.Information.AccountInformation.AdminRights);
             Assert.Equal(admin.AdminRights, scene.Manager.Information.AutoLoginInformation.AdminRights);
             authentication.Deauthenticate();
 
             var token = BackendStandIn.Done(BackendAPI.Authentication.Authenticate(Email, "Pencil-Tree-42", SystemInfo.deviceUniqueIdentifier, "Phone", "Phone model")).Response;
-            var byToken = Calls.Of(done => authentication.AuthenticateToken(Email, token, done));
+            var byToken = scene.LoggedIn(done => authentication.AuthenticateToken(Email, token, done))[0];
             Assert.Equal((true, Email), (byToken.ok, byToken.message));
             Assert.Equal(token.AccountId, scene.Manager.Information.AccountInformation.ID);
             authentication.Deauthenticate();
@@ -179,11 +191,9 @@ namespace LearningPlatform.Tests
             BackendStandIn.Account(scene.Server, Email);
             Assert.Equal((false, "NO_AUTO_LOGIN"), Calls.Of(done => scene.Manager.Authentication.AutoLogin(done)) is var none ? (none.ok, none.message) : default);
             scene.Login(Email);
-            BackendStandIn.Until(() => scene.Manager.Information.PurchasedCoursesInformation != null);
 
             scene.Restart();
-            Calls auto = new Calls();
-            Assert.True(scene.Manager.Authentication.AutoLogin(auto.Callback));
+            Calls auto = scene.LoggedIn(done => Assert.True(scene.Manager.Authentication.AutoLogin(done)));
             Assert.Equal((true, Email), (auto[0].ok, auto[0].message));
             Assert.Equal("SynchronizeAccountProfiles", auto[1].message);
             Assert.True(Session.DefaultSession.IsAccountSession);
@@ -220,6 +230,7 @@ namespace LearningPlatform.Tests
             Assert.Equal((false, "ACCOUNT_SIGN_IN_BUSY"), (busy.ok, busy.message));
 
             first.Wait(2);
+            BackendStandIn.Until(() => scene.Manager.Information.PurchasedCoursesInformation != null);
             Assert.False(scene.Manager.Authentication.IsAuthenticating);
             var again = Calls.Of(done => scene.Manager.Authentication.AuthenticatePassword(Email, "Pencil-Tree-42", done));
             Assert.Equal((false, "ACCOUNT_ALREADY_AUTHENTICATED"), (again.ok, again.message));
@@ -320,10 +331,8 @@ namespace LearningPlatform.Tests
 
             var deleted = new Calls();
             profiles.DeleteAccountProfile(new[] { onServer.Id, 999 }, deleted.ProfileCallback);
-            deleted.Wait(2);
-            var answers = new[] { deleted[0], deleted[1] }.OrderBy(c => c.message.Length).ToArray();
-            Assert.Equal((true, onServer.Id.ToString()), (answers[0].ok, answers[0].message));
-            Assert.Equal((false, "999"), (answers[1].ok, answers[1].message));
+            var answers = new[] { deleted[0], deleted[1] }.ToDictionary(c => c.message, c => c.ok);
+            Assert.Equal(new Dictionary<string, bool> { [onServer.Id.ToString()] = true, ["999"] = false }, answers);
             Assert.Empty(scene.Server.State.Profiles);
 
             scene.Server.State.Settings["maxProfiles"] = 0;
