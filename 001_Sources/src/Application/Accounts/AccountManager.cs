@@ -109,14 +109,6 @@ namespace Accounts
 
         public void ReloadSubscriptionInformation(OperationFinished onFinished)
         {
-            if (authentication.IsOffline)
-            {
-                information.LoadSubscriptionData();
-                if (onFinished != null)
-                    onFinished(true, null, string.Empty);
-                return;
-            }
-
             ReloadAccountInformation(onFinished, delegate (BackendAPI.Accounts.AccountInfo accountInfo)
                 {
                     information.SetSubscriptionInformation(CreateSubscriptionInformation(accountInfo.StandardSubscriptionExpiryDate, accountInfo.VipSubscriptionExpiryDate));
@@ -126,14 +118,6 @@ namespace Accounts
 
         public void ReloadCoursesInformation(OperationFinished onFinished)
         {
-            if (authentication.IsOffline)
-            {
-                information.LoadCourseData();
-                if (onFinished != null)
-                    onFinished(true, null, string.Empty);
-                return;
-            }
-
             ReloadAccountInformation(onFinished, delegate (BackendAPI.Accounts.AccountInfo accountInfo)
                 {
                     information.UpdatePurchasedCourses(accountInfo.PurchasedCourses);
