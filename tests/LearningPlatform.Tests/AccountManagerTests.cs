@@ -99,6 +99,13 @@ namespace LearningPlatform.Tests
             operation(calls.Callback);
             return calls[0];
         }
+
+        /// <summary>Calls the operation and gives its first call's success and message.</summary>
+        public static (bool ok, string message) Answer(Action<OperationFinished> operation)
+        {
+            var call = Of(operation);
+            return (call.ok, call.message);
+        }
     }
 
     [Collection("Engine")]
@@ -182,14 +189,14 @@ namespace LearningPlatform.Tests
             Assert.Equal(token.AccountId, scene.Manager.Information.AccountInformation.ID);
             authentication.Deauthenticate();
             var expired = Utils.Json.Deserialize<BackendAPI.Authentication.RefreshToken>("{\"accountId\": 1, \"refreshToken\": \"old\", \"expire\": \"2020-01-01T00:00:00.000Z\"}");
-            Assert.Equal((false, "TOKEN_EXPIRED"), (Calls.Of(done => authentication.AuthenticateToken(Email, expired, done)) is var e ? (e.ok, e.message) : default));
+            Assert.Equal((false, "TOKEN_EXPIRED"), Calls.Answer(done => authentication.AuthenticateToken(Email, expired, done)));
         }
 
         [Fact]
         public void AutoLoginUsesTheStoredFileAndOfflineAutoLoginNeedsTheSameEmailsAccount()
         {
             BackendStandIn.Account(scene.Server, Email);
-            Assert.Equal((false, "NO_AUTO_LOGIN"), Calls.Of(done => scene.Manager.Authentication.AutoLogin(done)) is var none ? (none.ok, none.message) : default);
+            Assert.Equal((false, "NO_AUTO_LOGIN"), Calls.Answer(done => scene.Manager.Authentication.AutoLogin(done)));
             scene.Login(Email);
 
             scene.Restart();
@@ -244,8 +251,8 @@ namespace LearningPlatform.Tests
             Assert.True(registered.ok, registered.message);
             Account account = scene.Server.State.FindAccount(Email);
             Assert.Equal(BackendAPI.Authentication.GenerateUserPasswordHash(Email, "Pencil-Tree-42"), account.PasswordHash);
-            Assert.Equal((false, "PASSWORD_TOO_SHORT"), Calls.Of(done => manager.Register("noa@example.com", "abc", done)) is var weak ? (weak.ok, weak.message) : default);
-            Assert.Equal((false, "ACCOUNT_EMAIL_USED"), Calls.Of(done => manager.Register(Email, "Pencil-Tree-42", done)) is var used ? (used.ok, used.message) : default);
+            Assert.Equal((false, "PASSWORD_TOO_SHORT"), Calls.Answer(done => manager.Register("noa@example.com", "abc", done)));
+            Assert.Equal((false, "ACCOUNT_EMAIL_USED"), Calls.Answer(done => manager.Register(Email, "Pencil-Tree-42", done)));
 
             Assert.True(Calls.Of(done => manager.ForgotPassword(Email, done)).ok);
             Assert.Equal("reset password", scene.Server.State.Outbox.Last().Subject);
