@@ -117,7 +117,7 @@ namespace InputModule.ResourceManager
 
             if (resourceCollider is BoxCollider)
             {
-                newInputCollider = resourceCollider.gameObject.AddComponent<BoxCollider>();
+                newInputCollider = inputObject.AddComponent<BoxCollider>();
                 var boxResourceCollider = resourceCollider as BoxCollider;
                 (newInputCollider as BoxCollider).center = boxResourceCollider.center;
                 (newInputCollider as BoxCollider).size = boxResourceCollider.size * ColliderSizeIncrease;
@@ -125,7 +125,7 @@ namespace InputModule.ResourceManager
 
             else if (resourceCollider is SphereCollider)
             {
-                newInputCollider = resourceCollider.gameObject.AddComponent<SphereCollider>();
+                newInputCollider = inputObject.AddComponent<SphereCollider>();
                 var sphereResourceCollider = resourceCollider as SphereCollider;
                 (newInputCollider as SphereCollider).center = sphereResourceCollider.center;
                 (newInputCollider as SphereCollider).radius = sphereResourceCollider.radius * ColliderSizeIncrease;
@@ -133,7 +133,7 @@ namespace InputModule.ResourceManager
 
             else if (resourceCollider is CapsuleCollider)
             {
-                newInputCollider = resourceCollider.gameObject.AddComponent<CapsuleCollider>();
+                newInputCollider = inputObject.AddComponent<CapsuleCollider>();
                 var capsuleCollider = resourceCollider as CapsuleCollider;
                 (newInputCollider as CapsuleCollider).center = capsuleCollider.center;
                 (newInputCollider as CapsuleCollider).radius = capsuleCollider.radius * ColliderSizeIncrease;
@@ -172,7 +172,7 @@ namespace InputModule.ResourceManager
 
             if (resourceCollider is BoxCollider2D)
             {
-                newInputCollider = resourceCollider.gameObject.AddComponent<BoxCollider2D>();
+                newInputCollider = inputObject.AddComponent<BoxCollider2D>();
                 var boxResourceCollider2D = resourceCollider as BoxCollider2D;
                 (newInputCollider as BoxCollider2D).offset = boxResourceCollider2D.offset;
                 (newInputCollider as BoxCollider2D).size = boxResourceCollider2D.size * ColliderSizeIncrease;
@@ -180,7 +180,7 @@ namespace InputModule.ResourceManager
 
             else if (resourceCollider is CircleCollider2D)
             {
-                newInputCollider = resourceCollider.gameObject.AddComponent<CircleCollider2D>();
+                newInputCollider = inputObject.AddComponent<CircleCollider2D>();
                 var circleResourceCollider2D = resourceCollider as CircleCollider2D;
                 (newInputCollider as CircleCollider2D).offset = circleResourceCollider2D.offset;
                 (newInputCollider as CircleCollider2D).radius = circleResourceCollider2D.radius * ColliderSizeIncrease;
@@ -188,7 +188,7 @@ namespace InputModule.ResourceManager
 
             else if (resourceCollider is CapsuleCollider2D)
             {
-                newInputCollider = resourceCollider.gameObject.AddComponent<CapsuleCollider2D>();
+                newInputCollider = inputObject.AddComponent<CapsuleCollider2D>();
                 var capsuleResourceCollider2D = resourceCollider as CapsuleCollider2D;
                 (newInputCollider as CapsuleCollider2D).offset = capsuleResourceCollider2D.offset;
                 (newInputCollider as CapsuleCollider2D).size = capsuleResourceCollider2D.size * ColliderSizeIncrease;

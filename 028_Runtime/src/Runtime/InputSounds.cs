@@ -1,4 +1,3 @@
-using GaldeVio.Internal;
 using ResourceManager.Internal;
 using ResourceManager.Rules;
 using UnityEngine;
@@ -96,47 +95,47 @@ namespace InputModule.ResourceManager
         {
             switch(inputType)
             {
-                case InputEventType.DraggableBeginDrag:
+                case InputEventType.BeginDrag:
                     return beginDragSoundRules;
-                case InputEventType.DraggableDragging:
+                case InputEventType.Drag:
                     return dragSoundRules;
-                case InputEventType.DraggableEndDrag:
+                case InputEventType.EndDrag:
                     return endDragSoundRules;
-                case InputEventType.DraggableHoverEnter:
+                case InputEventType.HoverEnter:
                     return hoverEnterSoundRules;
-                case InputEventType.DraggableHoverExit:
+                case InputEventType.HoverExit:
                     return hoverExitSoundRules;
-                case InputEventType.DroppableDroppedOn:
+                case InputEventType.Drop:
                     return droppedOnSoundRules;
-                case InputEventType.DroppableLiftedFrom:
+                case InputEventType.Lift:
                     return liftedFromSoundRules;
-                case InputEventType.PressableHoverEnter:
+                case InputEventType.PointerEnter:
                     return pointerEnterSoundRules;
-                case InputEventType.PressableHoverExit:
+                case InputEventType.PointerExit:
                     return pointerExitSoundRules;
-                case InputEventType.PressableClickDown:
+                case InputEventType.PointerDown:
                     return pointerDownSoundRules;
-                case InputEventType.PressableClickUp:
+                case InputEventType.PointerUp:
                     return pointerUpSoundRules;
-                case InputEventType.PressableClicked:
+                case InputEventType.PointerClick:
                     return pointerClickSoundRules;
-                case InputEventType.DrawableBeginDraw:
+                case InputEventType.BeginDraw:
                     return beginDrawSoundRules;
-                case InputEventType.DrawableDrawing:
+                case InputEventType.Draw:
                     return drawSoundRules;
-                case InputEventType.DrawableEndDraw:
+                case InputEventType.EndDraw:
                     return endDrawSoundRules;
-                case InputEventType.TraceablePointHit:
+                case InputEventType.TracePointHit:
                     return tracePointHitSoundRules;
-                case InputEventType.TraceableSuccess:
+                case InputEventType.TraceSuccess:
                     return traceSuccessSoundRules;
-                case InputEventType.TraceableTraceGroupDone:
+                case InputEventType.TraceGroupDone:
                     return traceGroupDoneSoundRules;
-                case InputEventType.TraceablePointIsTraceable:
+                case InputEventType.TracePointIsTraceable:
                     return tracePointIsTraceableSoundRules;
-                case InputEventType.TraceableFail:
+                case InputEventType.TraceFail:
                     return traceFailSoundRules;
-                case InputEventType.TraceableEnd:
+                case InputEventType.TraceEnd:
                     return traceEndSoundRules;
                 default:
                     return null;

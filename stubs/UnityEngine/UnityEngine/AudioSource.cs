@@ -1,5 +1,6 @@
 // Stand-in for Unity's AudioSource: keeps its clip and settings and plays its clip silently in game time; isPlaying
-// and timeSamples follow the clock from Play until the clip's end (or Stop), looping if set.
+// and timeSamples follow the clock from Play until the clip's end (or Stop), looping if set. Pause holds the playback
+// position (time) until UnPause; a clip played to its end stays at its end until played again or stopped.
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -8,6 +9,8 @@ namespace UnityEngine
     {
         bool playing;
         float startTime;
+        bool paused;
+        float pausedAt;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
@@ -18,16 +21,49 @@ namespace UnityEngine
         public void Play()
         {
             playing = clip != null;
+            paused = false;
             startTime = Time.time;
         }
 
-        public void Stop() { playing = false; }
+        public void Stop() { playing = false; paused = false; }
 
         float Played { get { return Time.time - startTime; } }
 
-        public bool isPlaying { get { return playing && clip != null && (loop || Played < clip.length); } }
+        public bool isPlaying { get { return playing && !paused && clip != null && (loop || Played < clip.length); } }
 
         /// <summary>The sample now playing.</summary>
         public int timeSamples { get { return isPlaying ? (int)(Played * clip.frequency) % clip.samples : 0; } }
+
+        public bool playOnAwake { get; set; } = true;
+
+        /// <summary>The playback position in seconds; 0 when stopped.</summary>
+        public float time
+        {
+            get
+            {
+                if (!playing || clip == null) return 0f;
+                float played = paused ? pausedAt : Played;
+                return loop ? played % clip.length : Mathf.Min(played, clip.length);
+            }
+            set
+            {
+                if (paused) pausedAt = value;
+                else startTime = Time.time - value;
+            }
+        }
+
+        public void Pause()
+        {
+            if (!isPlaying) return;
+            pausedAt = Played;
+            paused = true;
+        }
+
+        public void UnPause()
+        {
+            if (!paused) return;
+            paused = false;
+            startTime = Time.time - pausedAt;
+        }
     }
 }

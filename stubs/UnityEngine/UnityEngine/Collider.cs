@@ -9,6 +9,8 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
+        public bool isTrigger { get; set; }
+
         /// <summary>Casts the ray against this collider alone, ignoring the others.</summary>
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {

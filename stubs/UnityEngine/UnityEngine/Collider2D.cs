@@ -6,5 +6,7 @@ namespace UnityEngine
         public Bounds bounds { get { return WorldBounds(); } }
 
         internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
+
+        public bool isTrigger { get; set; }
     }
 }
