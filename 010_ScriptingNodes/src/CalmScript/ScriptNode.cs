@@ -129,7 +129,7 @@ namespace CalmScript
 			{
 				foreach (FieldInfo field in type.GetFields(PortFieldFlags))
 				{
-					ScriptPortAttribute info = field.GetCustomAttribute<ScriptPortAttribute>();
+					ScriptPortAttribute info = PortInfo(field);
 					if (info == null)
 					{
 						continue;
@@ -371,6 +371,20 @@ namespace CalmScript
 			{
 				return OwnerScript;
 			}
+		}
+
+		/// <summary>
+		/// The port attribute of a port field; a public port field without one is a port named by its field name.
+		/// </summary>
+		private static ScriptPortAttribute PortInfo(FieldInfo field)
+		{
+			ScriptPortAttribute info = field.GetCustomAttribute<ScriptPortAttribute>();
+			if (info == null && field.IsPublic && (typeof(InputPort).IsAssignableFrom(field.FieldType) || typeof(OutputPort).IsAssignableFrom(field.FieldType)))
+			{
+				info = new ScriptPortAttribute(field.Name, string.Empty);
+			}
+
+			return info;
 		}
 	}
 }
