@@ -181,6 +181,7 @@ namespace LearningPlatform.Tests
             AudioScene.Seconds(0.3f);
             Assert.False(voice.isPlaying);
             Assert.False(voice == null);
+            Assert.Equal(1f, voice.volume);
         }
     }
 

@@ -505,6 +505,12 @@ namespace Audio
 					if (stopWhenFaded)
 					{
 						Source.Stop();
+
+						// A source given to the audio master is left as it was, only stopped.
+						if (!Owned)
+						{
+							Source.volume = Volume;
+						}
 					}
 				}
 			}
