@@ -7,6 +7,8 @@ using Xunit;
 
 namespace LearningPlatform.Tests
 {
+    using Payment = BackendAPI.Payment;
+
     [Collection("Engine")]
     public class BackendRegionalTests : IDisposable
     {

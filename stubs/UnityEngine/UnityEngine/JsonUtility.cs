@@ -15,6 +15,48 @@ namespace UnityEngine
             using (JsonDocument document = JsonDocument.Parse(json)) Fill(document.RootElement, objectToOverwrite);
         }
 
+        public static T FromJson<T>(string json)
+        {
+            object result = Activator.CreateInstance(typeof(T), true);
+            FromJsonOverwrite(json, result);
+            return (T)result;
+        }
+
+        /// <summary>The object's public and [SerializeField] fields as JSON (a dictionary has none: "{}").</summary>
+        public static string ToJson(object obj)
+        {
+            if (obj == null) return "";
+            var stream = new System.IO.MemoryStream();
+            using (var writer = new Utf8JsonWriter(stream)) Write(writer, obj);
+            return System.Text.Encoding.UTF8.GetString(stream.ToArray());
+        }
+
+        static void Write(Utf8JsonWriter writer, object value)
+        {
+            Type type = value?.GetType();
+            if (value == null) writer.WriteNullValue();
+            else if (type.IsEnum) writer.WriteNumberValue(Convert.ToInt64(value));
+            else if (type.IsPrimitive || value is string || value is decimal) JsonSerializer.Serialize(writer, value, type);
+            else if (value is IList list)
+            {
+                writer.WriteStartArray();
+                foreach (object item in list) Write(writer, item);
+                writer.WriteEndArray();
+            }
+            else
+            {
+                writer.WriteStartObject();
+                for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)))
+                        {
+                            writer.WritePropertyName(field.Name);
+                            Write(writer, field.GetValue(value));
+                        }
+                writer.WriteEndObject();
+            }
+        }
+
         static void Fill(JsonElement json, object target)
         {
             for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)

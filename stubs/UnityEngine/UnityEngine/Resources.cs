@@ -39,5 +39,23 @@ namespace UnityEngine
 
         /// <summary>Frees a loaded asset; a later Load reads it anew.</summary>
         public static void UnloadAsset(Object assetToUnload) { }
+
+        /// <summary>The ScriptableObjects of type T in the folder and below: JSON files whose "m_Script" names T's class.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+            if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "Resources");
+            string folder = Path.Combine(root, path);
+            if (!Directory.Exists(folder)) return new T[0];
+            return Directory.GetFiles(folder, "*.json", SearchOption.AllDirectories).OrderBy(f => f)
+                .Where(f => System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(f)) is System.Text.Json.Nodes.JsonObject o && o["m_Script"]?.ToString() == typeof(T).FullName)
+                .Select(f => Load<T>(Path.ChangeExtension(Path.GetRelativePath(root, f), null))).ToArray();
+        }
+
+        /// <summary>Frees the assets nothing uses: finishes on the next frame, with nothing to free here.</summary>
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            return new AsyncOperation(null);
+        }
     }
 }

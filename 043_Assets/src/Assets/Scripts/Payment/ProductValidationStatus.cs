@@ -5,6 +5,11 @@ namespace Payment {
 		Purchased = 2,
 		Cancelled = 3,
 		SubscriptionActive = 4,
-		SubscriptionExpired = 5
+		SubscriptionExpired = 5,
+		NoReceipt = Invalid,
+		NotValidated = Unknown,
+		Ok = SubscriptionActive,
+		AlreadyOwned = Purchased,
+		CanceledOrExpired = Cancelled
 	}
 }

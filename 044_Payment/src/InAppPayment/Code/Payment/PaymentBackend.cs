@@ -54,11 +54,11 @@ namespace Payment
             if (Application.platform == RuntimePlatform.Android)
             {
                 operatingSystem = OsType.Android;
-                paymentService = PaymentServiceType.Google;
+                paymentService = PaymentServiceType.GooglePlay;
             } else if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.tvOS)
             {
-                operatingSystem = OsType.IOS;
-                paymentService = PaymentServiceType.Apple;
+                operatingSystem = OsType.iOS;
+                paymentService = PaymentServiceType.AppleAppStore;
             } else
             {
                 throw new NotSupportedException("Platform not supported.");
