@@ -8,7 +8,7 @@ namespace CalmScript
 {
 	/// <summary>
 	/// Base of every script node. A node belongs to a stage of a script; its ports are the fields marked with
-	/// <see cref="ScriptPortAttribute"/>, found when the script is loaded.
+	/// <see cref="ScriptPortAttribute"/> and the public port fields, found when the script is loaded.
 	/// </summary>
 	public abstract class ScriptNode
 	{
@@ -130,6 +130,11 @@ namespace CalmScript
 				foreach (FieldInfo field in type.GetFields(PortFieldFlags))
 				{
 					ScriptPortAttribute info = field.GetCustomAttribute<ScriptPortAttribute>();
+					if (info == null && field.IsPublic && (typeof(InputPort).IsAssignableFrom(field.FieldType) || typeof(OutputPort).IsAssignableFrom(field.FieldType)))
+					{
+						// a public port field without the attribute is a port under its field name
+						info = new ScriptPortAttribute(field.Name, null);
+					}
 					if (info == null)
 					{
 						continue;

@@ -17,7 +17,11 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Folder("UNITY_PERSISTENT_DATA_PATH", "PersistentData"); } }
         public static string temporaryCachePath { get { return Folder("UNITY_TEMPORARY_CACHE_PATH", "Cache"); } }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        /// <summary>The player's platform: UNITY_PLATFORM names another (e.g. Android) for code that runs only there.</summary>
+        public static RuntimePlatform platform
+        {
+            get { return Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer; }
+        }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static bool isMobilePlatform { get { return false; } }
