@@ -8,7 +8,7 @@ namespace CalmScript
 {
 	/// <summary>
 	/// Base of every script node. A node belongs to a stage of a script; its ports are the fields marked with
-	/// <see cref="ScriptPortAttribute"/>, found when the script is loaded.
+	/// <see cref="ScriptPortAttribute"/> and the public port fields, found when the script is loaded.
 	/// </summary>
 	public abstract class ScriptNode
 	{
