@@ -45,5 +45,40 @@ namespace Utils.IO
         /// Writes the changes; false if they couldn't be written.
         /// </summary>
         bool Save();
+
+        /// <summary>
+        /// Gets the number of keys.
+        /// </summary>
+        int Count { get; }
+
+        /// <summary>
+        /// Gets whether there are changes not saved yet.
+        /// </summary>
+        bool IsModified { get; }
+
+        /// <summary>
+        /// Gets the entry of a key; null if the key is missing.
+        /// </summary>
+        IStorageEntry GetEntry(string key);
+
+        /// <summary>
+        /// Gets the data of a key; null if the key is missing.
+        /// </summary>
+        byte[] GetByteData(string key);
+
+        /// <summary>
+        /// Gets the data of a key as UTF-8 text; null if the key is missing.
+        /// </summary>
+        string GetStringData(string key);
+
+        /// <summary>
+        /// Removes a key; false if it was missing.
+        /// </summary>
+        bool RemoveKey(string key);
+
+        /// <summary>
+        /// Removes every key.
+        /// </summary>
+        void Clear();
     }
 }

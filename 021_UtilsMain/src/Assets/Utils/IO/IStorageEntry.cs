@@ -14,7 +14,7 @@ namespace Utils.IO
         /// <summary>
         /// Gets the size of the data, in bytes.
         /// </summary>
-        long Size { get; }
+        int Size { get; }
 
         /// <summary>
         /// Gets the CRC-32 of the data.
@@ -22,5 +22,10 @@ namespace Utils.IO
         uint CRC { get; }
 
         DateTime LastModifiedUtc { get; }
+
+        /// <summary>
+        /// Gets the time the data was last set, in local time.
+        /// </summary>
+        DateTime LastModified { get; }
     }
 }

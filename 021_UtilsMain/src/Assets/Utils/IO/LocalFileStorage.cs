@@ -26,13 +26,15 @@ namespace Utils.IO
 
             public string Key { get { return key; } }
             public bool IsSecured { get { return secure; } }
-            public long Size { get { return bytes.Length; } }
+            public int Size { get { return bytes.Length; } }
             public uint CRC { get { return Utils.CRC.ComputeCRC32(bytes, 0, bytes.Length); } }
             public DateTime LastModifiedUtc { get { return modified; } }
+            public DateTime LastModified { get { return modified.ToLocalTime(); } }
         }
 
         private readonly string filePath;
         private readonly Dictionary<string, Entry> entries = new Dictionary<string, Entry>();
+        private bool isModified;
 
         /// <summary>
         /// Opens the storage of a file; a missing or unreadable file gives an empty storage.
@@ -132,6 +134,7 @@ namespace Utils.IO
             byte[] bytes = new byte[count];
             Buffer.BlockCopy(data, offset, bytes, 0, count);
             entries[key] = new Entry() { key = key, secure = secure, modified = DateTime.UtcNow, bytes = bytes };
+            isModified = true;
         }
 
         public void SetStringData(string key, bool secure, string text)
@@ -151,6 +154,7 @@ namespace Utils.IO
                 string directory = Path.GetDirectoryName(Path.GetFullPath(filePath));
                 Directory.CreateDirectory(directory);
                 File.WriteAllText(filePath, Json.Serialize(entries, true));
+                isModified = false;
                 return true;
             }
             catch (Exception e)
@@ -168,6 +172,55 @@ namespace Utils.IO
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
+        }
+
+        public int Count
+        {
+            get { return entries.Count; }
+        }
+
+        public bool IsModified
+        {
+            get { return isModified; }
+        }
+
+        public IStorageEntry GetEntry(string key)
+        {
+            Entry entry;
+            return entries.TryGetValue(key, out entry) ? entry : null;
+        }
+
+        public byte[] GetByteData(string key)
+        {
+            byte[] data;
+            TryGetByteData(key, out data);
+            return data;
+        }
+
+        public string GetStringData(string key)
+        {
+            string text;
+            TryGetStringData(key, out text);
+            return text;
+        }
+
+        public bool RemoveKey(string key)
+        {
+            if (!entries.Remove(key))
+            {
+                return false;
+            }
+            isModified = true;
+            return true;
+        }
+
+        public void Clear()
+        {
+            if (entries.Count > 0)
+            {
+                entries.Clear();
+                isModified = true;
+            }
         }
 
         // AES with a key drawn from the entry's key; the IV leads the encrypted bytes.

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 
 namespace Utils
 {
@@ -57,6 +58,22 @@ namespace Utils
 				}
 			}
 			return ~crc;
+		}
+
+		/// <summary>
+		/// Computes the CRC-32 of the UTF-8 bytes of the text.
+		/// </summary>
+		public static uint ComputeCRC32(string text)
+		{
+			return ComputeCRC32(Encoding.UTF8.GetBytes(text));
+		}
+
+		/// <summary>
+		/// Computes the CRC-32 of bytes.
+		/// </summary>
+		public static uint ComputeCRC32(byte[] data)
+		{
+			return ComputeCRC32(data, 0, data.Length);
 		}
 	}
 }

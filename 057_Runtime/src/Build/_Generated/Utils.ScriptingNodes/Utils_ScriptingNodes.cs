@@ -611,7 +611,7 @@ namespace Utils.ScriptingNodes
 namespace Utils.ScriptingNodes
 {
 	[CalmScript.ScriptNodeAttribute("Actions/Utils/IO/IStorage/Get/Get IStorage Count", "Gets the entry count from a storage.")]
-	internal sealed class IStorageGetCount : CalmScript.BranchScriptAction
+	internal sealed class IStorageGetCount : CalmScript.ScriptAction
 	{
 		protected override void OnExecuted()
 		{

@@ -20,7 +20,7 @@ namespace Utils.ScriptingNodes
 			IStorage storage = this.storage.GetValue();
 			if (storage != null)
 			{
-				storage.SetData(this.key, this.secure, this.data);
+				storage.SetData(this.key, this.secure, this.data.GetValue());
 			}
 			else
 			{

@@ -15,7 +15,7 @@ namespace Utils.ScriptingNodes
 
 		protected override void OnExecuted()
 		{
-			this.result.Value = Json.Serialize(this.obj, this.optimized);
+			this.result.Value = Json.Serialize(this.obj.GetValue(), this.optimized);
 			base.SetAsDone();
 		}
 	}
