@@ -28,6 +28,22 @@ namespace CalmAndroid
             }
         }
 
+        /// <summary>Opens the entry for reading; the entry is read whole into memory, buffered or not.</summary>
+        public static Stream OpenFileRead(string jarPath, bool buffered = true)
+        {
+            string package, entry;
+            if (!Split(jarPath, out package, out entry)) throw new ArgumentException("Not a path inside a package: " + jarPath, "jarPath");
+            using (ZipArchive archive = ZipFile.OpenRead(package))
+            {
+                ZipArchiveEntry found = archive.GetEntry(entry);
+                if (found == null) throw new FileNotFoundException("No such file in the package.", jarPath);
+                var memory = new MemoryStream();
+                using (Stream stream = found.Open()) stream.CopyTo(memory);
+                memory.Position = 0;
+                return memory;
+            }
+        }
+
         static bool Split(string jarPath, out string package, out string entry)
         {
             package = entry = null;

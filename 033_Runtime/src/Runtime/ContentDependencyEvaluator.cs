@@ -8,7 +8,7 @@ namespace LibraryContent.ResourceExtension
 
 	/// <summary>The <see cref="IContentDependencyEvaluator" /> used to check the app content library
 	/// for runtime dependencies.</summary>
-	[ContentDependencyEvaluator]
+	[Dependencies.ContentDependencyEvaluatorAttribute]
 	internal sealed class ContentDependencyEvaluator : IContentDependencyEvaluator
 	{
 		Content[] IContentDependencyEvaluator.GetContentDependencies(Content content)

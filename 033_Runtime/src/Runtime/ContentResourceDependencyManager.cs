@@ -19,7 +19,7 @@ namespace LibraryContent.ResourceExtension
 
 			public void EvaluateResourceRuleDependencies(Content content, List<ResourceRuleDependency> dependencyList)
 			{
-				EvaluateResourceRuleDependencies(evaluators, content, dependencyList);
+				ContentResourceDependencyManager.EvaluateResourceRuleDependencies(evaluators, content, dependencyList);
 
 				MediaSubGroup subGroup;
 
@@ -54,7 +54,7 @@ namespace LibraryContent.ResourceExtension
 
 			public void EvaluateResourceRuleDependencies(Content content, List<ResourceRuleDependency> dependencyList)
 			{
-				EvaluateResourceRuleDependencies(evaluators, content, dependencyList);
+				ContentResourceDependencyManager.EvaluateResourceRuleDependencies(evaluators, content, dependencyList);
 			}
 
 			public void RegisterEvaluator(IContentResourceDependencyEvaluator evaluator)

@@ -4,5 +4,5 @@ using System;
 namespace UnityEngine.Scripting
 {
     [AttributeUsage(AttributeTargets.All, Inherited = false)]
-    public sealed class PreserveAttribute : Attribute { }
+    public class PreserveAttribute : Attribute { }
 }

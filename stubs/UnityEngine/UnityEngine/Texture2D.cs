@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Texture2D : Texture
     {
-        readonly Color[] pixels;
+        Color[] pixels;
 
         public Texture2D(int width, int height)
         {
@@ -49,6 +49,27 @@ namespace UnityEngine
         {
             if (colors.Length != pixels.Length) throw new System.ArgumentException("The array must hold width * height colors.");
             colors.CopyTo(pixels, 0);
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
+
+        /// <summary>Decodes a PNG or JPG image into the texture, which takes the image's size; false if the bytes are no such image.</summary>
+        public bool LoadImage(byte[] data, bool markNonReadable = false)
+        {
+            StbImageSharp.ImageResult image;
+            try { image = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
+            catch (System.Exception) { return false; }
+            width = image.Width;
+            height = image.Height;
+            pixels = new Color[width * height];
+            // The image's rows run top down, the texture's bottom up.
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    int i = ((height - 1 - y) * width + x) * 4;
+                    pixels[y * width + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
+                }
+            return true;
         }
     }
 }

@@ -5,6 +5,7 @@ namespace LibraryContent
    using System.IO;
    using UnityEngine;
    using BackendAPI;
+   using AssetPlatform = BackendAPI.AssetPlatform;
    using Database;
 
    public sealed class ContentAssetFileDownloader

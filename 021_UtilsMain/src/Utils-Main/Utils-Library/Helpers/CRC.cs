@@ -58,5 +58,13 @@ namespace Utils
 			}
 			return ~crc;
 		}
+
+		/// <summary>
+		/// Computes the CRC-32 of all the bytes.
+		/// </summary>
+		public static uint ComputeCRC32(byte[] data)
+		{
+			return ComputeCRC32(data, 0, data.Length);
+		}
 	}
 }

@@ -30,5 +30,27 @@ namespace Utils
 				return sha.ComputeHash(Encoding.UTF8.GetBytes(text));
 			}
 		}
+
+		/// <summary>
+		/// Computes the SHA-256 of what is left of the stream.
+		/// </summary>
+		public static byte[] ComputeSHA256(System.IO.Stream stream)
+		{
+			using(SHA256 sha = SHA256.Create())
+			{
+				return sha.ComputeHash(stream);
+			}
+		}
+
+		/// <summary>
+		/// Computes the SHA-1 of the text's bytes in the encoding.
+		/// </summary>
+		public static byte[] ComputeSHA1(string text, Encoding encoding)
+		{
+			using(SHA1 sha = SHA1.Create())
+			{
+				return sha.ComputeHash(encoding.GetBytes(text));
+			}
+		}
 	}
 }

@@ -94,7 +94,7 @@ namespace LibraryContent.Database
                     File.Delete(this.temporaryDownloadPath);
 
                 // Start the download
-                Assets.DownloadFile(session, AssetPlatform.Shared, fileID, fileVersion, this.temporaryDownloadPath, OnDatabaseDownloadDone, this);
+                Assets.DownloadFile(session, BackendAPI.AssetPlatform.Shared, fileID, fileVersion, this.temporaryDownloadPath, OnDatabaseDownloadDone, this);
             }
 
             internal void OnDatabaseDownloadDone(APIRequest apiRequest, object userData)

@@ -43,7 +43,7 @@ namespace LibraryContent.Helpers
 				case AssetPlatform.iOS:
 					return BackendAPI.AssetPlatform.iOS;
 				case AssetPlatform.Standalone:
-					return BackendAPI.AssetPlatform.Desktop;
+					return BackendAPI.AssetPlatform.Standalone;
 				case AssetPlatform.Shared:
 					return BackendAPI.AssetPlatform.Shared;
 				default:

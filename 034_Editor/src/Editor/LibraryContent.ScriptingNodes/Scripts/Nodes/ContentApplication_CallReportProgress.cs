@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LibraryContent;
-using XD.CORE.Utilities;
 using CalmScript;
 
 namespace LibraryContent.ScriptNodes

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LibraryContent;
-using XD.CORE.Utilities;
 using CalmScript;
 
 namespace LibraryContent.ScriptingNodes

@@ -1,7 +1,5 @@
 using UnityEngine;
 using LibraryContent;
-using LibraryContent.Application;
-using XD.CORE.Utilities;
 using CalmScript;
 
 namespace LibraryContent.ScriptNodes

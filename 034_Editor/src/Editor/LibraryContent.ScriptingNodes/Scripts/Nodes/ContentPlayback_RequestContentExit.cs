@@ -1,7 +1,6 @@
 using UnityEngine;
 using LibraryContent;
 using LibraryContent.Database;
-using XD.CORE.Utilities;
 using CalmScript;
 
 namespace LibraryContent.ScriptingNodes

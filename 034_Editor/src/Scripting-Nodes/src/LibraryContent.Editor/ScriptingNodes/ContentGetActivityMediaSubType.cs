@@ -27,13 +27,13 @@ namespace LibraryContent.ScriptingNodes
                 else
                 {
                     LogError("Instance 'content' is not an activity!");
-                    this.result.Value = ActivityMediaSubType.None;
+                    this.result.Value = default(ActivityMediaSubType);
                 }
             }
             else
             {
                 LogError("Instance 'content' is null!");
-                result.Value = ActivityMediaSubType.None;
+                result.Value = default(ActivityMediaSubType);
             }
 
             SetAsDone();

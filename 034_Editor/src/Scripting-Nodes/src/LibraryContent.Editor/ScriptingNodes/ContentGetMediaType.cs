@@ -25,7 +25,7 @@ namespace LibraryContent.ScriptingNodes
             else
             {
                 LogError("Instance 'content' is null!");
-                result.Value = MediaType.None;
+                result.Value = default(MediaType);
             }
 
             SetAsDone();
