@@ -554,7 +554,7 @@ namespace LibraryContent
             IEnumerable<ContentCacheIndex.IndexedFileInformation> evictFileInfos = index.GetFiles(fileID);
             if (evictFileInfos != null)
             {
-                foreach (ContentCacheIndex.IndexedFileInformation evictFile in evictFileInfos)
+                foreach (ContentCacheIndex.IndexedFileInformation evictFile in new List<ContentCacheIndex.IndexedFileInformation>(evictFileInfos))
                 {
                     try
                     {

@@ -74,6 +74,7 @@ namespace BackendServer
             AddAuthRoutes();
             AddAccountRoutes();
             AddRegionalRoutes();
+            AddContentRoutes();
         }
 
         /// <summary>The server's state: accounts, devices, tokens, profiles, progress, exams, payments, mails sent.</summary>

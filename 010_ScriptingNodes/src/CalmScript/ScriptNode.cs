@@ -130,6 +130,12 @@ namespace CalmScript
 				foreach (FieldInfo field in type.GetFields(PortFieldFlags))
 				{
 					ScriptPortAttribute info = field.GetCustomAttribute<ScriptPortAttribute>();
+					if (info == null && field.Name.EndsWith(">k__BackingField") && (field.GetValue(this) is InputPort || field.GetValue(this) is OutputPort))
+					{
+						// A generated node's port is a public auto-property, named by the property.
+						info = new ScriptPortAttribute(field.Name.Substring(1, field.Name.IndexOf('>') - 1), string.Empty);
+					}
+
 					if (info == null)
 					{
 						continue;

@@ -14,7 +14,7 @@ namespace LibraryContent
          }
          else
          {
-            Debug.LogFormat("ContentAnalytics.ReportCorrectInteraction({0}, {1})", context, id);
+            Debug.LogFormat("ContentAnalytics.ReportCorrectInteraction({0}, {1})", id, context);
          }
       }
 
@@ -26,7 +26,7 @@ namespace LibraryContent
          }
          else
          {
-            Debug.LogFormat("ContentAnalytics.ReportIncorrectInteraction({0}, {1})", context, id);
+            Debug.LogFormat("ContentAnalytics.ReportIncorrectInteraction({0}, {1})", id, context);
          }
       }
 
