@@ -192,8 +192,14 @@ namespace LearningPlatform.Tests
                 Assert.Equal(ContentDatabase.DownloadedDatabasePath, Library.Db.DatabasePath);
                 Assert.Equal(File.ReadAllBytes(Library.ServedDatabase), File.ReadAllBytes(Library.Db.DatabasePath));
 
-                CheckForUpdates(log, "The content database is up to date.");
-                Assert.False(ContentDatabaseDownloader.IsCheckingForUpdates || ContentDatabaseDownloader.IsUpdatingDatabase);
+                // The app's next start checks again, from a script this time: the node waits for the check.
+                Library.Rerun(typeof(ContentDatabaseDownloader));
+                ContentDatabaseDownloader.DatabaseIndexUrl = server.BaseUrl + "content_db.index";
+                CalmScene.AddScreen("screen_A");
+                new NodeChain().Node("check", "ContentDatabaseDownloaderCallCheckForUpdates").Node("checked", typeof(RecordAction).FullName, "value", "checked").Run();
+                Library.Until(() => log.Has("The content database is up to date."));
+                Engine.RunFrames(2);
+                Assert.Equal(new object[] { "checked" }, RecordAction.Values);
             }
         }
 
