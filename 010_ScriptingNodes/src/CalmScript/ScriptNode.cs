@@ -374,14 +374,21 @@ namespace CalmScript
 		}
 
 		/// <summary>
-		/// The port attribute of a port field; a public port field without one is a port named by its field name.
+		/// The port attribute of a port field; a public port field without one is a port named by its field name, and the
+		/// backing field of a port auto-property one named by the property.
 		/// </summary>
 		private static ScriptPortAttribute PortInfo(FieldInfo field)
 		{
 			ScriptPortAttribute info = field.GetCustomAttribute<ScriptPortAttribute>();
-			if (info == null && field.IsPublic && (typeof(InputPort).IsAssignableFrom(field.FieldType) || typeof(OutputPort).IsAssignableFrom(field.FieldType)))
+			bool isPort = typeof(InputPort).IsAssignableFrom(field.FieldType) || typeof(OutputPort).IsAssignableFrom(field.FieldType);
+			if (info == null && isPort && field.IsPublic)
 			{
 				info = new ScriptPortAttribute(field.Name, string.Empty);
+			}
+			else if (info == null && isPort && field.Name.EndsWith(">k__BackingField"))
+			{
+				// A generated node's port is a public auto-property, named by the property.
+				info = new ScriptPortAttribute(field.Name.Substring(1, field.Name.IndexOf('>') - 1), string.Empty);
 			}
 
 			return info;

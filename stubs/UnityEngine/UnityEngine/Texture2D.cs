@@ -51,6 +51,8 @@ namespace UnityEngine
             colors.CopyTo(pixels, 0);
         }
 
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
+
         /// <summary>Gives the texture a new size, all its pixels clear (ImageConversion.LoadImage loads into it).</summary>
         internal void Reinitialize(int width, int height)
         {

@@ -74,6 +74,17 @@ namespace Utils
 		}
 
 		/// <summary>
+		/// Computes the SHA-256 of what is left of the stream.
+		/// </summary>
+		public static byte[] ComputeSHA256(System.IO.Stream stream)
+		{
+			using(SHA256 sha = SHA256.Create())
+			{
+				return sha.ComputeHash(stream);
+			}
+		}
+
+		/// <summary>
 		/// Computes the SHA-512 of the UTF-8 bytes of the text.
 		/// </summary>
 		public static byte[] ComputeSHA512(string text)
@@ -91,6 +102,17 @@ namespace Utils
 			using(SHA512 sha = SHA512.Create())
 			{
 				return sha.ComputeHash(buffer, offset, count);
+			}
+		}
+
+		/// <summary>
+		/// Computes the SHA-1 of the text's bytes in the encoding.
+		/// </summary>
+		public static byte[] ComputeSHA1(string text, Encoding encoding)
+		{
+			using(SHA1 sha = SHA1.Create())
+			{
+				return sha.ComputeHash(encoding.GetBytes(text));
 			}
 		}
 	}

@@ -94,7 +94,7 @@ namespace LibraryContent.Database
                     File.Delete(this.temporaryDownloadPath);
 
                 // Start the download
-                Assets.DownloadFile(session, AssetPlatform.Shared, fileID, fileVersion, this.temporaryDownloadPath, OnDatabaseDownloadDone, this);
+                Assets.DownloadFile(session, BackendAPI.AssetPlatform.Shared, fileID, fileVersion, this.temporaryDownloadPath, OnDatabaseDownloadDone, this);
             }
 
             internal void OnDatabaseDownloadDone(APIRequest apiRequest, object userData)
@@ -205,7 +205,7 @@ namespace LibraryContent.Database
             isCheckingForUpdates = false;
 
             if (webRequest.IsError) {
-                Debug.LogErrorFormat("Failed to download content database index due to error: {0}", webRequest.IsError);
+                Debug.LogErrorFormat("Failed to download content database index due to error: {0}", webRequest.Exception);
                 return;
             }
 
