@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Accounts;
 using BackendAPI;
 using BackendServer;
@@ -49,12 +50,17 @@ namespace LearningPlatform.Tests
         public Calls LoggedIn(Action<OperationFinished> login)
         {
             var calls = new Calls();
+            int synchronised = 0;
+            AccountProfiles.ProfilesChanged changed = () => Interlocked.Increment(ref synchronised);
+            Manager.Profiles.OnProfilesChanged += changed;
             login(calls.Callback);
             if (calls[0].ok)
             {
-                calls.Wait(2);
+                // The synchronisation calls back, then tells that the profiles changed.
+                if (calls[1].ok) BackendStandIn.Until(() => Volatile.Read(ref synchronised) > 0);
                 BackendStandIn.Until(() => Manager.Information.PurchasedCoursesInformation != null);
             }
+            Manager.Profiles.OnProfilesChanged -= changed;
             return calls;
         }
 
@@ -346,6 +352,7 @@ namespace LearningPlatform.Tests
             var refused = new Calls();
             profiles.CreateAccountProfile(data.GetProfileData(50), refused.ProfileCallback);
             Assert.Equal((false, "PROFILE_LIMIT_EXHAUSTED"), (refused[0].ok, refused[0].request.Error));
+            BackendStandIn.Until(() => Volatile.Read(ref profilesChanged) >= 3); // each operation calls back, then tells
             Assert.Equal(3, profilesChanged);
 
             scene.Manager.Authentication.Deauthenticate();
