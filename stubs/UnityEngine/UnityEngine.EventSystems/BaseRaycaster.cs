@@ -6,5 +6,8 @@ namespace UnityEngine.EventSystems
     public abstract class BaseRaycaster : UIBehaviour
     {
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
+
+        /// <summary>The camera the raycaster's screen points are in; none by default.</summary>
+        public virtual Camera eventCamera { get { return null; } }
     }
 }

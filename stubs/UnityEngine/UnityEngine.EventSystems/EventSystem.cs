@@ -13,6 +13,7 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject { get; private set; }
 
         public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
+        public bool sendNavigationEvents { get; set; } = true;
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, null); }
 

@@ -4,6 +4,7 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
+        public BaseRaycaster module;
         public float distance;
         public int index;
         public int depth;

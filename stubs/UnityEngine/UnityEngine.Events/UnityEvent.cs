@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEvent: a list of listeners called in the order they were added.
+// Stand-in for Unity's UnityEvent: its persistent calls, then its listeners in the order they were added.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +12,13 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
-        public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
+        public void Invoke()
+        {
+            foreach (UnityAction call in persistentCalls.ToArray()) call();
+            foreach (UnityAction call in listeners.ToArray()) call();
+        }
+
+        /// <summary>Stand-in only: adds a persistent call, as the Inspector (Unity's editor) does, to a target object's method.</summary>
+        public void AddPersistentListener(UnityAction call) { persistentCalls.Add(call); }
     }
 }

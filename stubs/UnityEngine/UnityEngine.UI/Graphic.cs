@@ -75,7 +75,7 @@ namespace UnityEngine.UI
 
         public virtual bool Raycast(Vector2 sp, Camera eventCamera)
         {
-            if (!isActiveAndEnabled || !rectTransform.ContainsScreenPoint(sp)) return false;
+            if (!isActiveAndEnabled || !RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera)) return false;
             foreach (ICanvasRaycastFilter filter in GetComponents<ICanvasRaycastFilter>())
             {
                 if (filter is Behaviour b && !b.isActiveAndEnabled) continue;

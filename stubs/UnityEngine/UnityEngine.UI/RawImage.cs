@@ -4,5 +4,8 @@ namespace UnityEngine.UI
     public class RawImage : Graphic
     {
         public Texture texture { get; set; }
+
+        /// <summary>The part of the texture shown, in texture coordinates.</summary>
+        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 }

@@ -3,6 +3,8 @@
 // An asset loads by its name (or its file name without extension) as a blank placeholder of the kind its extension
 // names: an image a Texture2D (and a Sprite of it), .mat a Material, .prefab a GameObject showing a unit cube,
 // .wav/.mp3/.ogg a second of silence, .controller an animator controller. Unloading with its objects destroys them.
+// An entry "asset: <asset name> = <file>" has its data in that file (its path relative to the bundle's folder), read
+// as BundleAssetData says: a prefab's objects, a ScriptableObject, an image, or the bytes of a TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +26,17 @@ namespace UnityEngine
             name = Path.GetFileName(path);
             scenePaths = Entries(lines, "scene:");
             assetNames = Entries(lines, "asset:");
+            for (int i = 0; i < assetNames.Length; i++)
+            {
+                int split = assetNames[i].IndexOf(" = ");
+                if (split < 0) continue;
+                string file = assetNames[i].Substring(split + 3).Trim();
+                assetNames[i] = assetNames[i].Substring(0, split).Trim();
+                assetFiles[assetNames[i]] = Path.Combine(Path.GetDirectoryName(path), file);
+            }
         }
+
+        readonly Dictionary<string, string> assetFiles = new Dictionary<string, string>();
 
         static string[] Entries(string[] lines, string prefix)
         {
@@ -98,6 +110,7 @@ namespace UnityEngine
 
         Object CreateAsset(string entry, string extension, bool sprite)
         {
+            if (!sprite && assetFiles.TryGetValue(entry, out string dataFile)) return BundleAssetData.Read(this, extension, dataFile);
             switch (extension)
             {
                 case ".png": case ".jpg": case ".jpeg": case ".tga": case ".psd":
@@ -118,6 +131,10 @@ namespace UnityEngine
                     return null;
             }
         }
+
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
 
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {

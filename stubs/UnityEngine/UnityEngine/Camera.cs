@@ -52,5 +52,19 @@ namespace UnityEngine
             Vector3 p = new Vector3((position.x - 0.5f) * 2f * h * Aspect, (position.y - 0.5f) * 2f * h, position.z);
             return transform.position + transform.rotation * p;
         }
+
+        /// <summary>The texture the camera renders into; null for the screen.</summary>
+        public RenderTexture targetTexture { get; set; }
+        public int targetDisplay { get; set; }
+
+        /// <summary>Renders the camera's view now: nothing is drawn.</summary>
+        public void Render() { }
+
+        /// <summary>A viewport point in the pixels of the camera's target (its texture, else the screen).</summary>
+        public Vector3 ViewportToScreenPoint(Vector3 position)
+        {
+            float w = targetTexture != null ? targetTexture.width : ScreenWidth, h = targetTexture != null ? targetTexture.height : ScreenHeight;
+            return new Vector3(position.x * w, position.y * h, position.z);
+        }
     }
 }

@@ -8,5 +8,7 @@ namespace UnityEngine
         public float referencePixelsPerUnit { get; set; } = 100f;
         public Camera worldCamera { get; set; }
         public RenderMode renderMode { get; set; }
+        public int targetDisplay { get; set; }
+        public bool pixelPerfect { get; set; }
     }
 }

@@ -13,6 +13,7 @@ namespace UnityEngine
         internal object waiting;
         internal bool done;
         internal int startedFrame;
+        internal string methodName; // started by name
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {

@@ -1,9 +1,51 @@
-// Stand-in for Unity's legacy Input: the device is a touch screen, as the tablets the app runs on; no touches come in.
+// Stand-in for Unity's legacy Input: the device is a touch screen, as the tablets the app runs on; no touches come in
+// unless a caller sets them (SetTouches), and there is a mouse once a caller sets one (SetMouse).
 namespace UnityEngine
 {
     public static class Input
     {
         public static bool touchSupported { get { return true; } }
         public static bool multiTouchEnabled { get; set; } = true;
+
+        static Touch[] currentTouches = new Touch[0];
+        static bool hasMouse;
+        static Vector2 mouse;
+        static bool mouseButton;
+        static int mouseDownFrame = -1;
+
+        public static int touchCount { get { return currentTouches.Length; } }
+        public static Touch[] touches { get { return (Touch[])currentTouches.Clone(); } }
+        public static Touch GetTouch(int index) { return currentTouches[index]; }
+
+        public static bool mousePresent { get { return hasMouse; } }
+        public static Vector3 mousePosition { get { return mouse; } }
+
+        /// <summary>Whether the button is held (only the left button, 0, is there).</summary>
+        public static bool GetMouseButton(int button) { return button == 0 && mouseButton; }
+
+        /// <summary>Whether the button went down in this frame.</summary>
+        public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && mouseDownFrame == Time.frameCount; }
+
+        // Stand-in only, no Unity counterpart: what the device reports from the next frame on.
+
+        /// <summary>The touches of the next frames, until set again (none to lift every finger).</summary>
+        public static void SetTouches(params Touch[] touches) { currentTouches = (Touch[])touches.Clone(); }
+
+        /// <summary>A mouse at the position with the left button held or not; a press counts as down in the next frame.</summary>
+        public static void SetMouse(Vector2 position, bool leftButton)
+        {
+            hasMouse = true;
+            mouse = position;
+            if (leftButton && !mouseButton) mouseDownFrame = Time.frameCount + 1;
+            mouseButton = leftButton;
+        }
+
+        /// <summary>No touches and no mouse, as a fresh player has.</summary>
+        internal static void Clear()
+        {
+            currentTouches = new Touch[0];
+            hasMouse = mouseButton = false;
+            mouseDownFrame = -1;
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's JsonUtility: JSON read into an object's public and [SerializeField] fields.
+// Stand-in for Unity's JsonUtility: JSON read into an object's public and [SerializeField] fields (an object that
+// receives serialization callbacks is told once it is filled).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +14,7 @@ namespace UnityEngine
         {
             if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
             using (JsonDocument document = JsonDocument.Parse(json)) Fill(document.RootElement, objectToOverwrite);
+            (objectToOverwrite as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         public static T FromJson<T>(string json)
@@ -93,8 +95,10 @@ namespace UnityEngine
                 foreach (object item in items) list.Add(item);
                 return list;
             }
-            object result = existing ?? Activator.CreateInstance(type, true);
+            object result = existing ?? (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type)); // a class without a default constructor is made unconstructed
             Fill(json, result);
+            (result as ISerializationCallbackReceiver)?.OnAfterDeserialize();
             return result;
         }
     }

@@ -7,6 +7,13 @@ namespace UnityEngine
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
+        /// <summary>The pivot's place from the anchor point, here the parent's origin: the local position's x and y.</summary>
+        public Vector2 anchoredPosition
+        {
+            get { return localPosition; }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 
         internal bool ContainsScreenPoint(Vector2 screenPoint)

@@ -1,7 +1,34 @@
-// Stand-in for Unity's RenderTexture: a texture that rendering would draw into; nothing is drawn.
+// Stand-in for Unity's RenderTexture: a texture that rendering would draw into, keeping its size and settings;
+// nothing is drawn, so what is read from it is blank.
 namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
+        public RenderTexture() { }
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default, RenderTextureReadWrite.Default) { }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite)
+        {
+            this.width = width;
+            this.height = height;
+            this.depth = depth;
+            this.format = format;
+        }
+
+        /// <summary>The render texture drawn into and read from (ReadPixels); null for the screen.</summary>
+        public static RenderTexture active { get; set; }
+
+        public int depth { get; set; }
+        public RenderTextureFormat format { get; set; }
+        public bool autoGenerateMips { get; set; } = true;
+        public bool useMipMap { get; set; }
+
+        /// <summary>Whether the texture is created on the graphics device: from Create until Release.</summary>
+        public bool IsCreated() { return created; }
+
+        bool created;
+
+        public bool Create() { created = true; return true; }
+        public void Release() { created = false; }
     }
 }

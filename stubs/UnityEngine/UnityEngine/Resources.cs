@@ -1,4 +1,5 @@
 // Stand-in for Unity's Resources: assets read from the Resources folder (beside the program, or UNITY_RESOURCES_PATH).
+// An image (PNG, JPG) loads as a texture of its pixels, a sound file as a second of silence.
 using System;
 using System.IO;
 using System.Linq;
@@ -7,7 +8,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        /// <summary>A TextAsset from any file, a ScriptableObject from a JSON file of its fields; null if there is none.</summary>
+        /// <summary>A texture from an image, a sound, a TextAsset from any file, a ScriptableObject from a JSON file of its fields; null if there is none.</summary>
         public static T Load<T>(string path) where T : Object
         {
             string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
@@ -18,7 +19,15 @@ namespace UnityEngine
             if (file == null) return null;
 
             Object asset = null;
-            if (typeof(T).IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file));
+            string extension = Path.GetExtension(file).ToLowerInvariant();
+            if ((extension == ".png" || extension == ".jpg" || extension == ".jpeg") && typeof(T).IsAssignableFrom(typeof(Texture2D)))
+            {
+                var texture = new Texture2D(2, 2);
+                if (texture.LoadImage(File.ReadAllBytes(file))) asset = texture;
+            }
+            else if ((extension == ".wav" || extension == ".mp3" || extension == ".ogg") && typeof(T).IsAssignableFrom(typeof(AudioClip)))
+                asset = AudioClip.Create(Path.GetFileNameWithoutExtension(file), 44100, 1, 44100, false); // a second of silence
+            else if (typeof(T).IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file));
             else if (typeof(ScriptableObject).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract && typeof(T) != typeof(ScriptableObject))
             {
                 var so = (ScriptableObject)Activator.CreateInstance(typeof(T), true);
@@ -35,6 +44,23 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             return Load<Object>(path);
+        }
+
+        /// <summary>The asset at path of the given type, as Load&lt;T&gt; finds it.</summary>
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            return (Object)typeof(Resources).GetMethod(nameof(Load), 1, new[] { typeof(string) }).MakeGenericMethod(systemTypeInstance).Invoke(null, new object[] { path });
+        }
+
+        /// <summary>Loads the asset as Load does, on the next frame.</summary>
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var request = new ResourceRequest();
+            request.load = () => request.asset = Load(path, type);
+            return request;
         }
 
         /// <summary>Frees a loaded asset; a later Load reads it anew.</summary>

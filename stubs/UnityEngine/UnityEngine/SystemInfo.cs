@@ -1,4 +1,4 @@
-// Stand-in for Unity's SystemInfo: the device's identifier, name and model, taken from this machine.
+// Stand-in for Unity's SystemInfo: the device's identifier, name, model and memory, taken from this machine.
 using System;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
@@ -17,5 +17,14 @@ namespace UnityEngine
         public static string deviceName { get { return Environment.MachineName; } }
 
         public static string deviceModel { get { return RuntimeInformation.OSDescription; } }
+
+        /// <summary>This machine's memory in megabytes.</summary>
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+
+        /// <summary>The graphics device's memory in megabytes: 0, as the stand-in has no graphics device.</summary>
+        public static int graphicsMemorySize { get { return 0; } }
+
+        /// <summary>Every render texture format can be made, as nothing is drawn into them.</summary>
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
     }
 }

@@ -52,6 +52,15 @@ namespace UnityEngine
         }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height) { }
+
+        /// <summary>Reads the pixels of the active render texture (or the screen) in the rectangle into the texture at
+        /// (destX, destY): blank, as nothing is drawn.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.clear);
+        }
 
         /// <summary>Gives the texture a new size, all its pixels clear (ImageConversion.LoadImage loads into it).</summary>
         internal void Reinitialize(int width, int height)

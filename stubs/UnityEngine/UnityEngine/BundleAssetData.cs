@@ -1,0 +1,112 @@
+// Stand-in only, no Unity counterpart: the data of an asset of a stand-in bundle, read from the file the bundle names
+// for it. A .prefab file is JSON of a tree of objects, each {"name", "active", "components": [{"type": full class
+// name, "fields": {...}}], "children": [...]}; an .asset file is JSON of a ScriptableObject's fields, "m_Script"
+// naming its class; an image file is a texture of its pixels; any other file is a TextAsset of its bytes. Fields are
+// filled as JsonUtility fills them; a field holding an object, or an array or list of them, takes references: a
+// string naming another asset of the bundle, or "/path" naming an object of the prefab's own tree ("/" its root); a
+// component field takes that object's component of the field's type.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    internal static class BundleAssetData
+    {
+        internal static Object Read(AssetBundle bundle, string extension, string file)
+        {
+            switch (extension)
+            {
+                case ".prefab":
+                    using (JsonDocument prefab = JsonDocument.Parse(File.ReadAllText(file)))
+                    {
+                        var fills = new List<(Component, JsonElement)>();
+                        GameObject root = Build(prefab.RootElement, null, fills);
+                        foreach (var (component, fields) in fills)
+                        {
+                            JsonUtility.FromJsonOverwrite(fields.GetRawText(), component);
+                            Refer(component, fields, bundle, root);
+                        }
+                        return root;
+                    }
+                case ".asset":
+                    using (JsonDocument asset = JsonDocument.Parse(File.ReadAllText(file)))
+                    {
+                        var so = (ScriptableObject)Activator.CreateInstance(FindType(asset.RootElement.GetProperty("m_Script").GetString()), true);
+                        JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so);
+                        Refer(so, asset.RootElement, bundle, null);
+                        Engine.Send(so, "Awake");
+                        Engine.Send(so, "OnEnable");
+                        return so;
+                    }
+                case ".png": case ".jpg": case ".jpeg":
+                    var texture = new Texture2D(2, 2);
+                    return texture.LoadImage(File.ReadAllBytes(file)) ? texture : null;
+                default:
+                    return new TextAsset(File.ReadAllBytes(file));
+            }
+        }
+
+        // The object and its children, in no scene (a prefab's root is an asset), their components added but not awoken.
+        static GameObject Build(JsonElement json, Transform parent, List<(Component, JsonElement)> fills)
+        {
+            string name = json.TryGetProperty("name", out JsonElement n) ? n.GetString() : "GameObject";
+            GameObject go = parent == null ? new GameObject(name) { isAsset = true, dontDestroyOnLoad = true } : new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            if (json.TryGetProperty("active", out JsonElement active) && !active.GetBoolean()) go.SetActive(false);
+            if (json.TryGetProperty("components", out JsonElement components))
+                foreach (JsonElement entry in components.EnumerateArray())
+                {
+                    Type type = FindType(entry.GetProperty("type").GetString());
+                    Component component = go.GetComponents(type).FirstOrDefault(c => c.GetType() == type) ?? go.AddComponent(type);
+                    if (entry.TryGetProperty("fields", out JsonElement fields)) fills.Add((component, fields));
+                }
+            if (json.TryGetProperty("children", out JsonElement children))
+                foreach (JsonElement child in children.EnumerateArray()) Build(child, go.transform, fills);
+            return go;
+        }
+
+        static Type FindType(string fullName)
+        {
+            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(fullName)).FirstOrDefault(t => t != null);
+            return type ?? throw new TypeLoadException("No class " + fullName + " for a bundle asset.");
+        }
+
+        // Sets the fields holding objects from their references in the data.
+        static void Refer(object target, JsonElement fields, AssetBundle bundle, GameObject root)
+        {
+            foreach (JsonProperty property in fields.EnumerateObject())
+            {
+                FieldInfo field = null;
+                for (Type t = target.GetType(); t != null && field == null; t = t.BaseType)
+                    field = t.GetField(property.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (field == null) continue;
+                Type type = field.FieldType;
+                Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && typeof(IList).IsAssignableFrom(type) ? type.GetGenericArguments()[0] : null;
+                if (typeof(Object).IsAssignableFrom(type) && property.Value.ValueKind == JsonValueKind.String)
+                    field.SetValue(target, Resolve(property.Value.GetString(), type, bundle, root));
+                else if (element != null && typeof(Object).IsAssignableFrom(element) && property.Value.ValueKind == JsonValueKind.Array)
+                {
+                    Object[] items = property.Value.EnumerateArray().Select(i => Resolve(i.GetString(), element, bundle, root)).ToArray();
+                    IList list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
+                    for (int i = 0; i < items.Length; i++)
+                        if (type.IsArray) list[i] = items[i]; else list.Add(items[i]);
+                    field.SetValue(target, list);
+                }
+            }
+        }
+
+        static Object Resolve(string reference, Type type, AssetBundle bundle, GameObject root)
+        {
+            Object asset = reference.StartsWith("/")
+                ? (reference == "/" ? root.transform : root.transform.Find(reference.Substring(1)))?.gameObject
+                : bundle.LoadAsset(reference, typeof(Object));
+            if (typeof(Component).IsAssignableFrom(type)) return (asset as GameObject)?.GetComponent(type);
+            return type.IsInstanceOfType(asset) ? asset : null;
+        }
+    }
+}
