@@ -32,13 +32,13 @@ namespace UnityEngine.EventSystems
             if (current == this) current = null;
         }
 
-        /// <summary>What every enabled raycaster in the scene finds under the pointer, nearest first.</summary>
+        /// <summary>What every enabled raycaster in the scene finds under the pointer, nearest first (of graphics, the one drawn on top).</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
             foreach (BaseRaycaster raycaster in FindObjectsOfType<BaseRaycaster>())
                 if (raycaster.isActiveAndEnabled) raycaster.Raycast(eventData, raycastResults);
-            raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
+            raycastResults.Sort((a, b) => a.distance != b.distance ? a.distance.CompareTo(b.distance) : b.depth.CompareTo(a.depth)); // nearest, then drawn on top
             for (int i = 0; i < raycastResults.Count; i++)
             {
                 RaycastResult r = raycastResults[i];
