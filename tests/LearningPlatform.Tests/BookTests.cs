@@ -178,6 +178,64 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
+        public void AssetLinksLoadFromTheBundleOrResourcesAndKeepAnAssetWhileItIsReferenced()
+        {
+            // From the bundle: the same asset for each link, loaded at once or on the next frame.
+            var chime = new AudioAssetLink(BookScene.Audio + "chime.wav", "");
+            AudioClip clip = chime.Load();
+            Assert.Equal("chime", clip.name);
+            Assert.Same(clip, new AudioAssetLink(BookScene.Audio + "chime.wav", "").Load());
+            AssetLoadRequest<AudioClip> request = new AudioAssetLink(BookScene.Audio + "sun.wav", "").LoadAsync();
+            Assert.False(request.IsDone);
+            Engine.Frame();
+            Assert.True(request.IsDone);
+            Assert.Equal("sun", request.Asset.name);
+
+            // Compressed textures: one texture for the links loading it, destroyed when the last one unloads it.
+            var sun = new TextureAssetLink("Assets/Books/Sample/Art/sun.bytes", "");
+            var sunAgain = new TextureAssetLink("Assets/Books/Sample/Art/sun.bytes", "");
+            AssetLoadRequest<Texture2D> loading = sun.LoadAsync();
+            Assert.Same(loading, sunAgain.LoadAsync());
+            Engine.Frame();
+            Texture2D texture = loading.Asset;
+            Assert.Equal((4, 4, "sun"), (texture.width, texture.height, texture.name));
+            Assert.Same(texture, sun.Load());
+            sun.Unload();
+            Engine.Frame();
+            Assert.True(texture != null);
+            var sunThird = new TextureAssetLink("Assets/Books/Sample/Art/sun.bytes", "");
+            Assert.Same(texture, sunThird.Load());
+            sunAgain.Unload();
+            Assert.Equal(Color.white, texture.GetPixel(3, 3));
+            sunThird.Unload();
+            Engine.Frame();
+            Assert.True(texture == null);
+
+            // From Resources, with no bundle set: counted the same way; once unloaded, a load reads the file anew.
+            AssetLoader.SetAssetBundle(null);
+            const string ResourceSound = "Assets/Resources/WelveTro/chime.wav";
+            AudioAssetLink first = new AudioAssetLink(ResourceSound, ""), second = new AudioAssetLink(ResourceSound, "");
+            AudioClip sound = first.Load();
+            Assert.Equal("chime", sound.name);
+            Assert.Same(sound, second.Load());
+            first.Unload();
+            var third = new AudioAssetLink(ResourceSound, "");
+            Assert.Same(sound, third.LoadAsync().Asset);
+            second.Unload();
+            third.Unload();
+            var later = new AudioAssetLink(ResourceSound, "");
+            AssetLoadRequest<AudioClip> reload = later.LoadAsync();
+            Engine.Frame();
+            Assert.NotSame(sound, reload.Asset);
+            Assert.Same(reload.Asset, later.Load());
+            Texture2D cover = new TextureAssetLink("Assets/Resources/WelveTro/cover.bytes", "").Load();
+            Assert.Equal((4, 4, "cover"), (cover.width, cover.height, cover.name));
+
+            Assert.Null(new AudioAssetLink("Assets/Resources/WelveTro/missing.wav", "").Load());
+            Assert.Null(new AudioAssetLink(BookScene.Audio + "chime.wav", "").Load()); // outside Resources with no bundle
+        }
+
+        [Fact]
         public void BookLoaderLoadsItsBookWhenItStarts()
         {
             Book book = BookScene.Create();

@@ -75,12 +75,15 @@ namespace WelveTro.Animation
 
         protected override void UpdateAnimation(float normalizedTime)
         {
+            // the animation playing is the one before currentIndex.
+            if (!IsPlaying || currentIndex == 0 || animations[currentIndex - 1].IsPlaying)
+            {
+                return;
+            }
+
             if (currentIndex < animations.Length)
             {
-                if (!animations[currentIndex].IsPlaying)
-                {
-                    PlayNextAnimation();
-                }
+                PlayNextAnimation();
             }
             // reached end of the sequence.
             else
