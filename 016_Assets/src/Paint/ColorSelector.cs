@@ -128,7 +128,7 @@ namespace Exercise.Paint
             var paintPercentageData = GetPercentagePainted();
             foreach (IPaintEventSubscriber subscriber in subscriberList)
             {
-                subscriber.OnPaint(this.gameObject, paintPercentageData);
+                subscriber.OnPaint(paintedObject, paintPercentageData);
             }
         }
 
