@@ -172,6 +172,9 @@ namespace LearningPlatform.Tests
             Assert.Equal(new[] { "page3_sentence1" }, BookScene.Clips(BookScene.Listen(() => narrator.IsReading)));
             book.RepeatNarration();
             Assert.Equal(new[] { "page3_sentence1" }, BookScene.Clips(BookScene.Listen(() => narrator.IsReading)));
+            book.PreviousPage(false);
+            Assert.Equal(new[] { true, true, true, false }, BookScene.Loaded(book));
+            Assert.Equal(new[] { "page2_sentence1" }, BookScene.Clips(BookScene.Listen(() => narrator.IsReading)));
 
             book.Unload();
             Assert.Equal(0, book.PageCount);
