@@ -327,7 +327,7 @@ namespace LibraryContent
 
             // Test if indirectly instantiated in a learning path or larger context that we can add parameters for that too.
             ContentStartupParameters ctxOutgoing = ContentApplication.ContentStartupParameters;
-            LearningPath path = content.Parent;
+            LibraryContent.Database.LearningPath path = content.Parent;
             if (path != null)
             {
                 ctxOutgoing.AddStartupParameter(new GenericStartupParameter<int>("path", path.Number), true);

@@ -97,7 +97,7 @@ namespace LearningPlatform.Tests
             Assert.Same(db.GetCourseByID(11), letters);
             Assert.Same(reading, letters.Parent);
             Assert.Equal(new[] { "Vowels", "Consonants" }, letters.LearningPaths.Select(p => p.Name));
-            LearningPath vowels = db.GetLearningPathByID(101);
+            LibraryContent.Database.LearningPath vowels = db.GetLearningPathByID(101);
             Assert.Equal((0, 1, letters), (vowels.Index, vowels.Number, vowels.Parent));
             Assert.Equal(new[] { "Apple Song|Trace A", "The Ant" }, vowels.Nodes.Select(n => string.Join("|", n.Contents.Select(c => c.Name))));
             Content trace = db.GetContentByID(1002);

@@ -250,7 +250,7 @@ namespace LearningPlatform.Tests
                 .Run();
 
             Content trace = db.GetContentByID(1002), song = db.GetContentByID(1001);
-            LearningPath vowels = trace.Parent;
+            LibraryContent.Database.LearningPath vowels = trace.Parent;
             Assert.Equal(new object[]
             {
                 ActivityMediaSubType.Trace, new[] { 31 }, "ContentGetHasIcon false", "ContentGetHasIcon true", 1002, 20, 1, 2, MediaType.Song, "Trace A", 0,

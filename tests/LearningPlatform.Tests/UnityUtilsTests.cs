@@ -32,7 +32,7 @@ public class UnityUtilsTests
     [Fact]
     public void TimedTasksRunOnceOrEachIntervalUntilAbortedOrUnscheduled()
     {
-        int once = 0, aborting = 0, runs = 0;
+        int once = 0, aborting = 0, runs = 0, others = TimedTasks.TaskCount; // the app's own, as the statistics' synchronisation
         TimedTasks.Schedule(() => once++, false, 2 * Engine.FrameTime);
         TimedTasks.Schedule(() => { if (++aborting == 3) throw new AbortTimedTaskException(); }, true, Engine.FrameTime);
         TimedTasks.Task task = TimedTasks.Schedule(() => runs++, true, 2 * Engine.FrameTime);
@@ -43,12 +43,12 @@ public class UnityUtilsTests
             counts.Add((once, aborting, runs));
         }
         Assert.Equal(new[] { (0, 1, 0), (1, 2, 1), (1, 3, 1), (1, 3, 2), (1, 3, 2), (1, 3, 3) }, counts);
-        Assert.Equal(1, TimedTasks.TaskCount);
+        Assert.Equal(others + 1, TimedTasks.TaskCount);
 
         TimedTasks.Unschedule(task);
         Engine.RunFrames(4);
         Assert.Equal(3, runs);
-        Assert.Equal(0, TimedTasks.TaskCount);
+        Assert.Equal(others, TimedTasks.TaskCount);
     }
 
     [Fact]

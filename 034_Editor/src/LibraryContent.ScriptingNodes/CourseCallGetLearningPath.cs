@@ -17,7 +17,7 @@ namespace LibraryContent.ScriptingNodes
         private InputPort<int> index = new InputPort<int>();
 
         [ScriptPort("result", "The learning path, if any.")]
-        private OutputPort<LearningPath> result = new OutputPort<LearningPath>();
+        private OutputPort<LibraryContent.Database.LearningPath> result = new OutputPort<LibraryContent.Database.LearningPath>();
 
         protected override void OnExecuted()
         {
@@ -26,7 +26,7 @@ namespace LibraryContent.ScriptingNodes
 
             if (course != null)
             {
-                LearningPath learningPath = course.GetLearningPath(value);
+                LibraryContent.Database.LearningPath learningPath = course.GetLearningPath(value);
 
                 this.result.Value = learningPath;
             }

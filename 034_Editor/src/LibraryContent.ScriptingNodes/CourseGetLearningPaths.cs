@@ -13,7 +13,7 @@ namespace LibraryContent.ScriptingNodes
         private InputPort<Course> course = new InputPort<Course>();
 
         [ScriptPort("learningPaths", "The resulting learning paths from the Course.")]
-        private OutputPort<LearningPath[]> result = new OutputPort<LearningPath[]>();
+        private OutputPort<LibraryContent.Database.LearningPath[]> result = new OutputPort<LibraryContent.Database.LearningPath[]>();
 
         protected override void OnExecuted()
         {

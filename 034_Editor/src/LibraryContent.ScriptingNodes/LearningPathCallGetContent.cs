@@ -11,7 +11,7 @@ namespace LibraryContent.ScriptingNodes
     internal sealed class LearningPathCallGetContent : ScriptAction
     {
         [ScriptPort("learningPath", "The Learning Path.")]
-        private InputPort<LearningPath> learningPath = new InputPort<LearningPath>();
+        private InputPort<LibraryContent.Database.LearningPath> learningPath = new InputPort<LibraryContent.Database.LearningPath>();
 
         [ScriptPort("index", "The content index.")]
         private InputPort<int> index = new InputPort<int>();
@@ -21,7 +21,7 @@ namespace LibraryContent.ScriptingNodes
 
         protected override void OnExecuted()
         {
-            LearningPath learningPath = this.learningPath.GetValue();
+            LibraryContent.Database.LearningPath learningPath = this.learningPath.GetValue();
             Int32 value = this.index.GetValue();
 
             if (learningPath != null)

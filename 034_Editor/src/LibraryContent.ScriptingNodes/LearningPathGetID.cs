@@ -10,14 +10,14 @@ namespace LibraryContent.ScriptingNodes
     internal sealed class LearningPathGetID : ScriptAction
     {
         [ScriptPort("learningPath", "The Learning Path.")]
-        private InputPort<LearningPath> learningPath = new InputPort<LearningPath>();
+        private InputPort<LibraryContent.Database.LearningPath> learningPath = new InputPort<LibraryContent.Database.LearningPath>();
 
         [ScriptPort("iD", "The resulting id from the Learning Path.")]
         private OutputPort<int> result = new OutputPort<int>();
 
         protected override void OnExecuted()
         {
-            LearningPath learningPath = this.learningPath.GetValue();
+            LibraryContent.Database.LearningPath learningPath = this.learningPath.GetValue();
             if (learningPath != null)
             {
                 this.result.Value = learningPath.ID;

@@ -13,7 +13,7 @@ namespace LibraryContent.ScriptingNodes
         private InputPort<LearningPathNode> learningPathNode = new InputPort<LearningPathNode>();
 
         [ScriptPort("parent", "The resulting parent from the Learning Path Node.")]
-        private OutputPort<LearningPath> result = new OutputPort<LearningPath>();
+        private OutputPort<LibraryContent.Database.LearningPath> result = new OutputPort<LibraryContent.Database.LearningPath>();
 
         protected override void OnExecuted()
         {

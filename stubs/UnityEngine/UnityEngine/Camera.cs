@@ -1,4 +1,5 @@
-// Stand-in for Unity's Camera: renders nothing; main is the first enabled camera tagged MainCamera; a fixed perspective maps viewport points.
+// Stand-in for Unity's Camera: renders nothing; main is the first enabled camera tagged MainCamera; a fixed perspective (or an orthographic
+// view of its size) maps viewport points.
 using System.Linq;
 
 namespace UnityEngine
@@ -21,6 +22,7 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            if (orthographic) return new Vector3(0.5f + 0.5f * p.x / (orthographicSize * Aspect), 0.5f + 0.5f * p.y / orthographicSize, p.z);
             float h = Mathf.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad) * p.z;
             return new Vector3(0.5f + 0.5f * p.x / (h * Aspect), 0.5f + 0.5f * p.y / h, p.z);
         }
@@ -42,15 +44,22 @@ namespace UnityEngine
         /// <summary>The ray from the camera through a screen point.</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
+            if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), transform.rotation * Vector3.forward);
             Vector3 through = ViewportToWorldPoint(new Vector3(position.x / ScreenWidth, position.y / ScreenHeight, 1f));
             return new Ray(transform.position, through - transform.position);
         }
 
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
+            if (orthographic)
+                return transform.position + transform.rotation * new Vector3((position.x - 0.5f) * 2f * orthographicSize * Aspect, (position.y - 0.5f) * 2f * orthographicSize, position.z);
             float h = Mathf.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad) * position.z;
             Vector3 p = new Vector3((position.x - 0.5f) * 2f * h * Aspect, (position.y - 0.5f) * 2f * h, position.z);
             return transform.position + transform.rotation * p;
         }
+
+        /// <summary>An orthographic camera views a box orthographicSize high above and below its centre.</summary>
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
     }
 }

@@ -433,10 +433,10 @@ namespace LibraryContent
 
             this.PrepareIcon(course);
             
-            LearningPath[] learningPaths = course.LearningPaths;
+            LibraryContent.Database.LearningPath[] learningPaths = course.LearningPaths;
             if (learningPaths != null)
             {
-                foreach (LearningPath learningPath in learningPaths)
+                foreach (LibraryContent.Database.LearningPath learningPath in learningPaths)
                     this.PrepareLearningPathIcons(learningPath);
             }
         }
@@ -449,7 +449,7 @@ namespace LibraryContent
         /// </summary>
         /// <param name="learningPath">Learning path to retrieve the icons for.</param>
         /// <exception cref="ArgumentNullException">Learning Path is <code>null</code></exception>
-        public void PrepareLearningPathIcons(LearningPath learningPath)
+        public void PrepareLearningPathIcons(LibraryContent.Database.LearningPath learningPath)
         {
             if (learningPath == null)
                 throw new ArgumentNullException("learningPath");
@@ -954,10 +954,10 @@ namespace LibraryContent
 
             this.UnloadIcon(course);
 
-            LearningPath[] learningPaths = course.LearningPaths;
+            LibraryContent.Database.LearningPath[] learningPaths = course.LearningPaths;
             if (learningPaths != null)
             {
-                foreach (LearningPath learningPath in learningPaths)
+                foreach (LibraryContent.Database.LearningPath learningPath in learningPaths)
                     this.UnloadLearningPathIcons(learningPath);
             }
         }
@@ -969,7 +969,7 @@ namespace LibraryContent
         /// </summary>
         /// <param name="learningPath">Learning path to unload the icons of.</param>
         /// <exception cref="ArgumentNullException">Learning path is <code>null</code></exception>
-        public void UnloadLearningPathIcons(LearningPath learningPath)
+        public void UnloadLearningPathIcons(LibraryContent.Database.LearningPath learningPath)
         {
             if (learningPath == null)
                 throw new ArgumentNullException("learningPath");

@@ -10,7 +10,7 @@ namespace LibraryContent.ScriptingNodes
         private InputPort<ContentDatabase> contentDatabase = new InputPort<ContentDatabase>();
 
         [ScriptPort("result", "An array of learning paths.")]
-        private OutputPort<LearningPath[]> result = new OutputPort<LearningPath[]>();
+        private OutputPort<LibraryContent.Database.LearningPath[]> result = new OutputPort<LibraryContent.Database.LearningPath[]>();
 
         protected override void OnExecuted()
         {
@@ -23,7 +23,7 @@ namespace LibraryContent.ScriptingNodes
             else
             {
                 LogError("Instance 'contentDatabase' is null!");
-                result.Value = default(LearningPath[]);
+                result.Value = default(LibraryContent.Database.LearningPath[]);
             }
             SetAsDone();
         }

@@ -91,7 +91,7 @@ namespace LibraryProgression
 
 			public bool HasSynchronized
 			{
-				get { return !this.nodeUnsynchronized && this.contentUnsynchronized.Count == 0; }
+				get { return !this.nodeUnsynchronized && this.contentUnsynchronized.Count == 0 && this.unsynchronizedClearVersion == -1; }
 			}
 
 			public DateTime LastUpdatedDate

@@ -34,7 +34,7 @@ namespace LibraryStats
 
         private static void StartSynchronizer()
         {
-            TimedTasks.Schedule(SynchronizeWithServer, repeat: true, interval: SynchronizeInterval);
+            TimedTasks.Schedule(SynchronizeWithServer, recurring: true, interval: SynchronizeInterval);
         }
 
         private static void SynchronizeWithServer()

@@ -87,7 +87,7 @@ namespace LearningPath
 		/// <summary>
 		/// Handlers called when the button is pressed.
 		/// </summary>
-		OnPathButtonPressed onPathButtonPressed;
+		LearningPath.OnPathButtonPressed onPathButtonPressed;
 
 		/// <summary>
 		/// Handlers called when the button changes state.
@@ -217,7 +217,7 @@ namespace LearningPath
 		/// <summary>
 		/// Event called when the button is pressed.
 		/// </summary>
-		public event OnPathButtonPressed OnPressed
+		public event LearningPath.OnPathButtonPressed OnPressed
 		{
 			add
 			{
@@ -437,12 +437,12 @@ namespace LearningPath
 			return completed;
 		}
 
-		public void SubscribeOnPressed(OnPathButtonPressed onPressed)
+		public void SubscribeOnPressed(LearningPath.OnPathButtonPressed onPressed)
 		{
 			this.OnPressed += onPressed;
 		}
 
-		public void UnsubscribeOnPressed(OnPathButtonPressed onPressed)
+		public void UnsubscribeOnPressed(LearningPath.OnPathButtonPressed onPressed)
 		{
 			this.OnPressed -= onPressed;
 		}

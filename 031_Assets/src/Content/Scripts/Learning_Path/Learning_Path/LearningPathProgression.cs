@@ -617,7 +617,7 @@ namespace LearningPath
                 if (accountManager != null && accountManager.Information.SubscriptionInformation != null)
                 {
                     SubscriptionInformation subscriptionInformation = accountManager.Information.SubscriptionInformation;
-                    subscriptionValid = subscriptionInformation.Type != SubscriptionType.NONE &&
+                    subscriptionValid = subscriptionInformation.Type != SubscriptionType.None &&
                         DateTime.Now < subscriptionInformation.ExpireDate;
                 }
 

@@ -12,7 +12,7 @@ namespace LibraryContent.ScriptingNodes
         [ScriptPort("learningPathID", "The learning path ID.")]
         private InputPort<int> learningPathID = new InputPort<int>();
         [ScriptPort("result", "The found learning path, if any.")]
-        private OutputPort<LearningPath> result = new OutputPort<LearningPath>();
+        private OutputPort<LibraryContent.Database.LearningPath> result = new OutputPort<LibraryContent.Database.LearningPath>();
 
         protected override void OnExecuted()
         {
@@ -21,7 +21,7 @@ namespace LibraryContent.ScriptingNodes
 
             if (contentDatabase != null)
             {
-                LearningPath result = contentDatabase.GetLearningPathByID(learningPathID);
+                LibraryContent.Database.LearningPath result = contentDatabase.GetLearningPathByID(learningPathID);
 
                 this.result.Value = result;
             }

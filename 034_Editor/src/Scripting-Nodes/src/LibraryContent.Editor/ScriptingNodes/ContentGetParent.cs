@@ -10,7 +10,7 @@ namespace LibraryContent.ScriptingNodes
         [ScriptPort("content", "The Content.")]
         private InputPort<Content> content = new InputPort<Content>();
         [ScriptPort("parent", "The resulting parent from the Content.")]
-        private OutputPort<LearningPath> result = new OutputPort<LearningPath>();
+        private OutputPort<LibraryContent.Database.LearningPath> result = new OutputPort<LibraryContent.Database.LearningPath>();
 
         protected override void OnExecuted()
         {
@@ -18,7 +18,7 @@ namespace LibraryContent.ScriptingNodes
 
             if (content != null)
             {
-                LearningPath result = content.Parent;
+                LibraryContent.Database.LearningPath result = content.Parent;
 
                 this.result.Value = result;
             }
