@@ -84,7 +84,7 @@ namespace BackendServer
                 if (version < progress.Version) throw new ApiError(409, "PROGRESS_VERSION_OUTDATED");
                 progress.Version = version;
                 int content = call.Int("contentId");
-                if (!progress.ContentsFinished.Contains(content)) progress.ContentsFinished.Add(content);
+                if (content > 0 && !progress.ContentsFinished.Contains(content)) progress.ContentsFinished.Add(content); // 0: the node only
                 progress.Updated = call.Number("lastUpdated");
                 return null;
             });

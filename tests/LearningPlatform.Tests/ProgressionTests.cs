@@ -133,10 +133,11 @@ namespace LearningPlatform.Tests
             using (var scene = new ProgressionScene())
             using (var log = new LogCapture())
             {
-                // Another device reported the profile's progress: course 11 one path further, course 12 at an older
-                // version (it was cleared here since), and an exam.
+                // Another device reported the profile's progress: course 11 one path further, course 12 the node we are
+                // at (no content: content 0), course 13 at an older version (it was cleared here since), and an exam.
                 BackendStandIn.Done(UserProgresses.UpdateProgress(scene.Session, scene.ProfileId, DateTime.Now, 11, 1, 0, 1004, 1));
                 BackendStandIn.Done(UserExams.AddExamResult(scene.Session, scene.ProfileId, 11, 1, 1004, 1, new[] { 1, 0 }));
+                BackendStandIn.Done(UserProgresses.UpdateProgress(scene.Session, scene.ProfileId, DateTime.Now, 12, 0, 0, 0, 1));
                 BackendStandIn.Done(UserProgresses.UpdateProgress(scene.Session, scene.ProfileId, DateTime.Now, 13, 0, 1, 0, 1));
 
                 // Here, under another account's session, nothing is sent.
@@ -147,7 +148,6 @@ namespace LearningPlatform.Tests
                 progression.AddProgression(13, 0, 2);
                 progression.RemoveProgression(13);
                 Assert.Equal(DateTime.MinValue, progression.LastFullSynchronizeDate);
-                Assert.Empty(scene.ServerProgress(12));
 
                 Session.DefaultSession = scene.Session;
                 progression.SaveAndSynchronize();
@@ -159,6 +159,7 @@ namespace LearningPlatform.Tests
                 Assert.True(progression.HasCompletedNode(11, 0, 1));
                 ProfileProgression.CourseProgression cleared = progression.GetCourseProgression(13);
                 Assert.Equal((0, 0, 2), (cleared.LearningPathIndex, cleared.NodeIndex, cleared.Version)); // ours: a newer version
+                Assert.Equal("0/0: 1005", Where(progression.GetCourseProgression(12)));
                 Assert.Equal(new[] { 1005 }, scene.ServerProgress(12).Single().ContentsFinished); // ours, sent
                 BackendStandIn.Until(() => scene.ServerProgress(13).Length == 0); // our clear, sent
                 Assert.Equal("1004: 1,0", progression.GetExamResults().Select(e => e.ContentID + ": " + string.Join(",", e.Answers)).Single());

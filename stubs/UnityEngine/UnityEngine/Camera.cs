@@ -1,5 +1,5 @@
-// Stand-in for Unity's Camera: renders nothing; main is the first enabled camera tagged MainCamera; a fixed perspective (or an orthographic
-// view of its size) maps viewport points.
+// Stand-in for Unity's Camera: renders nothing; main is the first enabled camera tagged MainCamera; a fixed perspective maps viewport points
+// (an orthographic camera, a view of its size).
 using System.Linq;
 
 namespace UnityEngine
