@@ -7,7 +7,7 @@ namespace UnityEngine
         public static bool touchSupported { get { return true; } }
         public static bool multiTouchEnabled { get; set; } = true;
 
-        // A touch screen has no mouse; Unity would report the first touch as the mouse too.
+        // A touch screen has no mouse: none is present and its buttons and position read nothing.
         public static bool mousePresent { get { return false; } }
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 mousePosition { get { return Vector3.zero; } }
