@@ -47,5 +47,7 @@ namespace UnityEngine
             hasMouse = mouseButton = false;
             mouseDownFrame = -1;
         }
+
+        public static bool simulateMouseWithTouches { get; set; } = true;
     }
 }
