@@ -43,10 +43,14 @@ namespace LearningPlatform.Tests
             Assert.Equal(1, init.Response.Version);
             Assert.Equal("APP_NOT_SUPPORTED", BackendStandIn.Done(Applications.InitializeApplication("com.other.app", 1, "1.0")).Error);
 
-            // A sync request is done when the call returns.
+            // A sync request is done when the call returns, and leaves its place among the running requests to the next.
             Configuration.PreferSyncRequests = true;
-            APIRequest<int> sync = Backend.Ping(ServerEndpoint.Regional);
-            Assert.True(sync.IsDone && sync.IsSuccessful, sync.Error);
+            Configuration.MaxConcurrentRequests = 1;
+            for (int i = 0; i < 2; i++)
+            {
+                APIRequest<int> sync = Backend.Ping(ServerEndpoint.Regional);
+                Assert.True(sync.IsDone && sync.IsSuccessful, sync.Error);
+            }
         }
 
         [Fact]

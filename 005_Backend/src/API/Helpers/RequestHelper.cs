@@ -120,7 +120,8 @@ namespace BackendAPI.Helpers
 					{
 						request.Send();
 
-						if (!activeWebRequestList.Contains(request))
+						// A sync request is already done here: it no longer takes a place.
+						if (!request.IsDone && !activeWebRequestList.Contains(request))
 							activeWebRequestList.Add(request);
 					}
 				}
