@@ -43,7 +43,7 @@ namespace Accounts
         {
             get
             {
-                return isActivatingSession || authenticateRequest != null;
+                return isActivatingSession || (authenticateRequest != null && !authenticateRequest.IsDone);
             }
         }
 
@@ -250,11 +250,11 @@ namespace Accounts
             var finishedCallback = onFinished;
             return delegate (BackendAPI.APIRequest<Authentication.RefreshToken> request, object userData)
             {
-                if (authenticateRequest.IsSuccessful)
+                if (request.IsSuccessful)
                 {
                     Debug.Log("Authenticate successful.");
 
-                    var result = authenticateRequest.Response;
+                    var result = request.Response;
                     Debug.LogFormat("Account ID: {0}", result.AccountId);
 
                     if (string.IsNullOrEmpty(email))
@@ -272,7 +272,7 @@ namespace Accounts
                     Debug.LogError("Authenticate failed.");
                     if (finishedCallback != null)
                     {
-                        finishedCallback(false, authenticateRequest, "AUTHENTICATE");
+                        finishedCallback(false, request, "AUTHENTICATE");
                     }
                 }
                 authenticateRequest = null;
