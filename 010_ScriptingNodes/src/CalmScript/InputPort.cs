@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Reflection;
 
 namespace CalmScript
 {
@@ -26,16 +25,6 @@ namespace CalmScript
 		internal OutputPort Link { get { return link; } set { link = value; } }
 
 		internal abstract Type ValueType { get; }
-
-		internal void Attach(ScriptNode node, FieldInfo field, ScriptPortAttribute attribute)
-		{
-			Node = node;
-			fieldName = field.Name;
-			info = attribute;
-			allowNull = field.IsDefined(typeof(AllowNullAttribute), true);
-			allowOnlyPositive = field.IsDefined(typeof(AllowOnlyPositiveAttribute), true);
-			typeFilter = field.GetCustomAttribute<TypeFilterAttribute>(true);
-		}
 
 		/// <summary>
 		/// False when the port takes only a constant and no data link.
@@ -124,7 +113,8 @@ namespace CalmScript
 		}
 
 		/// <summary>
-		/// Attaches a port the node made when it was configured; its attributes are given as the field's would be.
+		/// Attaches the port to its node: a port field by its field name and attributes, or a port the node made when it
+		/// was configured, its attributes given as the field's would be.
 		/// </summary>
 		internal void Attach(ScriptNode node, string name, ScriptPortAttribute attribute, Attribute[] attributes)
 		{

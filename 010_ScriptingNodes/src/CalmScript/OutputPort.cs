@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 
 namespace CalmScript
 {
@@ -18,15 +17,9 @@ namespace CalmScript
 
 		internal abstract object RawValue { get; }
 
-		internal void Attach(ScriptNode node, FieldInfo field, ScriptPortAttribute attribute)
-		{
-			Node = node;
-			FieldName = field.Name;
-			Name = attribute.Name;
-		}
-
 		/// <summary>
-		/// Attaches a port the node made when it was configured.
+		/// Attaches the port to its node: a port field by its field name, or a port the node made when it was configured
+		/// by its id.
 		/// </summary>
 		internal void Attach(ScriptNode node, string id, ScriptPortAttribute attribute)
 		{

@@ -138,12 +138,12 @@ namespace CalmScript
 					object port = field.GetValue(this);
 					if (port is InputPort)
 					{
-						((InputPort)port).Attach(this, field, info);
+						((InputPort)port).Attach(this, field.Name, info, Attribute.GetCustomAttributes(field, true));
 						inputs.Add((InputPort)port);
 					}
 					else if (port is OutputPort)
 					{
-						((OutputPort)port).Attach(this, field, info);
+						((OutputPort)port).Attach(this, field.Name, info);
 						outputs.Add((OutputPort)port);
 					}
 					else
