@@ -98,7 +98,7 @@ namespace CalmScript
 
 			Executor.ExecuteTriggers();
 			Executor.UpdateRunning(dt);
-			foreach (ScriptNode node in CurrentStage.Nodes.ToArray())
+			foreach (ScriptNode node in CurrentStage.Nodes)
 			{
 				if (node is ScriptEvent)
 				{
