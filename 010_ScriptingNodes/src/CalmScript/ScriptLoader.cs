@@ -245,6 +245,29 @@ namespace CalmScript
 		private static Dictionary<string, Type> FindNodeTypes()
 		{
 			var types = new Dictionary<string, Type>();
+			Type[] nodeClasses = ScriptingTypes().Where(t => typeof(ScriptNode).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+			foreach (Type type in nodeClasses)
+			{
+				types[type.FullName] = type;
+			}
+
+			foreach (Type type in nodeClasses)
+			{
+				ScriptNodeAttribute info = type.GetCustomAttribute<ScriptNodeAttribute>();
+				if (info != null && info.OldClassFullName != null && !types.ContainsKey(info.OldClassFullName))
+				{
+					types.Add(info.OldClassFullName, type);
+				}
+			}
+
+			return types;
+		}
+
+		/// <summary>
+		/// The types of the loaded assemblies that can use scripting: the core's and those of the assemblies referencing it.
+		/// </summary>
+		private static IEnumerable<Type> ScriptingTypes()
+		{
 			Assembly core = typeof(ScriptNode).Assembly;
 			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
@@ -263,22 +286,11 @@ namespace CalmScript
 					all = e.Types.Where(t => t != null).ToArray();
 				}
 
-				foreach (Type type in all.Where(t => typeof(ScriptNode).IsAssignableFrom(t) && !t.IsAbstract))
+				foreach (Type type in all)
 				{
-					types[type.FullName] = type;
-				}
-
-				foreach (Type type in all.Where(t => typeof(ScriptNode).IsAssignableFrom(t) && !t.IsAbstract))
-				{
-					ScriptNodeAttribute info = type.GetCustomAttribute<ScriptNodeAttribute>();
-					if (info != null && info.OldClassFullName != null && !types.ContainsKey(info.OldClassFullName))
-					{
-						types.Add(info.OldClassFullName, type);
-					}
+					yield return type;
 				}
 			}
-
-			return types;
 		}
 
 		private static bool CanLink(Type from, Type to)
@@ -390,22 +402,9 @@ namespace CalmScript
 			}
 
 			initialized = true;
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (Type type in ScriptingTypes().Where(t => t.IsDefined(typeof(InitializeWithScriptAttribute), false)))
 			{
-				Type[] all;
-				try
-				{
-					all = assembly.GetTypes();
-				}
-				catch (ReflectionTypeLoadException e)
-				{
-					all = e.Types.Where(t => t != null).ToArray();
-				}
-
-				foreach (Type type in all.Where(t => t.IsDefined(typeof(InitializeWithScriptAttribute), false)))
-				{
-					System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
-				}
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
 			}
 		}
 
