@@ -41,7 +41,7 @@ namespace CalmScript
 				object sceneObject = Node.OwnerScript.FindSceneObject(constantText, type);
 				if (sceneObject == null)
 				{
-					Node.LogNodeError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, constantText, type.Name));
+					Node.LogError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, constantText, type.Name));
 				}
 
 				return sceneObject;

@@ -108,7 +108,7 @@ namespace CalmScript
 				return Convert.ChangeType(value, ValueType, CultureInfo.InvariantCulture);
 			}
 
-			Node.LogNodeError(string.Format("Port {0} can't take a value of type {1}.", Name, value.GetType()));
+			Node.LogError(string.Format("Port {0} can't take a value of type {1}.", Name, value.GetType()));
 			return null;
 		}
 
@@ -201,7 +201,7 @@ namespace CalmScript
 				object sceneObject = typeof(T).IsArray ? FindSceneObjects() : Node.OwnerScript.FindSceneObject(scenePath, typeof(T));
 				if (sceneObject == null)
 				{
-					Node.LogNodeError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, scenePath, typeof(T).Name));
+					Node.LogError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, scenePath, typeof(T).Name));
 					return default(T);
 				}
 

@@ -98,7 +98,7 @@ namespace CalmScript
 			return false;
 		}
 
-		protected void LogError(string message)
+		protected internal void LogError(string message)
 		{
 			Debug.LogError(Describe(message));
 		}
@@ -112,11 +112,6 @@ namespace CalmScript
 		{
 			string script = OwnerScript != null ? OwnerScript.Name : "(no script)";
 			return string.Format("CalmScript {0}, node {1} ({2}): {3}", script, Id, Title, message);
-		}
-
-		internal void LogNodeError(string message)
-		{
-			LogError(message);
 		}
 
 		internal void Attach(Script script, ScriptStage stage, string id)
