@@ -110,10 +110,7 @@ namespace Utils
 		/// </summary>
 		public static byte[] ComputeSHA1(string text, Encoding encoding)
 		{
-			using(SHA1 sha = SHA1.Create())
-			{
-				return sha.ComputeHash(encoding.GetBytes(text));
-			}
+			return ComputeSHA1(encoding.GetBytes(text));
 		}
 	}
 }
