@@ -31,12 +31,7 @@ namespace Utils
 		/// </summary>
 		public static uint ComputeCRC32(byte[] data, int offset, int count)
 		{
-			uint crc = 0xFFFFFFFFu;
-			for(int i = offset; i < offset + count; i++)
-			{
-				crc = table[(crc ^ data[i]) & 0xFF] ^ (crc >> 8);
-			}
-			return ~crc;
+			return ~Update(0xFFFFFFFFu, data, offset, count);
 		}
 
 		/// <summary>
@@ -51,13 +46,20 @@ namespace Utils
 				int read;
 				while((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 				{
-					for(int i = 0; i < read; i++)
-					{
-						crc = table[(crc ^ buffer[i]) & 0xFF] ^ (crc >> 8);
-					}
+					crc = Update(crc, buffer, 0, read);
 				}
 			}
 			return ~crc;
+		}
+
+		// Advances the CRC-32 register over the bytes.
+		private static uint Update(uint crc, byte[] data, int offset, int count)
+		{
+			for(int i = offset; i < offset + count; i++)
+			{
+				crc = table[(crc ^ data[i]) & 0xFF] ^ (crc >> 8);
+			}
+			return crc;
 		}
 
 		/// <summary>
