@@ -159,7 +159,6 @@ namespace Utils.Unity.ScreenDistribution
                 width += delta;
                 ViewPortObject viewPortObject = viewPortObjects[i];
                 Vector3 screenPoint = camera.WorldToViewportPoint(viewPortObject.worldBoundsCenter);
-                Vector3 meshDifference = viewPortObject.transform.position - viewPortObject.worldBoundsCenter;
                 float newScreenPositionX = width + viewPortObject.Width * 0.5f;
                 Vector3 newScreenPoint = new Vector3(newScreenPositionX, screenPoint.y, screenPoint.z);
                 Vector3 newWorldPoint = camera.ViewportToWorldPoint(newScreenPoint) - viewPortObject.worldBoundsCenter;
