@@ -8,15 +8,7 @@ namespace CalmScript
 	{
 		internal const string Output = "occurred";
 
-		internal bool Busy { get; set; }
-
-		protected bool IsBusy
-		{
-			get
-			{
-				return Busy;
-			}
-		}
+		protected internal bool IsBusy { get; internal set; }
 
 		/// <summary>
 		/// The executor that runs the flows of this event.
@@ -35,12 +27,12 @@ namespace CalmScript
 		/// </summary>
 		protected bool OnEventOccured(ScriptExecutor executor)
 		{
-			if (Busy || executor == null || OwnerScript.CurrentStage != Stage)
+			if (IsBusy || executor == null || OwnerScript.CurrentStage != Stage)
 			{
 				return false;
 			}
 
-			Busy = true;
+			IsBusy = true;
 			executor.Trigger(this);
 			return true;
 		}

@@ -180,7 +180,7 @@ namespace CalmScript
 		{
 			if (Trigger != null)
 			{
-				Trigger.Busy = false;
+				Trigger.IsBusy = false;
 			}
 
 			if (Port != null)
