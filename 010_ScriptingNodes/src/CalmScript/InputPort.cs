@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Reflection;
 
 namespace CalmScript
 {
@@ -26,16 +25,6 @@ namespace CalmScript
 		internal OutputPort Link { get { return link; } set { link = value; } }
 
 		internal abstract Type ValueType { get; }
-
-		internal void Attach(ScriptNode node, FieldInfo field, ScriptPortAttribute attribute)
-		{
-			Node = node;
-			fieldName = field.Name;
-			info = attribute;
-			allowNull = field.IsDefined(typeof(AllowNullAttribute), true);
-			allowOnlyPositive = field.IsDefined(typeof(AllowOnlyPositiveAttribute), true);
-			typeFilter = field.GetCustomAttribute<TypeFilterAttribute>(true);
-		}
 
 		/// <summary>
 		/// False when the port takes only a constant and no data link.
@@ -119,12 +108,13 @@ namespace CalmScript
 				return Convert.ChangeType(value, ValueType, CultureInfo.InvariantCulture);
 			}
 
-			Node.LogNodeError(string.Format("Port {0} can't take a value of type {1}.", Name, value.GetType()));
+			Node.LogError(string.Format("Port {0} can't take a value of type {1}.", Name, value.GetType()));
 			return null;
 		}
 
 		/// <summary>
-		/// Attaches a port the node made when it was configured; its attributes are given as the field's would be.
+		/// Attaches the port to its node: a port field by its field name and attributes, or a port the node made when it
+		/// was configured, its attributes given as the field's would be.
 		/// </summary>
 		internal void Attach(ScriptNode node, string name, ScriptPortAttribute attribute, Attribute[] attributes)
 		{
@@ -211,7 +201,7 @@ namespace CalmScript
 				object sceneObject = typeof(T).IsArray ? FindSceneObjects() : Node.OwnerScript.FindSceneObject(scenePath, typeof(T));
 				if (sceneObject == null)
 				{
-					Node.LogNodeError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, scenePath, typeof(T).Name));
+					Node.LogError(string.Format("Port {0}: no scene object {1} with a {2}.", Name, scenePath, typeof(T).Name));
 					return default(T);
 				}
 

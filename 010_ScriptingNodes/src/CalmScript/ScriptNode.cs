@@ -98,7 +98,7 @@ namespace CalmScript
 			return false;
 		}
 
-		protected void LogError(string message)
+		protected internal void LogError(string message)
 		{
 			Debug.LogError(Describe(message));
 		}
@@ -112,11 +112,6 @@ namespace CalmScript
 		{
 			string script = OwnerScript != null ? OwnerScript.Name : "(no script)";
 			return string.Format("CalmScript {0}, node {1} ({2}): {3}", script, Id, Title, message);
-		}
-
-		internal void LogNodeError(string message)
-		{
-			LogError(message);
 		}
 
 		internal void Attach(Script script, ScriptStage stage, string id)
@@ -138,12 +133,12 @@ namespace CalmScript
 					object port = field.GetValue(this);
 					if (port is InputPort)
 					{
-						((InputPort)port).Attach(this, field, info);
+						((InputPort)port).Attach(this, field.Name, info, Attribute.GetCustomAttributes(field, true));
 						inputs.Add((InputPort)port);
 					}
 					else if (port is OutputPort)
 					{
-						((OutputPort)port).Attach(this, field, info);
+						((OutputPort)port).Attach(this, field.Name, info);
 						outputs.Add((OutputPort)port);
 					}
 					else
