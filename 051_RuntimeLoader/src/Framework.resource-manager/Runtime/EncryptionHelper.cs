@@ -3,6 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
+using Utils;
 
 namespace ResourceManager
 {
@@ -32,19 +33,11 @@ namespace ResourceManager
 
 			using (var aes = Aes.Create())
 			{
-				aes.Key = GetKey();
+				aes.Key = HashUtils.ComputeSHA256(Application.identifier);
 				byte[] initializationVector = new byte[InitializationVectorSize];
 				Array.Copy(encryptedData, initializationVector, InitializationVectorSize);
 				byte[] text = aes.DecryptCbc(new ReadOnlySpan<byte>(encryptedData, InitializationVectorSize, encryptedData.Length - InitializationVectorSize), initializationVector);
 				return Encoding.UTF8.GetString(text);
-			}
-		}
-
-		private static byte[] GetKey()
-		{
-			using (var sha = SHA256.Create())
-			{
-				return sha.ComputeHash(Encoding.UTF8.GetBytes(Application.identifier));
 			}
 		}
 	}

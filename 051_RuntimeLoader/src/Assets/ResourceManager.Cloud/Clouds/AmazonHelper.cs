@@ -1,10 +1,10 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 using ResourceManager.Network;
 using ResourceManager.Network.Requests;
+using Utils;
 
 namespace ResourceManager.Cloud.Clouds
 {
@@ -83,7 +83,7 @@ namespace ResourceManager.Cloud.Clouds
 			DateTime now = DateTime.UtcNow;
 			string amzDate = now.ToString("yyyyMMdd'T'HHmmss'Z'", CultureInfo.InvariantCulture);
 			string dateStamp = now.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
-			string payloadHash = Hex(Sha256(payload));
+			string payloadHash = HexUtils.BytesToHex(HashUtils.ComputeSHA256(payload));
 			string scope = string.Format("{0}/{1}/{2}/aws4_request", dateStamp, region, Service);
 
 			string canonicalRequest = string.Join("\n",
@@ -96,43 +96,22 @@ namespace ResourceManager.Cloud.Clouds
 				string.Empty,
 				SignedHeaders,
 				payloadHash);
-			string stringToSign = string.Join("\n", Algorithm, amzDate, scope, Hex(Sha256(Encoding.UTF8.GetBytes(canonicalRequest))));
+			string stringToSign = string.Join("\n", Algorithm, amzDate, scope, HexUtils.BytesToHex(HashUtils.ComputeSHA256(canonicalRequest)));
 
 			byte[] signingKey = HmacSha256(Encoding.UTF8.GetBytes("AWS4" + secretKey), dateStamp);
 			signingKey = HmacSha256(signingKey, region);
 			signingKey = HmacSha256(signingKey, Service);
 			signingKey = HmacSha256(signingKey, "aws4_request");
-			string signature = Hex(HmacSha256(signingKey, stringToSign));
+			string signature = HexUtils.BytesToHex(HmacSha256(signingKey, stringToSign));
 
 			webRequest.SetRequestHeader("x-amz-date", amzDate);
 			webRequest.SetRequestHeader("x-amz-content-sha256", payloadHash);
 			webRequest.SetRequestHeader("Authorization", string.Format("{0} Credential={1}/{2}, SignedHeaders={3}, Signature={4}", Algorithm, keyID, scope, SignedHeaders, signature));
 		}
 
-		private static byte[] Sha256(byte[] data)
-		{
-			using (var sha = SHA256.Create())
-			{
-				return sha.ComputeHash(data);
-			}
-		}
-
 		private static byte[] HmacSha256(byte[] key, string data)
 		{
-			using (var hmac = new HMACSHA256(key))
-			{
-				return hmac.ComputeHash(Encoding.UTF8.GetBytes(data));
-			}
-		}
-
-		private static string Hex(byte[] data)
-		{
-			var builder = new StringBuilder(data.Length * 2);
-			foreach (byte b in data)
-			{
-				builder.Append(b.ToString("x2", CultureInfo.InvariantCulture));
-			}
-			return builder.ToString();
+			return HashUtils.ComputeHmacSHA256(key, Encoding.UTF8.GetBytes(data));
 		}
 	}
 }
