@@ -34,17 +34,6 @@ namespace ResourceManager
 
 		#region Properties
 		/// <summary>
-		/// Gets the resource bundle being loaded.
-		/// </summary>
-		public ResourceBundle ResourceBundle
-		{
-			get
-			{
-				return resourceBundle;
-			}
-		}
-
-		/// <summary>
 		/// Gets or sets the progress of downloading the bundle file, from zero to one.
 		/// </summary>
 		public float DownloadProgress { get; set; }

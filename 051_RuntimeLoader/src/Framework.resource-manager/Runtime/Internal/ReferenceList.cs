@@ -20,14 +20,12 @@ namespace ResourceManager.Internal
 		/// <summary>
 		/// Adds the reference.
 		/// </summary>
-		/// <returns><c>true</c> if it is the first reference; otherwise, <c>false</c>.</returns>
-		internal bool Add(T reference)
+		internal void Add(T reference)
 		{
 			if (!references.Contains(reference))
 			{
 				references.Add(reference);
 			}
-			return references.Count == 1;
 		}
 
 		/// <summary>
