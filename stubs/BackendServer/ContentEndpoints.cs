@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.IO.Hashing;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 
@@ -21,8 +20,8 @@ namespace BackendServer
                 {
                     int fileId = entry.Value.GetValue<int>();
                     string folder = Path.Combine(State.AssetsFolder, fileId.ToString());
-                    int version = Directory.GetDirectories(folder).Select(d => int.TryParse(Path.GetFileName(d), out int v) ? v : 0).Max();
-                    string file = Directory.GetFiles(Path.Combine(folder, version.ToString(), "shared")).OrderBy(f => f).First();
+                    int version = LatestVersion(folder);
+                    string file = VersionFile(folder, version, "shared");
                     byte[] data = File.ReadAllBytes(file);
                     dbs[entry.Key] = new JsonObject
                     {

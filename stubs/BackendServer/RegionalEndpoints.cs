@@ -199,21 +199,29 @@ namespace BackendServer
             string folder = Path.Combine(State.AssetsFolder, call.Int("id").ToString());
             if (!Directory.Exists(folder)) throw new ApiError(404, "ASSET_FILE_NOT_FOUND");
             int version = call.Int("version");
-            if (version == 0)
-            {
-                version = Directory.GetDirectories(folder).Select(d => int.TryParse(Path.GetFileName(d), out int v) ? v : 0).DefaultIfEmpty(0).Max();
-            }
+            if (version == 0) version = LatestVersion(folder);
 
-            string platform = call.Text("platform");
-            string platformFolder = Path.Combine(folder, version.ToString(), platform);
-            if (!Directory.Exists(platformFolder)) platformFolder = Path.Combine(folder, version.ToString(), "shared");
-            string file = Directory.Exists(platformFolder) ? Directory.GetFiles(platformFolder).OrderBy(f => f).FirstOrDefault() : null;
+            string file = VersionFile(folder, version, call.Text("platform"));
             if (file == null) throw new ApiError(404, "ASSET_FILE_VERSION_NOT_FOUND");
 
             string path = Path.GetRelativePath(State.AssetsFolder, file).Replace('\\', '/');
             long expires = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds();
             string url = BaseUrl + "files/" + path + "?exp=" + expires + "&sig=" + Sign(path + "?" + expires);
             return new JsonObject { ["url"] = url, ["method"] = "GET", ["mimeType"] = MimeType(file), ["exp"] = Date(FromUnix(expires)) };
+        }
+
+        /// <summary>The latest version of an asset file: the highest numbered folder in its folder, 0 when there is none.</summary>
+        static int LatestVersion(string folder)
+        {
+            return Directory.GetDirectories(folder).Select(d => int.TryParse(Path.GetFileName(d), out int v) ? v : 0).DefaultIfEmpty(0).Max();
+        }
+
+        /// <summary>The file of an asset file's version for a platform, else its shared file; null when there is none.</summary>
+        static string VersionFile(string folder, int version, string platform)
+        {
+            string platformFolder = Path.Combine(folder, version.ToString(), platform);
+            if (!Directory.Exists(platformFolder)) platformFolder = Path.Combine(folder, version.ToString(), "shared");
+            return Directory.Exists(platformFolder) ? Directory.GetFiles(platformFolder).OrderBy(f => f).FirstOrDefault() : null;
         }
 
         void ServeFile(HttpListenerContext context, string path)
