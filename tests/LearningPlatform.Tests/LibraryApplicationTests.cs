@@ -131,7 +131,7 @@ namespace LearningPlatform.Tests
 
             Sprite letters = null;
             Assert.True(icons.GetIconAsync(db.GetCourseByID(11), (course, sprite, byDefault) => letters = sprite)); // downloaded first
-            Library.Until(() => letters != null);
+            BackendStandIn.Until(() => letters != null);
             Assert.Equal(("icon_11", 4, 2), (letters.name, letters.texture.width, letters.texture.height));
             Assert.Equal(2, icons.LoadedIconCount);
 
@@ -233,7 +233,7 @@ namespace LearningPlatform.Tests
                     // The forest bundle is downloaded into the content cache, then loaded from it.
                     AssetFile forest = Library.Db.GetAssetFileByID(40);
                     ResourceImageSprite tree = ResourceImageSprite.SpawnSprite("tree", ResourceScene.Rule(ResourceRuleTypes.NameContains, "tree"), null);
-                    Library.Until(() => { Engine.Frame(); return tree.IsDone; }); // frames while the bundle downloads
+                    BackendStandIn.Until(() => { Engine.Frame(); return tree.IsDone; }); // frames while the bundle downloads
                     Assert.Equal("tree", tree.GetComponent<Image>().sprite.name);
                     Assert.True(ContentApplication.ContentCache.AssetIsAvailable(forest));
 

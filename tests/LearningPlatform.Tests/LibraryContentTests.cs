@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using BackendAPI;
 using LibraryContent;
 using LibraryContent.Database;
@@ -45,11 +44,6 @@ namespace LearningPlatform.Tests
             Restart();
             ContentApplication.ContentCache.InitializeStorage();
             Session.DefaultSession = BackendStandIn.KeySession();
-        }
-
-        public static void Until(Func<bool> condition)
-        {
-            Assert.True(SpinWait.SpinUntil(condition, 10000), "timed out");
         }
     }
 
@@ -177,7 +171,7 @@ namespace LearningPlatform.Tests
             Library.Rerun(typeof(ContentDatabaseDownloader));
             ContentDatabaseDownloader.DatabaseIndexUrl = server.BaseUrl + "content_db.index";
             ContentDatabaseDownloader.CheckForUpdates();
-            Library.Until(() => log.Has(outcome));
+            BackendStandIn.Until(() => log.Has(outcome));
         }
 
         [Fact]
@@ -197,7 +191,7 @@ namespace LearningPlatform.Tests
                 ContentDatabaseDownloader.DatabaseIndexUrl = server.BaseUrl + "content_db.index";
                 CalmScene.AddScreen("screen_A");
                 new NodeChain().Node("check", "ContentDatabaseDownloaderCallCheckForUpdates").Node("checked", typeof(RecordAction).FullName, "value", "checked").Run();
-                Library.Until(() => log.Has("The content database is up to date."));
+                BackendStandIn.Until(() => log.Has("The content database is up to date."));
                 Engine.RunFrames(2);
                 Assert.Equal(new object[] { "checked" }, RecordAction.Values);
             }
@@ -213,7 +207,7 @@ namespace LearningPlatform.Tests
 
                 ContentDatabaseDownloader.DatabaseIndexUrl = "http://localhost:" + BackendStandIn.ClosedPort() + "/content_db.index";
                 ContentDatabaseDownloader.CheckForUpdates();
-                Library.Until(() => log.Has("Failed to download content database index due to error: "));
+                BackendStandIn.Until(() => log.Has("Failed to download content database index due to error: "));
                 Assert.False(log.Has("due to error: True")); // the error, not whether there was one
 
                 Session.DefaultSession = BackendStandIn.KeySession();
@@ -243,7 +237,7 @@ namespace LearningPlatform.Tests
         static void Download(Content content)
         {
             ContentAssetFileDownloader.DownloadContentRequest request = ContentApplication.AssetDownloader.DownloadContentAssets(content);
-            Library.Until(() => request.IsDone);
+            BackendStandIn.Until(() => request.IsDone);
             Assert.True(request.IsSuccessful, request.ErrorID);
         }
 
@@ -292,7 +286,7 @@ namespace LearningPlatform.Tests
                 }
                 Assert.Equal((10, 2), (downloader.OngoingDownloadCount, downloader.QueuedDownloadCount));
             }
-            Library.Until(() => { lock (errors) return errors.Count == 12; });
+            BackendStandIn.Until(() => { lock (errors) return errors.Count == 12; });
             Assert.All(errors, e => Assert.Equal("ASSET_FILE_NOT_FOUND", e));
             Assert.Equal(0, downloader.TotalDownloadCount);
 
