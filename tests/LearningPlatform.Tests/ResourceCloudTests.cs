@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -23,11 +22,7 @@ namespace LearningPlatform.Tests
         public FolderServer(string folder)
         {
             this.folder = folder;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/";
+            Url = "http://127.0.0.1:" + BackendStandIn.ClosedPort() + "/";
             listener.Prefixes.Add(Url);
             listener.Start();
             Task.Run(Serve);
