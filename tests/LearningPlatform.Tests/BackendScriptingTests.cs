@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using BackendAPI;
 using BackendAPI.ScriptingNodes;
 using BackendServer;
@@ -72,12 +70,7 @@ namespace LearningPlatform.Tests
             }");
 
             CalmScene.Activate("screen_A", 1);
-            var clock = Stopwatch.StartNew();
-            while (!RecordScriptAction.Record.Contains("done") && clock.ElapsedMilliseconds < 10000)
-            {
-                Engine.Frame();
-                Thread.Sleep(2);
-            }
+            Boot.FramesUntil(() => RecordScriptAction.Record.Contains("done"));
             return RecordScriptAction.Record;
         }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -50,6 +52,19 @@ namespace LearningPlatform.Tests
                 if (f != null) { f.SetValue(target, value); return; }
             }
             throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>Runs frames, with time between them for answers that come from other threads, until the condition
+        /// holds (ten seconds at most); whether it holds.</summary>
+        public static bool FramesUntil(Func<bool> condition)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                Engine.Frame();
+                Thread.Sleep(2);
+            }
+            return condition();
         }
 
         public static T Get<T>(object target, string field)

@@ -233,7 +233,7 @@ namespace LearningPlatform.Tests
                     // The forest bundle is downloaded into the content cache, then loaded from it.
                     AssetFile forest = Library.Db.GetAssetFileByID(40);
                     ResourceImageSprite tree = ResourceImageSprite.SpawnSprite("tree", ResourceScene.Rule(ResourceRuleTypes.NameContains, "tree"), null);
-                    BackendStandIn.Until(() => { Engine.Frame(); return tree.IsDone; }); // frames while the bundle downloads
+                    Assert.True(Boot.FramesUntil(() => tree.IsDone)); // frames while the bundle downloads
                     Assert.Equal("tree", tree.GetComponent<Image>().sprite.name);
                     Assert.True(ContentApplication.ContentCache.AssetIsAvailable(forest));
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using ResourceManager;
 using ResourceManager.Components;
@@ -77,16 +76,6 @@ namespace LearningPlatform.Tests
             }
         }
 
-        static bool WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 5000 && !condition(); i++)
-            {
-                Engine.Frame();
-                Thread.Sleep(2);
-            }
-            return condition();
-        }
-
         [Fact]
         public void CloudDatabaseAndBundlesDownloadFromTheLocalCloud()
         {
@@ -113,18 +102,18 @@ namespace LearningPlatform.Tests
                         RestartCloud(resources); // reads the config and downloads the manifest
 
                         ResourceDatabase.DownloadDatabaseFromCloud();
-                        Assert.True(WaitFor(() => !ResourceDatabase.IsDownloadingDatabase));
+                        Assert.True(Boot.FramesUntil(() => !ResourceDatabase.IsDownloadingDatabase));
                         Resource sun = ResourceDatabase.FindResource("Assets/Cloud/sun.png");
                         Assert.Equal("day", sun.GetMetaData("time"));
                         Assert.Null(ResourceDatabase.FindResource("Assets/Resources/Animals/Farm/cow.png"));
 
                         ResourceImageSprite sunImage = ResourceImageSprite.SpawnSprite("sun", ResourceScene.Tags("sun"), null);
-                        Assert.True(WaitFor(() => sunImage.IsDone));
+                        Assert.True(Boot.FramesUntil(() => sunImage.IsDone));
                         Assert.Equal("sun", sunImage.GetComponent<Image>().sprite.name);
                         Assert.True(File.Exists(Path.Combine(cache, "LocalCloudBundles", "sky.bundle!12345678")));
 
                         ResourceImageSprite rainImage = ResourceImageSprite.SpawnSprite("rain", ResourceScene.Tags("rain"), null);
-                        Assert.True(WaitFor(() => log.Events.Contains("failed rain at rain"))); // the server has no such bundle
+                        Assert.True(Boot.FramesUntil(() => log.Events.Contains("failed rain at rain"))); // the server has no such bundle
                         Assert.Null(rainImage.GetComponent<Image>().sprite);
                         Assert.False(File.Exists(Path.Combine(cache, "LocalCloudBundles", "gone.bundle!00000001.temp")));
                     });

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using CalmScript;
 using UnityEngine;
 using UnityEngine.UI;
@@ -254,7 +252,7 @@ namespace LearningPlatform.Tests
                 {
                     YoutubeAPI.ServiceUrl = service.BaseAddress;
                     CalmScene.Activate("screen_A");
-                    Assert.True(RunUntil(() => sd.text != ""));
+                    Assert.True(Boot.FramesUntil(() => sd.text != ""));
                 }
                 Assert.Equal("https://www.youtube.com/watch?v=dQw4w9WgXcQ", page.text);
                 Assert.Equal("https://img.youtube.com/vi/dQw4w9WgXcQ/hqdefault.jpg", thumbnail.text);
@@ -265,24 +263,12 @@ namespace LearningPlatform.Tests
 
                 // The service is gone now: the request fails and the error comes out of the false path.
                 CalmScene.Activate("screen_B");
-                Assert.True(RunUntil(() => error.text != ""));
+                Assert.True(Boot.FramesUntil(() => error.text != ""));
             }
             finally
             {
                 YoutubeAPI.ServiceUrl = serviceUrl;
             }
-        }
-
-        /// <summary>Runs frames until the condition holds, for answers that come from another thread.</summary>
-        static bool RunUntil(Func<bool> condition)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                Engine.Frame();
-                Thread.Sleep(2);
-            }
-            return condition();
         }
 
         [Fact]
