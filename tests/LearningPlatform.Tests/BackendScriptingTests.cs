@@ -22,21 +22,6 @@ namespace LearningPlatform.Tests
         }
     }
 
-    /// <summary>Writes its text to the test's record when flow reaches it.</summary>
-    class RecordScriptAction : ScriptAction
-    {
-        public static readonly List<string> Record = new List<string>();
-
-        [ScriptPort("text", "The text to record.")]
-        InputPort<string> text = new InputPort<string>();
-
-        protected override void OnExecuted()
-        {
-            Record.Add(text.GetValue());
-            SetAsDone();
-        }
-    }
-
     [Collection("Engine")]
     public class BackendScriptingTests : IDisposable
     {
@@ -47,18 +32,18 @@ namespace LearningPlatform.Tests
             server.Dispose();
         }
 
-        static List<string> Run(string endpoint)
+        static List<object> Run(string endpoint)
         {
-            RecordScriptAction.Record.Clear();
+            RecordAction.Values.Clear();
             CalmScene.Reset();
             CalmScene.AddScreen("screen_A");
             CalmScene.Host(@"{
                 ""nodes"": [
                     { ""id"": ""activated"", ""type"": ""Screens.ScriptingNodes.ScreenActivatedEvent"" },
                     { ""id"": ""ping"", ""type"": ""LearningPlatform.Tests.PingScriptAction"", ""ports"": { ""endpoint"": """ + endpoint + @""" } },
-                    { ""id"": ""success"", ""type"": ""LearningPlatform.Tests.RecordScriptAction"", ""ports"": { ""text"": ""success"" } },
-                    { ""id"": ""failure"", ""type"": ""LearningPlatform.Tests.RecordScriptAction"" },
-                    { ""id"": ""done"", ""type"": ""LearningPlatform.Tests.RecordScriptAction"", ""ports"": { ""text"": ""done"" } }
+                    { ""id"": ""success"", ""type"": ""LearningPlatform.Tests.RecordAction"", ""ports"": { ""value"": ""success"" } },
+                    { ""id"": ""failure"", ""type"": ""LearningPlatform.Tests.RecordAction"" },
+                    { ""id"": ""done"", ""type"": ""LearningPlatform.Tests.RecordAction"", ""ports"": { ""value"": ""done"" } }
                 ],
                 ""flow"": [
                     { ""from"": ""activated"", ""to"": ""ping"" },
@@ -66,12 +51,12 @@ namespace LearningPlatform.Tests
                     { ""from"": ""ping"", ""output"": ""onFailure"", ""to"": ""failure"" },
                     { ""from"": ""ping"", ""output"": ""done"", ""to"": ""done"" }
                 ],
-                ""data"": [ { ""from"": ""ping"", ""output"": ""error"", ""to"": ""failure"", ""input"": ""text"" } ]
+                ""data"": [ { ""from"": ""ping"", ""output"": ""error"", ""to"": ""failure"", ""input"": ""value"" } ]
             }");
 
             CalmScene.Activate("screen_A", 1);
-            Boot.FramesUntil(() => RecordScriptAction.Record.Contains("done"));
-            return RecordScriptAction.Record;
+            Boot.FramesUntil(() => RecordAction.Values.Contains("done"));
+            return RecordAction.Values;
         }
 
         [Fact]
