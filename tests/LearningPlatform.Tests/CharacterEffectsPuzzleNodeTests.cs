@@ -70,8 +70,8 @@ namespace LearningPlatform.Tests
             CalmScene.Activate("screen_A");
 
             Assert.Equal(0.3f, (float)RecordAction.Values[0]);
-            EffectsScene.Near(new Vector3(0f, 1f, 1f), (Vector3)RecordAction.Values[1]);
-            EffectsScene.Near(new Vector3(0f, 0.4f, 1.25f), (Vector3)RecordAction.Values[2]);
+            InputScene.Near(new Vector3(0f, 1f, 1f), (Vector3)RecordAction.Values[1], 1e-4f);
+            InputScene.Near(new Vector3(0f, 0.4f, 1.25f), (Vector3)RecordAction.Values[2], 1e-4f);
             Assert.Equal(0.9f, ball.CurrentWeight);
             Assert.True(ball.OverridePersonality);
             Assert.Equal(1, ball.UserCount);

@@ -153,7 +153,7 @@ namespace LearningPlatform.Tests
 
             Engine.RunFrames(10);
             Assert.False(animator.GetBool("NewTarget")); // within its reaction delay
-            EffectsScene.Near(Vector3.zero, animator.lookAtPosition);
+            InputScene.Near(Vector3.zero, animator.lookAtPosition, 1e-4f);
 
             Engine.RunFrames(10);
             Assert.True(animator.GetBool("NewTarget"));
@@ -187,7 +187,7 @@ namespace LearningPlatform.Tests
             animator.Play(CharacterScene.Idle, 0, 0f);
             Engine.RunFrames(1);
             Assert.Equal(new[] { 1f, 0.25f, 0.5f, 0.5f, 0.125f }, animator.lookAtWeights); // weights cut down closer than 4
-            EffectsScene.Near(new Vector3(0f, 0f, 2f), animator.lookAtPosition);
+            InputScene.Near(new Vector3(0f, 0f, 2f), animator.lookAtPosition, 1e-4f);
         }
 
         [Fact]
@@ -201,31 +201,31 @@ namespace LearningPlatform.Tests
             var carry = (Carry)Boot.Add(character, typeof(Carry), ("animatorStates", new[] { "Carry" }), ("leftHand", left), ("rightHand", right));
             var ball = (Pickup)Boot.Add(new GameObject("Ball"), typeof(Pickup));
             var box = (Pickup)Boot.Add(new GameObject("Box"), typeof(Pickup));
-            EffectsScene.Near(new Vector3(0f, 1f, 0.3f), carry.HandAverage);
+            InputScene.Near(new Vector3(0f, 1f, 0.3f), carry.HandAverage, 1e-4f);
 
             carry.ForcePickup(ball);
-            EffectsScene.Near(new Vector3(0f, 0.4f, 0.25f), ball.transform.position);
+            InputScene.Near(new Vector3(0f, 0.4f, 0.25f), ball.transform.position, 1e-4f);
             Assert.True(ball.IsParentedTo(character.transform));
 
             character.transform.position = new Vector3(1f, 0f, 0f);
             Engine.RunFrames(1);
-            EffectsScene.Near(new Vector3(1f, 0.4f, 0.25f), ball.transform.position);
+            InputScene.Near(new Vector3(1f, 0.4f, 0.25f), ball.transform.position, 1e-4f);
             character.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
             Engine.RunFrames(1);
-            EffectsScene.Near(new Vector3(1.25f, 0.4f, 0f), ball.transform.position); // turned with its carrier
+            InputScene.Near(new Vector3(1.25f, 0.4f, 0f), ball.transform.position, 1e-4f); // turned with its carrier
 
             Animator animator = character.GetComponent<Animator>();
             animator.Play(Animator.StringToHash("Carry"), 0, 0f);
             Engine.RunFrames(5);
             Assert.True(animator.GetIKPositionWeight(AvatarIKGoal.RightHand) > 0f);
-            EffectsScene.Near(ball.transform.position, (animator.GetIKPosition(AvatarIKGoal.LeftHand) + animator.GetIKPosition(AvatarIKGoal.RightHand)) / 2f);
+            InputScene.Near(ball.transform.position, (animator.GetIKPosition(AvatarIKGoal.LeftHand) + animator.GetIKPosition(AvatarIKGoal.RightHand)) / 2f, 1e-4f);
 
             carry.AssignPickup(box);
             Assert.False(ball.Owned); // the held pickup is dropped for the new one
             Assert.Same(box, carry.CurrentPickup);
             character.transform.position = Vector3.zero;
             Engine.RunFrames(1);
-            EffectsScene.Near(new Vector3(1.25f, 0.4f, 0f), ball.transform.position);
+            InputScene.Near(new Vector3(1.25f, 0.4f, 0f), ball.transform.position, 1e-4f);
 
             carry.ForcePickup();
             Assert.True(box.IsParentedTo(character.transform));

@@ -24,12 +24,6 @@ namespace LearningPlatform.Tests
                 ("fonts", new[] { new Font("Bada Regular"), new Font("Bada Bold") }));
         }
 
-        /// <summary>Equal vectors within float rounding.</summary>
-        public static void Near(Vector3 expected, Vector3 actual)
-        {
-            Assert.True((expected - actual).magnitude < 1e-4f, "expected " + expected + ", got " + actual);
-        }
-
         public static Camera MainCamera()
         {
             var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
@@ -98,10 +92,10 @@ namespace LearningPlatform.Tests
             Assert.Equal("Hello", bubble.transform.Find("__text").GetComponent<TextMesh>().text);
             Vector3[] cluster = bubble.transform.Find("__cluster").GetComponent<MeshFilter>().sharedMesh.vertices;
             // the map's pixels row by row: (34,30) at offset (2,-2) * spacing 0.5, scale 0.4 (its red); then (32,32)
-            EffectsScene.Near(new Vector3(1f - 0.2f, -1f - 0.2f, 0f), cluster[0]);
-            EffectsScene.Near(new Vector3(1f + 0.2f, -1f + 0.2f, 0f), cluster[2]);
-            EffectsScene.Near(new Vector3(-0.5f, -0.5f, 0f), cluster[4]);
-            EffectsScene.Near(new Vector3(0f, 0f, 0f), cluster[8]); // only two particles
+            InputScene.Near(new Vector3(1f - 0.2f, -1f - 0.2f, 0f), cluster[0], 1e-4f);
+            InputScene.Near(new Vector3(1f + 0.2f, -1f + 0.2f, 0f), cluster[2], 1e-4f);
+            InputScene.Near(new Vector3(-0.5f, -0.5f, 0f), cluster[4], 1e-4f);
+            InputScene.Near(new Vector3(0f, 0f, 0f), cluster[8], 1e-4f); // only two particles
             Assert.Equal(camera.transform.rotation, bubble.transform.rotation);
             Assert.False(bubble.transform.Find("__image").gameObject.activeSelf);
 

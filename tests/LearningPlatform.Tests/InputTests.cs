@@ -40,10 +40,10 @@ namespace LearningPlatform.Tests
 
         static Vector2 Screen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
 
-        /// <summary>Asserts that two points are within a thousandth of a unit.</summary>
-        public static void Near(Vector3 expected, Vector3 actual)
+        /// <summary>Asserts that two points are within the tolerance, by default a thousandth of a unit.</summary>
+        public static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
         {
-            Assert.True((expected - actual).magnitude < 1e-3f, string.Format("Expected {0}, got {1}", expected, actual));
+            Assert.True((expected - actual).magnitude < tolerance, string.Format("Expected {0}, got {1}", expected, actual));
         }
 
         public static void Down(Vector3 world) { EventSystem.current.PointerDown(Screen(world)); Engine.Frame(); }

@@ -17,11 +17,6 @@ namespace LearningPlatform.Tests
             Boot.Fresh();
         }
 
-        static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-        {
-            Assert.True((expected - actual).magnitude < tolerance, string.Format("Expected {0}, got {1}", expected, actual));
-        }
-
         /// <summary>A linear spline object from start to end, its length measured as the editor does when it is set.</summary>
         internal static LinearSpline Line(string name, Vector3 start, Vector3 end)
         {
@@ -53,15 +48,15 @@ namespace LearningPlatform.Tests
             foreach (SplineBehaviour spline in kinds)
             {
                 Vector3[] points = spline.Points.ToArray();
-                Near(points[0], spline.EvaluatePoint(0f));
-                Near(spline.IsLoopable ? points[0] : points[points.Length - 1], spline.EvaluatePoint(1f));
+                InputScene.Near(points[0], spline.EvaluatePoint(0f));
+                InputScene.Near(spline.IsLoopable ? points[0] : points[points.Length - 1], spline.EvaluatePoint(1f));
 
                 Vector3 slope = (spline.EvaluatePoint(0.401f) - spline.EvaluatePoint(0.399f)) / 0.002f;
                 Assert.True(Vector3.Angle(slope, spline.EvaluateVelocity(0.4f)) < 1f); // Catmull-Rom velocity is per segment: only its way is compared
-                Near(slope.normalized, spline.EvaluateForward(0.4f), 0.01f);
+                InputScene.Near(slope.normalized, spline.EvaluateForward(0.4f), 0.01f);
 
                 Vector3 onCurve = spline.EvaluatePoint(0.3f);
-                Near(onCurve, spline.GetClosestPoint(onCurve), 0.05f);
+                InputScene.Near(onCurve, spline.GetClosestPoint(onCurve), 0.05f);
                 Assert.InRange(spline.GetClosestT(onCurve), 0.29f, 0.31f);
             }
 
@@ -77,9 +72,9 @@ namespace LearningPlatform.Tests
         public void TheClosestPointIsTheNearestEndOrTheFootOfThePerpendicular()
         {
             LinearSpline line = Line("Line", Vector3.zero, new Vector3(4f, 0f, 0f));
-            Near(new Vector3(4f, 0f, 0f), line.GetClosestPoint(new Vector3(9f, 2f, 0f)));
-            Near(Vector3.zero, line.GetClosestPoint(new Vector3(-3f, 0f, 1f)));
-            Near(new Vector3(1f, 0f, 0f), line.GetClosestPoint(new Vector3(1f, 3f, -2f)));
+            InputScene.Near(new Vector3(4f, 0f, 0f), line.GetClosestPoint(new Vector3(9f, 2f, 0f)));
+            InputScene.Near(Vector3.zero, line.GetClosestPoint(new Vector3(-3f, 0f, 1f)));
+            InputScene.Near(new Vector3(1f, 0f, 0f), line.GetClosestPoint(new Vector3(1f, 3f, -2f)));
             Assert.Equal(0.25f, line.GetClosestT(new Vector3(1f, 3f, -2f)), 3);
 
             var arch = new GameObject().AddComponent<CubicBezierSpline>(); // (0,0,0) up over y = 1.5 to (0,0,4)
@@ -110,7 +105,7 @@ namespace LearningPlatform.Tests
 
                 Engine.RunFrames(6); // six frames of 1/30 s
                 Assert.Equal(0.4f, runner.SplineTime, 3); // by time: 2 spline lengths a second
-                Near(new Vector3(1.6f, 0f, 0f), runner.transform.position);
+                InputScene.Near(new Vector3(1.6f, 0f, 0f), runner.transform.position);
                 Assert.True(Vector3.Angle(Vector3.right, runner.transform.forward) < 1f);
                 Assert.InRange(arch.DistanceBetweenTimes(0f, walker.SplineTime), 0.19f, 0.21f); // by distance: 1 unit a second
                 Vector3 look = sights.EvaluatePoint(walker.SplineTime) - walker.transform.position;
@@ -120,7 +115,7 @@ namespace LearningPlatform.Tests
                 Assert.Equal(new[] { runner }, reached);
                 Assert.False(runner.IsRunning);
                 Assert.True(walker.IsRunning);
-                Near(new Vector3(4f, 0f, 0f), runner.transform.position);
+                InputScene.Near(new Vector3(4f, 0f, 0f), runner.transform.position);
             }
             finally
             {
@@ -148,7 +143,7 @@ namespace LearningPlatform.Tests
                 Assert.True(Engine.RunUntil(() => reached.Count == 2, 90));
                 Assert.Equal(new[] { back, braking }, reached);
                 Assert.Equal(0f, back.SplineTime);
-                Near(Vector3.zero, back.transform.position);
+                InputScene.Near(Vector3.zero, back.transform.position);
                 Assert.Equal(1f, braking.SplineTime);
                 Assert.True(round.IsRunning); // a loop has no end: its time wraps round
                 Assert.InRange(round.SplineTime, 0f, 1f);
@@ -205,7 +200,7 @@ namespace LearningPlatform.Tests
             Engine.RunFrames(16);
             Assert.True(ground.IsActive);
             Engine.RunFrames(10);
-            Near(new Vector3(20f, 1f, 0f), runner.transform.position);
+            InputScene.Near(new Vector3(20f, 1f, 0f), runner.transform.position);
             Assert.True(ground.IsOnGround);
         }
 

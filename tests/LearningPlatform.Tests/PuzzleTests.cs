@@ -81,7 +81,7 @@ namespace LearningPlatform.Tests
             {
                 GameObject piece = scene.Pieces[i];
                 Assert.Equal("__PuzzlePiece_0" + (i + 1), piece.name);
-                EffectsScene.Near(scene.Cluster.transform.GetChild(i).position, piece.GetComponent<PieceData>().PieceDestination);
+                InputScene.Near(scene.Cluster.transform.GetChild(i).position, piece.GetComponent<PieceData>().PieceDestination, 1e-4f);
                 Assert.Equal(4, piece.GetComponent<MeshFilter>().sharedMesh.vertexCount);
                 Assert.Equal(new Vector3(0.4f, 0.02f, 0.4f), piece.GetComponent<BoxCollider>().size);
             }
@@ -96,9 +96,9 @@ namespace LearningPlatform.Tests
             Assert.Same(scene.Guide, crevice.GetComponent<MeshRenderer>().material.mainTexture);
             Assert.Same(scene.Border, tray.GetComponent<MeshRenderer>().material.mainTexture);
             // the guide spans the pieces' places, the tray a little more
-            EffectsScene.Near(new Vector3(-0.4f, 0f, -0.4f), Vertices(guide)[0]);
-            EffectsScene.Near(new Vector3(0.4f, 0f, 0.4f), Vertices(crevice)[2]);
-            EffectsScene.Near(new Vector3(0.4f * 1.18f - 0.006f, 0f, 0.4f * 1.29f + 0.01f), Vertices(tray)[2]);
+            InputScene.Near(new Vector3(-0.4f, 0f, -0.4f), Vertices(guide)[0], 1e-4f);
+            InputScene.Near(new Vector3(0.4f, 0f, 0.4f), Vertices(crevice)[2], 1e-4f);
+            InputScene.Near(new Vector3(0.4f * 1.18f - 0.006f, 0f, 0.4f * 1.29f + 0.01f), Vertices(tray)[2], 1e-4f);
             Assert.Equal(-0.011f, guide.localPosition.y, 4);
 
             UnityEngine.Object.DestroyImmediate(scene.Factory.gameObject);
