@@ -85,14 +85,6 @@ namespace LearningPlatform.Tests
             CalmScene.AddScreen("screen_B");
         }
 
-        static T Ui<T>(string name, Transform parent, float x = 0f, float y = 0f) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            go.transform.localPosition = new Vector3(x, y, 0f);
-            return go.AddComponent<T>();
-        }
-
         static Dictionary<string, object> Ports(params object[] namesAndValues) { return ScriptDefinition.Ports(namesAndValues); }
 
         [Fact]
@@ -100,11 +92,11 @@ namespace LearningPlatform.Tests
         {
             FirstPlayPersistence.SetFirstPlayStatusOn();
             Transform canvas = new GameObject("Canvas", typeof(Canvas)).transform;
-            Text title = Ui<Text>("Title", canvas), echo = Ui<Text>("Echo", canvas);
-            Ui<Image>("Bar", canvas);
-            Image copy = Ui<Image>("Copy", canvas);
-            Toggle check = Ui<Toggle>("Check", canvas);
-            InputField field = Ui<InputField>("Name", canvas);
+            Text title = MvvmScene.Child<Text>("Title", canvas), echo = MvvmScene.Child<Text>("Echo", canvas);
+            MvvmScene.Child<Image>("Bar", canvas);
+            Image copy = MvvmScene.Child<Image>("Copy", canvas);
+            Toggle check = MvvmScene.Child<Toggle>("Check", canvas);
+            InputField field = MvvmScene.Child<InputField>("Name", canvas);
             field.characterLimit = 7;
             field.interactable = false;
             var edits = new List<string>();
@@ -151,11 +143,11 @@ namespace LearningPlatform.Tests
         {
             var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
             var probes = new GameObject("Probes").transform;
-            Ui<Image>("Icon", canvas.transform);
-            Ui<Text>("Title", canvas.transform);
-            Ui<Toggle>("B", canvas.transform);
-            InputField field = Ui<InputField>("Field", canvas.transform);
-            Ui<Scrollbar>("Bar", canvas.transform);
+            MvvmScene.Child<Image>("Icon", canvas.transform);
+            MvvmScene.Child<Text>("Title", canvas.transform);
+            MvvmScene.Child<Toggle>("B", canvas.transform);
+            InputField field = MvvmScene.Child<InputField>("Field", canvas.transform);
+            MvvmScene.Child<Scrollbar>("Bar", canvas.transform);
 
             const string T = "Canvas/Title", I = "Canvas/Icon", B = "Canvas/B", F = "Canvas/Field", S = "Canvas/Bar";
             var rows = new (string node, Dictionary<string, object> ports, object probe)[]
@@ -193,7 +185,7 @@ namespace LearningPlatform.Tests
             {
                 script.Then("n" + i, rows[i].node, rows[i].ports);
                 if (rows[i].probe == null) continue;
-                probeTexts.Add((Ui<Text>("P" + i, probes), rows[i].probe, rows[i].node));
+                probeTexts.Add((MvvmScene.Child<Text>("P" + i, probes), rows[i].probe, rows[i].node));
                 script.Probe("p" + i, "n" + i, "Probes/P" + i);
             }
 
@@ -209,7 +201,7 @@ namespace LearningPlatform.Tests
         public void EveryUiNodeWithoutItsComponentLeavesTheDefaultAndEnds()
         {
             var probes = new GameObject("Probes").transform;
-            Text marker = Ui<Text>("Marker", probes);
+            Text marker = MvvmScene.Child<Text>("Marker", probes);
             var script = new ScriptDefinition().Then("activated", Activated);
             var expectations = new List<(Text text, string expected, string node)>();
             Type[] nodes = typeof(ScriptAction).Assembly.GetTypes()
@@ -226,7 +218,7 @@ namespace LearningPlatform.Tests
                 {
                     Type type = output.FieldType.GetGenericArguments()[0];
                     string expected = node.Name == "InputFieldGetAsteriskChar" ? "*" : type.IsValueType ? Activator.CreateInstance(type).ToString() : "";
-                    expectations.Add((Ui<Text>(node.Name, probes), expected, node.Name));
+                    expectations.Add((MvvmScene.Child<Text>(node.Name, probes), expected, node.Name));
                     script.Probe("probe " + node.Name, node.Name, "Probes/" + node.Name, output.Name);
                 }
             }

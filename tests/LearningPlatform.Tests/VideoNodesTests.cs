@@ -39,12 +39,7 @@ namespace LearningPlatform.Tests
             return player;
         }
 
-        Text Probe(string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(probes, false);
-            return go.AddComponent<Text>();
-        }
+        Text Probe(string name) { return MvvmScene.Child<Text>(name, probes); }
 
         /// <summary>The next node of the flow; a branch node continues on the given output; a probe shows its result.</summary>
         string Step(string node, Dictionary<string, object> ports = null, object expected = null, string output = null)
