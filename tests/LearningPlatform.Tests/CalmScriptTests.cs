@@ -292,26 +292,25 @@ namespace LearningPlatform.Tests
         [Fact]
         public void LoadErrorsStopTheScriptAndPortErrorsAreLogged()
         {
-            var logs = new List<(LogType type, string text)>();
-            Application.LogCallback log = (text, stack, type) => logs.Add((type, text));
-            Application.logMessageReceived += log;
-            try
+            const string Record = @"{ ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" }";
+            var broken = new (string definition, string error)[]
             {
-                const string Record = @"{ ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" }";
-                var broken = new (string definition, string error)[]
-                {
-                    (Head + @"{ ""id"": ""activated"", ""type"": ""Tests.Record"" } ] }", "Two nodes with id activated"),
-                    (Head + Record + @" ], ""flow"": [ { ""from"": ""activated"", ""output"": ""done"", ""to"": ""record"" } ] }", "no flow output done"),
-                    (Head + Record + @" ], ""data"": [ { ""from"": ""activated"", ""output"": ""Screen ID"", ""to"": ""record"", ""input"": ""point"" } ] }", "can't go to"),
-                    (Head + @"{ ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": ""many"" } } ] }", "port frames"),
-                };
+                (Head + @"{ ""id"": ""activated"", ""type"": ""Tests.Record"" } ] }", "Two nodes with id activated"),
+                (Head + Record + @" ], ""flow"": [ { ""from"": ""activated"", ""output"": ""done"", ""to"": ""record"" } ] }", "no flow output done"),
+                (Head + Record + @" ], ""data"": [ { ""from"": ""activated"", ""output"": ""Screen ID"", ""to"": ""record"", ""input"": ""point"" } ] }", "can't go to"),
+                (Head + @"{ ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": ""many"" } } ] }", "port frames"),
+            };
+            using (var log = new LogCapture())
+            {
                 foreach (var (definition, error) in broken)
                 {
                     Assert.Null(CalmScene.Host(definition).Script);
-                    Assert.Contains(logs, l => l.type == LogType.Error && l.text.Contains(error));
+                    Assert.Contains(log.Texts(LogType.Error), t => t.Contains(error));
                 }
+            }
 
-                logs.Clear();
+            using (var log = new LogCapture())
+            {
                 CalmScene.Host(Head + @"
                     { ""id"": ""set"", ""type"": ""CalmScript.TextSetText"", ""ports"": { ""text_2"": ""Hello"" } },
                     { ""id"": ""missing"", ""type"": ""CalmScript.TextSetText"", ""ports"": { ""text"": ""Canvas/Missing"", ""text_2"": ""Hello"" } },
@@ -319,15 +318,11 @@ namespace LearningPlatform.Tests
                     " + Record + @" ],
                     ""flow"": [ { ""from"": ""activated"", ""to"": ""missing"" }, { ""from"": ""missing"", ""to"": ""record"" } ] }");
                 Assert.Equal(new[] { "node set (Set Text Text): text: No value is set.", "node wait (Wait Frames): frames: The value must not be negative." },
-                    logs.Where(l => l.type == LogType.Warning).Select(l => l.text.Substring(l.text.IndexOf("node "))));
+                    log.Texts(LogType.Warning).Select(t => t.Substring(t.IndexOf("node "))));
 
                 CalmScene.Activate("screen_A");
-                Assert.Contains(logs, l => l.type == LogType.Error && l.text.Contains("no scene object Canvas/Missing"));
+                Assert.Contains(log.Texts(LogType.Error), t => t.Contains("no scene object Canvas/Missing"));
                 Assert.Single(RecordAction.Values);
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
             }
         }
     }

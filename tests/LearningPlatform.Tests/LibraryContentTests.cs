@@ -50,21 +50,37 @@ namespace LearningPlatform.Tests
     /// <summary>Collects the engine log, from any thread.</summary>
     sealed class LogCapture : IDisposable
     {
-        readonly List<string> lines = new List<string>();
+        readonly List<(LogType type, string text)> lines = new List<(LogType, string)>();
 
         public LogCapture()
         {
             Application.logMessageReceived += OnLog;
         }
 
+        /// <summary>The errors logged while the action runs.</summary>
+        public static string[] Errors(Action run)
+        {
+            using (var log = new LogCapture())
+            {
+                run();
+                return log.Texts(LogType.Error);
+            }
+        }
+
         void OnLog(string condition, string stackTrace, LogType type)
         {
-            lock (lines) lines.Add(condition);
+            lock (lines) lines.Add((type, condition));
         }
 
         public bool Has(string text)
         {
-            lock (lines) return lines.Any(l => l.Contains(text));
+            lock (lines) return lines.Any(l => l.text.Contains(text));
+        }
+
+        /// <summary>The texts logged, of the type if one is given.</summary>
+        public string[] Texts(LogType? type = null)
+        {
+            lock (lines) return lines.Where(l => type == null || l.type == type).Select(l => l.text).ToArray();
         }
 
         public void Dispose()

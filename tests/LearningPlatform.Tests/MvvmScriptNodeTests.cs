@@ -39,22 +39,6 @@ namespace LearningPlatform.Tests
             return component;
         }
 
-        static List<string> Errors(System.Action run)
-        {
-            var errors = new List<string>();
-            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
-            Application.logMessageReceived += log;
-            try
-            {
-                run();
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-            }
-            return errors;
-        }
-
         [Fact]
         public void CreateConfigureAndConfigureSingleSetTheVideoPlayerEachPlays()
         {
@@ -100,7 +84,7 @@ namespace LearningPlatform.Tests
         public void ScriptNamingAPortTheNodeDoesNotMakeFailsToLoad()
         {
             ScriptComponent script = null;
-            List<string> errors = Errors(() => script = Run(new ScriptDefinition()
+            string[] errors = LogCapture.Errors(() => script = Run(new ScriptDefinition()
                 .Node("create", Nodes + "ViewModelCreateNode", Ports("viewModelType", Playback, "config-SetVideoPlayerID:id", "Player"))));
 
             Assert.Null(script.Script);
@@ -146,7 +130,7 @@ namespace LearningPlatform.Tests
             VideoPlayer player = MvvmScene.Player("Player");
             Toggle loop = Own<Toggle>("Loop");
             Toggle stranger = MvvmScene.Child<Toggle>("Stranger");
-            List<string> errors = Errors(() => Run(new ScriptDefinition()
+            string[] errors = LogCapture.Errors(() => Run(new ScriptDefinition()
                 .Node("activated", Activated).Tails("activated")
                 .Then("create", Nodes + "ViewModelCreateNode", Ports("viewModelType", Playback, SetPlayer, "Player"))
                 .Then("bind", Nodes + "ViewBindActionsNode", Ports("view", "Loop", "action-onValueChanged", "Void SetLooping(Boolean)"))

@@ -106,14 +106,13 @@ namespace LearningPlatform.Tests
             Session session = BackendStandIn.Account(server, "buyer@example.com");
             Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Android");
             Store payment = Start();
-            var log = new List<string>();
-            Application.LogCallback record = (text, stack, type) => log.Add(text);
-            Application.logMessageReceived += record;
 
             // No account session: nothing is started.
-            PaymentBackend.Purchase(Subscription, SubscriptionType.Standard, 1);
-            Application.logMessageReceived -= record;
-            Assert.Contains("Can't purchase " + Subscription + ", no account session.", log);
+            using (var log = new LogCapture())
+            {
+                PaymentBackend.Purchase(Subscription, SubscriptionType.Standard, 1);
+                Assert.Contains("Can't purchase " + Subscription + ", no account session.", log.Texts());
+            }
             Assert.Empty(server.State.Payments);
 
             Session.DefaultSession = session;

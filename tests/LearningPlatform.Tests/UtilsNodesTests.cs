@@ -310,23 +310,13 @@ namespace LearningPlatform.Tests
             narrowBox.size = new Vector3(1f, 1f, 0f);
             narrowBox.transform.SetParent(narrow.transform, false);
             wide.transform.position = narrow.transform.position = new Vector3(2f, 0f, 10f);
-            var errors = new List<string>();
-            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
 
             CalmScene.Host(new ScriptDefinition()
                 .Then("activated", Activated)
                 .Then("transforms", U + "DistributeTransformsEvenlyScriptAction", Ports("objects", new[] { "A", "B", "C" }))
                 .Then("colliders", U + "DistributeCollidersEvenlyScriptAction", Ports("objects", new[] { "Wide", "Bare", "Parent" }, "camera", "Main Camera"))
                 .ToString());
-            Application.logMessageReceived += log;
-            try
-            {
-                CalmScene.Activate("screen_A");
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-            }
+            string[] errors = LogCapture.Errors(() => CalmScene.Activate("screen_A"));
 
             Assert.Equal(new[] { 0.25f, 0.5f, 0.75f }, new[] { "A", "B", "C" }.Select(n => (float)Math.Round(camera.WorldToViewportPoint(GameObject.Find(n).transform.position).x, 4)));
             Assert.Equal(1f, GameObject.Find("B").transform.position.y, 4);

@@ -115,8 +115,6 @@ namespace LearningPlatform.Tests
         [Fact]
         public void WebcamNodesWithoutPermissionOrCamerasTakeTheirFailurePaths()
         {
-            var logs = new List<string>();
-            Application.LogCallback log = (condition, stack, type) => { if (type == LogType.Error) logs.Add(condition); };
             Text denied = Probe("Denied"), noSwap = Probe("NoSwap");
             ScriptComponent host = CalmScene.Host(new ScriptDefinition()
                 .Then("activated", Activated)
@@ -129,15 +127,7 @@ namespace LearningPlatform.Tests
                 .Then("noSwap", "TextSetText", Ports("text", "NoSwap", "text_2", "no swap"))
                 .ToString());
 
-            Application.logMessageReceived += log;
-            try
-            {
-                CalmScene.Activate("screen_A", 5);
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-            }
+            string[] logs = LogCapture.Errors(() => CalmScene.Activate("screen_A", 5));
 
             Assert.Equal("denied", denied.text);
             Assert.Equal("no swap", noSwap.text);
