@@ -163,11 +163,8 @@ namespace LearningPlatform.Tests
         /// <summary>A tap on the screen where the object is.</summary>
         public void Tap(Component target)
         {
-            Vector2 screen = Camera.WorldToScreenPoint(target.transform.position);
-            EventSystem.current.PointerDown(screen);
-            Engine.Frame();
-            EventSystem.current.PointerUp(screen);
-            Engine.Frame();
+            InputScene.Down(target.transform.position);
+            InputScene.Up(target.transform.position);
         }
 
         public AudioSource[] Sounds(AudioClip clip)
