@@ -114,7 +114,7 @@ namespace LearningPlatform.Tests
         [Fact]
         public void VersionGettersOutputVersionInfo()
         {
-            string resources = Path.Combine(Path.GetTempPath(), "calm-version-" + Guid.NewGuid().ToString("N"));
+            string resources = ResourceScene.TempFolder("calm-version");
             Directory.CreateDirectory(Path.Combine(resources, "SolvoVex"));
             File.WriteAllText(Path.Combine(resources, "SolvoVex", "Version.json"), @"{ ""androidVersionCode"": 42, ""buildNumber"": 7, ""revision"": 1234,
                 ""buildDateTicks"": " + new DateTime(2024, 5, 6, 0, 0, 0, DateTimeKind.Utc).Ticks + @", ""fullBuildVersion"": ""2.3.4.5"", ""shortBuildVersion"": """",

@@ -11,12 +11,11 @@ namespace LearningPlatform.Tests
 {
     public class ScreensTests : IDisposable
     {
-        readonly string bundleFolder = Path.Combine(Path.GetTempPath(), "screens-" + Guid.NewGuid().ToString("N"));
+        readonly string bundleFolder = ResourceScene.TempFolder("screens");
 
         public ScreensTests()
         {
             Boot.Fresh();
-            Directory.CreateDirectory(bundleFolder);
         }
 
         public void Dispose() { Directory.Delete(bundleFolder, true); }

@@ -80,12 +80,7 @@ namespace LearningPlatform.Tests
             return script.Then(id, ScriptBuilder.Record, Ports("label", label)).Data(from, id, "value", output);
         }
 
-        static string Temp(string name)
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "utils-nodes-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return Path.Combine(folder, name);
-        }
+        static string Temp(string name) { return Path.Combine(ResourceScene.TempFolder("utils-nodes"), name); }
 
         [Fact]
         public void JsonNodesSerializeAndDeserializeAndABrokenTextTakesTheFailurePath()
