@@ -143,19 +143,13 @@ namespace LearningPlatform.Tests
                     ("GetCloudBuildNumberScriptAction", "buildNumber", 0),
                 };
                 // activated -> not built with Cloud Build -> each getter, then a recorder reading its output.
-                var nodes = new List<string> { Node("activated", Activated), Node("cloud", "Versioning.Nodes.IsBuiltWithCloudBuildScriptAction") };
-                var flow = new List<string> { Flow("activated", "cloud"), Flow("cloud", "g0", "false") };
-                var data = new List<string>();
+                var script = new ScriptDefinition().Then("activated", Activated).Then("cloud", "Versioning.Nodes.IsBuiltWithCloudBuildScriptAction", null, "false");
                 for (int i = 0; i < getters.Length; i++)
                 {
-                    nodes.Add(Node("g" + i, "Versioning.Nodes." + getters[i].node));
-                    nodes.Add(Node("r" + i, typeof(RecordAction).FullName));
-                    flow.Add(Flow("g" + i, "r" + i));
-                    if (i + 1 < getters.Length) flow.Add(Flow("r" + i, "g" + (i + 1)));
-                    data.Add(string.Format(@"{{ ""from"": ""g{0}"", ""output"": ""{1}"", ""to"": ""r{0}"", ""input"": ""value"" }}", i, getters[i].output));
+                    script.Then("g" + i, "Versioning.Nodes." + getters[i].node).Then("r" + i, typeof(RecordAction).FullName).Data("g" + i, "r" + i, "value", getters[i].output);
                 }
                 RecordAction.Values.Clear();
-                CalmScene.Host("{ \"nodes\": [" + string.Join(",", nodes) + "], \"flow\": [" + string.Join(",", flow) + "], \"data\": [" + string.Join(",", data) + "] }");
+                CalmScene.Host(script.ToString());
 
                 CalmScene.Activate("screen_A");
 
@@ -167,13 +161,6 @@ namespace LearningPlatform.Tests
                 VersionInfo.Refresh();
                 Directory.Delete(resources, true);
             }
-        }
-
-        static string Node(string id, string type) { return string.Format(@"{{ ""id"": ""{0}"", ""type"": ""{1}"" }}", id, type); }
-
-        static string Flow(string from, string to, string output = null)
-        {
-            return string.Format(@"{{ ""from"": ""{0}"", ""to"": ""{1}""{2} }}", from, to, output == null ? "" : @", ""output"": """ + output + @"""");
         }
     }
 

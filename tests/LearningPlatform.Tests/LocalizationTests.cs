@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using CalmScript;
 using Localization;
 using Localization.Behaviours;
@@ -173,31 +172,23 @@ namespace LearningPlatform.Tests
             RecordAction.Values.Clear();
             string[] steps = { "LocalizationGetCurrentLanguage", "LocalizationGetDefaultLanguage", "LocalizationGetRTL", "LocalizationLocalizeText" };
             string[] outputs = { "languageCode", "languageCode", "isRtl", "localizedString" };
-            string nodes = string.Concat(steps.Select((s, i) => Node("n" + i, "Localization.Nodes." + s, i == 3 ? @"""stringID"": ""TITLE""" : null) + Node("r" + i, typeof(RecordAction).FullName)));
-            string flow = string.Concat(steps.Select((s, i) => Flow("n" + i, "r" + i) + (i + 1 < steps.Length ? Flow("r" + i, "n" + (i + 1)) : Flow("r" + i, "rc"))));
-            string data = string.Concat(steps.Select((s, i) => Data("n" + i, outputs[i], "r" + i)));
-            CalmScene.Host(@"{ ""nodes"": [
-                    { ""id"": ""activated"", ""type"": ""Screens.ScriptingNodes.ScreenActivatedEvent"" },
-                    { ""id"": ""changed"", ""type"": ""Localization.Nodes.LocalizationLanguageChanged"" }," + nodes +
-                    Node("set", "Localization.Nodes.LocalizationSetLanguage", @"""languageCode"": ""ar""") + Node("rs", typeof(RecordAction).FullName) + Node("rc", typeof(RecordAction).FullName).TrimEnd(',') + @"],
-                ""flow"": [" + Flow("activated", "set") + Flow("set", "rs") + Flow("changed", "n0") + flow.TrimEnd(',') + @"],
-                ""data"": [" + Data("set", "result", "rs") + Data("changed", "languageCode", "rc") + data.TrimEnd(',') + "] }");
+            string record = typeof(RecordAction).FullName;
+            var script = new ScriptDefinition()
+                .Then("activated", "Screens.ScriptingNodes.ScreenActivatedEvent")
+                .Then("set", "Localization.Nodes.LocalizationSetLanguage", ScriptDefinition.Ports("languageCode", "ar"))
+                .Then("rs", record).Data("set", "rs", "value")
+                .Node("changed", "Localization.Nodes.LocalizationLanguageChanged").Tails("changed");
+            for (int i = 0; i < steps.Length; i++)
+            {
+                script.Then("n" + i, "Localization.Nodes." + steps[i], i == 3 ? ScriptDefinition.Ports("stringID", "TITLE") : null)
+                    .Then("r" + i, record).Data("n" + i, "r" + i, "value", outputs[i]);
+            }
+            script.Then("rc", record).Data("changed", "rc", "value", "languageCode");
+            CalmScene.Host(script.ToString());
 
             CalmScene.Activate("screen_A");
 
             Assert.Equal(new object[] { true, "ar", "ar", true, TitleShown, "ar" }, RecordAction.Values);
-        }
-
-        static string Node(string id, string type, string ports = null)
-        {
-            return string.Format(@"{{ ""id"": ""{0}"", ""type"": ""{1}""{2} }},", id, type, ports == null ? "" : @", ""ports"": { " + ports + " }");
-        }
-
-        static string Flow(string from, string to) { return string.Format(@"{{ ""from"": ""{0}"", ""to"": ""{1}"" }},", from, to); }
-
-        static string Data(string from, string output, string to)
-        {
-            return string.Format(@"{{ ""from"": ""{0}"", ""output"": ""{1}"", ""to"": ""{2}"", ""input"": ""value"" }},", from, output, to);
         }
 
         static Sprite Picture(string name)
