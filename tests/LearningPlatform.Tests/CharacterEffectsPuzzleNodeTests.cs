@@ -1,4 +1,3 @@
-using System.Linq;
 using Character;
 using Effects;
 using Effects.Background;
@@ -13,47 +12,16 @@ namespace LearningPlatform.Tests
     [Collection("Engine")]
     public class CharacterEffectsPuzzleNodeTests
     {
-        const string Activated = @"{ ""id"": ""activated"", ""type"": ""Screens.ScriptingNodes.ScreenActivatedEvent"" }";
-
         public CharacterEffectsPuzzleNodeTests()
         {
             CalmScene.Reset();
             CalmScene.AddScreen("screen_A");
-            RecordAction.Values.Clear();
-        }
-
-        /// <summary>A script whose nodes run one after the other on activation; the records read the given outputs.</summary>
-        static void Host(string[] nodes, params string[] recorded)
-        {
-            string[] ids = nodes.Select(n => n.Split('"')[3]).ToArray();
-            string[] records = recorded.Select((r, i) => @"{ ""id"": ""record" + i + @""", ""type"": ""LearningPlatform.Tests.RecordAction"" }").ToArray();
-            string[] chain = new[] { "activated" }.Concat(ids).Concat(records.Select((r, i) => "record" + i)).ToArray();
-            string flow = string.Join(",", chain.Skip(1).Select((to, i) => @"{ ""from"": """ + chain[i] + @""", ""to"": """ + to + @""" }"));
-            string data = string.Join(",", recorded.Select((r, i) => @"{ ""from"": """ + r.Split('.')[0] + @""", ""output"": """ + r.Split('.')[1] + @""", ""to"": ""record" + i + @""", ""input"": ""value"" }"));
-            CalmScene.Host(@"{ ""nodes"": [ " + string.Join(",", new[] { Activated }.Concat(nodes).Concat(records)) + @" ], ""flow"": [ " + flow + @" ], ""data"": [ " + data + " ] }");
-        }
-
-        static string Node(string id, string type, string ports)
-        {
-            return @"{ ""id"": """ + id + @""", ""type"": """ + type + @""", ""ports"": { " + ports + " } }";
         }
 
         [Fact]
         public void CharacterNodesDriveTheCharacter()
         {
             const string Nodes = "Character.ScriptingNodes.";
-            Host(new[]
-            {
-                Node("poi", Nodes + "UpdatePointOfInterestScriptAction", @"""targetObject"": ""Ball"", ""newWeight"": 0.9, ""overridePersonality"": true"),
-                Node("users", Nodes + "Actions.SetPointOfInterestAllowedUsersScriptAction", @"""targetPointOfInterest"": ""Ball"", ""charactersToAdd"": [ ""Character"" ]"),
-                Node("response", Nodes + "Actions.TriggerCharacterResponseScriptAction", @"""targetCharacter"": ""Character"", ""responseType"": ""Greeting"""),
-                Node("offset", Nodes + "Actions.SetPickupOffsetScriptAction", @"""targetPickup"": ""Ball"", ""localOffset"": { ""x"": 0.2, ""y"": 0.1, ""z"": 0 }"),
-                Node("interest", Nodes + "Actions.PickupInterestScriptAction", @"""targetCharacter"": ""Character"", ""targetPickup"": ""Box"""),
-                Node("pickup", Nodes + "Actions.TriggerPickupScriptAction", @"""targetCharacter"": ""Character"", ""targetPickup"": ""Ball"""),
-                Node("hands", Nodes + "Actions.GetHandAverageScriptAction", @"""targetCharacter"": ""Character"""),
-                Node("carry", Nodes + "Actions.GetCharacterCarryPosition", @"""targetCharacter"": ""Character"""),
-                Node("lips", Nodes + "Actions.LipNoiseCollectTargetsScriptAction", @"""characterRoot"": ""Character"""),
-            }, "poi.previousWeight", "hands.handAverage", "carry.carryPosition");
             GameObject character = CharacterScene.Character("Character", new Vector3(0f, 0f, 1f));
             LookAt lookAt = (LookAt)Boot.Add(character, typeof(LookAt), ("animatorStates", new[] { "Idle" }));
             Boot.Add(character, typeof(ResponseListener), ("responses", new[] { new Response { responseType = ResponseType.Greeting } }));
@@ -67,7 +35,18 @@ namespace LearningPlatform.Tests
             ball.gameObject.AddComponent<Pickup>();
             var box = (Pickup)Boot.Add(new GameObject("Box"), typeof(Pickup));
 
-            CalmScene.Activate("screen_A");
+            new NodeChain()
+                .Node("poi", Nodes + "UpdatePointOfInterestScriptAction", "targetObject", "Ball", "newWeight", 0.9, "overridePersonality", true)
+                .Node("users", Nodes + "Actions.SetPointOfInterestAllowedUsersScriptAction", "targetPointOfInterest", "Ball", "charactersToAdd", new[] { "Character" })
+                .Node("response", Nodes + "Actions.TriggerCharacterResponseScriptAction", "targetCharacter", "Character", "responseType", "Greeting")
+                .Node("offset", Nodes + "Actions.SetPickupOffsetScriptAction", "targetPickup", "Ball", "localOffset", new { x = 0.2, y = 0.1, z = 0 })
+                .Node("interest", Nodes + "Actions.PickupInterestScriptAction", "targetCharacter", "Character", "targetPickup", "Box")
+                .Node("pickup", Nodes + "Actions.TriggerPickupScriptAction", "targetCharacter", "Character", "targetPickup", "Ball")
+                .Node("hands", Nodes + "Actions.GetHandAverageScriptAction", "targetCharacter", "Character")
+                .Node("carry", Nodes + "Actions.GetCharacterCarryPosition", "targetCharacter", "Character")
+                .Node("lips", Nodes + "Actions.LipNoiseCollectTargetsScriptAction", "characterRoot", "Character")
+                .Record("poi", "previousWeight").Record("hands", "handAverage").Record("carry", "carryPosition")
+                .Run();
 
             Assert.Equal(0.3f, (float)RecordAction.Values[0]);
             InputScene.Near(new Vector3(0f, 1f, 1f), (Vector3)RecordAction.Values[1], 1e-4f);
@@ -89,18 +68,6 @@ namespace LearningPlatform.Tests
         public void EffectsNodesSetSignOutlineTextAndBackground()
         {
             const string Nodes = "Effects.ScriptingNodes.";
-            Host(new[]
-            {
-                Node("settings", Nodes + "SignCallSettingsUpdate", @"""sign"": ""Sign"", ""spaceMin"": { ""x"": 1, ""y"": 0 }"),
-                Node("colors", Nodes + "SignCallSettingsUpdateColors", @"""sign"": ""Sign"", ""textColor"": { ""r"": 1, ""g"": 0, ""b"": 0, ""a"": 1 }"),
-                Node("text", Nodes + "SignCallSettingsUpdateText", @"""sign"": ""Sign"", ""text"": ""Hello"""),
-                Node("look", Nodes + "SignSetIsLookingAtCamera", @"""sign"": ""Sign"", ""isLookingAtCamera"": false"),
-                Node("material", Nodes + "SignGetSignImageMaterial", @"""sign"": ""Sign"""),
-                Node("setText", Nodes + "OutlineTextMeshSetTextMeshText", @"""textObject"": ""Panel"", ""textMeshText"": ""Hi"""),
-                Node("colorSet", Nodes + "OutlineTextMeshCallTextMeshColorSet", @"""textObject"": ""Panel"""),
-                Node("getText", Nodes + "OutlineTextMeshGetTextMeshText", @"""textObject"": ""Panel"""),
-                Node("background", "Effects.Background.BackgroundGradientSetBackground", @"""backgroundGradient"": ""Background"", ""background"": ""Evening"""),
-            }, "material.result", "getText.result");
             EffectsScene.Gfx();
             Camera camera = EffectsScene.MainCamera();
             var sign = (Sign)Boot.Add(new GameObject("Sign"), typeof(Sign));
@@ -111,7 +78,18 @@ namespace LearningPlatform.Tests
             title.AddComponent<OutlineTextMesh>();
             var background = (BackgroundGradient)Boot.Add(new GameObject("Background"), typeof(BackgroundGradient));
 
-            CalmScene.Activate("screen_A");
+            new NodeChain()
+                .Node("settings", Nodes + "SignCallSettingsUpdate", "sign", "Sign", "spaceMin", new { x = 1, y = 0 })
+                .Node("colors", Nodes + "SignCallSettingsUpdateColors", "sign", "Sign", "textColor", new { r = 1, g = 0, b = 0, a = 1 })
+                .Node("text", Nodes + "SignCallSettingsUpdateText", "sign", "Sign", "text", "Hello")
+                .Node("look", Nodes + "SignSetIsLookingAtCamera", "sign", "Sign", "isLookingAtCamera", false)
+                .Node("material", Nodes + "SignGetSignImageMaterial", "sign", "Sign")
+                .Node("setText", Nodes + "OutlineTextMeshSetTextMeshText", "textObject", "Panel", "textMeshText", "Hi")
+                .Node("colorSet", Nodes + "OutlineTextMeshCallTextMeshColorSet", "textObject", "Panel")
+                .Node("getText", Nodes + "OutlineTextMeshGetTextMeshText", "textObject", "Panel")
+                .Node("background", "Effects.Background.BackgroundGradientSetBackground", "backgroundGradient", "Background", "background", "Evening")
+                .Record("material").Record("getText")
+                .Run();
 
             Assert.Equal(1f, sign.transform.Find("__board").localScale.x, 4);
             Assert.Equal("Hello", sign.transform.Find("__text").GetComponent<TextMesh>().text);
@@ -130,22 +108,21 @@ namespace LearningPlatform.Tests
         public void PuzzleNodesSetUpAndCheckThePuzzle()
         {
             const string Nodes = "Puzzle.ScriptingNodes.";
-            Host(new[]
-            {
-                Node("binaries", Nodes + "PuzzleFactoryCallPuzzleBinariesReference", @"""puzzleFactory"": ""Puzzle"", ""binariesObject"": ""Binaries"""),
-                Node("collider", Nodes + "PuzzleFactorySetColliderSize", @"""puzzleFactory"": ""Puzzle"", ""colliderSize"": { ""x"": 0.5, ""y"": 0.1, ""z"": 0.5 }"),
-                Node("setup", Nodes + "PuzzleFactoryCallPuzzleSetupPieces", @"""puzzleFactory"": ""Puzzle"", ""piecesIn"": [ ""Piece 1"", ""Piece 2"", ""Piece 3"", ""Piece 4"" ], ""clusterIn"": ""Clusters"""),
-                Node("wait", "LearningPlatform.Tests.WaitFramesAction", @"""frames"": 8"),
-                Node("created", Nodes + "PuzzleFactoryGetAreMeshesCreated", @"""puzzleFactory"": ""Puzzle"""),
-                Node("apply", Nodes + "PuzzleFactoryCallPuzzleImageApply", @"""puzzleFactory"": ""Puzzle"", ""imageObject"": ""Images"", ""imageId"": 1"),
-                Node("destination", Nodes + "PieceDataSetPieceDestination", @"""pieceData"": ""__PuzzlePiece_01"", ""pieceDestination"": { ""x"": 5, ""y"": 0, ""z"": 0 }"),
-                Node("clusters", Nodes + "TypeDataGetClusters", @"""typeData"": ""Clusters/Clusters Data"""),
-                Node("complete", Nodes + "PuzzleLogicCallPuzzleCompleteCheck", @"""puzzleLogic"": ""Puzzle"""),
-                Node("finished", Nodes + "PuzzleLogicGetIsPuzzleFinished", @"""puzzleLogic"": ""Puzzle"""),
-            }, "created.result", "clusters.result", "complete.result", "finished.result");
             var scene = new PuzzleScene();
 
-            CalmScene.Activate("screen_A", 12);
+            new NodeChain()
+                .Node("binaries", Nodes + "PuzzleFactoryCallPuzzleBinariesReference", "puzzleFactory", "Puzzle", "binariesObject", "Binaries")
+                .Node("collider", Nodes + "PuzzleFactorySetColliderSize", "puzzleFactory", "Puzzle", "colliderSize", new { x = 0.5, y = 0.1, z = 0.5 })
+                .Node("setup", Nodes + "PuzzleFactoryCallPuzzleSetupPieces", "puzzleFactory", "Puzzle", "piecesIn", new[] { "Piece 1", "Piece 2", "Piece 3", "Piece 4" }, "clusterIn", "Clusters")
+                .Node("wait", typeof(WaitFramesAction).FullName, "frames", 8)
+                .Node("created", Nodes + "PuzzleFactoryGetAreMeshesCreated", "puzzleFactory", "Puzzle")
+                .Node("apply", Nodes + "PuzzleFactoryCallPuzzleImageApply", "puzzleFactory", "Puzzle", "imageObject", "Images", "imageId", 1)
+                .Node("destination", Nodes + "PieceDataSetPieceDestination", "pieceData", "__PuzzlePiece_01", "pieceDestination", new { x = 5, y = 0, z = 0 })
+                .Node("clusters", Nodes + "TypeDataGetClusters", "typeData", "Clusters/Clusters Data")
+                .Node("complete", Nodes + "PuzzleLogicCallPuzzleCompleteCheck", "puzzleLogic", "Puzzle")
+                .Node("finished", Nodes + "PuzzleLogicGetIsPuzzleFinished", "puzzleLogic", "Puzzle")
+                .Record("created").Record("clusters").Record("complete").Record("finished")
+                .Run(12);
 
             Assert.Equal(true, RecordAction.Values[0]);
             Assert.Equal(new[] { scene.Cluster }, RecordAction.Values[1]);

@@ -136,12 +136,12 @@ namespace LearningPlatform.Tests
             return this;
         }
 
-        /// <summary>Runs the script on a screen's activation; the recorded values.</summary>
-        public List<object> Run()
+        /// <summary>Runs the script on a screen's activation and the frames after it; the recorded values.</summary>
+        public List<object> Run(int frames = 3)
         {
             RecordAction.Values.Clear();
             CalmScene.Host(script.ToString());
-            CalmScene.Activate("screen_A");
+            CalmScene.Activate("screen_A", frames);
             return RecordAction.Values.ToList();
         }
     }
