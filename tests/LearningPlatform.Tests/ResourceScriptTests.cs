@@ -16,7 +16,7 @@ namespace LearningPlatform.Tests
     public class ResourceScriptTests
     {
         const string Nodes = "ResourceManager.ScriptingNodes.";
-        const string Cow = @"{ ""rules"": [ { ""ruleType"": 0, ""reversed"": false, ""filterText"": ""cow"", ""isGlobalParameter"": false } ] }";
+        const string Record = "LearningPlatform.Tests.RecordAction";
 
         public ResourceScriptTests()
         {
@@ -25,70 +25,42 @@ namespace LearningPlatform.Tests
             RecordAction.Values.Clear();
         }
 
-        /// <summary>A node of the resource manager's (a short type name) or any other node (a full one), with its port constants.</summary>
-        static string Node(string id, string type, string ports = null)
-        {
-            return string.Format(@"{{ ""id"": ""{0}"", ""type"": ""{1}""{2} }}", id, type.Contains('.') ? type : Nodes + type, ports == null ? "" : @", ""ports"": { " + ports + " }");
-        }
+        static Dictionary<string, object> Ports(params object[] namesAndValues) { return ScriptDefinition.Ports(namesAndValues); }
 
-        static string Record(string id) { return Node(id, typeof(RecordAction).FullName); }
-
-        /// <summary>Flow links through the nodes in order; a node marked "?" goes on by its "true" output.</summary>
-        static IEnumerable<string> Sequence(params string[] ids)
+        /// <summary>Filter rules of one rule, as a script's port holds them.</summary>
+        static object Rules(int ruleType, string filterText)
         {
-            for (int i = 0; i + 1 < ids.Length; i++)
-            {
-                string output = ids[i].EndsWith("?") ? @", ""output"": ""true""" : "";
-                yield return string.Format(@"{{ ""from"": ""{0}"", ""to"": ""{1}""{2} }}", ids[i].TrimEnd('?'), ids[i + 1].TrimEnd('?'), output);
-            }
-        }
-
-        static string Data(string from, string output, string to, string input = "value")
-        {
-            return string.Format(@"{{ ""from"": ""{0}"", ""output"": ""{1}"", ""to"": ""{2}"", ""input"": ""{3}"" }}", from, output, to, input);
-        }
-
-        static ScriptComponent Host(IEnumerable<string> nodes, IEnumerable<string> flow, IEnumerable<string> data)
-        {
-            return CalmScene.Host("{ \"nodes\": [" + string.Join(",", nodes) + "], \"flow\": [" + string.Join(",", flow) + "], \"data\": [" + string.Join(",", data) + "] }");
+            return new { rules = new[] { new { ruleType, reversed = false, filterText, isGlobalParameter = false } } };
         }
 
         [Fact]
         public void GlobalParameterAndFilterRuleNodesReadRulesThroughTheCodec()
         {
-            Host(new[]
-            {
-                Node("activated", "Screens.ScriptingNodes.ScreenActivatedEvent"),
-                Node("wild", "GlobalParametersCallSetValue", @"""key"": ""wild"", ""value"": ""lion"""),
-                Node("kind", "GlobalParametersCallSetValues", @"""key"": ""kind"", ""values"": [ ""{wild}"", ""cow"" ]"),
-                Node("get", "GlobalParametersCallGet", @"""key"": ""kind"""), Record("r1"),
-                Node("values", "GlobalParametersCallGetValues", @"""key"": ""kind"""), Record("r2"),
-                Node("expanded", "GlobalParametersCallGetExpanded", @"""key"": ""kind"""), Record("r3"),
-                Node("expandedValues", "GlobalParametersCallGetExpandedValues", @"""key"": ""kind"""), Record("r4"),
-                Node("contains", "GlobalParametersCallContainsKey", @"""key"": ""kind"""),
-                Node("count", "GlobalParametersGetParameterCount"), Record("r5"),
-                Node("keys", "GlobalParametersGetParameterKeys"), Record("r6"),
-                Node("rules", "ResourceFilterRulesCreate", @"""rules"": [ { ""ruleType"": 0, ""reversed"": false, ""filterText"": ""kind"", ""isGlobalParameter"": true } ]"),
-                Node("matches", "ResourceFilterRulesEvaluateAllMatches", @"""type"": ""UnityEngine.Sprite"""), Record("r7"),
-                Node("rule", "ResourceFilterRuleCreate", @"""ruleType"": ""HasTag"", ""reversed"": true, ""filterText"": ""farm"""), Record("r8"),
-                Node("tags", "ResourceFilterRulesCallCreateFromTags", @"""tags"": [ ""farm"" ]"),
-                Node("farm", "ResourceFilterRulesEvaluateAllMatches", @"""type"": ""UnityEngine.Sprite"""), Record("r9"),
-                Node("wilds", "ResourceFilterRulesEvaluateAllMatches", @"""type"": ""UnityEngine.Sprite"", ""rules"": { ""rules"": [ { ""ruleType"": 4, ""reversed"": false, ""filterText"": ""wild"", ""isGlobalParameter"": false } ] }"), Record("r10"),
-                Node("remove", "GlobalParametersCallRemove", @"""key"": ""wild"""),
-                Node("unexpanded", "GlobalParametersCallGetExpanded", @"""key"": ""kind"""), Record("r11"),
-                Node("clear", "GlobalParametersCallClear"),
-                Node("none", "GlobalParametersGetParameterCount"), Record("r12"),
-            },
-            Sequence("activated", "wild", "kind", "get", "r1", "values", "r2", "expanded", "r3", "expandedValues", "r4", "contains?", "count", "r5", "keys", "r6",
-                "rules", "matches?", "r7", "rule", "r8", "tags", "farm?", "r9", "wilds?", "r10", "remove?", "unexpanded", "r11", "clear", "none", "r12"),
-            new[]
-            {
-                Data("get", "result", "r1"), Data("values", "result", "r2"), Data("expanded", "result", "r3"), Data("expandedValues", "result", "r4"),
-                Data("count", "parameterCount", "r5"), Data("keys", "parameterKeys", "r6"),
-                Data("rules", "result", "matches", "rules"), Data("matches", "count", "r7"), Data("rule", "result", "r8"),
-                Data("tags", "result", "farm", "rules"), Data("farm", "count", "r9"), Data("wilds", "count", "r10"),
-                Data("unexpanded", "result", "r11"), Data("none", "parameterCount", "r12"),
-            });
+            CalmScene.Host(new ScriptDefinition()
+                .Then("activated", "Screens.ScriptingNodes.ScreenActivatedEvent")
+                .Then("wild", Nodes + "GlobalParametersCallSetValue", Ports("key", "wild", "value", "lion"))
+                .Then("kind", Nodes + "GlobalParametersCallSetValues", Ports("key", "kind", "values", new[] { "{wild}", "cow" }))
+                .Then("get", Nodes + "GlobalParametersCallGet", Ports("key", "kind")).Then("r1", Record).Data("get", "r1", "value")
+                .Then("values", Nodes + "GlobalParametersCallGetValues", Ports("key", "kind")).Then("r2", Record).Data("values", "r2", "value")
+                .Then("expanded", Nodes + "GlobalParametersCallGetExpanded", Ports("key", "kind")).Then("r3", Record).Data("expanded", "r3", "value")
+                .Then("expandedValues", Nodes + "GlobalParametersCallGetExpandedValues", Ports("key", "kind")).Then("r4", Record).Data("expandedValues", "r4", "value")
+                .Then("contains", Nodes + "GlobalParametersCallContainsKey", Ports("key", "kind"), "true")
+                .Then("count", Nodes + "GlobalParametersGetParameterCount").Then("r5", Record).Data("count", "r5", "value", "parameterCount")
+                .Then("keys", Nodes + "GlobalParametersGetParameterKeys").Then("r6", Record).Data("keys", "r6", "value", "parameterKeys")
+                .Then("rules", Nodes + "ResourceFilterRulesCreate", Ports("rules", new[] { new { ruleType = 0, reversed = false, filterText = "kind", isGlobalParameter = true } }))
+                .Then("matches", Nodes + "ResourceFilterRulesEvaluateAllMatches", Ports("type", "UnityEngine.Sprite"), "true").Data("rules", "matches", "rules")
+                .Then("r7", Record).Data("matches", "r7", "value", "count")
+                .Then("rule", Nodes + "ResourceFilterRuleCreate", Ports("ruleType", "HasTag", "reversed", true, "filterText", "farm")).Then("r8", Record).Data("rule", "r8", "value")
+                .Then("tags", Nodes + "ResourceFilterRulesCallCreateFromTags", Ports("tags", new[] { "farm" }))
+                .Then("farm", Nodes + "ResourceFilterRulesEvaluateAllMatches", Ports("type", "UnityEngine.Sprite"), "true").Data("tags", "farm", "rules")
+                .Then("r9", Record).Data("farm", "r9", "value", "count")
+                .Then("wilds", Nodes + "ResourceFilterRulesEvaluateAllMatches", Ports("type", "UnityEngine.Sprite", "rules", Rules(4, "wild")), "true")
+                .Then("r10", Record).Data("wilds", "r10", "value", "count")
+                .Then("remove", Nodes + "GlobalParametersCallRemove", Ports("key", "wild"), "true")
+                .Then("unexpanded", Nodes + "GlobalParametersCallGetExpanded", Ports("key", "kind")).Then("r11", Record).Data("unexpanded", "r11", "value")
+                .Then("clear", Nodes + "GlobalParametersCallClear")
+                .Then("none", Nodes + "GlobalParametersGetParameterCount").Then("r12", Record).Data("none", "r12", "value", "parameterCount")
+                .ToString());
 
             CalmScene.Activate("screen_A");
 
@@ -118,47 +90,35 @@ namespace LearningPlatform.Tests
             var slots = new GameObject("slots");
             slots.transform.SetParent(stage.transform);
             new GameObject("slot").transform.SetParent(slots.transform);
-            Host(new[]
+            var script = new ScriptDefinition()
+                .Then("activated", "Screens.ScriptingNodes.ScreenActivatedEvent")
+                .Then("image", Nodes + "ResourceImageSpriteCallSpawnSprite", Ports("name", "image", "parent", "stage", "rules", Rules(0, "cow")))
+                .Then("sprite", Nodes + "ResourceSpriteCallSpawnSprite", Ports("name", "sprite", "parent", "stage", "rules", Rules(0, "cow")))
+                .Then("sky", Nodes + "ResourceSkyboxCallSpawnSkybox", Ports("parent", "stage/camera", "rules", Rules(0, "skybox")))
+                .Then("group", Nodes + "ResourcePrefabGroupCallSpawnPrefabs", Ports("parent", "stage/slots", "mixedPrefabs", false, "allowDuplicates", false, "rules", Rules(0, "toy")))
+                .Then("preload", Nodes + "ResourcePreloaderCallPreload", Ports("name", "preload", "parent", "stage", "assetType", "UnityEngine.AudioClip", "maximumCount", 0, "rules", Rules(0, "cow")))
+                .Then("sound", Nodes + "ResourceSoundCallPlay2DSound0", Ports("tags", new[] { "cow" }))
+                .Then("loading", Nodes + "ResourceStatusGetIsLoading", null, "true")
+                .Then("wait", Nodes + "ResourceStatusWaitForLoading")
+                .Then("progress", Nodes + "ResourceStatusGetLoadingProgress").Then("r1", Record).Data("progress", "r1", "value", "loadingProgress");
+            var reads = new (string id, string node, string output)[]
             {
-                Node("activated", "Screens.ScriptingNodes.ScreenActivatedEvent"),
-                Node("image", "ResourceImageSpriteCallSpawnSprite", @"""name"": ""image"", ""parent"": ""stage"", ""rules"": " + Cow),
-                Node("sprite", "ResourceSpriteCallSpawnSprite", @"""name"": ""sprite"", ""parent"": ""stage"", ""rules"": " + Cow),
-                Node("sky", "ResourceSkyboxCallSpawnSkybox", @"""parent"": ""stage/camera"", ""rules"": { ""rules"": [ { ""ruleType"": 0, ""filterText"": ""skybox"" } ] }"),
-                Node("group", "ResourcePrefabGroupCallSpawnPrefabs", @"""parent"": ""stage/slots"", ""mixedPrefabs"": false, ""allowDuplicates"": false, ""rules"": { ""rules"": [ { ""ruleType"": 0, ""filterText"": ""toy"" } ] }"),
-                Node("preload", "ResourcePreloaderCallPreload", @"""name"": ""preload"", ""parent"": ""stage"", ""assetType"": ""UnityEngine.AudioClip"", ""maximumCount"": 0, ""rules"": { ""rules"": [ { ""ruleType"": 0, ""filterText"": ""cow"" } ] }"),
-                Node("sound", "ResourceSoundCallPlay2DSound0", @"""tags"": [ ""cow"" ]"),
-                Node("loading", "ResourceStatusGetIsLoading"),
-                Node("wait", "ResourceStatusWaitForLoading"),
-                Node("progress", "ResourceStatusGetLoadingProgress"), Record("r1"),
-                Node("name", "ResourceGetName"), Record("r2"),
-                Node("path", "ResourceGetPath"), Record("r3"),
-                Node("file", "ResourceGetFileName"), Record("r4"),
-                Node("extension", "ResourceGetExtension"), Record("r5"),
-                Node("tags", "ResourceGetTags"), Record("r6"),
-                Node("loaded", "ResourceGetIsLoaded"), Record("r7"),
-                Node("isLoading", "ResourceGetIsLoading"), Record("r8"),
-                Node("hasTag", "ResourceCallHasTag", @"""tagName"": ""FARM"""),
-                Node("inGroup", "ResourceCallIsInGroup", @"""groupName"": ""Animals/Farm"""),
-                Node("hasMeta", "ResourceCallHasMetaData", @"""propertyName"": ""sound"""),
-                Node("meta", "ResourceCallGetMetaData", @"""propertyName"": ""sound"""), Record("r9"),
-                Node("soundName", "ResourceGetName"), Record("r10"),
-            },
-            Sequence("activated", "image", "sprite", "sky", "group", "preload", "sound", "loading?", "wait", "progress", "r1", "name", "r2", "path", "r3", "file", "r4",
-                "extension", "r5", "tags", "r6", "loaded", "r7", "isLoading", "r8", "hasTag?", "inGroup?", "hasMeta?", "meta?", "r9", "soundName", "r10"),
-            new[]
+                ("name", "ResourceGetName", "name"), ("path", "ResourceGetPath", "path"), ("file", "ResourceGetFileName", "fileName"), ("extension", "ResourceGetExtension", "extension"),
+                ("tags", "ResourceGetTags", "tags"), ("loaded", "ResourceGetIsLoaded", "isLoaded"), ("isLoading", "ResourceGetIsLoading", "isLoading"),
+            };
+            for (int i = 0; i < reads.Length; i++)
             {
-                Data("progress", "loadingProgress", "r1"),
-                Data("image", "resource", "name", "resource"), Data("name", "name", "r2"),
-                Data("image", "resource", "path", "resource"), Data("path", "path", "r3"),
-                Data("image", "resource", "file", "resource"), Data("file", "fileName", "r4"),
-                Data("image", "resource", "extension", "resource"), Data("extension", "extension", "r5"),
-                Data("image", "resource", "tags", "resource"), Data("tags", "tags", "r6"),
-                Data("image", "resource", "loaded", "resource"), Data("loaded", "isLoaded", "r7"),
-                Data("image", "resource", "isLoading", "resource"), Data("isLoading", "isLoading", "r8"),
-                Data("image", "resource", "hasTag", "resource"), Data("image", "resource", "inGroup", "resource"),
-                Data("image", "resource", "hasMeta", "resource"), Data("image", "resource", "meta", "resource"), Data("meta", "metaValue", "r9"),
-                Data("sound", "resource", "soundName", "resource"), Data("soundName", "name", "r10"),
-            });
+                script.Then(reads[i].id, Nodes + reads[i].node).Data("image", reads[i].id, "resource", "resource")
+                    .Then("r" + (i + 2), Record).Data(reads[i].id, "r" + (i + 2), "value", reads[i].output);
+            }
+            script.Then("hasTag", Nodes + "ResourceCallHasTag", Ports("tagName", "FARM"), "true").Data("image", "hasTag", "resource", "resource")
+                .Then("inGroup", Nodes + "ResourceCallIsInGroup", Ports("groupName", "Animals/Farm"), "true").Data("image", "inGroup", "resource", "resource")
+                .Then("hasMeta", Nodes + "ResourceCallHasMetaData", Ports("propertyName", "sound"), "true").Data("image", "hasMeta", "resource", "resource")
+                .Then("meta", Nodes + "ResourceCallGetMetaData", Ports("propertyName", "sound"), "true").Data("image", "meta", "resource", "resource")
+                .Then("r9", Record).Data("meta", "r9", "value", "metaValue")
+                .Then("soundName", Nodes + "ResourceGetName").Data("sound", "soundName", "resource", "resource")
+                .Then("r10", Record).Data("soundName", "r10", "value", "name");
+            CalmScene.Host(script.ToString());
 
             CalmScene.Activate("screen_A", 10);
 
@@ -179,18 +139,18 @@ namespace LearningPlatform.Tests
             var particles = new GameObject("particles", typeof(ParticleSystem));
             particles.transform.SetParent(stage.transform);
             Boot.Add(stage, typeof(ResourceSpawnEffect), ("resourceParent", holder.transform), ("particleEffectParent", particles.transform));
-            ScriptComponent host = Host(new[]
-            {
-                Node("loaded", "OnResourceLoadedScriptEvent", @"""filterType"": ""UnityEngine.Sprite"""), Record("r1"),
-                Node("failed", "OnResourceFailedToLoadScriptEvent"), Record("r2"),
-                Node("progress", "OnResourcesLoadingProgressScriptEvent"), Record("r3"),
-                Node("all", "OnAllResourcesLoadedScriptEvent"),
-                Node("canPlay", "ResourceSpawnEffectGetCanPlayEffect", @"""resource"": ""stage"""),
-                Node("play", "ResourceSpawnEffectCallPlaySpawnEffect", @"""resource"": ""stage"", ""spawn"": true"),
-                Node("r4", typeof(RecordAction).FullName, @"""value"": ""played"""),
-            },
-            Sequence("loaded", "r1").Concat(Sequence("failed", "r2")).Concat(Sequence("progress", "r3")).Concat(Sequence("all", "canPlay?", "play?", "r4")),
-            new[] { Data("loaded", "spawnedObject", "r1"), Data("failed", "resource", "r2"), Data("progress", "progress", "r3") });
+            ScriptComponent host = CalmScene.Host(new ScriptDefinition()
+                .Node("loaded", Nodes + "OnResourceLoadedScriptEvent", Ports("filterType", "UnityEngine.Sprite")).Tails("loaded")
+                .Then("r1", Record).Data("loaded", "r1", "value", "spawnedObject")
+                .Node("failed", Nodes + "OnResourceFailedToLoadScriptEvent").Tails("failed")
+                .Then("r2", Record).Data("failed", "r2", "value", "resource")
+                .Node("progress", Nodes + "OnResourcesLoadingProgressScriptEvent").Tails("progress")
+                .Then("r3", Record).Data("progress", "r3", "value", "progress")
+                .Node("all", Nodes + "OnAllResourcesLoadedScriptEvent").Tails("all")
+                .Then("canPlay", Nodes + "ResourceSpawnEffectGetCanPlayEffect", Ports("resource", "stage"), "true")
+                .Then("play", Nodes + "ResourceSpawnEffectCallPlaySpawnEffect", Ports("resource", "stage", "spawn", true), "true")
+                .Then("r4", Record, Ports("value", "played"))
+                .ToString());
             Type trigger = typeof(ResourceDatabase).Assembly.GetType("ResourceManager.ScriptingNodes.ResourceEventTrigger");
             Type entry = trigger.GetNestedType("EventEntry", BindingFlags.NonPublic);
             var receivers = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(entry));
