@@ -160,13 +160,13 @@ namespace LearningPlatform.Tests
         [Fact]
         public void ScriptsHearOfPaintingThroughThePaintEventAndMakeTracePointQuads()
         {
-            const string Record = ScriptBuilder.Record;
-            ScriptComponent host = CalmScene.Host(new ScriptBuilder()
+            const string Record = LabelRecords.Record;
+            ScriptComponent host = CalmScene.Host(new ScriptDefinition()
                 .Recorded("Paint", "Exercise.ScriptingNodes.ObjectPaintEvent", "paintedObject")
-                .Node("Percent", Record, @"{ ""label"": ""Percent"" }").Flow("rPaint", "Percent").Data("Paint", "paintPercentageData", "Percent", "value")
+                .Node("Percent", Record, ScriptDefinition.Ports("label", "Percent")).Flow("rPaint", "Percent").Data("Paint", "Percent", "value", "paintPercentageData")
                 .Node("material", "LearningPlatform.Tests.QuadMaterialAction").Flow("Percent", "material")
-                .Node("quads", "Exercise.ScriptingNodes.Actions.CreateTracePointQuadsScriptAction", @"{ ""traceable"": ""Letter"" }").Flow("material", "quads")
-                .Data("material", "material", "quads", "material")
+                .Node("quads", "Exercise.ScriptingNodes.Actions.CreateTracePointQuadsScriptAction", ScriptDefinition.Ports("traceable", "Letter")).Flow("material", "quads")
+                .Data("material", "quads", "material", "material")
                 .ToString());
             PathTraceable letter = InputTests.Letter<PathTraceable>(new[] { new Vector3(-1f, 0f, 0f), new Vector3(1f, 0f, 0f) });
             QuadMaterialAction.Material = new Material(Shader.Find("Standard")) { name = "Chalk" };

@@ -36,45 +36,22 @@ namespace LearningPlatform.Tests
         public static object Value(string label) { return Records.Last(r => r.label == label).value; }
     }
 
-    /// <summary>Builds script definitions for the tests: nodes, flow links and data links.</summary>
-    sealed class ScriptBuilder
+    /// <summary>Label record nodes in the scripts that ScriptDefinition writes.</summary>
+    static class LabelRecords
     {
         public const string Record = "LearningPlatform.Tests.LabelRecordAction";
-        readonly List<string> nodes = new List<string>(), flow = new List<string>(), data = new List<string>();
-
-        public ScriptBuilder Node(string id, string type, string ports = null)
-        {
-            nodes.Add(string.Format(@"{{ ""id"": ""{0}"", ""type"": ""{1}""{2} }}", id, type, ports == null ? "" : @", ""ports"": " + ports));
-            return this;
-        }
-
-        public ScriptBuilder Flow(string from, string to, string output = null)
-        {
-            flow.Add(string.Format(@"{{ ""from"": ""{0}"", ""to"": ""{1}""{2} }}", from, to, output == null ? "" : @", ""output"": """ + output + @""""));
-            return this;
-        }
-
-        public ScriptBuilder Data(string from, string output, string to, string input)
-        {
-            data.Add(string.Format(@"{{ ""from"": ""{0}"", ""output"": ""{1}"", ""to"": ""{2}"", ""input"": ""{3}"" }}", from, output, to, input));
-            return this;
-        }
 
         /// <summary>An event whose output goes to a record node with the event's label.</summary>
-        public ScriptBuilder Recorded(string label, string eventType, string output, string ports = null)
+        public static ScriptDefinition Recorded(this ScriptDefinition script, string label, string eventType, string output, Dictionary<string, object> ports = null)
         {
-            Node(label, eventType, ports).Node("r" + label, Record, @"{ ""label"": """ + label + @""" }").Flow(label, "r" + label);
-            return output == null ? this : Data(label, output, "r" + label, "value");
+            script.Node(label, eventType, ports).Node("r" + label, Record, ScriptDefinition.Ports("label", label)).Flow(label, "r" + label);
+            return output == null ? script : script.Data(label, "r" + label, "value", output);
         }
 
-        public ScriptBuilder Then(string from, string label, string target, string output = null)
+        /// <summary>A record node with the label and the position of its target, next in the flow from the node.</summary>
+        public static ScriptDefinition RecordPosition(this ScriptDefinition script, string from, string label, string target, string output = null)
         {
-            return Node(label, Record, @"{ ""label"": """ + label + @""", ""target"": """ + target + @""" }").Flow(from, label, output);
-        }
-
-        public override string ToString()
-        {
-            return "{ \"nodes\": [" + string.Join(",", nodes) + "], \"flow\": [" + string.Join(",", flow) + "], \"data\": [" + string.Join(",", data) + "] }";
+            return script.Node(label, Record, ScriptDefinition.Ports("label", label, "target", target)).Flow(from, label, output);
         }
     }
 
@@ -89,6 +66,8 @@ namespace LearningPlatform.Tests
             LabelRecordAction.Records.Clear();
         }
 
+        static Dictionary<string, object> Ports(params object[] namesAndValues) { return ScriptDefinition.Ports(namesAndValues); }
+
         static T Trigger<T>(GameObject go, ScriptComponent host) where T : Component
         {
             return InputScene.Add<T>(go, ("EventReceivers", new List<ScriptComponent> { host }));
@@ -97,7 +76,7 @@ namespace LearningPlatform.Tests
         [Fact]
         public void PointerDragAndDropEventNodesOccurFromTheirTriggers()
         {
-            var script = new ScriptBuilder();
+            var script = new ScriptDefinition();
             foreach (string e in new[] { "PointerDown", "PointerUp", "PointerClick", "PointerEnter", "PointerExit" })
                 script.Recorded(e, Nodes + e + "ScriptEvent", "objectOnPointer");
             foreach (string e in new[] { "BeginDrag", "Drag", "EndDrag" })
@@ -131,13 +110,13 @@ namespace LearningPlatform.Tests
         [Fact]
         public void DrawAndTraceEventNodesOccurFromTheTraceTrigger()
         {
-            var script = new ScriptBuilder();
+            var script = new ScriptDefinition();
             foreach (string e in new[] { "BeginDraw", "Draw", "EndDraw" })
                 script.Recorded(e, Nodes + e + "ScriptEvent", "drawnOnObject");
             script.Recorded("TracePointHit", Nodes + "TracePointHitScriptEvent", "tracePoint").Recorded("TraceGroupDone", Nodes + "TraceGroupDoneScriptEvent", "traceGroup");
             script.Recorded("TracePointIsTraceable", Nodes + "TracePointIsTraceableScriptEvent", "traceable").Recorded("TraceEnd", Nodes + "TraceEndScriptEvent", "cause");
             script.Recorded("TraceSuccess", Nodes + "TraceSuccessScriptEvent", "tracedOnObject").Recorded("TraceFail", Nodes + "TraceFailScriptEvent", "tracedOnObject");
-            script.Node("reset", "InputModule.TraceableResetTrace", @"{ ""traceable"": ""Letter"" }").Flow("rTraceFail", "reset");
+            script.Node("reset", "InputModule.TraceableResetTrace", Ports("traceable", "Letter")).Flow("rTraceFail", "reset");
             ScriptComponent host = CalmScene.Host(script.ToString());
             Vector3 p0 = new Vector3(-2f, 0f, -0.05f), p1 = new Vector3(0f, 0f, -0.05f), p2 = new Vector3(2f, 0f, -0.05f), started = new Vector3(-1.8f, 0f, -0.05f);
             PathTraceable letter = InputTests.Letter<PathTraceable>(new[] { p0, p1, p2 });
@@ -171,18 +150,18 @@ namespace LearningPlatform.Tests
             toy.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 
             const string Get = "InputModule.ScriptingNodes.Actions.", Set = Get;
-            var script = new ScriptBuilder()
+            var script = new ScriptDefinition()
                 .Node("activated", "Screens.ScriptingNodes.ScreenActivatedEvent")
-                .Node("updatePosition", Set + "InputComponentUpdateOriginalPositionScriptAction", @"{ ""inputObject"": ""Shelf/Toy"" }")
-                .Node("updateRotation", Set + "InputComponentUpdateOriginalRotationScriptAction", @"{ ""inputObject"": ""Shelf/Toy"" }")
-                .Node("getPosition", Get + "InputComponentGetOriginalPositionScriptAction", @"{ ""inputObject"": ""Shelf/Toy"" }")
-                .Node("getRotation", Get + "InputComponentGetOriginalRotationScriptAction", @"{ ""inputObject"": ""Shelf/Toy"" }")
-                .Node("position", ScriptBuilder.Record, @"{ ""label"": ""position"" }").Node("rotation", ScriptBuilder.Record, @"{ ""label"": ""rotation"" }")
-                .Node("setPosition", Set + "InputComponentSetOriginalPositionScriptAction", @"{ ""inputObject"": ""Shelf/Toy"", ""originalPosition"": { ""x"": 5, ""y"": 0, ""z"": 1 } }")
-                .Node("setRotation", Set + "InputComponentSetOriginalRotationScriptAction", @"{ ""inputObject"": ""Shelf/Toy"", ""originalRotation"": { ""x"": 0, ""y"": 0, ""z"": 0, ""w"": 1 } }")
+                .Node("updatePosition", Set + "InputComponentUpdateOriginalPositionScriptAction", Ports("inputObject", "Shelf/Toy"))
+                .Node("updateRotation", Set + "InputComponentUpdateOriginalRotationScriptAction", Ports("inputObject", "Shelf/Toy"))
+                .Node("getPosition", Get + "InputComponentGetOriginalPositionScriptAction", Ports("inputObject", "Shelf/Toy"))
+                .Node("getRotation", Get + "InputComponentGetOriginalRotationScriptAction", Ports("inputObject", "Shelf/Toy"))
+                .Node("position", LabelRecords.Record, Ports("label", "position")).Node("rotation", LabelRecords.Record, Ports("label", "rotation"))
+                .Node("setPosition", Set + "InputComponentSetOriginalPositionScriptAction", Ports("inputObject", "Shelf/Toy", "originalPosition", new { x = 5, y = 0, z = 1 }))
+                .Node("setRotation", Set + "InputComponentSetOriginalRotationScriptAction", Ports("inputObject", "Shelf/Toy", "originalRotation", new { x = 0, y = 0, z = 0, w = 1 }))
                 .Flow("activated", "updatePosition").Flow("updatePosition", "updateRotation").Flow("updateRotation", "getPosition").Flow("getPosition", "getRotation")
                 .Flow("getRotation", "position").Flow("position", "rotation").Flow("rotation", "setPosition").Flow("setPosition", "setRotation")
-                .Data("getPosition", "originalPosition", "position", "value").Data("getRotation", "originalRotation", "rotation", "value");
+                .Data("getPosition", "position", "value", "originalPosition").Data("getRotation", "rotation", "value", "originalRotation");
             CalmScene.AddScreen("screen_A");
             CalmScene.Host(script.ToString());
             CalmScene.Activate("screen_A");
@@ -206,16 +185,16 @@ namespace LearningPlatform.Tests
             InputScene.Add<Draggable>(frog);
             InputScene.Add<InteractiveObjectJumper>(frog);
             const string Actions = "InputModule.Movement.ScriptingNodes.Actions.";
-            var script = new ScriptBuilder()
+            var script = new ScriptDefinition()
                 .Node("activated", "Screens.ScriptingNodes.ScreenActivatedEvent")
-                .Node("toDragStart", Actions + "JumpToDragStartScriptAction", @"{ ""draggable"": ""Toy"", ""jumpHeight"": 1, ""jumpTime"": 0.2 }")
-                .Node("toOriginal", Actions + "JumpToOriginalPositionWithSpeedScriptAction", @"{ ""inputObject"": ""Toy"", ""jumpSpeedFactor"": 4 }")
-                .Node("toDragStartFast", Actions + "JumpToDragStartWithSpeedScriptAction", @"{ ""draggable"": ""Toy"", ""jumpSpeedFactor"": 4 }")
-                .Node("toOriginalSlowly", Actions + "JumpToOriginalPositionScriptAction", @"{ ""inputObject"": ""Toy"", ""jumpTime"": 0.3 }")
-                .Flow("activated", "toDragStart").Then("toDragStart", "dragStart", "Toy").Flow("dragStart", "toOriginal").Then("toOriginal", "original", "Toy")
-                .Flow("original", "toDragStartFast").Then("toDragStartFast", "dragStartAgain", "Toy").Flow("dragStartAgain", "toOriginalSlowly").Then("toOriginalSlowly", "originalAgain", "Toy")
+                .Node("toDragStart", Actions + "JumpToDragStartScriptAction", Ports("draggable", "Toy", "jumpHeight", 1, "jumpTime", 0.2))
+                .Node("toOriginal", Actions + "JumpToOriginalPositionWithSpeedScriptAction", Ports("inputObject", "Toy", "jumpSpeedFactor", 4))
+                .Node("toDragStartFast", Actions + "JumpToDragStartWithSpeedScriptAction", Ports("draggable", "Toy", "jumpSpeedFactor", 4))
+                .Node("toOriginalSlowly", Actions + "JumpToOriginalPositionScriptAction", Ports("inputObject", "Toy", "jumpTime", 0.3))
+                .Flow("activated", "toDragStart").RecordPosition("toDragStart", "dragStart", "Toy").Flow("dragStart", "toOriginal").RecordPosition("toOriginal", "original", "Toy")
+                .Flow("original", "toDragStartFast").RecordPosition("toDragStartFast", "dragStartAgain", "Toy").Flow("dragStartAgain", "toOriginalSlowly").RecordPosition("toOriginalSlowly", "originalAgain", "Toy")
                 .Recorded("finished", "InputModule.Movement.ScriptingNodes.Events.FinishedJumpScriptEvent", null)
-                .Data("finished", "endPosition", "rfinished", "value");
+                .Data("finished", "rfinished", "value", "endPosition");
             CalmScene.AddScreen("screen_A");
             ScriptComponent host = CalmScene.Host(script.ToString());
             Boot.Add(frog, typeof(Movement.Components.TransformJumper).Assembly.GetType("InputModule.Movement.ScriptingNodes.Components.JumpScriptEventTrigger"),

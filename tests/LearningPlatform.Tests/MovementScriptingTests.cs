@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Movement.Components;
 using UnityEngine;
 using Xunit;
@@ -18,6 +19,8 @@ namespace LearningPlatform.Tests
             MovementTests.Line("Path", Vector3.zero, new Vector3(4f, 0f, 0f));
         }
 
+        static Dictionary<string, object> Ports(params object[] namesAndValues) { return ScriptDefinition.Ports(namesAndValues); }
+
         static void Near(Vector3 expected, object actual)
         {
             InputScene.Near(expected, (Vector3)actual);
@@ -28,31 +31,31 @@ namespace LearningPlatform.Tests
         {
             var hero = new GameObject("Hero", typeof(GroundMover));
             hero.transform.position = new Vector3(-3f, 0f, 0f);
-            var script = new ScriptBuilder()
+            var script = new ScriptDefinition()
                 .Node("activated", "Screens.ScriptingNodes.ScreenActivatedEvent")
-                .Node("getMover", Nodes + "GetActorGroundMover", @"{ ""actor"": ""Hero"" }")
-                .Node("setBounce", Nodes + "SetGroundMoverBouncyness", @"{ ""bouncyness"": 0.25 }")
+                .Node("getMover", Nodes + "GetActorGroundMover", Ports("actor", "Hero"))
+                .Node("setBounce", Nodes + "SetGroundMoverBouncyness", Ports("bouncyness", 0.25))
                 .Node("getBounce", Nodes + "GetGroundMoverBouncyness")
                 .Node("toggle", Nodes + "GroundMoverToggleActive")
                 .Node("getActive", Nodes + "GetGroundMoverActive")
-                .Node("setActive", Nodes + "SetGroundMoverActive", @"{ ""isActive"": true }")
-                .Node("warp", Nodes + "ActorWarpScriptAction", @"{ ""actor"": ""Hero"", ""position"": { ""x"": 1, ""y"": 5, ""z"": 0 } }")
-                .Node("move", Nodes + "ActorMoveSpline", @"{ ""actor"": ""Hero"", ""spline"": ""Path"", ""speed"": 2 }")
-                .Node("getFollower", Nodes + "GetActorFollower", @"{ ""actor"": ""Hero"" }")
+                .Node("setActive", Nodes + "SetGroundMoverActive", Ports("isActive", true))
+                .Node("warp", Nodes + "ActorWarpScriptAction", Ports("actor", "Hero", "position", new { x = 1, y = 5, z = 0 }))
+                .Node("move", Nodes + "ActorMoveSpline", Ports("actor", "Hero", "spline", "Path", "speed", 2))
+                .Node("getFollower", Nodes + "GetActorFollower", Ports("actor", "Hero"))
                 .Node("getTime", Nodes + "GetFollowerTime")
-                .Node("jump", Nodes + "ActorJumpScriptAction", @"{ ""actor"": ""Hero"", ""destination"": { ""x"": 0, ""y"": 0, ""z"": 3 }, ""jumpTime"": 0.3 }")
-                .Node("transformJump", Nodes + "TransformJumpScriptAction", @"{ ""transform"": ""Hero"", ""destination"": { ""x"": 2, ""y"": 0, ""z"": 0 }, ""jumpTime"": 0.3 }")
-                .Node("bouncyness", ScriptBuilder.Record, @"{ ""label"": ""bouncyness"" }").Node("active", ScriptBuilder.Record, @"{ ""label"": ""active"" }")
-                .Node("time", ScriptBuilder.Record, @"{ ""label"": ""time"" }")
+                .Node("jump", Nodes + "ActorJumpScriptAction", Ports("actor", "Hero", "destination", new { x = 0, y = 0, z = 3 }, "jumpTime", 0.3))
+                .Node("transformJump", Nodes + "TransformJumpScriptAction", Ports("transform", "Hero", "destination", new { x = 2, y = 0, z = 0 }, "jumpTime", 0.3))
+                .Node("bouncyness", LabelRecords.Record, Ports("label", "bouncyness")).Node("active", LabelRecords.Record, Ports("label", "active"))
+                .Node("time", LabelRecords.Record, Ports("label", "time"))
                 .Flow("activated", "getMover").Flow("getMover", "setBounce").Flow("setBounce", "getBounce").Flow("getBounce", "bouncyness").Flow("bouncyness", "toggle")
                 .Flow("toggle", "getActive").Flow("getActive", "active").Flow("active", "setActive").Flow("setActive", "warp")
-                .Then("warp", "warped", "Hero").Flow("warped", "move").Then("move", "moved", "Hero").Flow("moved", "getFollower").Flow("getFollower", "getTime")
-                .Flow("getTime", "time").Flow("time", "jump").Then("jump", "jumped", "Hero").Flow("jumped", "transformJump").Then("transformJump", "transformJumped", "Hero")
-                .Data("getMover", "groundMover", "setBounce", "groundMover").Data("getMover", "groundMover", "getBounce", "groundMover")
-                .Data("getMover", "groundMover", "toggle", "groundMover").Data("getMover", "groundMover", "getActive", "groundMover")
-                .Data("getMover", "groundMover", "setActive", "groundMover").Data("getBounce", "bouncyness", "bouncyness", "value")
-                .Data("getActive", "isActive", "active", "value").Data("getFollower", "follower", "getTime", "follower").Data("getTime", "time", "time", "value")
-                .Recorded("reach", "CalmScript.ActorEventScriptEvent", "argument", @"{ ""actor"": ""Hero"", ""eventName"": ""OnFollowerReach"" }");
+                .RecordPosition("warp", "warped", "Hero").Flow("warped", "move").RecordPosition("move", "moved", "Hero").Flow("moved", "getFollower").Flow("getFollower", "getTime")
+                .Flow("getTime", "time").Flow("time", "jump").RecordPosition("jump", "jumped", "Hero").Flow("jumped", "transformJump").RecordPosition("transformJump", "transformJumped", "Hero")
+                .Data("getMover", "setBounce", "groundMover", "groundMover").Data("getMover", "getBounce", "groundMover", "groundMover")
+                .Data("getMover", "toggle", "groundMover", "groundMover").Data("getMover", "getActive", "groundMover", "groundMover")
+                .Data("getMover", "setActive", "groundMover", "groundMover").Data("getBounce", "bouncyness", "value", "bouncyness")
+                .Data("getActive", "active", "value", "isActive").Data("getFollower", "getTime", "follower", "follower").Data("getTime", "time", "value", "time")
+                .Recorded("reach", "CalmScript.ActorEventScriptEvent", "argument", Ports("actor", "Hero", "eventName", "OnFollowerReach"));
             CalmScene.Host(script.ToString());
             CalmScene.Activate("screen_A", 60);
 
@@ -73,34 +76,34 @@ namespace LearningPlatform.Tests
         {
             var cart = new GameObject("Cart", typeof(SplineFollower));
             MovementTests.Line("Side", new Vector3(4f, 0f, 0f), new Vector3(4f, 0f, 4f));
-            var script = new ScriptBuilder()
+            var script = new ScriptDefinition()
                 .Node("activated", "Screens.ScriptingNodes.ScreenActivatedEvent")
-                .Node("closest", Nodes + "SplineClosestPoint", @"{ ""spline"": ""Path"", ""point"": { ""x"": 1, ""y"": 3, ""z"": 0 } }")
-                .Node("closestTime", Nodes + "SplineClosestTime", @"{ ""spline"": ""Path"", ""point"": { ""x"": 1, ""y"": 3, ""z"": 0 } }")
-                .Node("point", Nodes + "SplineEvaluatePoint", @"{ ""spline"": ""Path"", ""time"": 0.5 }")
-                .Node("velocity", Nodes + "SplineEvaluateVelocity", @"{ ""spline"": ""Path"", ""time"": 0.5 }")
-                .Node("setSpline", Nodes + "SetFollowerSpline", @"{ ""follower"": ""Cart"", ""spline"": ""Path"" }")
-                .Node("setConstant", Nodes + "SetFollowerConstantSpeed", @"{ ""follower"": ""Cart"", ""constantSpeed"": true }")
-                .Node("setSpeed", Nodes + "SetFollowerSpeed", @"{ ""follower"": ""Cart"", ""speed"": 4 }")
-                .Node("setTime", Nodes + "SetFollowerTime", @"{ ""follower"": ""Cart"", ""time"": 0.5 }")
-                .Node("start", Nodes + "FollowerStartMoving", @"{ ""follower"": ""Cart"", ""blockUntilReach"": true }")
-                .Node("moveSide", Nodes + "FollowerMoveSpline", @"{ ""follower"": ""Cart"", ""spline"": ""Side"", ""speed"": 8 }")
-                .Node("startFree", Nodes + "FollowerStartMoving", @"{ ""follower"": ""Cart"" }")
-                .Node("stop", Nodes + "FollowerStopMoving", @"{ ""follower"": ""Cart"" }")
-                .Node("getRunning", Nodes + "GetFollowerRunning", @"{ ""follower"": ""Cart"" }")
-                .Node("getSpeed", Nodes + "GetFollowerSpeed", @"{ ""follower"": ""Cart"" }")
-                .Node("getSpline", Nodes + "GetFollowerSpline", @"{ ""follower"": ""Cart"" }");
+                .Node("closest", Nodes + "SplineClosestPoint", Ports("spline", "Path", "point", new { x = 1, y = 3, z = 0 }))
+                .Node("closestTime", Nodes + "SplineClosestTime", Ports("spline", "Path", "point", new { x = 1, y = 3, z = 0 }))
+                .Node("point", Nodes + "SplineEvaluatePoint", Ports("spline", "Path", "time", 0.5))
+                .Node("velocity", Nodes + "SplineEvaluateVelocity", Ports("spline", "Path", "time", 0.5))
+                .Node("setSpline", Nodes + "SetFollowerSpline", Ports("follower", "Cart", "spline", "Path"))
+                .Node("setConstant", Nodes + "SetFollowerConstantSpeed", Ports("follower", "Cart", "constantSpeed", true))
+                .Node("setSpeed", Nodes + "SetFollowerSpeed", Ports("follower", "Cart", "speed", 4))
+                .Node("setTime", Nodes + "SetFollowerTime", Ports("follower", "Cart", "time", 0.5))
+                .Node("start", Nodes + "FollowerStartMoving", Ports("follower", "Cart", "blockUntilReach", true))
+                .Node("moveSide", Nodes + "FollowerMoveSpline", Ports("follower", "Cart", "spline", "Side", "speed", 8))
+                .Node("startFree", Nodes + "FollowerStartMoving", Ports("follower", "Cart"))
+                .Node("stop", Nodes + "FollowerStopMoving", Ports("follower", "Cart"))
+                .Node("getRunning", Nodes + "GetFollowerRunning", Ports("follower", "Cart"))
+                .Node("getSpeed", Nodes + "GetFollowerSpeed", Ports("follower", "Cart"))
+                .Node("getSpline", Nodes + "GetFollowerSpline", Ports("follower", "Cart"));
             foreach (string label in new[] { "closestPoint", "closestT", "evaluated", "speedOf", "running", "spline" })
-                script.Node(label, ScriptBuilder.Record, @"{ ""label"": """ + label + @""" }");
-            script.Node("velocityOf", ScriptBuilder.Record, @"{ ""label"": ""velocityOf"" }")
+                script.Node(label, LabelRecords.Record, Ports("label", label));
+            script.Node("velocityOf", LabelRecords.Record, Ports("label", "velocityOf"))
                 .Flow("activated", "closest").Flow("closest", "closestPoint").Flow("closestPoint", "closestTime").Flow("closestTime", "closestT")
                 .Flow("closestT", "point").Flow("point", "evaluated").Flow("evaluated", "velocity").Flow("velocity", "velocityOf")
                 .Flow("velocityOf", "setSpline").Flow("setSpline", "setConstant").Flow("setConstant", "setSpeed").Flow("setSpeed", "setTime").Flow("setTime", "start")
-                .Then("start", "reached", "Cart").Flow("reached", "moveSide").Then("moveSide", "side", "Cart").Flow("side", "startFree").Flow("startFree", "stop")
+                .RecordPosition("start", "reached", "Cart").Flow("reached", "moveSide").RecordPosition("moveSide", "side", "Cart").Flow("side", "startFree").Flow("startFree", "stop")
                 .Flow("stop", "getRunning").Flow("getRunning", "running").Flow("running", "getSpeed").Flow("getSpeed", "speedOf").Flow("speedOf", "getSpline").Flow("getSpline", "spline")
-                .Data("closest", "result", "closestPoint", "value").Data("closestTime", "time", "closestT", "value").Data("point", "point", "evaluated", "value")
-                .Data("velocity", "velocity", "velocityOf", "value").Data("getRunning", "isRunning", "running", "value").Data("getSpeed", "speed", "speedOf", "value")
-                .Data("getSpline", "spline", "spline", "value");
+                .Data("closest", "closestPoint", "value", "result").Data("closestTime", "closestT", "value", "time").Data("point", "evaluated", "value", "point")
+                .Data("velocity", "velocityOf", "value", "velocity").Data("getRunning", "running", "value", "isRunning").Data("getSpeed", "speedOf", "value", "speed")
+                .Data("getSpline", "spline", "value", "spline");
             CalmScene.Host(script.ToString());
             CalmScene.Activate("screen_A", 40);
 

@@ -77,7 +77,7 @@ namespace LearningPlatform.Tests
         ScriptDefinition Record(ScriptDefinition script, string label, string from, string output = "result")
         {
             string id = "record" + records++;
-            return script.Then(id, ScriptBuilder.Record, Ports("label", label)).Data(from, id, "value", output);
+            return script.Then(id, LabelRecords.Record, Ports("label", label)).Data(from, id, "value", output);
         }
 
         static string Temp(string name) { return Path.Combine(ResourceScene.TempFolder("utils-nodes"), name); }

@@ -41,7 +41,7 @@ namespace LearningPlatform.Tests
                 .Then("start", Nodes + "ViewModelExecuteActionNode", Ports("action", "Void StartRecording()"))
                 .Then("swap", Nodes + "ViewModelExecuteActionNode", Ports("action", "Void SwapSelectedCamera()"))
                 .Then("cropped", Nodes + "ViewModelExecuteActionNode", Ports("action", "Void CaptureCropped(Int32, Int32)", "args-0", 100, "args-1", 50))
-                .Then("record", ScriptBuilder.Record, Ports("label", "viewModel"))
+                .Then("record", LabelRecords.Record, Ports("label", "viewModel"))
                 .Data("create", "start", "viewModel", "viewModel").Data("create", "swap", "viewModel", "viewModel")
                 .Data("create", "cropped", "viewModel", "viewModel").Data("create", "record", "value", "viewModel")
                 .ToString());
