@@ -1,46 +1,18 @@
 using System.Collections.Generic;
 using Audio;
-using CalmScript;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
 namespace LearningPlatform.Tests
 {
-    /// <summary>Test-only node: hands on the audio assets a script refers to, as a script asset's references would.</summary>
-    [ScriptNode("Actions/Tests/Audio Assets", "Gives the test's audio assets.")]
-    sealed class AudioAssetsAction : ScriptAction
-    {
-        public static AudioClip Clip;
-        public static AudioMixer Mixer, VoiceMixer;
-        public static MusicPlayerPlaylist Playlist;
-
-        [ScriptPort("clip", "")] readonly OutputPort<AudioClip> clip = new OutputPort<AudioClip>();
-        [ScriptPort("mixer", "")] readonly OutputPort<AudioMixer> mixer = new OutputPort<AudioMixer>();
-        [ScriptPort("voiceMixer", "")] readonly OutputPort<AudioMixer> voiceMixer = new OutputPort<AudioMixer>();
-        [ScriptPort("group", "The mixer's Music group.")] readonly OutputPort<AudioMixerGroup> group = new OutputPort<AudioMixerGroup>();
-        [ScriptPort("snapshots", "The mixer's snapshots.")] readonly OutputPort<AudioMixerSnapshot[]> snapshots = new OutputPort<AudioMixerSnapshot[]>();
-        [ScriptPort("playlist", "")] readonly OutputPort<MusicPlayerPlaylist> playlist = new OutputPort<MusicPlayerPlaylist>();
-
-        protected override void OnExecuted()
-        {
-            clip.Value = Clip;
-            mixer.Value = Mixer;
-            voiceMixer.Value = VoiceMixer;
-            group.Value = Mixer == null ? null : Mixer.FindMatchingGroups("Music")[0];
-            snapshots.Value = Mixer == null ? null : new[] { Mixer.FindSnapshot("Snapshot"), Mixer.FindSnapshot("Quiet") };
-            playlist.Value = Playlist;
-            SetAsDone();
-        }
-    }
-
     [Collection("Engine")]
     public class AudioNodesTests
     {
         const string A = "Audio.ScriptingNodes.";
         const string Cow = @"{ ""rules"": [ { ""ruleType"": 0, ""reversed"": false, ""filterText"": ""cow"", ""isGlobalParameter"": false } ] }";
 
-        readonly ScriptDefinition script = new ScriptDefinition().Then("activated", "Screens.ScriptingNodes.ScreenActivatedEvent").Then("assets", "LearningPlatform.Tests.AudioAssetsAction");
+        readonly ScriptDefinition script = new ScriptDefinition().Then("activated", "Screens.ScriptingNodes.ScreenActivatedEvent");
         int records;
 
         public AudioNodesTests()
@@ -48,12 +20,17 @@ namespace LearningPlatform.Tests
             ResourceScene.Reset();
             CalmScene.AddScreen("screen_A");
             RecordAction.Values.Clear();
-            AudioAssetsAction.Clip = null;
-            AudioAssetsAction.Mixer = AudioAssetsAction.VoiceMixer = null;
-            AudioAssetsAction.Playlist = null;
+            GiveAction.Objects.Clear();
         }
 
         static Dictionary<string, object> Ports(params object[] namesAndValues) { return ScriptDefinition.Ports(namesAndValues); }
+
+        /// <summary>A node outside the flow that gives the asset, as a script asset's reference would.</summary>
+        void Give(string id, object asset)
+        {
+            GiveAction.Objects[id] = asset;
+            script.Node(id, typeof(GiveAction).FullName, Ports("key", id));
+        }
 
         /// <summary>The next node of the flow, going on from its given output.</summary>
         void Step(string id, string type, Dictionary<string, object> ports = null, string output = null)
@@ -72,15 +49,16 @@ namespace LearningPlatform.Tests
         [Fact]
         public void AudioMasterNodesPlayClipsAndResourceSoundsStopAndClearThemAndSetAChannelParameter()
         {
-            AudioMixer mixer = AudioAssetsAction.Mixer = AudioScene.Mixer();
+            AudioMixer mixer = AudioScene.Mixer();
             AudioScene.Master(mixer);
-            AudioClip song = AudioAssetsAction.Clip = AudioScene.Clip("song", 1f);
+            AudioClip song = AudioScene.Clip("song", 1f);
+            Give("clip", song);
             AudioSource voice = new GameObject("Voice").AddComponent<AudioSource>();
             AudioSource horn = new GameObject("Horn").AddComponent<AudioSource>();
             Step("play", "AudioMasterCallPlayAudioClip", Ports("channel", "Music", "looping", true, "fade", 0.5));
-            script.Data("assets", "play", "clip", "clip");
+            script.Data("clip", "play", "clip", "value");
             Step("onVoice", "AudioMasterCallPlayAudioClipOnSource", Ports("source", "Voice", "channel", "Effect", "playMode", "Replace"), "true");
-            script.Data("assets", "onVoice", "clip", "clip");
+            script.Data("clip", "onVoice", "clip", "value");
             Step("skip", "AudioMasterCallPlayResourceSoundOnSource0", Ports("tags", new[] { "cow" }, "source", "Voice", "channel", "Effect", "playMode", "Skip"), "false");
             Step("onHorn", "AudioMasterCallPlayResourceSoundOnSource1", Ports("rules", Cow, "source", "Horn", "channel", "Music"), "true");
             Step("byTags", "AudioMasterCallPlayResourceSound0", Ports("tags", new[] { "cow" }, "channel", "Effect"));
@@ -121,14 +99,18 @@ namespace LearningPlatform.Tests
         [Fact]
         public void MusicPlayerAndMixerNodesSetThePlaylistVolumePauseAndTheMixersParametersGroupsAndSnapshots()
         {
-            AudioMixer mixer = AudioAssetsAction.Mixer = AudioScene.Mixer();
+            AudioMixer mixer = AudioScene.Mixer();
             AudioMixerSnapshot quiet = mixer.AddSnapshot("Quiet", ("Volume", -30f));
-            AudioMixer voiceMixer = AudioAssetsAction.VoiceMixer = new AudioMixer("Voice", new[] { "Master" });
-            AudioAssetsAction.Playlist = AudioScene.Playlist(AudioScene.Clip("C", 2f));
+            AudioMixer voiceMixer = new AudioMixer("Voice", new[] { "Master" });
+            Give("mixer", mixer);
+            Give("voiceMixer", voiceMixer);
+            Give("group", mixer.FindMatchingGroups("Music")[0]);
+            Give("snapshots", new[] { mixer.FindSnapshot("Snapshot"), mixer.FindSnapshot("Quiet") });
+            Give("playlist", AudioScene.Playlist(AudioScene.Clip("C", 2f)));
             AudioScene.Master(mixer);
             var music = (MusicPlayer)Boot.Add(new GameObject("Music Player"), typeof(MusicPlayer), ("playlist", AudioScene.Playlist(AudioScene.Clip("A", 2f))));
             Step("setPlaylist", "MusicPlayerSetPlaylist", Ports("crossFade", 0));
-            script.Data("assets", "setPlaylist", "playlist", "playlist");
+            script.Data("playlist", "setPlaylist", "playlist", "value");
             Step("volume", "MusicPlayerSetVolume", Ports("Volume", 0.5));
             Step("pause", "MusicPlayerSetPause", Ports("pauseState", true, "pauseFadeLength", 0.1));
 
@@ -150,10 +132,10 @@ namespace LearningPlatform.Tests
             Step("getMode", "AudioMixerGetUpdateMode");
             Step("toQuiet", "AudioMixerSnapshotCallTransitionTo", Ports("timeToReach", 1));
             foreach (string node in new[] { "groups", "snapshot", "set", "get", "clear", "getCleared", "clearNone", "mix", "getMixed" })
-                script.Data("assets", node, M, "mixer");
-            script.Data("assets", "mix", "snapshots", "snapshots");
-            script.Data("assets", "setOutput", M, "voiceMixer").Data("assets", "setOutput", "outputAudioMixerGroup", "group");
-            script.Data("assets", "getOutput", M, "voiceMixer").Data("assets", "setMode", M, "voiceMixer").Data("assets", "getMode", M, "voiceMixer");
+                script.Data("mixer", node, M, "value");
+            script.Data("snapshots", "mix", "snapshots", "value");
+            script.Data("voiceMixer", "setOutput", M, "value").Data("group", "setOutput", "outputAudioMixerGroup", "value");
+            script.Data("voiceMixer", "getOutput", M, "value").Data("voiceMixer", "setMode", M, "value").Data("voiceMixer", "getMode", M, "value");
             script.Data("getOutput", "groupMixer", "audioMixerGroup", "outputAudioMixerGroup");
             script.Data("snapshot", "snapshotMixer", "audioMixerSnapshot", "result").Data("snapshot", "toQuiet", "audioMixerSnapshot", "result");
             Record("groups", "result");

@@ -15,21 +15,6 @@ using Xunit;
 
 namespace LearningPlatform.Tests
 {
-    /// <summary>Test-only node: hands on the material a script refers to, as a script asset's reference would.</summary>
-    [ScriptNode("Actions/Tests/Quad Material", "Gives the test's material.")]
-    sealed class QuadMaterialAction : ScriptAction
-    {
-        public static Material Material;
-
-        [ScriptPort("material", "")] readonly OutputPort<Material> material = new OutputPort<Material>();
-
-        protected override void OnExecuted()
-        {
-            material.Value = Material;
-            SetAsDone();
-        }
-    }
-
     [Collection("Engine")]
     public class ExerciseTests : IPaintEventSubscriber
     {
@@ -161,15 +146,16 @@ namespace LearningPlatform.Tests
         public void ScriptsHearOfPaintingThroughThePaintEventAndMakeTracePointQuads()
         {
             const string Record = LabelRecords.Record;
+            var chalk = new Material(Shader.Find("Standard")) { name = "Chalk" };
+            GiveAction.Objects["material"] = chalk; // as the script asset's reference would
             ScriptComponent host = CalmScene.Host(new ScriptDefinition()
                 .Recorded("Paint", "Exercise.ScriptingNodes.ObjectPaintEvent", "paintedObject")
                 .Node("Percent", Record, ScriptDefinition.Ports("label", "Percent")).Flow("rPaint", "Percent").Data("Paint", "Percent", "value", "paintPercentageData")
-                .Node("material", "LearningPlatform.Tests.QuadMaterialAction").Flow("Percent", "material")
+                .Node("material", typeof(GiveAction).FullName, ScriptDefinition.Ports("key", "material")).Flow("Percent", "material")
                 .Node("quads", "Exercise.ScriptingNodes.Actions.CreateTracePointQuadsScriptAction", ScriptDefinition.Ports("traceable", "Letter")).Flow("material", "quads")
-                .Data("material", "quads", "material", "material")
+                .Data("material", "quads", "material", "value")
                 .ToString());
             PathTraceable letter = InputTests.Letter<PathTraceable>(new[] { new Vector3(-1f, 0f, 0f), new Vector3(1f, 0f, 0f) });
-            QuadMaterialAction.Material = new Material(Shader.Find("Standard")) { name = "Chalk" };
             var selector = new GameObject("ColorSelector").AddComponent<ColorSelector>();
             InputScene.Add<PaintScriptEventTrigger>(selector.gameObject, ("EventReceivers", new List<ScriptComponent> { host }));
             Transform paintable = new GameObject("Paintable").transform;
@@ -181,7 +167,7 @@ namespace LearningPlatform.Tests
             Engine.RunFrames(2);
             Assert.Same(roof, LabelRecordAction.Value("Paint"));
             Assert.Equal(50, LabelRecordAction.Value("Percent"));
-            Assert.True(letter.GetTracePoints().All(p => p.GetComponent<MeshRenderer>().sharedMaterial == QuadMaterialAction.Material));
+            Assert.True(letter.GetTracePoints().All(p => p.GetComponent<MeshRenderer>().sharedMaterial == chalk));
         }
     }
 }
