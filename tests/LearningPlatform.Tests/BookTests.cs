@@ -38,7 +38,8 @@ namespace LearningPlatform.Tests
 
         public static BookAsset Asset(AssetBundle bundle) { return bundle.LoadAsset<BookAsset>("assets/books/sample/sample.asset"); }
 
-        static RectTransform Rect(string name, Transform parent, Vector2 position, Vector2 size, params Type[] components)
+        /// <summary>A UI object with the components, at the position under its parent, of the size.</summary>
+        public static RectTransform Rect(string name, Transform parent, Vector2 position, Vector2 size, params Type[] components)
         {
             var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
             var rect = (RectTransform)go.transform;
@@ -322,11 +323,7 @@ namespace LearningPlatform.Tests
         {
             new GameObject("EventSystem", typeof(EventSystem));
             var screen = new GameObject("Screen Canvas", typeof(RectTransform), typeof(Canvas));
-            var view = new GameObject("Book View", typeof(RawImage));
-            var proxy = (RectTransform)view.transform;
-            proxy.SetParent(screen.transform, false);
-            proxy.localPosition = new Vector2(960f, 540f);
-            proxy.sizeDelta = new Vector2(1600f, 900f);
+            RectTransform proxy = BookScene.Rect("Book View", screen.transform, new Vector2(960f, 540f), new Vector2(1600f, 900f), typeof(RawImage));
 
             var camera = new GameObject("Page Camera", typeof(Camera)).GetComponent<Camera>();
             camera.targetTexture = new RenderTexture(2048, 1152, 0);
@@ -336,11 +333,7 @@ namespace LearningPlatform.Tests
             var raycaster = (BookPageRaycaster)Boot.Add(page, typeof(BookPageRaycaster), ("proxyArea", proxy));
             GameObject Graphic(string name, Vector2 position, Vector2 size, params Type[] components)
             {
-                var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
-                go.transform.SetParent(page.transform, false);
-                go.transform.localPosition = position;
-                ((RectTransform)go.transform).sizeDelta = size;
-                return go;
+                return BookScene.Rect(name, page.transform, position, size, components).gameObject;
             }
             Graphic("Background", new Vector2(1024f, 576f), new Vector2(2048f, 1152f), typeof(RawImage));
             var button = Graphic("Button", new Vector2(1536f, 576f), new Vector2(200f, 200f), typeof(Image), typeof(Button)).GetComponent<Button>();
