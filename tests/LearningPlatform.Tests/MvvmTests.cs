@@ -31,7 +31,12 @@ namespace LearningPlatform.Tests
         /// <summary>A VideoPlayer object holding a clip of 90 frames at 30 per second (3 s), as a scene holds it.</summary>
         public static VideoPlayer Player(string name)
         {
-            var clip = new VideoClip(640, 360, 90, 30);
+            return Player(name, new VideoClip(640, 360, 90, 30));
+        }
+
+        /// <summary>A VideoPlayer object holding the clip (or none), not playing on awake.</summary>
+        public static VideoPlayer Player(string name, VideoClip clip)
+        {
             VideoPlayer player = new GameObject(name).AddComponent<VideoPlayer>();
             player.playOnAwake = false;
             player.clip = clip;

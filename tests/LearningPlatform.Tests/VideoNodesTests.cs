@@ -31,14 +31,6 @@ namespace LearningPlatform.Tests
 
         static Dictionary<string, object> Ports(params object[] namesAndValues) { return ScriptDefinition.Ports(namesAndValues); }
 
-        static VideoPlayer Player(string name, VideoClip clip)
-        {
-            var player = new GameObject(name).AddComponent<VideoPlayer>();
-            player.playOnAwake = false;
-            player.clip = clip;
-            return player;
-        }
-
         Text Probe(string name) { return MvvmScene.Child<Text>(name, probes); }
 
         /// <summary>The next node of the flow; a branch node continues on the given output; a probe shows its result.</summary>
@@ -63,8 +55,8 @@ namespace LearningPlatform.Tests
         [Fact]
         public void VideoPlayerNodesSetPrepareStepAndPlayThePlayerAndReadItBack()
         {
-            VideoPlayer video = Player("Video", new VideoClip(320, 240, 60, 30, new ushort[] { 2, 6 }, new[] { "en", "fr" }) { name = "Story" });
-            VideoPlayer other = Player("Other", null);
+            VideoPlayer video = MvvmScene.Player("Video", new VideoClip(320, 240, 60, 30, new ushort[] { 2, 6 }, new[] { "en", "fr" }) { name = "Story" });
+            VideoPlayer other = MvvmScene.Player("Other", null);
             other.targetTexture = new RenderTexture { name = "Screen Texture" };
             new GameObject("Cam", typeof(Camera));
             new GameObject("Screen", typeof(Renderer));
@@ -184,8 +176,8 @@ namespace LearningPlatform.Tests
         [Fact]
         public void EachVideoPlayerEventNodeRunsItsFlowWhenThePlayerRaisesIt()
         {
-            VideoPlayer video = Player("Video", new VideoClip(320, 240, 15, 30));
-            VideoPlayer broken = Player("Broken", null);
+            VideoPlayer video = MvvmScene.Player("Video", new VideoClip(320, 240, 15, 30));
+            VideoPlayer broken = MvvmScene.Player("Broken", null);
             broken.source = VideoSource.Url;
             broken.url = Path.Combine(Path.GetTempPath(), "no such video " + Guid.NewGuid() + ".mp4");
             script = new ScriptDefinition();
