@@ -114,7 +114,7 @@ namespace LearningPlatform.Tests
         [Fact]
         public void VersionGettersOutputVersionInfo()
         {
-            string resources = Path.Combine(Path.GetTempPath(), "calm-version-" + Guid.NewGuid().ToString("N"));
+            string resources = ResourceScene.TempFolder("calm-version");
             Directory.CreateDirectory(Path.Combine(resources, "SolvoVex"));
             File.WriteAllText(Path.Combine(resources, "SolvoVex", "Version.json"), @"{ ""androidVersionCode"": 42, ""buildNumber"": 7, ""revision"": 1234,
                 ""buildDateTicks"": " + new DateTime(2024, 5, 6, 0, 0, 0, DateTimeKind.Utc).Ticks + @", ""fullBuildVersion"": ""2.3.4.5"", ""shortBuildVersion"": """",
@@ -143,19 +143,13 @@ namespace LearningPlatform.Tests
                     ("GetCloudBuildNumberScriptAction", "buildNumber", 0),
                 };
                 // activated -> not built with Cloud Build -> each getter, then a recorder reading its output.
-                var nodes = new List<string> { Node("activated", Activated), Node("cloud", "Versioning.Nodes.IsBuiltWithCloudBuildScriptAction") };
-                var flow = new List<string> { Flow("activated", "cloud"), Flow("cloud", "g0", "false") };
-                var data = new List<string>();
+                var script = new ScriptDefinition().Then("activated", Activated).Then("cloud", "Versioning.Nodes.IsBuiltWithCloudBuildScriptAction", null, "false");
                 for (int i = 0; i < getters.Length; i++)
                 {
-                    nodes.Add(Node("g" + i, "Versioning.Nodes." + getters[i].node));
-                    nodes.Add(Node("r" + i, typeof(RecordAction).FullName));
-                    flow.Add(Flow("g" + i, "r" + i));
-                    if (i + 1 < getters.Length) flow.Add(Flow("r" + i, "g" + (i + 1)));
-                    data.Add(string.Format(@"{{ ""from"": ""g{0}"", ""output"": ""{1}"", ""to"": ""r{0}"", ""input"": ""value"" }}", i, getters[i].output));
+                    script.Then("g" + i, "Versioning.Nodes." + getters[i].node).Then("r" + i, typeof(RecordAction).FullName).Data("g" + i, "r" + i, "value", getters[i].output);
                 }
                 RecordAction.Values.Clear();
-                CalmScene.Host("{ \"nodes\": [" + string.Join(",", nodes) + "], \"flow\": [" + string.Join(",", flow) + "], \"data\": [" + string.Join(",", data) + "] }");
+                CalmScene.Host(script.ToString());
 
                 CalmScene.Activate("screen_A");
 
@@ -167,13 +161,6 @@ namespace LearningPlatform.Tests
                 VersionInfo.Refresh();
                 Directory.Delete(resources, true);
             }
-        }
-
-        static string Node(string id, string type) { return string.Format(@"{{ ""id"": ""{0}"", ""type"": ""{1}"" }}", id, type); }
-
-        static string Flow(string from, string to, string output = null)
-        {
-            return string.Format(@"{{ ""from"": ""{0}"", ""to"": ""{1}""{2} }}", from, to, output == null ? "" : @", ""output"": """ + output + @"""");
         }
     }
 
@@ -292,26 +279,25 @@ namespace LearningPlatform.Tests
         [Fact]
         public void LoadErrorsStopTheScriptAndPortErrorsAreLogged()
         {
-            var logs = new List<(LogType type, string text)>();
-            Application.LogCallback log = (text, stack, type) => logs.Add((type, text));
-            Application.logMessageReceived += log;
-            try
+            const string Record = @"{ ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" }";
+            var broken = new (string definition, string error)[]
             {
-                const string Record = @"{ ""id"": ""record"", ""type"": ""LearningPlatform.Tests.RecordAction"" }";
-                var broken = new (string definition, string error)[]
-                {
-                    (Head + @"{ ""id"": ""activated"", ""type"": ""Tests.Record"" } ] }", "Two nodes with id activated"),
-                    (Head + Record + @" ], ""flow"": [ { ""from"": ""activated"", ""output"": ""done"", ""to"": ""record"" } ] }", "no flow output done"),
-                    (Head + Record + @" ], ""data"": [ { ""from"": ""activated"", ""output"": ""Screen ID"", ""to"": ""record"", ""input"": ""point"" } ] }", "can't go to"),
-                    (Head + @"{ ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": ""many"" } } ] }", "port frames"),
-                };
+                (Head + @"{ ""id"": ""activated"", ""type"": ""Tests.Record"" } ] }", "Two nodes with id activated"),
+                (Head + Record + @" ], ""flow"": [ { ""from"": ""activated"", ""output"": ""done"", ""to"": ""record"" } ] }", "no flow output done"),
+                (Head + Record + @" ], ""data"": [ { ""from"": ""activated"", ""output"": ""Screen ID"", ""to"": ""record"", ""input"": ""point"" } ] }", "can't go to"),
+                (Head + @"{ ""id"": ""wait"", ""type"": ""LearningPlatform.Tests.WaitFramesAction"", ""ports"": { ""frames"": ""many"" } } ] }", "port frames"),
+            };
+            using (var log = new LogCapture())
+            {
                 foreach (var (definition, error) in broken)
                 {
                     Assert.Null(CalmScene.Host(definition).Script);
-                    Assert.Contains(logs, l => l.type == LogType.Error && l.text.Contains(error));
+                    Assert.Contains(log.Texts(LogType.Error), t => t.Contains(error));
                 }
+            }
 
-                logs.Clear();
+            using (var log = new LogCapture())
+            {
                 CalmScene.Host(Head + @"
                     { ""id"": ""set"", ""type"": ""CalmScript.TextSetText"", ""ports"": { ""text_2"": ""Hello"" } },
                     { ""id"": ""missing"", ""type"": ""CalmScript.TextSetText"", ""ports"": { ""text"": ""Canvas/Missing"", ""text_2"": ""Hello"" } },
@@ -319,15 +305,11 @@ namespace LearningPlatform.Tests
                     " + Record + @" ],
                     ""flow"": [ { ""from"": ""activated"", ""to"": ""missing"" }, { ""from"": ""missing"", ""to"": ""record"" } ] }");
                 Assert.Equal(new[] { "node set (Set Text Text): text: No value is set.", "node wait (Wait Frames): frames: The value must not be negative." },
-                    logs.Where(l => l.type == LogType.Warning).Select(l => l.text.Substring(l.text.IndexOf("node "))));
+                    log.Texts(LogType.Warning).Select(t => t.Substring(t.IndexOf("node "))));
 
                 CalmScene.Activate("screen_A");
-                Assert.Contains(logs, l => l.type == LogType.Error && l.text.Contains("no scene object Canvas/Missing"));
+                Assert.Contains(log.Texts(LogType.Error), t => t.Contains("no scene object Canvas/Missing"));
                 Assert.Single(RecordAction.Values);
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
             }
         }
     }

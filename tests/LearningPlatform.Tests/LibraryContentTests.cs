@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using BackendAPI;
 using LibraryContent;
 using LibraryContent.Database;
@@ -46,31 +45,42 @@ namespace LearningPlatform.Tests
             ContentApplication.ContentCache.InitializeStorage();
             Session.DefaultSession = BackendStandIn.KeySession();
         }
-
-        public static void Until(Func<bool> condition)
-        {
-            Assert.True(SpinWait.SpinUntil(condition, 10000), "timed out");
-        }
     }
 
     /// <summary>Collects the engine log, from any thread.</summary>
     sealed class LogCapture : IDisposable
     {
-        readonly List<string> lines = new List<string>();
+        readonly List<(LogType type, string text)> lines = new List<(LogType, string)>();
 
         public LogCapture()
         {
             Application.logMessageReceived += OnLog;
         }
 
+        /// <summary>The errors logged while the action runs.</summary>
+        public static string[] Errors(Action run)
+        {
+            using (var log = new LogCapture())
+            {
+                run();
+                return log.Texts(LogType.Error);
+            }
+        }
+
         void OnLog(string condition, string stackTrace, LogType type)
         {
-            lock (lines) lines.Add(condition);
+            lock (lines) lines.Add((type, condition));
         }
 
         public bool Has(string text)
         {
-            lock (lines) return lines.Any(l => l.Contains(text));
+            lock (lines) return lines.Any(l => l.text.Contains(text));
+        }
+
+        /// <summary>The texts logged, of the type if one is given.</summary>
+        public string[] Texts(LogType? type = null)
+        {
+            lock (lines) return lines.Where(l => type == null || l.type == type).Select(l => l.text).ToArray();
         }
 
         public void Dispose()
@@ -177,7 +187,7 @@ namespace LearningPlatform.Tests
             Library.Rerun(typeof(ContentDatabaseDownloader));
             ContentDatabaseDownloader.DatabaseIndexUrl = server.BaseUrl + "content_db.index";
             ContentDatabaseDownloader.CheckForUpdates();
-            Library.Until(() => log.Has(outcome));
+            BackendStandIn.Until(() => log.Has(outcome));
         }
 
         [Fact]
@@ -197,7 +207,7 @@ namespace LearningPlatform.Tests
                 ContentDatabaseDownloader.DatabaseIndexUrl = server.BaseUrl + "content_db.index";
                 CalmScene.AddScreen("screen_A");
                 new NodeChain().Node("check", "ContentDatabaseDownloaderCallCheckForUpdates").Node("checked", typeof(RecordAction).FullName, "value", "checked").Run();
-                Library.Until(() => log.Has("The content database is up to date."));
+                BackendStandIn.Until(() => log.Has("The content database is up to date."));
                 Engine.RunFrames(2);
                 Assert.Equal(new object[] { "checked" }, RecordAction.Values);
             }
@@ -213,7 +223,7 @@ namespace LearningPlatform.Tests
 
                 ContentDatabaseDownloader.DatabaseIndexUrl = "http://localhost:" + BackendStandIn.ClosedPort() + "/content_db.index";
                 ContentDatabaseDownloader.CheckForUpdates();
-                Library.Until(() => log.Has("Failed to download content database index due to error: "));
+                BackendStandIn.Until(() => log.Has("Failed to download content database index due to error: "));
                 Assert.False(log.Has("due to error: True")); // the error, not whether there was one
 
                 Session.DefaultSession = BackendStandIn.KeySession();
@@ -243,7 +253,7 @@ namespace LearningPlatform.Tests
         static void Download(Content content)
         {
             ContentAssetFileDownloader.DownloadContentRequest request = ContentApplication.AssetDownloader.DownloadContentAssets(content);
-            Library.Until(() => request.IsDone);
+            BackendStandIn.Until(() => request.IsDone);
             Assert.True(request.IsSuccessful, request.ErrorID);
         }
 
@@ -292,7 +302,7 @@ namespace LearningPlatform.Tests
                 }
                 Assert.Equal((10, 2), (downloader.OngoingDownloadCount, downloader.QueuedDownloadCount));
             }
-            Library.Until(() => { lock (errors) return errors.Count == 12; });
+            BackendStandIn.Until(() => { lock (errors) return errors.Count == 12; });
             Assert.All(errors, e => Assert.Equal("ASSET_FILE_NOT_FOUND", e));
             Assert.Equal(0, downloader.TotalDownloadCount);
 

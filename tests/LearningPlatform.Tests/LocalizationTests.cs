@@ -179,9 +179,12 @@ namespace LearningPlatform.Tests
                 .Then("rs", record).Data("set", "rs", "value")
                 .Node("changed", "Localization.Nodes.LocalizationLanguageChanged").Tails("changed");
             for (int i = 0; i < steps.Length; i++)
+            {
                 script.Then("n" + i, "Localization.Nodes." + steps[i], i == 3 ? ScriptDefinition.Ports("stringID", "TITLE") : null)
                     .Then("r" + i, record).Data("n" + i, "r" + i, "value", outputs[i]);
-            CalmScene.Host(script.Then("rc", record).Data("changed", "rc", "value", "languageCode").ToString());
+            }
+            script.Then("rc", record).Data("changed", "rc", "value", "languageCode");
+            CalmScene.Host(script.ToString());
 
             CalmScene.Activate("screen_A");
 

@@ -77,15 +77,10 @@ namespace LearningPlatform.Tests
         ScriptDefinition Record(ScriptDefinition script, string label, string from, string output = "result")
         {
             string id = "record" + records++;
-            return script.Then(id, ScriptBuilder.Record, Ports("label", label)).Data(from, id, "value", output);
+            return script.Then(id, LabelRecords.Record, Ports("label", label)).Data(from, id, "value", output);
         }
 
-        static string Temp(string name)
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "utils-nodes-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return Path.Combine(folder, name);
-        }
+        static string Temp(string name) { return Path.Combine(ResourceScene.TempFolder("utils-nodes"), name); }
 
         [Fact]
         public void JsonNodesSerializeAndDeserializeAndABrokenTextTakesTheFailurePath()
@@ -310,23 +305,13 @@ namespace LearningPlatform.Tests
             narrowBox.size = new Vector3(1f, 1f, 0f);
             narrowBox.transform.SetParent(narrow.transform, false);
             wide.transform.position = narrow.transform.position = new Vector3(2f, 0f, 10f);
-            var errors = new List<string>();
-            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
 
             CalmScene.Host(new ScriptDefinition()
                 .Then("activated", Activated)
                 .Then("transforms", U + "DistributeTransformsEvenlyScriptAction", Ports("objects", new[] { "A", "B", "C" }))
                 .Then("colliders", U + "DistributeCollidersEvenlyScriptAction", Ports("objects", new[] { "Wide", "Bare", "Parent" }, "camera", "Main Camera"))
                 .ToString());
-            Application.logMessageReceived += log;
-            try
-            {
-                CalmScene.Activate("screen_A");
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-            }
+            string[] errors = LogCapture.Errors(() => CalmScene.Activate("screen_A"));
 
             Assert.Equal(new[] { 0.25f, 0.5f, 0.75f }, new[] { "A", "B", "C" }.Select(n => (float)Math.Round(camera.WorldToViewportPoint(GameObject.Find(n).transform.position).x, 4)));
             Assert.Equal(1f, GameObject.Find("B").transform.position.y, 4);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using CalmScript;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,20 +31,7 @@ namespace LearningPlatform.Tests
 
         static Dictionary<string, object> Ports(params object[] namesAndValues) { return ScriptDefinition.Ports(namesAndValues); }
 
-        static VideoPlayer Player(string name, VideoClip clip)
-        {
-            var player = new GameObject(name).AddComponent<VideoPlayer>();
-            player.playOnAwake = false;
-            player.clip = clip;
-            return player;
-        }
-
-        Text Probe(string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(probes, false);
-            return go.AddComponent<Text>();
-        }
+        Text Probe(string name) { return MvvmScene.Child<Text>(name, probes); }
 
         /// <summary>The next node of the flow; a branch node continues on the given output; a probe shows its result.</summary>
         string Step(string node, Dictionary<string, object> ports = null, object expected = null, string output = null)
@@ -70,8 +55,8 @@ namespace LearningPlatform.Tests
         [Fact]
         public void VideoPlayerNodesSetPrepareStepAndPlayThePlayerAndReadItBack()
         {
-            VideoPlayer video = Player("Video", new VideoClip(320, 240, 60, 30, new ushort[] { 2, 6 }, new[] { "en", "fr" }) { name = "Story" });
-            VideoPlayer other = Player("Other", null);
+            VideoPlayer video = MvvmScene.Player("Video", new VideoClip(320, 240, 60, 30, new ushort[] { 2, 6 }, new[] { "en", "fr" }) { name = "Story" });
+            VideoPlayer other = MvvmScene.Player("Other", null);
             other.targetTexture = new RenderTexture { name = "Screen Texture" };
             new GameObject("Cam", typeof(Camera));
             new GameObject("Screen", typeof(Renderer));
@@ -191,8 +176,8 @@ namespace LearningPlatform.Tests
         [Fact]
         public void EachVideoPlayerEventNodeRunsItsFlowWhenThePlayerRaisesIt()
         {
-            VideoPlayer video = Player("Video", new VideoClip(320, 240, 15, 30));
-            VideoPlayer broken = Player("Broken", null);
+            VideoPlayer video = MvvmScene.Player("Video", new VideoClip(320, 240, 15, 30));
+            VideoPlayer broken = MvvmScene.Player("Broken", null);
             broken.source = VideoSource.Url;
             broken.url = Path.Combine(Path.GetTempPath(), "no such video " + Guid.NewGuid() + ".mp4");
             script = new ScriptDefinition();
@@ -254,7 +239,7 @@ namespace LearningPlatform.Tests
                 {
                     YoutubeAPI.ServiceUrl = service.BaseAddress;
                     CalmScene.Activate("screen_A");
-                    Assert.True(RunUntil(() => sd.text != ""));
+                    Assert.True(Boot.FramesUntil(() => sd.text != ""));
                 }
                 Assert.Equal("https://www.youtube.com/watch?v=dQw4w9WgXcQ", page.text);
                 Assert.Equal("https://img.youtube.com/vi/dQw4w9WgXcQ/hqdefault.jpg", thumbnail.text);
@@ -265,24 +250,12 @@ namespace LearningPlatform.Tests
 
                 // The service is gone now: the request fails and the error comes out of the false path.
                 CalmScene.Activate("screen_B");
-                Assert.True(RunUntil(() => error.text != ""));
+                Assert.True(Boot.FramesUntil(() => error.text != ""));
             }
             finally
             {
                 YoutubeAPI.ServiceUrl = serviceUrl;
             }
-        }
-
-        /// <summary>Runs frames until the condition holds, for answers that come from another thread.</summary>
-        static bool RunUntil(Func<bool> condition)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!condition() && clock.Elapsed < TimeSpan.FromSeconds(10))
-            {
-                Engine.Frame();
-                Thread.Sleep(2);
-            }
-            return condition();
         }
 
         [Fact]
