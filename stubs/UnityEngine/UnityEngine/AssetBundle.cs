@@ -81,7 +81,7 @@ namespace UnityEngine
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc)
         {
             var request = new AssetBundleCreateRequest();
-            request.load = () => request.assetBundle = LoadFromFile(path, crc);
+            request.finish = () => request.assetBundle = LoadFromFile(path, crc);
             return request;
         }
 
@@ -139,7 +139,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             var request = new AssetBundleRequest();
-            request.load = () => request.asset = LoadAsset(name, type);
+            request.finish = () => request.asset = LoadAsset(name, type);
             return request;
         }
 
@@ -149,12 +149,8 @@ namespace UnityEngine
 
     public class AssetBundleCreateRequest : AsyncOperation
     {
-        internal System.Action load;
-
         internal AssetBundleCreateRequest() : base(null) { }
 
         public AssetBundle assetBundle { get; internal set; }
-
-        internal override void Finish() { load?.Invoke(); }
     }
 }

@@ -3,12 +3,8 @@ namespace UnityEngine
 {
     public class AssetBundleRequest : AsyncOperation
     {
-        internal System.Action load;
-
         internal AssetBundleRequest() : base(null) { }
 
         public Object asset { get; internal set; }
-
-        internal override void Finish() { load?.Invoke(); }
     }
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        readonly Action finish;
+        internal Action finish; // the work done on finishing (a request sets its own once made, as the work fills it)
         bool activation = true;
 
         internal AsyncOperation(Action finish)
@@ -20,13 +20,11 @@ namespace UnityEngine
         public int priority { get; set; }
         public bool allowSceneActivation { get { return activation; } set { activation = value; } }
 
-        internal virtual void Finish() { finish?.Invoke(); }
-
         internal bool Step()
         {
             progress = 0.9f;
             if (!activation) return false;
-            Finish();
+            finish?.Invoke();
             progress = 1f;
             isDone = true;
             completed?.Invoke(this);

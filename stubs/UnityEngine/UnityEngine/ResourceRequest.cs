@@ -4,12 +4,8 @@ namespace UnityEngine
 {
     public class ResourceRequest : AsyncOperation
     {
-        internal System.Action load;
-
         internal ResourceRequest() : base(null) { }
 
         public Object asset { get; internal set; }
-
-        internal override void Finish() { load?.Invoke(); }
     }
 }

@@ -59,7 +59,7 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var request = new ResourceRequest();
-            request.load = () => request.asset = Load(path, type);
+            request.finish = () => request.asset = Load(path, type);
             return request;
         }
 
