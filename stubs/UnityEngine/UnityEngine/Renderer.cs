@@ -42,20 +42,7 @@ namespace UnityEngine
         public bool receiveShadows { get; set; } = true;
 
         /// <summary>The box around what the renderer shows, in world space.</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                Bounds local = LocalBounds();
-                var world = new Bounds(transform.TransformPoint(local.center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    var corner = new Vector3((i & 1) == 0 ? -1f : 1f, (i & 2) == 0 ? -1f : 1f, (i & 4) == 0 ? -1f : 1f);
-                    world.Encapsulate(new Bounds(transform.TransformPoint(local.center + Vector3.Scale(local.extents, corner)), Vector3.zero));
-                }
-                return world;
-            }
-        }
+        public Bounds bounds { get { return transform.TransformBounds(LocalBounds()); } }
 
         /// <summary>The box around what the renderer shows, in its object's space.</summary>
         internal virtual Bounds LocalBounds() { return new Bounds(Vector3.zero, Vector3.zero); }

@@ -99,6 +99,20 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
+        /// <summary>The world-space axis-aligned box around a box of the object's local space.</summary>
+        internal Bounds TransformBounds(Bounds local)
+        {
+            Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), max = -min;
+            for (int i = 0; i < 8; i++)
+            {
+                var corner = new Vector3((i & 1) == 0 ? -1f : 1f, (i & 2) == 0 ? -1f : 1f, (i & 4) == 0 ? -1f : 1f);
+                Vector3 point = TransformPoint(local.center + Vector3.Scale(local.extents, corner));
+                min = Vector3.Min(min, point);
+                max = Vector3.Max(max, point);
+            }
+            return new Bounds((min + max) * 0.5f, max - min);
+        }
+
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         public void Translate(Vector3 translation) { position += rotation * translation; }
