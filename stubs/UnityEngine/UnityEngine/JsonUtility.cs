@@ -48,23 +48,27 @@ namespace UnityEngine
             else
             {
                 writer.WriteStartObject();
-                for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)))
-                        {
-                            writer.WritePropertyName(field.Name);
-                            Write(writer, field.GetValue(value));
-                        }
+                foreach (FieldInfo field in SerializedFields(type))
+                {
+                    writer.WritePropertyName(field.Name);
+                    Write(writer, field.GetValue(value));
+                }
                 writer.WriteEndObject();
             }
         }
 
+        // The public and [SerializeField] fields of the type and its bases (below Object), but not the [NonSerialized].
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute))) yield return field;
+        }
+
         static void Fill(JsonElement json, object target)
         {
-            for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)) && TryGetValue(json, field, out JsonElement value))
-                        field.SetValue(target, Read(value, field.FieldType, field.GetValue(target)));
+            foreach (FieldInfo field in SerializedFields(target.GetType()))
+                if (TryGetValue(json, field, out JsonElement value)) field.SetValue(target, Read(value, field.FieldType, field.GetValue(target)));
         }
 
         // A field's value in the data under its name, or under a name it had before ([FormerlySerializedAs]).
