@@ -91,11 +91,8 @@ namespace UnityEngine
                     field.SetValue(target, Resolve(property.Value.GetString(), type, bundle, root));
                 else if (element != null && typeof(Object).IsAssignableFrom(element) && property.Value.ValueKind == JsonValueKind.Array)
                 {
-                    Object[] items = property.Value.EnumerateArray().Select(i => Resolve(i.GetString(), element, bundle, root)).ToArray();
-                    IList list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
-                    for (int i = 0; i < items.Length; i++)
-                        if (type.IsArray) list[i] = items[i]; else list.Add(items[i]);
-                    field.SetValue(target, list);
+                    List<object> items = property.Value.EnumerateArray().Select(i => (object)Resolve(i.GetString(), element, bundle, root)).ToList();
+                    field.SetValue(target, JsonUtility.NewList(type, element, items));
                 }
             }
         }

@@ -89,21 +89,27 @@ namespace UnityEngine
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 var items = new List<object>();
                 foreach (JsonElement item in json.EnumerateArray()) items.Add(Read(item, element, null));
-                if (type.IsArray)
-                {
-                    Array array = Array.CreateInstance(element, items.Count);
-                    for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-                    return array;
-                }
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (object item in items) list.Add(item);
-                return list;
+                return NewList(type, element, items);
             }
             object result = existing ?? (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
                 ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type)); // a class without a default constructor is made unconstructed
             Fill(json, result);
             (result as ISerializationCallbackReceiver)?.OnAfterDeserialize();
             return result;
+        }
+
+        /// <summary>An array or list of the type (its elements of the element type) holding the items.</summary>
+        internal static object NewList(Type type, Type element, List<object> items)
+        {
+            if (type.IsArray)
+            {
+                Array array = Array.CreateInstance(element, items.Count);
+                for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                return array;
+            }
+            var list = (IList)Activator.CreateInstance(type);
+            foreach (object item in items) list.Add(item);
+            return list;
         }
     }
 }
