@@ -113,7 +113,8 @@ namespace UnityEngine.EventSystems
             hovered.Remove(pointerId);
         }
 
-        GameObject Raycast(PointerEventData data)
+        /// <summary>Sets the pointer's current raycast to the first thing under it; gives that thing's object.</summary>
+        internal GameObject Raycast(PointerEventData data)
         {
             var results = new List<RaycastResult>();
             RaycastAll(data, results);

@@ -47,9 +47,8 @@ namespace UnityEngine.EventSystems
             if (created) pointerData[id] = data = new PointerEventData(eventSystem) { pointerId = id, position = position };
             data.delta = position - data.position;
             data.position = position;
-            var results = new List<RaycastResult>();
-            if (eventSystem != null) eventSystem.RaycastAll(data, results);
-            data.pointerCurrentRaycast = results.Count > 0 ? results[0] : default(RaycastResult);
+            if (eventSystem != null) eventSystem.Raycast(data);
+            else data.pointerCurrentRaycast = default(RaycastResult);
             return data;
         }
 
