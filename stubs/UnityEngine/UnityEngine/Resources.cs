@@ -11,9 +11,7 @@ namespace UnityEngine
         /// <summary>A texture from an image, a sound, a TextAsset from any file, a ScriptableObject from a JSON file of its fields; null if there is none.</summary>
         public static T Load<T>(string path) where T : Object
         {
-            string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
-            if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "Resources");
-            string full = Path.Combine(root, path);
+            string full = Path.Combine(Root(), path);
             string folder = Path.GetDirectoryName(full);
             string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(full) + ".*").OrderBy(f => f).FirstOrDefault() : null;
             if (file == null) return null;
@@ -38,6 +36,13 @@ namespace UnityEngine
             }
             if (asset != null) asset.name = Path.GetFileNameWithoutExtension(file);
             return asset as T;
+        }
+
+        // The Resources folder: UNITY_RESOURCES_PATH, else beside the program.
+        static string Root()
+        {
+            string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+            return string.IsNullOrEmpty(root) ? Path.Combine(AppContext.BaseDirectory, "Resources") : root;
         }
 
         /// <summary>The asset at path as Load&lt;Object&gt; finds it: a TextAsset from a file.</summary>
@@ -69,8 +74,7 @@ namespace UnityEngine
         /// <summary>The ScriptableObjects of type T in the folder and below: JSON files whose "m_Script" names T's class.</summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
-            if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "Resources");
+            string root = Root();
             string folder = Path.Combine(root, path);
             if (!Directory.Exists(folder)) return new T[0];
             return Directory.GetFiles(folder, "*.json", SearchOption.AllDirectories).OrderBy(f => f)
