@@ -36,12 +36,11 @@ namespace UnityEngine
                 case ".asset":
                     using (JsonDocument asset = JsonDocument.Parse(File.ReadAllText(file)))
                     {
-                        var so = (ScriptableObject)Activator.CreateInstance(FindType(asset.RootElement.GetProperty("m_Script").GetString()), true);
-                        JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so);
-                        Refer(so, asset.RootElement, bundle, null);
-                        Engine.Send(so, "Awake");
-                        Engine.Send(so, "OnEnable");
-                        return so;
+                        return ScriptableObject.Create(FindType(asset.RootElement.GetProperty("m_Script").GetString()), so =>
+                        {
+                            JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so);
+                            Refer(so, asset.RootElement, bundle, null);
+                        });
                     }
                 case ".png": case ".jpg": case ".jpeg":
                     var texture = new Texture2D(2, 2);

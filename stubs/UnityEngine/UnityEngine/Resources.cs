@@ -27,13 +27,7 @@ namespace UnityEngine
                 asset = AudioClip.Create(Path.GetFileNameWithoutExtension(file), 44100, 1, 44100, false); // a second of silence
             else if (typeof(T).IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file));
             else if (typeof(ScriptableObject).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract && typeof(T) != typeof(ScriptableObject))
-            {
-                var so = (ScriptableObject)Activator.CreateInstance(typeof(T), true);
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
-                Engine.Send(so, "Awake");
-                Engine.Send(so, "OnEnable");
-                asset = so;
-            }
+                asset = ScriptableObject.Create(typeof(T), so => JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so));
             if (asset != null) asset.name = Path.GetFileNameWithoutExtension(file);
             return asset as T;
         }

@@ -7,10 +7,14 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 
-        public static ScriptableObject CreateInstance(Type type)
+        public static ScriptableObject CreateInstance(Type type) { return Create(type, so => so.name = ""); }
+
+        /// <summary>Stand-in only: makes one of the type, fills it, then sends it Awake and OnEnable, as Unity does on
+        /// creating or loading one.</summary>
+        internal static ScriptableObject Create(Type type, Action<ScriptableObject> fill)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.name = "";
+            fill(so);
             Engine.Send(so, "Awake");
             Engine.Send(so, "OnEnable");
             return so;
