@@ -27,25 +27,22 @@ namespace UnityEngine
             return new Vector3(0.5f + 0.5f * p.x / (h * Aspect), 0.5f + 0.5f * p.y / h, p.z);
         }
 
-        // The screen the view fills, in pixels.
-        const float ScreenWidth = 1920f, ScreenHeight = 1080f;
-
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * ScreenWidth, v.y * ScreenHeight, v.z);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return ViewportToWorldPoint(new Vector3(position.x / ScreenWidth, position.y / ScreenHeight, position.z));
+            return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
         }
 
         /// <summary>The ray from the camera through a screen point.</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
             if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), transform.rotation * Vector3.forward);
-            Vector3 through = ViewportToWorldPoint(new Vector3(position.x / ScreenWidth, position.y / ScreenHeight, 1f));
+            Vector3 through = ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, 1f));
             return new Ray(transform.position, through - transform.position);
         }
 
@@ -68,7 +65,7 @@ namespace UnityEngine
         /// <summary>A viewport point in the pixels of the camera's target (its texture, else the screen).</summary>
         public Vector3 ViewportToScreenPoint(Vector3 position)
         {
-            float w = targetTexture != null ? targetTexture.width : ScreenWidth, h = targetTexture != null ? targetTexture.height : ScreenHeight;
+            float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height;
             return new Vector3(position.x * w, position.y * h, position.z);
         }
 

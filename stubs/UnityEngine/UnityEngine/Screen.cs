@@ -5,7 +5,7 @@ namespace UnityEngine
     {
         public static int width { get { return 1920; } }
         public static int height { get { return 1080; } }
-        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
         /// <summary>The screen's pixels per inch, those of a desktop display.</summary>
         public static float dpi { get { return 96f; } }
