@@ -5,12 +5,7 @@ namespace UnityEngine
     {
         Color[] pixels;
 
-        public Texture2D(int width, int height)
-        {
-            base.width = width;
-            base.height = height;
-            pixels = new Color[width * height];
-        }
+        public Texture2D(int width, int height) { Reinitialize(width, height); }
 
         public Color GetPixel(int x, int y)
         {
