@@ -15,22 +15,18 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type type in components) AddComponent(type);
-        }
-
-        GameObject(string name, bool register)
+        public GameObject(string name, params Type[] components)
         {
             this.name = name;
             tag = "Untagged";
             scene = SceneManager.GetActiveScene();
             var t = new Transform();
             t.gameObject = this;
-            components.Add(t);
+            this.components.Add(t);
             transform = t;
             Engine.Register(this);
             Engine.Register(t);
+            foreach (Type type in components) AddComponent(type);
         }
 
         public Transform transform { get; private set; }
@@ -168,7 +164,7 @@ namespace UnityEngine
 
         internal GameObject CloneTree(Dictionary<Object, Object> map)
         {
-            var clone = new GameObject(name, true);
+            var clone = new GameObject(name);
             clone.active = false;
             clone.tag = tag;
             clone.layer = layer;
@@ -201,11 +197,6 @@ namespace UnityEngine
                 childClone.transform.SetParent(clone.transform, false);
             }
             return clone;
-        }
-
-        internal void ActivateClone(bool activeSelf)
-        {
-            SetActive(activeSelf);
         }
     }
 }

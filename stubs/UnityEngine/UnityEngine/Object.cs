@@ -87,7 +87,7 @@ namespace UnityEngine
                 if (pair.Key is Component source && !(source is Transform)) CopyFields(source, pair.Value, map); // the tree is already cloned
             }
             clone.transform.SetParent(parent, worldPositionStays);
-            clone.ActivateClone(sourceObject.activeSelf);
+            clone.SetActive(sourceObject.activeSelf);
             return original is Component c ? map[c] : clone;
         }
 
