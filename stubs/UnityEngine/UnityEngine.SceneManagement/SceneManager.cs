@@ -80,7 +80,6 @@ namespace UnityEngine.SceneManagement
             scenes.Clear();
             active = new Scene(nextHandle++, "Boot", "Assets/Scenes/Boot.unity");
             scenes.Add(active);
-            AssetBundle.UnloadAllForReset();
         }
 
         internal static bool IsLoaded(int handle) { return scenes.Any(s => s.handle == handle); }

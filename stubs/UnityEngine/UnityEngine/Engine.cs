@@ -97,6 +97,7 @@ namespace UnityEngine
             coroutines.Clear();
             operations.Clear();
             SceneManager.Clear();
+            AssetBundle.UnloadAllForReset();
             Input.Clear();
             Application.ClearUserAuthorization();
             started = false; // the next run starts anew: RuntimeInitializeOnLoadMethods run again
