@@ -216,8 +216,6 @@ namespace UnityEngine
             switch (waiting)
             {
                 case WaitForSeconds w: return Time.time < w.until;
-                case WaitForSecondsRealtime w: return w.keepWaiting;
-                case CustomYieldInstruction y: return y.keepWaiting;
                 case Coroutine c: return !c.done;
                 case AsyncOperation op: return !op.isDone;
                 default: return false;
