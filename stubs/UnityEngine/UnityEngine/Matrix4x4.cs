@@ -12,21 +12,6 @@ namespace UnityEngine
         public float m20, m21, m22, m23;
         public float m30, m31, m32, m33;
 
-        public float this[int row, int column]
-        {
-            get
-            {
-                switch (row * 4 + column)
-                {
-                    case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
-                    case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
-                    case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
-                    case 12: return m30; case 13: return m31; case 14: return m32; case 15: return m33;
-                    default: throw new IndexOutOfRangeException();
-                }
-            }
-        }
-
         /// <summary>The matrix that scales, then rotates, then translates.</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {

@@ -9,7 +9,6 @@ namespace UnityEngine
         float m_X, m_Y, m_Width, m_Height;
 
         public Rect(float x, float y, float width, float height) { m_X = x; m_Y = y; m_Width = width; m_Height = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
         public float x { get { return m_X; } set { m_X = value; } }
         public float y { get { return m_Y; } set { m_Y = value; } }
@@ -19,14 +18,9 @@ namespace UnityEngine
         public float yMin { get { return m_Y; } }
         public float xMax { get { return m_X + m_Width; } }
         public float yMax { get { return m_Y + m_Height; } }
-        public Vector2 position { get { return new Vector2(m_X, m_Y); } }
         public Vector2 size { get { return new Vector2(m_Width, m_Height); } }
-        public Vector2 center { get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); } }
 
         public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
-
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
 
         public bool Equals(Rect o) { return m_X.Equals(o.m_X) && m_Y.Equals(o.m_Y) && m_Width.Equals(o.m_Width) && m_Height.Equals(o.m_Height); }
         public override bool Equals(object other) { return other is Rect r && Equals(r); }
