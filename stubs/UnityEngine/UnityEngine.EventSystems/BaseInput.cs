@@ -7,7 +7,5 @@ namespace UnityEngine.EventSystems
         public virtual Touch GetTouch(int index) { return Input.GetTouch(index); }
         public virtual bool mousePresent { get { return Input.mousePresent; } }
         public virtual Vector2 mousePosition { get { return Input.mousePosition; } }
-        public virtual bool GetMouseButtonDown(int button) { return Input.GetMouseButtonDown(button); }
-        public virtual bool GetMouseButton(int button) { return Input.GetMouseButton(button); }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine.EventSystems
 
         public bool isValid { get { return gameObject != null; } }
 
-        public void Clear() { this = default(RaycastResult); }
-
         public override string ToString()
         {
             return isValid ? string.Format("Name: {0}, Distance: {1}, Index: {2}, Depth: {3}, ScreenPosition: {4}", gameObject.name, distance, index, depth, screenPosition) : "";

@@ -14,30 +14,12 @@ namespace UnityEngine.SceneManagement
         static int nextHandle = 1;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         static SceneManager() { Clear(); }
 
-        public static int sceneCount { get { return scenes.Count; } }
         public static Scene GetActiveScene() { return active; }
         public static Scene GetSceneAt(int index) { return scenes[index]; }
         public static Scene GetSceneByName(string name) { return scenes.FirstOrDefault(s => s.name == name || s.path == name); }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            Scene previous = active;
-            active = scene;
-            activeSceneChanged?.Invoke(previous, scene);
-            return true;
-        }
-
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(sceneName, mode); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -51,8 +33,6 @@ namespace UnityEngine.SceneManagement
             if (!scene.isLoaded) return null;
             return new AsyncOperation(() => Unload(scene));
         }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadSceneAsync(scene.path); }
 
         static void Load(string sceneName, LoadSceneMode mode)
         {
@@ -72,7 +52,6 @@ namespace UnityEngine.SceneManagement
         {
             scenes.RemoveAll(s => s.handle == scene.handle);
             if (active.handle == scene.handle) active = scenes.FirstOrDefault();
-            sceneUnloaded?.Invoke(scene);
         }
 
         internal static void Clear()

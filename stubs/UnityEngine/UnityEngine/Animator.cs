@@ -52,19 +52,11 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Set(StringToHash(name), value); }
         public void SetBool(int id, bool value) { Set(id, value); }
         public bool GetBool(string name) { return Get(StringToHash(name), false); }
-        public bool GetBool(int id) { return Get(id, false); }
-        public void SetInteger(string name, int value) { Set(StringToHash(name), value); }
         public void SetInteger(int id, int value) { Set(id, value); }
         public int GetInteger(string name) { return Get(StringToHash(name), 0); }
-        public int GetInteger(int id) { return Get(id, 0); }
         public void SetFloat(string name, float value) { Set(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { Set(id, value); }
-        public float GetFloat(string name) { return Get(StringToHash(name), 0f); }
-        public float GetFloat(int id) { return Get(id, 0f); }
         public void SetTrigger(string name) { Set(StringToHash(name), true); }
         public void SetTrigger(int id) { Set(id, true); }
-        public void ResetTrigger(string name) { Set(StringToHash(name), false); }
-        public void ResetTrigger(int id) { Set(id, false); }
 
         public AnimatorCullingMode cullingMode { get; set; }
         public Avatar avatar { get; set; }

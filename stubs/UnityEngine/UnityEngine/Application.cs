@@ -24,18 +24,11 @@ namespace UnityEngine
         }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static string version { get { return Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0"; } }
         public static string productName { get { return "LearningPlatform"; } }
-        public static string companyName { get { return "DefaultCompany"; } }
         public static string identifier { get { return "com.DefaultCompany.LearningPlatform"; } }
         public static string unityVersion { get { return "2017.4.0f1"; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-
-        public static void Quit() { Engine.Quit(); }
-        public static void OpenURL(string url) { Debug.LogFormat("Application.OpenURL: {0}", url); }
 
         static string Folder(string variable, string defaultName)
         {

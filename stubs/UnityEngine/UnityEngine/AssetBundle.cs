@@ -45,8 +45,6 @@ namespace UnityEngine
 
         public bool isStreamedSceneAssetBundle { get { return scenePaths.Length > 0; } }
         public string[] GetAllScenePaths() { return (string[])scenePaths.Clone(); }
-        public string[] GetAllAssetNames() { return (string[])assetNames.Clone(); }
-        public bool Contains(string assetName) { return assetNames.Contains(assetName.ToLowerInvariant()) || assetNames.Contains(assetName); }
 
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -75,8 +73,6 @@ namespace UnityEngine
             loaded[full] = bundle;
             return bundle;
         }
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return LoadFromFileAsync(path, 0); }
 
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc)
         {

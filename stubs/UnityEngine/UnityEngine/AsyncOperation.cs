@@ -17,7 +17,6 @@ namespace UnityEngine
         public event Action<AsyncOperation> completed;
         public bool isDone { get; private set; }
         public float progress { get; private set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get { return activation; } set { activation = value; } }
 
         internal bool Step()

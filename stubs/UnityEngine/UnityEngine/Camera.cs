@@ -11,8 +11,6 @@ namespace UnityEngine
             get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); }
         }
 
-        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
-
         // A perspective view of 60 degrees over a 16:9 screen; the camera looks down its forward axis.
         const float FieldOfView = 60f, Aspect = 16f / 9f;
 

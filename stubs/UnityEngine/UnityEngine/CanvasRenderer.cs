@@ -7,7 +7,5 @@ namespace UnityEngine
 
         public Color GetColor() { return color; }
         public void SetColor(Color value) { color = value; }
-        public float GetAlpha() { return color.a; }
-        public void SetAlpha(float alpha) { color.a = alpha; }
     }
 }

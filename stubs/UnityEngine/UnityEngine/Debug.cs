@@ -8,7 +8,6 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return true; } }
 
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
@@ -20,12 +19,8 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 
         static void Write(LogType type, object message)
         {

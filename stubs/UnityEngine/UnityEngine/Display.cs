@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Display
     {
         public static Display[] displays { get; } = { new Display() };
-        public static Display main { get { return displays[0]; } }
 
         public int systemWidth { get { return Screen.width; } }
         public int systemHeight { get { return Screen.height; } }

@@ -14,7 +14,6 @@ namespace UnityEngine
         static int mouseDownFrame = -1;
 
         public static int touchCount { get { return currentTouches.Length; } }
-        public static Touch[] touches { get { return (Touch[])currentTouches.Clone(); } }
         public static Touch GetTouch(int index) { return currentTouches[index]; }
 
         public static bool mousePresent { get { return hasMouse; } }

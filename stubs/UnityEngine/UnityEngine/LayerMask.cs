@@ -11,7 +11,6 @@ namespace UnityEngine
         [SerializeField]
         int m_Mask;
 
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
 
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
 

@@ -5,14 +5,7 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)GetType().GetMethod(methodName, Engine.MessageFlags, null, System.Type.EmptyTypes, null).Invoke(this, null));
-        }
 
         /// <summary>Starts the named coroutine method with its one argument; StopCoroutine(methodName) stops it.</summary>
         public Coroutine StartCoroutine(string methodName, object value)
@@ -26,19 +19,5 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(Delayed(methodName, time));
-        }
-
-        IEnumerator Delayed(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Send(this, methodName);
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -29,20 +29,13 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void SetInt(string key, int value) { Values[key] = JsonSerializer.SerializeToElement(value); }
-        public static void SetFloat(string key, float value) { Values[key] = JsonSerializer.SerializeToElement(value); }
         public static void SetString(string key, string value) { Values[key] = JsonSerializer.SerializeToElement(value); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")

@@ -1,11 +1,9 @@
-// Stand-in for Unity's Random: pseudo-random numbers from one shared generator that InitState seeds.
+// Stand-in for Unity's Random: pseudo-random numbers from one shared generator.
 namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random generator = new System.Random();
-
-        public static void InitState(int seed) { generator = new System.Random(seed); }
+        static readonly System.Random generator = new System.Random();
 
         /// <summary>A number from 0 to 1, both included.</summary>
         public static float value { get { return generator.Next(0, 16777217) / 16777216f; } }

@@ -15,10 +15,5 @@ namespace UnityEngine
         }
 
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-
-        internal bool ContainsScreenPoint(Vector2 screenPoint)
-        {
-            return rect.Contains(InverseTransformPoint(screenPoint));
-        }
     }
 }

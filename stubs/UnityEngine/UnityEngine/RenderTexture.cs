@@ -23,12 +23,7 @@ namespace UnityEngine
         public bool autoGenerateMips { get; set; } = true;
         public bool useMipMap { get; set; }
 
-        /// <summary>Whether the texture is created on the graphics device: from Create until Release.</summary>
-        public bool IsCreated() { return created; }
-
-        bool created;
-
-        public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
+        public bool Create() { return true; }
+        public void Release() { }
     }
 }

@@ -6,24 +6,20 @@ namespace UnityEngine
     public static class Time
     {
         static readonly Stopwatch clock = Stopwatch.StartNew();
-        static float scale = 1f;
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-        public static float timeScale { get { return scale; } set { scale = value; } }
 
         internal static void Advance(float step)
         {
             frameCount++;
             unscaledDeltaTime = step;
             unscaledTime += step;
-            deltaTime = step * scale;
+            deltaTime = step;
             time += deltaTime;
         }
     }
