@@ -129,25 +129,26 @@ namespace UnityEngine
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
                 bool wasActive = go.activeInHierarchy;
-                foreach (Component c in go.components.ToArray())
-                {
-                    if (c.awoken && wasActive && c is Behaviour b && b.enabled) Send(c, "OnDisable");
-                    if (c.awoken) Send(c, "OnDestroy");
-                    c.destroyed = true;
-                }
+                foreach (Component c in go.components.ToArray()) DestroyComponent(c, wasActive);
                 go.transform.parent?.children.Remove(go.transform);
                 go.destroyed = true;
             }
             else if (obj is Component c)
             {
                 if (c is Transform) return;
-                if (c.awoken && c is Behaviour b && b.enabled && c.gameObject.activeInHierarchy) Send(c, "OnDisable");
-                if (c.awoken) Send(c, "OnDestroy");
-                c.destroyed = true;
+                DestroyComponent(c, c.gameObject.activeInHierarchy);
                 c.gameObject.components.Remove(c);
             }
             else obj.destroyed = true;
             objects.RemoveAll(o => o.destroyed);
+        }
+
+        // An awoken component hears OnDisable (if enabled on an active object), then OnDestroy; then it is destroyed.
+        static void DestroyComponent(Component c, bool active)
+        {
+            if (c.awoken && active && c is Behaviour b && b.enabled) Send(c, "OnDisable");
+            if (c.awoken) Send(c, "OnDestroy");
+            c.destroyed = true;
         }
 
         internal static void DestroyLoadedSceneObjects()
