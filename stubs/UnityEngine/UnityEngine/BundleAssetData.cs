@@ -43,8 +43,7 @@ namespace UnityEngine
                         });
                     }
                 case ".png": case ".jpg": case ".jpeg":
-                    var texture = new Texture2D(2, 2);
-                    return texture.LoadImage(File.ReadAllBytes(file)) ? texture : null;
+                    return ImageConversion.LoadTexture(file);
                 default:
                     return new TextAsset(File.ReadAllBytes(file));
             }

@@ -49,5 +49,13 @@ namespace UnityEngine
             tex.SetPixels(colors);
             return true;
         }
+
+        /// <summary>Stand-in only: a texture of an image file's pixels (Resources and bundle data); null if the file is
+        /// no PNG or JPG image.</summary>
+        internal static Texture2D LoadTexture(string file)
+        {
+            var texture = new Texture2D(2, 2);
+            return texture.LoadImage(File.ReadAllBytes(file)) ? texture : null;
+        }
     }
 }

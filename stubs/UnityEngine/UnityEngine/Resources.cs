@@ -19,10 +19,7 @@ namespace UnityEngine
             Object asset = null;
             string extension = Path.GetExtension(file).ToLowerInvariant();
             if ((extension == ".png" || extension == ".jpg" || extension == ".jpeg") && typeof(T).IsAssignableFrom(typeof(Texture2D)))
-            {
-                var texture = new Texture2D(2, 2);
-                if (texture.LoadImage(File.ReadAllBytes(file))) asset = texture;
-            }
+                asset = ImageConversion.LoadTexture(file);
             else if ((extension == ".wav" || extension == ".mp3" || extension == ".ogg") && typeof(T).IsAssignableFrom(typeof(AudioClip)))
                 asset = AudioClip.Create(Path.GetFileNameWithoutExtension(file), 44100, 1, 44100, false); // a second of silence
             else if (typeof(T).IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file));
