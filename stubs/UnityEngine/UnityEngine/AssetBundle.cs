@@ -45,8 +45,6 @@ namespace UnityEngine
 
         public bool isStreamedSceneAssetBundle { get { return scenePaths.Length > 0; } }
         public string[] GetAllScenePaths() { return (string[])scenePaths.Clone(); }
-        public string[] GetAllAssetNames() { return (string[])assetNames.Clone(); }
-        public bool Contains(string assetName) { return assetNames.Contains(assetName.ToLowerInvariant()) || assetNames.Contains(assetName); }
 
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -76,12 +74,10 @@ namespace UnityEngine
             return bundle;
         }
 
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return LoadFromFileAsync(path, 0); }
-
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc)
         {
             var request = new AssetBundleCreateRequest();
-            request.load = () => request.assetBundle = LoadFromFile(path, crc);
+            request.finish = () => request.assetBundle = LoadFromFile(path, crc);
             return request;
         }
 
@@ -139,7 +135,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             var request = new AssetBundleRequest();
-            request.load = () => request.asset = LoadAsset(name, type);
+            request.finish = () => request.asset = LoadAsset(name, type);
             return request;
         }
 
@@ -149,12 +145,8 @@ namespace UnityEngine
 
     public class AssetBundleCreateRequest : AsyncOperation
     {
-        internal System.Action load;
-
         internal AssetBundleCreateRequest() : base(null) { }
 
         public AssetBundle assetBundle { get; internal set; }
-
-        internal override void Finish() { load?.Invoke(); }
     }
 }

@@ -36,16 +36,14 @@ namespace UnityEngine
                 case ".asset":
                     using (JsonDocument asset = JsonDocument.Parse(File.ReadAllText(file)))
                     {
-                        var so = (ScriptableObject)Activator.CreateInstance(FindType(asset.RootElement.GetProperty("m_Script").GetString()), true);
-                        JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so);
-                        Refer(so, asset.RootElement, bundle, null);
-                        Engine.Send(so, "Awake");
-                        Engine.Send(so, "OnEnable");
-                        return so;
+                        return ScriptableObject.Create(FindType(asset.RootElement.GetProperty("m_Script").GetString()), so =>
+                        {
+                            JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so);
+                            Refer(so, asset.RootElement, bundle, null);
+                        });
                     }
                 case ".png": case ".jpg": case ".jpeg":
-                    var texture = new Texture2D(2, 2);
-                    return texture.LoadImage(File.ReadAllBytes(file)) ? texture : null;
+                    return ImageConversion.LoadTexture(file);
                 default:
                     return new TextAsset(File.ReadAllBytes(file));
             }
@@ -91,11 +89,8 @@ namespace UnityEngine
                     field.SetValue(target, Resolve(property.Value.GetString(), type, bundle, root));
                 else if (element != null && typeof(Object).IsAssignableFrom(element) && property.Value.ValueKind == JsonValueKind.Array)
                 {
-                    Object[] items = property.Value.EnumerateArray().Select(i => Resolve(i.GetString(), element, bundle, root)).ToArray();
-                    IList list = type.IsArray ? Array.CreateInstance(element, items.Length) : (IList)Activator.CreateInstance(type);
-                    for (int i = 0; i < items.Length; i++)
-                        if (type.IsArray) list[i] = items[i]; else list.Add(items[i]);
-                    field.SetValue(target, list);
+                    List<object> items = property.Value.EnumerateArray().Select(i => (object)Resolve(i.GetString(), element, bundle, root)).ToList();
+                    field.SetValue(target, JsonUtility.NewList(type, element, items));
                 }
             }
         }

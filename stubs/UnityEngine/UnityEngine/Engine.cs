@@ -97,6 +97,7 @@ namespace UnityEngine
             coroutines.Clear();
             operations.Clear();
             SceneManager.Clear();
+            AssetBundle.UnloadAllForReset();
             Input.Clear();
             Application.ClearUserAuthorization();
             started = false; // the next run starts anew: RuntimeInitializeOnLoadMethods run again
@@ -128,25 +129,26 @@ namespace UnityEngine
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
                 bool wasActive = go.activeInHierarchy;
-                foreach (Component c in go.components.ToArray())
-                {
-                    if (c.awoken && wasActive && c is Behaviour b && b.enabled) Send(c, "OnDisable");
-                    if (c.awoken) Send(c, "OnDestroy");
-                    c.destroyed = true;
-                }
+                foreach (Component c in go.components.ToArray()) DestroyComponent(c, wasActive);
                 go.transform.parent?.children.Remove(go.transform);
                 go.destroyed = true;
             }
             else if (obj is Component c)
             {
                 if (c is Transform) return;
-                if (c.awoken && c is Behaviour b && b.enabled && c.gameObject.activeInHierarchy) Send(c, "OnDisable");
-                if (c.awoken) Send(c, "OnDestroy");
-                c.destroyed = true;
+                DestroyComponent(c, c.gameObject.activeInHierarchy);
                 c.gameObject.components.Remove(c);
             }
             else obj.destroyed = true;
             objects.RemoveAll(o => o.destroyed);
+        }
+
+        // An awoken component hears OnDisable (if enabled on an active object), then OnDestroy; then it is destroyed.
+        static void DestroyComponent(Component c, bool active)
+        {
+            if (c.awoken && active && c is Behaviour b && b.enabled) Send(c, "OnDisable");
+            if (c.awoken) Send(c, "OnDestroy");
+            c.destroyed = true;
         }
 
         internal static void DestroyLoadedSceneObjects()
@@ -194,7 +196,6 @@ namespace UnityEngine
 
         internal static void StopCoroutine(Coroutine coroutine) { if (coroutine != null) { coroutine.done = true; coroutines.Remove(coroutine); } }
         internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine) { StopCoroutine(coroutines.FirstOrDefault(c => c.owner == owner && c.stack.LastOrDefault() == routine)); }
-        internal static void StopCoroutines(MonoBehaviour owner) { foreach (Coroutine c in coroutines.Where(c => c.owner == owner).ToArray()) StopCoroutine(c); }
         internal static void StopCoroutines(MonoBehaviour owner, string methodName) { foreach (Coroutine c in coroutines.Where(c => c.owner == owner && c.methodName == methodName).ToArray()) StopCoroutine(c); }
 
         static void StepCoroutines(bool endOfFrame)
@@ -215,8 +216,6 @@ namespace UnityEngine
             switch (waiting)
             {
                 case WaitForSeconds w: return Time.time < w.until;
-                case WaitForSecondsRealtime w: return w.keepWaiting;
-                case CustomYieldInstruction y: return y.keepWaiting;
                 case Coroutine c: return !c.done;
                 case AsyncOperation op: return !op.isDone;
                 default: return false;

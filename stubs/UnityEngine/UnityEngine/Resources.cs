@@ -11,9 +11,7 @@ namespace UnityEngine
         /// <summary>A texture from an image, a sound, a TextAsset from any file, a ScriptableObject from a JSON file of its fields; null if there is none.</summary>
         public static T Load<T>(string path) where T : Object
         {
-            string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
-            if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "Resources");
-            string full = Path.Combine(root, path);
+            string full = Path.Combine(Root(), path);
             string folder = Path.GetDirectoryName(full);
             string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(full) + ".*").OrderBy(f => f).FirstOrDefault() : null;
             if (file == null) return null;
@@ -21,23 +19,21 @@ namespace UnityEngine
             Object asset = null;
             string extension = Path.GetExtension(file).ToLowerInvariant();
             if ((extension == ".png" || extension == ".jpg" || extension == ".jpeg") && typeof(T).IsAssignableFrom(typeof(Texture2D)))
-            {
-                var texture = new Texture2D(2, 2);
-                if (texture.LoadImage(File.ReadAllBytes(file))) asset = texture;
-            }
+                asset = ImageConversion.LoadTexture(file);
             else if ((extension == ".wav" || extension == ".mp3" || extension == ".ogg") && typeof(T).IsAssignableFrom(typeof(AudioClip)))
                 asset = AudioClip.Create(Path.GetFileNameWithoutExtension(file), 44100, 1, 44100, false); // a second of silence
             else if (typeof(T).IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file));
             else if (typeof(ScriptableObject).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract && typeof(T) != typeof(ScriptableObject))
-            {
-                var so = (ScriptableObject)Activator.CreateInstance(typeof(T), true);
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
-                Engine.Send(so, "Awake");
-                Engine.Send(so, "OnEnable");
-                asset = so;
-            }
+                asset = ScriptableObject.Create(typeof(T), so => JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so));
             if (asset != null) asset.name = Path.GetFileNameWithoutExtension(file);
             return asset as T;
+        }
+
+        // The Resources folder: UNITY_RESOURCES_PATH, else beside the program.
+        static string Root()
+        {
+            string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+            return string.IsNullOrEmpty(root) ? Path.Combine(AppContext.BaseDirectory, "Resources") : root;
         }
 
         /// <summary>The asset at path as Load&lt;Object&gt; finds it: a TextAsset from a file.</summary>
@@ -59,7 +55,7 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             var request = new ResourceRequest();
-            request.load = () => request.asset = Load(path, type);
+            request.finish = () => request.asset = Load(path, type);
             return request;
         }
 
@@ -69,8 +65,7 @@ namespace UnityEngine
         /// <summary>The ScriptableObjects of type T in the folder and below: JSON files whose "m_Script" names T's class.</summary>
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            string root = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
-            if (string.IsNullOrEmpty(root)) root = Path.Combine(AppContext.BaseDirectory, "Resources");
+            string root = Root();
             string folder = Path.Combine(root, path);
             if (!Directory.Exists(folder)) return new T[0];
             return Directory.GetFiles(folder, "*.json", SearchOption.AllDirectories).OrderBy(f => f)
