@@ -1,6 +1,6 @@
 // Stand-in for the app's backend server: the accounts API (account/*, promocodes/activate, payment/*): register
-// with a verification key sent by mail (kept in the outbox), password change and reset, account info, promo codes
-// from the data folder. A store receipt can't be verified here, so a payment is never paid.
+// with a verification key sent by mail (kept in the outbox), password change and reset, account info, the promo
+// codes a test added. A store receipt can't be verified here, so a payment is never paid.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;

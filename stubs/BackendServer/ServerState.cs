@@ -1,5 +1,6 @@
 // Stand-in for the app's backend server: its state (accounts, devices and tokens, profiles, progress, exams,
-// payments, push registrations, logs, mails sent) and its settings and promo codes, read from its data folder.
+// payments, push registrations, logs, mails sent) and its settings, read from its data folder. It ships no promo
+// codes: a test's own call adds the codes it uses (AddPromoCode).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -99,7 +100,7 @@ namespace BackendServer
     public sealed class ServerState
     {
         public readonly JsonObject Settings;
-        public readonly JsonArray PromoCodes;
+        public readonly JsonArray PromoCodes = new JsonArray();
         public readonly string AssetsFolder;
         public readonly byte[] UrlSecret = RandomNumberGenerator.GetBytes(32);
 
@@ -122,7 +123,6 @@ namespace BackendServer
         public ServerState(string dataFolder, string assetsFolder)
         {
             Settings = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "server.json"))).AsObject();
-            PromoCodes = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "promocodes.json"))).AsArray();
             AssetsFolder = assetsFolder;
         }
 
@@ -134,6 +134,16 @@ namespace BackendServer
         public string Text(string name)
         {
             return Settings[name].GetValue<string>();
+        }
+
+        /// <summary>Adds a promo code granting a subscription of the type (1 standard, 2 VIP) or a course, for the days.</summary>
+        public void AddPromoCode(string code, int subscriptionType, int periodType, int days, int courseMid, int uses)
+        {
+            PromoCodes.Add(new JsonObject
+            {
+                ["code"] = code, ["subscriptionType"] = subscriptionType, ["subscriptionPeriodType"] = periodType, ["days"] = days,
+                ["courseMid"] = courseMid, ["uses"] = uses
+            });
         }
 
         public Account FindAccount(string email)

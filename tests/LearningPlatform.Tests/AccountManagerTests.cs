@@ -282,6 +282,8 @@ namespace LearningPlatform.Tests
             int subscriptionChanges = 0;
             information.OnSubscriptionInformationChanged += () => subscriptionChanges++;
 
+            scene.Server.State.AddPromoCode("VIPMONTH1", 2, 1, 30, 0, 100);
+            scene.Server.State.AddPromoCode("COURSE101", 0, 0, 90, 101, 100);
             Assert.True(Calls.Of(done => scene.Manager.SendPromoCode("VIPMONTH1", done)).ok);
             Assert.Equal(SubscriptionType.VIP, information.SubscriptionInformation.Type);
             Assert.InRange(information.SubscriptionInformation.ExpireDate, DateTime.Now.AddDays(29), DateTime.Now.AddDays(31));

@@ -61,7 +61,8 @@ namespace LearningPlatform.Tests
             Assert.Equal(0, session.AdminRole);
             Assert.False(session.HasAdminRight("content.review"));
 
-            // A promo code grants VIP; the server's own call makes the account an admin of test content.
+            // A promo code grants VIP; the server's own calls add the code and make the account an admin of test content.
+            server.State.AddPromoCode("VIPMONTH1", 2, 1, 30, 0, 100);
             Account account = server.State.Accounts[session.AccountId];
             account.AdminRole = 2;
             account.AdminRights = new[] { "content.test.*" };
