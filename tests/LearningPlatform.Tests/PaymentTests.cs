@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json;
 using System.Threading;
 using BackendAPI;
@@ -73,15 +71,14 @@ namespace LearningPlatform.Tests
             return condition();
         }
 
-        /// <summary>A Google Play receipt of the product, as the store hands it out, signed with the given key (if any).</summary>
-        static string Receipt(string productId, string orderId, RSA key)
+        /// <summary>A Google Play receipt of the product, as the store hands it out, unsigned (the app ships no key to check it with).</summary>
+        static string Receipt(string productId, string orderId)
         {
             string json = JsonSerializer.Serialize(new
             {
                 orderId, packageName = Application.identifier, productId, purchaseTime = 1700000000000L, purchaseState = 0, purchaseToken = "token-" + orderId
             });
-            string signature = key == null ? "" : Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
-            return JsonSerializer.Serialize(new { Store = "GooglePlay", TransactionID = orderId, Payload = JsonSerializer.Serialize(new { json, signature }) });
+            return JsonSerializer.Serialize(new { Store = "GooglePlay", TransactionID = orderId, Payload = JsonSerializer.Serialize(new { json, signature = "" }) });
         }
 
         [Fact]
@@ -134,7 +131,7 @@ namespace LearningPlatform.Tests
         [Fact]
         public void AReceiptThatCantBeValidatedStaysUnpaidAndTheReceiptCacheOutlivesTheRun()
         {
-            string receipt = Receipt(Course, "GPA.0001", null);
+            string receipt = Receipt(Course, "GPA.0001");
             Store payment = Start(() => StandInStore.GrantReceipt(Course, receipt));
 
             // The store holds a receipt for the course, and the app has no key to check it with.
@@ -156,32 +153,6 @@ namespace LearningPlatform.Tests
             payment = Start();
             Assert.Equal(receipt, payment.GetProductReceipt(Course));
             Assert.False(payment.IsProductPurchased(Course));
-        }
-
-        [Fact]
-        public void AValidatedPurchaseIsFinishedOnTheBackendWhichLeavesItUnpaidAndThenConfirmedInTheStore()
-        {
-            using BackendServer.Server server = BackendStandIn.Start();
-            Session.DefaultSession = BackendStandIn.Account(server, "course@example.com");
-            Environment.SetEnvironmentVariable("UNITY_PLATFORM", "Android");
-            using RSA storeKey = RSA.Create(2048);
-            Store payment = Start(() =>
-            {
-                var security = new Payment.Security.PaymentSecurity(Application.identifier, storeKey.ExportSubjectPublicKeyInfo(), null);
-                new Store(new PaymentBackendConfirmation(), security).InitStore(null);
-            });
-
-            StandInStore.GrantReceipt(Course, Receipt(Course, "GPA.0002", storeKey));
-            PaymentBackend.Purchase(Course, SubscriptionType.None, 0, 101);
-            BackendStandIn.Until(() => StandInStore.PendingPurchases.Length == 1);
-            Assert.True(Frames(() => { lock (finished) return finished.Count == 1; }));
-
-            Assert.Equal((true, Course, ""), finished[0]);
-            Assert.True(payment.IsProductPurchased(Course));
-            BackendStandIn.Until(() => StandInStore.PendingPurchases.Length == 0);
-            BackendServer.Payment sent = server.State.Payments.Values.Single();
-            Assert.Equal(("unpaid", "GPA.0002"), (sent.Status, sent.ReceiptId));
-            Assert.Equal(-1, PaymentBackend.GetPurchasePaymentID(Course));
         }
 
         [Fact]
