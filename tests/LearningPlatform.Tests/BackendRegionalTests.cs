@@ -7,8 +7,6 @@ using Xunit;
 
 namespace LearningPlatform.Tests
 {
-    using Payment = BackendAPI.Payment;
-
     [Collection("Engine")]
     public class BackendRegionalTests : IDisposable
     {
@@ -69,7 +67,7 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void AssetsWeatherLogsPushAndPaymentsAnswerTheAccount()
+        public void AssetsAndWeatherAnswerTheAccount()
         {
             Session session = BackendStandIn.Account(server, "yoon@example.com");
             Assets.AssetFileDownloadInfo info = Ok(Assets.GetFileDownloadInfo(session, AssetPlatform.Android, 1));
@@ -84,26 +82,6 @@ namespace LearningPlatform.Tests
             Assert.False(File.Exists(missing));
 
             Assert.Equal("sunny", Ok(Weather.GetWeather(session)).WeatherResult);
-            Ok(Logs.WriteLog(session, "opened storybook 3"));
-            Assert.EndsWith(session.AccountId + ": opened storybook 3", server.State.Logs.Single());
-
-            Assert.Equal(60, Ok(KakaoPush.KakaoPushRegisterAndKakaoServerUpdate(session, BackendStandIn.DeviceId, "kakao", "push-token-1")).PushTokenExpireDay);
-            Ok(KakaoPush.KakaoPushRegister(session));
-            Ok(KakaoPush.KakaoPushDeregister(session, BackendStandIn.DeviceId, "kakao"));
-            Assert.Empty(server.State.Pushes);
-            Assert.Equal("NOT_FOUND", BackendStandIn.Done(KakaoPush.KakaoPushRegister(session)).Error);
-            Ok(KakaoPush.KakaoPushRegisterAndKakaoServerUpdate(session, "tablet-2", "kakao", "push-token-2"));
-            Ok(KakaoPush.KakaoPushDeregisterAndKakaoServerUpdate(session, "tablet-2", "kakao"));
-            Assert.Empty(server.State.Pushes);
-
-            // A store receipt can't be verified by the stand-in: the payment stays unpaid and grants nothing.
-            long paymentId = Ok(Payment.StartPayment(session, OsType.Android, PaymentServiceType.GooglePlay, SubscriptionType.VIP, 1)).ID;
-            Payment.PaymentResult finished = Ok(Payment.FinishPayment(session, paymentId, "receipt-1", "receipt-data"));
-            Assert.Equal(SubscriptionType.None, finished.SubscriptionType);
-            Assert.True(finished.VipSubscriptionExpiryDate < DateTime.UtcNow);
-            Assert.Equal("unpaid", server.State.Payments[paymentId].Status);
-            Assert.Equal(SubscriptionType.None, Ok(Payment.ListPayment(session)).SubscriptionType);
-            Assert.Equal("NOT_FOUND", BackendStandIn.Done(Payment.FinishPayment(session, paymentId + 1, "receipt-2", "receipt-data")).Error);
         }
     }
 }

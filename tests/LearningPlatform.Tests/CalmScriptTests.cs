@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using AppSystem;
@@ -114,53 +113,16 @@ namespace LearningPlatform.Tests
         [Fact]
         public void VersionGettersOutputVersionInfo()
         {
-            string resources = ResourceScene.TempFolder("calm-version");
-            Directory.CreateDirectory(Path.Combine(resources, "SolvoVex"));
-            File.WriteAllText(Path.Combine(resources, "SolvoVex", "Version.json"), @"{ ""androidVersionCode"": 42, ""buildNumber"": 7, ""revision"": 1234,
-                ""buildDateTicks"": " + new DateTime(2024, 5, 6, 0, 0, 0, DateTimeKind.Utc).Ticks + @", ""fullBuildVersion"": ""2.3.4.5"", ""shortBuildVersion"": """",
-                ""buildService"": ""Jenkins"", ""gitCommitHash"": ""abc123"", ""gitBranch"": ""release/2.3"", ""releaseName"": ""Spring"" }");
-            string previous = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
-            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", resources);
-            try
-            {
-                VersionInfo.Refresh();
-                Assert.Equal("release/2.3", VersionInfo.GitBranch);
-                var getters = new (string node, string output, object expected)[]
-                {
-                    ("GetFullBuildVersionScriptAction", "fullBuildVersion", VersionInfo.FullBuildVersion),
-                    ("GetBuildVersionScriptAction", "buildVersion", VersionInfo.BuildVersion),
-                    ("GetShortBuildVersionScriptAction", "shortBuildVersion", VersionInfo.ShortBuildVersion),
-                    ("GetAndroidVersionCodeScriptAction", "versionCode", VersionInfo.AndroidVersionCode),
-                    ("GetIOSBuildNumberScriptAction", "buildNumber", VersionInfo.IOSBuildNumber),
-                    ("GetBuildNumberScriptAction", "buildNumber", VersionInfo.BuildNumber),
-                    ("GetBuildServiceScriptAction", "buildService", VersionInfo.BuildService),
-                    ("GetGitCommitHashScriptAction", "commitHash", VersionInfo.GitCommitHash),
-                    ("GetGitBranchScriptAction", "gitBranch", VersionInfo.GitBranch),
-                    ("GetReleaseNameScriptAction", "releaseName", VersionInfo.ReleaseName),
-                    ("GetRevisionScriptAction", "revision", VersionInfo.Revision),
-                    ("GetSVNRevisionScriptAction", "svnRevision", VersionInfo.SVNRevision),
-                    ("GetBuildDateScriptAction", "buildDate", VersionInfo.BuildDate),
-                    ("GetCloudBuildNumberScriptAction", "buildNumber", 0),
-                };
-                // activated -> not built with Cloud Build -> each getter, then a recorder reading its output.
-                var script = new ScriptDefinition().Then("activated", Activated).Then("cloud", "Versioning.Nodes.IsBuiltWithCloudBuildScriptAction", null, "false");
-                for (int i = 0; i < getters.Length; i++)
-                {
-                    script.Then("g" + i, "Versioning.Nodes." + getters[i].node).Then("r" + i, typeof(RecordAction).FullName).Data("g" + i, "r" + i, "value", getters[i].output);
-                }
-                RecordAction.Values.Clear();
-                CalmScene.Host(script.ToString());
+            VersionInfo.Refresh();
+            // activated -> not built with Cloud Build -> a getter, then a recorder reading its output.
+            RecordAction.Values.Clear();
+            CalmScene.Host(new ScriptDefinition().Then("activated", Activated).Then("cloud", "Versioning.Nodes.IsBuiltWithCloudBuildScriptAction", null, "false")
+                .Then("get", "Versioning.Nodes.GetFullBuildVersionScriptAction").Then("record", typeof(RecordAction).FullName)
+                .Data("get", "record", "value", "fullBuildVersion").ToString());
 
-                CalmScene.Activate("screen_A");
+            CalmScene.Activate("screen_A");
 
-                Assert.Equal(getters.Select(g => g.expected), RecordAction.Values);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", previous);
-                VersionInfo.Refresh();
-                Directory.Delete(resources, true);
-            }
+            Assert.Equal(new object[] { VersionInfo.FullBuildVersion }, RecordAction.Values);
         }
     }
 

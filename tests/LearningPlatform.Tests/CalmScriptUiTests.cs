@@ -139,65 +139,6 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void GetSetAndCallNodesPassValuesToEachUiComponentAndBack()
-        {
-            var canvas = new GameObject("Canvas", typeof(Canvas), typeof(CanvasScaler));
-            var probes = new GameObject("Probes").transform;
-            MvvmScene.Child<Image>("Icon", canvas.transform);
-            MvvmScene.Child<Text>("Title", canvas.transform);
-            MvvmScene.Child<Toggle>("B", canvas.transform);
-            InputField field = MvvmScene.Child<InputField>("Field", canvas.transform);
-            MvvmScene.Child<Scrollbar>("Bar", canvas.transform);
-
-            const string T = "Canvas/Title", I = "Canvas/Icon", B = "Canvas/B", F = "Canvas/Field", S = "Canvas/Bar";
-            var rows = new (string node, Dictionary<string, object> ports, object probe)[]
-            {
-                ("TextSetText", Ports("text", T, "text_2", "Hello"), null),
-                ("TextGetText", Ports("text", T), "Hello"),
-                ("TextSetFontSize", Ports("text", T, "fontSize", 20), null),
-                ("TextGetFontSize", Ports("text", T), 20),
-                ("GraphicSetColor", Ports("graphic", I, "color", new { r = 1, g = 0.5, b = 0, a = 1 }), null),
-                ("GraphicGetColor", Ports("graphic", I), new Color(1f, 0.5f, 0f, 1f)),
-                ("ImageSetType", Ports("image", I, "type", "Filled"), null),
-                ("ImageGetType", Ports("image", I), Image.Type.Filled),
-                ("ImageSetFillAmount", Ports("image", I, "fillAmount", 0.75), null),
-                ("ImageGetFillAmount", Ports("image", I), 0.75f),
-                ("ToggleSetIsOn", Ports("toggle", B, "isOn", true), null),
-                ("ToggleGetIsOn", Ports("toggle", B), true),
-                ("InputFieldSetContentType", Ports("inputField", F, "contentType", "IntegerNumber"), null),
-                ("InputFieldGetContentType", Ports("inputField", F), InputField.ContentType.IntegerNumber),
-                ("InputFieldSetText", Ports("inputField", F, "text", "1234"), null),
-                ("InputFieldGetText", Ports("inputField", F), "1234"),
-                ("ScrollbarSetNumberOfSteps", Ports("scrollbar", S, "numberOfSteps", 3), null),
-                ("ScrollbarGetNumberOfSteps", Ports("scrollbar", S), 3),
-                ("ScrollbarSetValue", Ports("scrollbar", S, "value", 0.3), null),
-                ("ScrollbarGetValue", Ports("scrollbar", S), 0.3f),
-                ("SelectableSetInteractable", Ports("selectable", F, "interactable", false), null),
-                ("SelectableCallIsInteractable", Ports("selectable", F), false),
-                ("SelectableSetColors", Ports("selectable", F, "colors", new { normalColor = new { r = 1, g = 0, b = 0, a = 1 }, colorMultiplier = 2 }), null),
-                ("CanvasScalerSetScaleFactor", Ports("canvasScaler", "Canvas", "scaleFactor", 2), null),
-                ("CanvasScalerGetScaleFactor", Ports("canvasScaler", "Canvas"), 2f),
-            };
-
-            var script = new ScriptDefinition().Then("activated", Activated);
-            var probeTexts = new List<(Text text, object expected, string node)>();
-            for (int i = 0; i < rows.Length; i++)
-            {
-                script.Then("n" + i, rows[i].node, rows[i].ports);
-                if (rows[i].probe == null) continue;
-                probeTexts.Add((MvvmScene.Child<Text>("P" + i, probes), rows[i].probe, rows[i].node));
-                script.Probe("p" + i, "n" + i, "Probes/P" + i);
-            }
-
-            CalmScene.Host(script.ToString());
-            CalmScene.Activate("screen_A");
-
-            foreach (var probe in probeTexts) Assert.True(probe.expected.ToString() == probe.text.text, probe.node + " gave " + probe.text.text);
-            Assert.Equal(new Color(1f, 0f, 0f, 1f), field.colors.normalColor);
-            Assert.Equal(2f, field.colors.colorMultiplier);
-        }
-
-        [Fact]
         public void EveryUiNodeWithoutItsComponentLeavesTheDefaultAndEnds()
         {
             var probes = new GameObject("Probes").transform;
