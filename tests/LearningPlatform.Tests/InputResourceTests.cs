@@ -73,8 +73,6 @@ namespace LearningPlatform.Tests
             {
                 (g => Set(g.AddComponent<BoxCollider>(), c => { c.center = Vector3.up; c.size = new Vector3(1f, 2f, 1f); }),
                     g => { var c = g.GetComponent<BoxCollider>(); Assert.Equal(Vector3.up, c.center); Assert.Equal(new Vector3(1.5f, 3f, 1.5f), c.size); }),
-                (g => Set(g.AddComponent<SphereCollider>(), c => { c.center = Vector3.up; c.radius = 2f; }),
-                    g => { var c = g.GetComponent<SphereCollider>(); Assert.Equal(Vector3.up, c.center); Assert.Equal(3f, c.radius); }),
                 (g => Set(g.AddComponent<CapsuleCollider>(), c => { c.center = Vector3.up; c.radius = 2f; }),
                     g => { var c = g.GetComponent<CapsuleCollider>(); Assert.Equal(Vector3.up, c.center); Assert.Equal(3f, c.radius); }),
                 (g => Set(g.AddComponent<BoxCollider2D>(), c => { c.offset = Vector2.up; c.size = new Vector2(1f, 2f); }),

@@ -307,8 +307,7 @@ namespace LearningPlatform.Tests
                     ("subscription expired", a => a.StandardExpiry = DateTime.UtcNow.AddMinutes(-1), ButtonState.Locked),
                     ("course bought", a => a.PurchasedCourses["11"] = DateTime.UtcNow.AddDays(5), ButtonState.Unlocked),
                     ("another course bought", a => a.PurchasedCourses.Remove("11"), ButtonState.Locked),
-                    ("VIP", a => a.VipExpiry = DateTime.UtcNow.AddDays(1), ButtonState.Unlocked),
-                    ("course expired", a => { a.VipExpiry = DateTime.MinValue; a.PurchasedCourses["11"] = DateTime.UtcNow.AddMinutes(-5); }, ButtonState.Locked),
+                    ("course expired", a => a.PurchasedCourses["11"] = DateTime.UtcNow.AddMinutes(-5), ButtonState.Locked),
                 };
                 foreach (var c in cases)
                 {

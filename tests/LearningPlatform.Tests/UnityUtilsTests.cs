@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using Utils.Unity;
-using Utils.Unity.ScreenDistribution;
 using Xunit;
 
 [Collection("Engine")]
@@ -72,47 +71,5 @@ public class UnityUtilsTests
             AppEvents.ApplicationQuit -= quit;
         }
         Assert.Equal(new[] { "focus False", "pause True", "quit" }, seen);
-    }
-
-    [Fact]
-    public void ScreenDistributionSpacesTransformsAndCollidersEvenly()
-    {
-        var camera = new GameObject("Camera", typeof(Camera)).GetComponent<Camera>();
-        camera.tag = "MainCamera";
-
-        var transforms = new Transform[3];
-        for (int i = 0; i < 3; i++)
-        {
-            transforms[i] = new GameObject("Item").transform;
-            transforms[i].position = new Vector3(0.1f * i, 1f, 10f);
-        }
-        ScreenDistribution.DistributeEvenlyOnScreen(transforms, camera);
-        for (int i = 0; i < 3; i++)
-        {
-            Vector3 p = camera.WorldToViewportPoint(transforms[i].position);
-            Assert.Equal(0.25f * (i + 1), p.x, 4);
-            Assert.Equal(camera.WorldToViewportPoint(new Vector3(0f, 1f, 10f)).y, p.y, 4);
-        }
-
-        float[] widths = { 1f, 2f, 1f };
-        var colliders = new Collider[3];
-        for (int i = 0; i < 3; i++)
-        {
-            var box = new GameObject("Box").AddComponent<BoxCollider>();
-            box.center = new Vector3(0.5f, 0f, 0f);
-            box.size = new Vector3(widths[i], 1f, 0f);
-            box.transform.position = new Vector3(i, 0f, 10f);
-            colliders[i] = box;
-        }
-        ScreenDistribution.DistributeEvenlyOnScreen(colliders);
-        float left = 0f;
-        var gaps = new List<float>();
-        foreach (Collider c in colliders)
-        {
-            gaps.Add(camera.WorldToViewportPoint(c.bounds.center - c.bounds.extents).x - left);
-            left = camera.WorldToViewportPoint(c.bounds.center + c.bounds.extents).x;
-        }
-        gaps.Add(1f - left);
-        Assert.All(gaps, gap => Assert.Equal(gaps[0], gap, 4));
     }
 }

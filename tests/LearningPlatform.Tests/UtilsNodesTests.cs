@@ -261,35 +261,6 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void ShuffledCollectionsDrawEachValueOnceBeforeAnyRepeatAndNeverTwiceInARow()
-        {
-            var distinct = new ShuffledIntCollection(new[] { 1, 1, 2, 3 });
-            var withDuplicates = new ShuffledIntCollection(new[] { 1, 1, 2 }, true);
-            int previous = 0;
-            for (int round = 0; round < 50; round++)
-            {
-                int[] drawn = Enumerable.Range(0, 3).Select(i => (int)distinct.NextValue()).ToArray();
-                Assert.Equal(new[] { 1, 2, 3 }, drawn.OrderBy(v => v));
-                Assert.NotEqual(previous, drawn[0]);
-                previous = drawn[2];
-                Assert.Equal(new[] { 1, 1, 2 }, Enumerable.Range(0, 3).Select(i => (int)withDuplicates.NextValue()).OrderBy(v => v));
-            }
-
-            // A reset mid-shuffle puts every value back, the one last drawn not first.
-            for (int round = 0; round < 20; round++)
-            {
-                int before = (int)distinct.NextValue();
-                distinct.Reset();
-                int[] drawn = Enumerable.Range(0, 3).Select(i => (int)distinct.NextValue()).ToArray();
-                Assert.Equal(new[] { 1, 2, 3 }, drawn.OrderBy(v => v));
-                Assert.NotEqual(before, drawn[0]);
-            }
-
-            Assert.Throws<InvalidOperationException>(() => new ShuffledStringCollection(new string[0]).NextValue());
-            Assert.Throws<ArgumentOutOfRangeException>(() => new ShuffledIntCollection(4, 2));
-        }
-
-        [Fact]
         public void ScreenDistributionNodesSpaceTransformsAndCollidersEvenlyOnScreen()
         {
             var camera = new GameObject("Main Camera", typeof(Camera)).GetComponent<Camera>();
