@@ -44,8 +44,8 @@ namespace LearningPlatform.Tests
         public string File(string name) { return Path.Combine(Application.persistentDataPath, name); }
 
         /// <summary>
-        /// Waits for a login's calls: the login's and, when it succeeded, the profiles' synchronisation's, and for the
-        /// reload of the account's courses it starts.
+        /// Waits for a login's call and, when it succeeded, for the profiles' synchronisation and the reload of the
+        /// account's courses that it starts.
         /// </summary>
         public Calls LoggedIn(Action<OperationFinished> login)
         {
@@ -56,8 +56,7 @@ namespace LearningPlatform.Tests
             login(calls.Callback);
             if (calls[0].ok)
             {
-                // The synchronisation calls back, then tells that the profiles changed.
-                if (calls[1].ok) BackendStandIn.Until(() => Volatile.Read(ref synchronised) > 0);
+                BackendStandIn.Until(() => Volatile.Read(ref synchronised) > 0);
                 BackendStandIn.Until(() => Manager.Information.PurchasedCoursesInformation != null);
             }
             Manager.Profiles.OnProfilesChanged -= changed;
@@ -144,7 +143,6 @@ namespace LearningPlatform.Tests
             Calls login = scene.Login(Email);
 
             Assert.Equal((true, Email), (login[0].ok, login[0].message));
-            Assert.Equal((true, "SynchronizeAccountProfiles"), (login[1].ok, login[1].message));
             Assert.Equal(new[] { (Email, false) }, changes);
             Assert.True(Session.DefaultSession.IsAccountSession);
             Assert.Equal(scene.Server.State.FindAccount(Email).Id, scene.Manager.Information.AccountInformation.ID);
@@ -208,7 +206,6 @@ namespace LearningPlatform.Tests
             scene.Restart();
             Calls auto = scene.LoggedIn(done => Assert.True(scene.Manager.Authentication.AutoLogin(done)));
             Assert.Equal((true, Email), (auto[0].ok, auto[0].message));
-            Assert.Equal("SynchronizeAccountProfiles", auto[1].message);
             Assert.True(Session.DefaultSession.IsAccountSession);
 
             scene.Restart();
@@ -236,15 +233,17 @@ namespace LearningPlatform.Tests
             Assert.Equal((false, "AUTHENTICATE", "INVALID_LOGIN"), (wrong.ok, wrong.message, wrong.request.Error));
             Assert.Null(scene.Manager.Information.AccountInformation);
 
-            var first = new Calls();
-            scene.Manager.Authentication.AuthenticatePassword(Email, "Pencil-Tree-42", first.Callback);
-            Assert.True(scene.Manager.Authentication.IsAuthenticating);
-            var busy = Calls.Of(done => scene.Manager.Authentication.AuthenticatePassword(Email, "Pencil-Tree-42", done));
-            Assert.Equal((false, "ACCOUNT_SIGN_IN_BUSY"), (busy.ok, busy.message));
+            (bool ok, string message) busy = default;
+            Calls first = scene.LoggedIn(done =>
+            {
+                scene.Manager.Authentication.AuthenticatePassword(Email, "Pencil-Tree-42", done);
+                Assert.True(scene.Manager.Authentication.IsAuthenticating);
+                busy = Calls.Answer(second => scene.Manager.Authentication.AuthenticatePassword(Email, "Pencil-Tree-42", second));
+            });
+            Assert.True(first[0].ok);
+            Assert.Equal((false, "ACCOUNT_SIGN_IN_BUSY"), busy);
 
-            first.Wait(2);
-            BackendStandIn.Until(() => scene.Manager.Information.PurchasedCoursesInformation != null);
-            Assert.False(scene.Manager.Authentication.IsAuthenticating);
+            BackendStandIn.Until(() => !scene.Manager.Authentication.IsAuthenticating); // once the login has finished
             var again = Calls.Of(done => scene.Manager.Authentication.AuthenticatePassword(Email, "Pencil-Tree-42", done));
             Assert.Equal((false, "ACCOUNT_ALREADY_AUTHENTICATED"), (again.ok, again.message));
         }

@@ -23,8 +23,6 @@ namespace Accounts
 
         private AccountChanged onAccountChanged = (string a, bool b) => { };
 
-        internal Action<OperationFinished> onAccountSessionActivated = (OperationFinished a) => { };
-
         private List<IAutoLoginImplementation> autoLoginImplementations = new List<IAutoLoginImplementation>();
 
         public event AccountChanged OnAccountChanged
@@ -43,7 +41,7 @@ namespace Accounts
         {
             get
             {
-                return isActivatingSession || (authenticateRequest != null && !authenticateRequest.IsDone);
+                return isActivatingSession || authenticateRequest != null;
             }
         }
 
@@ -399,7 +397,6 @@ namespace Accounts
                     {
                         finishedCallback(true, null, newSession.Email);
                     }
-                    onAccountSessionActivated(finishedCallback);
                 }
                 else
                 {

@@ -52,7 +52,6 @@ namespace Accounts
             profiles = new AccountProfiles(persistentDataPath);
 
             authentication.OnAccountChanged += Authentication_OnAccountChanged;
-            authentication.onAccountSessionActivated = Authentication_OnAccountSessionActivated;
         }
 
         public void Register(string email, string password, OperationFinished onFinished)
@@ -160,12 +159,12 @@ namespace Accounts
             {
                 profiles.ReloadDefaultProfiles();
             }
-        }
-
-        private void Authentication_OnAccountSessionActivated(OperationFinished onFinished)
-        {
-            ReloadCoursesInformation(null);
-            profiles.SynchronizeAccountProfiles(onFinished);
+            else
+            {
+                // Logged in: the account's courses and profiles come from the backend
+                ReloadCoursesInformation(null);
+                profiles.SynchronizeAccountProfiles(null);
+            }
         }
 
         private static SubscriptionInformation CreateSubscriptionInformation(DateTime standardExpireDate, DateTime vipExpireDate)
