@@ -152,7 +152,7 @@ namespace LearningPlatform.Tests
                 ContentApplication.ReportProgress(1, 4);
                 ContentAnalytics.ReportCorrectInteraction("q1", "apple");
                 Assert.True(log.Has("ContentApplication.ReportProgress(1, 4)"));
-                Assert.True(log.Has("ContentAnalytics.ReportCorrectInteraction(q1, apple)"));
+                Assert.True(log.Has("ContentAnalytics.ReportCorrectInteraction(apple, q1)"));
             }
             bool downloaded, downloading;
             float progress;

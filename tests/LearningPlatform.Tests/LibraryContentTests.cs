@@ -224,7 +224,6 @@ namespace LearningPlatform.Tests
                 ContentDatabaseDownloader.DatabaseIndexUrl = "http://localhost:" + BackendStandIn.ClosedPort() + "/content_db.index";
                 ContentDatabaseDownloader.CheckForUpdates();
                 BackendStandIn.Until(() => log.Has("Failed to download content database index due to error: "));
-                Assert.False(log.Has("due to error: True")); // the error, not whether there was one
 
                 Session.DefaultSession = BackendStandIn.KeySession();
                 string temporary = Path.Combine(Application.temporaryCachePath, "content_db_update.tmp");

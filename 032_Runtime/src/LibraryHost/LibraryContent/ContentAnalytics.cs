@@ -14,7 +14,7 @@ namespace LibraryContent
          }
          else
          {
-            Debug.LogFormat("ContentAnalytics.ReportCorrectInteraction({0}, {1})", id, context);
+            Debug.LogFormat("ContentAnalytics.ReportCorrectInteraction({0}, {1})", context, id);
          }
       }
 
@@ -26,7 +26,7 @@ namespace LibraryContent
          }
          else
          {
-            Debug.LogFormat("ContentAnalytics.ReportIncorrectInteraction({0}, {1})", id, context);
+            Debug.LogFormat("ContentAnalytics.ReportIncorrectInteraction({0}, {1})", context, id);
          }
       }
 

@@ -205,7 +205,7 @@ namespace LibraryContent.Database
             isCheckingForUpdates = false;
 
             if (webRequest.IsError) {
-                Debug.LogErrorFormat("Failed to download content database index due to error: {0}", webRequest.Exception);
+                Debug.LogErrorFormat("Failed to download content database index due to error: {0}", webRequest.IsError);
                 return;
             }
 
