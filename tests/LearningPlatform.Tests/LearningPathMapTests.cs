@@ -100,12 +100,7 @@ namespace LearningPlatform.Tests
             Helper = (LearningPathHelper)Boot.Add(ui, typeof(LearningPathHelper), ("contentsPanel", Panel), ("buttonsEffect", Effect),
                 ("popupPanel", Purchase), ("popupKeyword", Keywords), ("cameraController", CameraController));
 
-            Configuration.MapData = new[]
-            {
-                new MapData { CourseID = 11, LevelIndex = 0, MapPrefab = NodesMap("Letters Level 1", 2) },
-                new MapData { CourseID = 11, LevelIndex = 1, MapPrefab = ExamMap("Letters Level 2") },
-                new MapData { CourseID = 12, LevelIndex = -1, MapPrefab = NodesMap("Numbers", 1) }
-            };
+            Configuration.MapData = new[] { Entry(11, 0, NodesMap("Letters Level 1", 2)), Entry(11, 1, ExamMap("Letters Level 2")), Entry(12, -1, NodesMap("Numbers", 1)) };
             Engine.Frame();
         }
 
@@ -180,6 +175,16 @@ namespace LearningPlatform.Tests
             Input.SetTouches();
             Accounts.Dispose();
             ProfileRecords.Clear();
+        }
+
+        /// <summary>A map entry of the configuration asset, its fields as the scene's asset holds them.</summary>
+        static MapData Entry(int courseID, int levelIndex, GameObject mapPrefab)
+        {
+            var data = new MapData();
+            Boot.Set(data, "courseID", courseID);
+            Boot.Set(data, "levelIndex", levelIndex);
+            Boot.Set(data, "mapPrefab", mapPrefab);
+            return data;
         }
 
         GameObject NodesMap(string name, int count)
