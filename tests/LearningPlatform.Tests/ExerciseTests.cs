@@ -47,6 +47,8 @@ namespace LearningPlatform.Tests
             var selector = new GameObject("ColorSelector").AddComponent<ColorSelector>();
             Transform paintable = new GameObject("Paintable").transform;
             GameObject roof = Part<MouseObject>("Roof", -2f, 0f, paintable), wall = Part<MouseObject>("Wall", 0f, 0f, paintable);
+            GameObject door = Part<MouseObject>("Door", -2f, -2f, paintable);
+            Part<MouseObject>("Window", 0f, -2f, paintable);
             Part<StoreColor>("Red", 3f, 2f, color: Color.red);
             Part<StoreColor>("Blue", 3f, -2f, color: Color.blue);
             Assert.True(selector.Subscribe(this));
@@ -60,15 +62,19 @@ namespace LearningPlatform.Tests
             Assert.True(roof.GetComponent<MouseObject>().PaintStatus);
             Click(3f, -2f);
             Click(0f, 0f);
+            Click(-2f, -2f);
             Assert.Equal(Color.blue, ColourOf(wall));
-            Assert.Equal(new[] { (roof, 50), (wall, 100) }, paints);
+            Assert.Equal(new[] { (roof, 25), (wall, 50), (door, 75) }, paints);
 
+            // A reset greys the parts and counts them unpainted again.
             selector.PaintReset();
             Assert.Equal(new Color(0.96f, 0.96f, 0.96f), ColourOf(roof));
             Assert.Equal(new Color(0.96f, 0.96f, 0.96f), ColourOf(wall));
+            Assert.Equal(0, selector.GetPercentagePainted());
             Assert.True(selector.Unsubscribe(this));
             Click(-2f, 0f);
-            Assert.Equal(2, paints.Count);
+            Assert.Equal(3, paints.Count);
+            Assert.Equal(25, selector.GetPercentagePainted());
             Assert.Equal(Color.blue, ColourOf(roof));
         }
 

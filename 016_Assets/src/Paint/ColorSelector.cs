@@ -45,6 +45,7 @@ namespace Exercise.Paint
                 foreach (var item in list)
                 {
                     item.PaintColor(defaultColor);
+                    item.PaintStatus = false;
                 }
             }
             else
