@@ -109,19 +109,17 @@ namespace LearningPlatform.Tests
         [Fact]
         public void BindDataMakesTheViewPropertyFollowTheViewModel()
         {
-            InputField field = Own<InputField>("Name Field");
-            field.textComponent = Own<Text>("Name Text");
+            Text label = Own<Text>("Name Text");
 
+            // The view names the Text by its object's path and class, as the Inspector shows a reference to a component.
             Run(new ScriptDefinition()
                 .Node("activated", Activated).Tails("activated")
                 .Then("choice", Nodes + "ViewModelCreateNode", Ports("viewModelType", Choice))
-                .Then("label", "InputFieldGetTextComponent", Ports("inputField", "Name Field"))
-                .Then("bind", Nodes + "ViewBindDataNode", Ports("data-text", "System.String PlayerName"))
+                .Then("bind", Nodes + "ViewBindDataNode", Ports("view", "Name Text (Text)", "data-text", "System.String PlayerName"))
                 .Then("choose", Nodes + "ViewModelExecuteActionNode", Ports("action", "Void Choose(System.String)", "args-0", "Bea"))
-                .Data("choice", "bind", "viewModel", "viewModel").Data("label", "bind", "view", "textComponent")
-                .Data("choice", "choose", "viewModel", "viewModel"));
+                .Data("choice", "bind", "viewModel", "viewModel").Data("choice", "choose", "viewModel", "viewModel"));
 
-            Assert.Equal("Bea", field.textComponent.text);
+            Assert.Equal("Bea", label.text);
         }
 
         [Fact]

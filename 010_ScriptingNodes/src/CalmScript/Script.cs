@@ -132,12 +132,21 @@ namespace CalmScript
 
 		/// <summary>
 		/// Finds the scene object a port constant names by its path: under the object hosting the script first, then
-		/// in the scene. For a component type, the component of that type on the object.
+		/// in the scene. For a component type, the component of that type on the object. "path (Type)" names the
+		/// object's component of that class, as the Inspector shows a reference to a component.
 		/// </summary>
 		internal object FindSceneObject(string path, Type type)
 		{
-			Transform found = host != null ? host.transform.Find(path) : null;
-			GameObject gameObject = found != null ? found.gameObject : GameObject.Find(path);
+			GameObject gameObject = FindGameObject(path);
+			int open = path.LastIndexOf(" (", StringComparison.Ordinal);
+			if (gameObject == null && open > 0 && path.EndsWith(")", StringComparison.Ordinal))
+			{
+				string className = path.Substring(open + 2, path.Length - open - 3);
+				GameObject owner = FindGameObject(path.Substring(0, open));
+				Component component = owner != null ? owner.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == className || c.GetType().FullName == className) : null;
+				return type.IsInstanceOfType(component) ? component : null;
+			}
+
 			if (gameObject == null)
 			{
 				return null;
@@ -155,6 +164,12 @@ namespace CalmScript
 			}
 
 			return type.IsInstanceOfType(gameObject) ? gameObject : null;
+		}
+
+		private GameObject FindGameObject(string path)
+		{
+			Transform found = host != null ? host.transform.Find(path) : null;
+			return found != null ? found.gameObject : GameObject.Find(path);
 		}
 
 		/// <summary>

@@ -21,7 +21,8 @@
 // bool or char in invariant form; an enum by member name(s); a struct or class as JSON of its public and
 // [SerializeField] fields, as JsonUtility reads it (e.g. {"x":1,"y":2}); an array as a JSON array of its elements;
 // a System.Type by its full name; a scene object by its path, under the object hosting the script first, then in the
-// scene (for a component port, the component on that object; for a ScriptActor port, the script's actor of that object).
+// scene (for a component port, the component on that object; for a ScriptActor port, the script's actor of that object);
+// "path (Class)" names that object's component of the class, as the Inspector shows a reference to a component.
 // A JSON value that is not a string is taken as its JSON text. A type with a registered ScriptSerializationCodec is
 // read by that codec.
 using System;
