@@ -222,17 +222,15 @@ namespace LearningPlatform.Tests
         public void ShuffleNodesCreateFromValuesAndFromARangeDrawAndReset()
         {
             GameObject first = new GameObject("First"), second = new GameObject("Second");
-            GiveAction.Objects["names"] = new[] { "ann", "bo", "cy", "bo" };
             GiveAction.Objects["objects"] = new[] { first, second };
             GiveAction.Objects["points"] = new[] { Vector3.up };
             var script = new ScriptDefinition()
-                .Node("names", typeof(GiveAction).FullName, Ports("key", "names"))
                 .Node("objects", typeof(GiveAction).FullName, Ports("key", "objects"))
                 .Node("points", typeof(GiveAction).FullName, Ports("key", "points"))
                 .Then("activated", Activated)
                 .Then("range", U + "CreateShuffledIntCollectionScriptAction", Ports("rangeMinimum", 3, "rangeMaximum", 7))
                 .Then("single", U + "CreateShuffledIntCollectionScriptAction", Ports("rangeMinimum", 5, "rangeMaximum", 5))
-                .Then("createNames", U + "CreateShuffledCollectionScriptAction").Data("names", "createNames", "array", "value")
+                .Then("createNames", U + "CreateShuffledCollectionScriptAction", Ports("array", new[] { "ann", "bo", "cy", "bo" })) // a constant array of its values
                 .Then("createObjects", U + "CreateShuffledCollectionScriptAction").Data("objects", "createObjects", "array", "value")
                 .Then("createPoints", U + "CreateShuffledCollectionScriptAction").Data("points", "createPoints", "array", "value");
             var draws = new (string label, string collection, int count)[] { ("int", "range", 4), ("single", "single", 2), ("name", "createNames", 3), ("object", "createObjects", 2), ("point", "createPoints", 1) };

@@ -19,7 +19,8 @@
 // ports, such as the parameters of a view model's configuration methods) by the field name or label it gives them.
 // A port constant is text: a string as it is; a number,
 // bool or char in invariant form; an enum by member name(s); a struct or class as JSON of its public and
-// [SerializeField] fields, as JsonUtility reads it (e.g. {"x":1,"y":2}); an array as a JSON array of its elements;
+// [SerializeField] fields, as JsonUtility reads it (e.g. {"x":1,"y":2}); an array as a JSON array of its elements
+// (for a port of any array, a System.Array, an array of its values: ["red","blue"] a string[], [1,2] an int[]);
 // a System.Type by its full name; a scene object by its path, under the object hosting the script first, then in the
 // scene (for a component port, the component on that object; for a ScriptActor port, the script's actor of that object);
 // "path (Class)" names that object's component of the class, as the Inspector shows a reference to a component.
@@ -336,6 +337,11 @@ namespace CalmScript
 				return named;
 			}
 
+			if (type == typeof(Array))
+			{
+				type = ArrayOfValues(text);
+			}
+
 			if (type.IsArray)
 			{
 				Type elementType = type.GetElementType();
@@ -367,6 +373,34 @@ namespace CalmScript
 			object value = Activator.CreateInstance(type, true);
 			JsonUtility.FromJsonOverwrite(text, value);
 			return value;
+		}
+
+		/// <summary>
+		/// The array type of a JSON array's values, for a port of any array: text, whole numbers (int), other numbers
+		/// (float), or true and false.
+		/// </summary>
+		private static Type ArrayOfValues(string text)
+		{
+			using (JsonDocument document = JsonDocument.Parse(text))
+			{
+				JsonElement[] elements = document.RootElement.EnumerateArray().ToArray();
+				if (elements.All(e => e.ValueKind == JsonValueKind.String))
+				{
+					return typeof(string[]);
+				}
+
+				if (elements.All(e => e.ValueKind == JsonValueKind.Number))
+				{
+					return elements.All(e => e.TryGetInt32(out _)) ? typeof(int[]) : typeof(float[]);
+				}
+
+				if (elements.All(e => e.ValueKind == JsonValueKind.True || e.ValueKind == JsonValueKind.False))
+				{
+					return typeof(bool[]);
+				}
+
+				throw new FormatException("An array of values takes text, numbers, or true and false.");
+			}
 		}
 
 		/// <summary>
