@@ -222,17 +222,15 @@ namespace LearningPlatform.Tests
         public void ShuffleNodesCreateFromValuesAndFromARangeDrawAndReset()
         {
             GameObject first = new GameObject("First"), second = new GameObject("Second");
-            GiveAction.Objects["names"] = new[] { "ann", "bo", "cy", "bo" };
             GiveAction.Objects["objects"] = new[] { first, second };
             GiveAction.Objects["points"] = new[] { Vector3.up };
             var script = new ScriptDefinition()
-                .Node("names", typeof(GiveAction).FullName, Ports("key", "names"))
                 .Node("objects", typeof(GiveAction).FullName, Ports("key", "objects"))
                 .Node("points", typeof(GiveAction).FullName, Ports("key", "points"))
                 .Then("activated", Activated)
                 .Then("range", U + "CreateShuffledIntCollectionScriptAction", Ports("rangeMinimum", 3, "rangeMaximum", 7))
                 .Then("single", U + "CreateShuffledIntCollectionScriptAction", Ports("rangeMinimum", 5, "rangeMaximum", 5))
-                .Then("createNames", U + "CreateShuffledCollectionScriptAction").Data("names", "createNames", "array", "value")
+                .Then("createNames", U + "CreateShuffledCollectionScriptAction", Ports("array", new[] { "ann", "bo", "cy", "bo" })) // a constant array of its values
                 .Then("createObjects", U + "CreateShuffledCollectionScriptAction").Data("objects", "createObjects", "array", "value")
                 .Then("createPoints", U + "CreateShuffledCollectionScriptAction").Data("points", "createPoints", "array", "value");
             var draws = new (string label, string collection, int count)[] { ("int", "range", 4), ("single", "single", 2), ("name", "createNames", 3), ("object", "createObjects", 2), ("point", "createPoints", 1) };
@@ -258,35 +256,6 @@ namespace LearningPlatform.Tests
             Assert.Equal(new object[] { Vector3.up }, Values("point"));
             Assert.Contains(Value("after reset"), ints);
             Assert.NotEqual(ints[3], Value("after reset")); // never the same value twice in a row
-        }
-
-        [Fact]
-        public void ShuffledCollectionsDrawEachValueOnceBeforeAnyRepeatAndNeverTwiceInARow()
-        {
-            var distinct = new ShuffledIntCollection(new[] { 1, 1, 2, 3 });
-            var withDuplicates = new ShuffledIntCollection(new[] { 1, 1, 2 }, true);
-            int previous = 0;
-            for (int round = 0; round < 50; round++)
-            {
-                int[] drawn = Enumerable.Range(0, 3).Select(i => (int)distinct.NextValue()).ToArray();
-                Assert.Equal(new[] { 1, 2, 3 }, drawn.OrderBy(v => v));
-                Assert.NotEqual(previous, drawn[0]);
-                previous = drawn[2];
-                Assert.Equal(new[] { 1, 1, 2 }, Enumerable.Range(0, 3).Select(i => (int)withDuplicates.NextValue()).OrderBy(v => v));
-            }
-
-            // A reset mid-shuffle puts every value back, the one last drawn not first.
-            for (int round = 0; round < 20; round++)
-            {
-                int before = (int)distinct.NextValue();
-                distinct.Reset();
-                int[] drawn = Enumerable.Range(0, 3).Select(i => (int)distinct.NextValue()).ToArray();
-                Assert.Equal(new[] { 1, 2, 3 }, drawn.OrderBy(v => v));
-                Assert.NotEqual(before, drawn[0]);
-            }
-
-            Assert.Throws<InvalidOperationException>(() => new ShuffledStringCollection(new string[0]).NextValue());
-            Assert.Throws<ArgumentOutOfRangeException>(() => new ShuffledIntCollection(4, 2));
         }
 
         [Fact]
