@@ -153,7 +153,7 @@ namespace LearningLibrary
                     continue;
                 }
 
-                LearningPath parentLearningPath = content.Parent;
+                LibraryContent.Database.LearningPath parentLearningPath = content.Parent;
                 if (parentLearningPath != null)
                 {
                     profileProgression.AddProgression(
@@ -225,7 +225,7 @@ namespace LearningLibrary
 
                 int courseID = course.ID;
 
-                LearningPath parentLearningPath = content.Parent;
+                LibraryContent.Database.LearningPath parentLearningPath = content.Parent;
                 if (parentLearningPath != null)
                 {
                     int learningPathIndex = parentLearningPath.Index;
@@ -259,7 +259,7 @@ namespace LearningLibrary
 
         private static Content GetContentByIndex(Course course, int contentIndex)
         {
-            LearningPath[] paths = course.LearningPaths;
+            LibraryContent.Database.LearningPath[] paths = course.LearningPaths;
             if (paths == null)
             {
                 return null;
@@ -267,7 +267,7 @@ namespace LearningLibrary
 
             for (int i = 0; i < paths.Length; i++)
             {
-                LearningPath path = paths[i];
+                LibraryContent.Database.LearningPath path = paths[i];
 
                 if (contentIndex < path.ContentCount)
                 {

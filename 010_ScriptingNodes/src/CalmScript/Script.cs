@@ -25,6 +25,11 @@ namespace CalmScript
 
 		internal string Name { get; private set; }
 
+		/// <summary>
+		/// True once the object hosting the script has been destroyed.
+		/// </summary>
+		internal bool IsHostDestroyed { get { return host == null; } }
+
 		internal ScriptExecutor Executor { get; private set; }
 
 		internal List<ScriptStage> Stages { get { return stages; } }
@@ -74,6 +79,7 @@ namespace CalmScript
 		/// </summary>
 		internal void Start()
 		{
+			ScriptManager.Add(this);
 			foreach (ScriptNode node in AllNodes)
 			{
 				node.Init(false);
@@ -112,6 +118,7 @@ namespace CalmScript
 		/// </summary>
 		internal void Stop()
 		{
+			ScriptManager.Remove(this);
 			if (CurrentStage == null)
 			{
 				return;

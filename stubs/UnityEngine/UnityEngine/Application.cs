@@ -27,6 +27,9 @@ namespace UnityEngine
         public static string version { get { return Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0"; } }
         public static string productName { get { return "LearningPlatform"; } }
         public static string identifier { get { return "com.DefaultCompany.LearningPlatform"; } }
+
+        /// <summary>The machine is on a local network; whether a server answers is up to that server.</summary>
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string unityVersion { get { return "2017.4.0f1"; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 

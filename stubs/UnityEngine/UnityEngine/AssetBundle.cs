@@ -129,6 +129,12 @@ namespace UnityEngine
         }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+
+        /// <summary>The bundle's assets of the type.</summary>
+        public T[] LoadAllAssets<T>() where T : Object { return assetNames.Select(a => LoadAsset(a, typeof(T))).OfType<T>().ToArray(); }
+
+        /// <summary>The bundle's first asset (its main asset, as older bundles had one).</summary>
+        public Object mainAsset { get { return assetNames.Length > 0 ? LoadAsset(assetNames[0]) : null; } }
         public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
 

@@ -25,6 +25,9 @@ namespace UnityEngine
         /// <summary>Whether the button went down in this frame.</summary>
         public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && mouseDownFrame == Time.frameCount; }
 
+        /// <summary>Whether the key went down in this frame: never, the device has no keyboard.</summary>
+        public static bool GetKeyDown(KeyCode key) { return false; }
+
         // Stand-in only, no Unity counterpart: what the device reports from the next frame on.
 
         /// <summary>The touches of the next frames, until set again (none to lift every finger).</summary>

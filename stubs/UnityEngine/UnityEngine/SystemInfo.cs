@@ -18,6 +18,8 @@ namespace UnityEngine
 
         public static string deviceModel { get { return RuntimeInformation.OSDescription; } }
 
+        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+
         /// <summary>This machine's memory in megabytes.</summary>
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
 

@@ -97,14 +97,14 @@ namespace LearningLibrary
 
 
 			// Register system app states.
-            this.splashStateID = userStates.GetDefaultStateID(AppSystem.UserStates.DefaultStates.Splash);
+            this.splashStateID = userStates.GetDefaultStateID(AppSystem.UserStates.DefaultStates.ApplicationSplash);
             stateManager.RegisterSystemState(this.splashStateID, this.networkStatusState as AppSystem.IAppState);
             stateManager.RegisterSystemState(this.splashStateID, this.initializeApplicationState as AppSystem.IAppState);
             stateManager.RegisterSystemState(this.splashStateID, this.initializeSessionState as AppSystem.IAppState);
 			stateManager.RegisterSystemState(this.splashStateID, this.updateDatabasesState as AppSystem.IAppState);
 
 
-            this.runningStateID = userStates.GetDefaultStateID(AppSystem.UserStates.DefaultStates.Running);
+            this.runningStateID = userStates.GetDefaultStateID(AppSystem.UserStates.DefaultStates.ApplicationRunning);
             stateManager.RegisterSystemState(this.runningStateID, this.networkStatusState as AppSystem.IAppState);
             stateManager.RegisterSystemState(this.runningStateID, this.initializeApplicationState as AppSystem.IAppState);
             stateManager.RegisterSystemState(this.runningStateID, this.initializeSessionState as AppSystem.IAppState);
@@ -155,7 +155,7 @@ namespace LearningLibrary
 				{
 					if (authentication.IsOffline == true)
 					{
-						authentication.AutoLogin();
+						authentication.AutoLogin(null);
 					}
 				}
 			}

@@ -324,7 +324,7 @@ namespace LearningLibrary
 			SetMusicPaused(false);
 
 			AppSystem.StateMachine stateMachine = AppSystem.AppSystem.Application.States;
-			int gameIdleID = stateMachine.UserStates.GetDefaultStateID(UserStates.DefaultStates.Running);
+			int gameIdleID = stateMachine.UserStates.GetDefaultStateID(UserStates.DefaultStates.ApplicationRunning);
 
 			if (stateMachine.PeekTopState() == gameIdleID)
 			{

@@ -1,8 +1,6 @@
 using Localization;
 
-using Graphics.Effects;
 
-using UI;
 using Screens;
 
 using AppSystem;

@@ -4,22 +4,18 @@ using Accounts;
 
 using AppSystem;
 
-using Graphics.Effects;
 
 using LearningPath;
 
 using LibraryContent;
 using LibraryContent.Database;
-using LibraryContent.Collections;
 
 using Profiles;
 
 using UnityEngine;
 
-using UI;
 
 using Screens;
-using Screens.Layouts;
 
 namespace LearningLibrary
 {

@@ -20,7 +20,26 @@ namespace LibraryContent.Database {
 		Exam,
 
 		// Mini-games
-		Minigame
+		Minigame,
+
+		// The names the app's states and screens give the same kinds
+		Video = Song,
+		Story = Storybook,
+		Examination = Exam,
+
+		// App links, quiz questions and interactive object matching
+		AppLink = 5,
+		QuizQuestion,
+		ContentInteractiveObjectMatching
+	}
+
+	/// <summary>
+	/// Defines the storybook media sub types (a storybook content's MediaSubType) that the app plays apart.
+	/// </summary>
+	public static class MediaSubType {
+
+		// Picture books played by WelveTro
+		public const int Welvetro = 1;
 	}
 
 	/// <summary>

@@ -158,7 +158,7 @@ namespace LearningLibrary
 
             // Transition to the Running (2) state.
             StateMachine statesMachine = AppSystem.AppSystem.Application.States;
-            int runningState = statesMachine.UserStates.GetDefaultStateID(UserStates.DefaultStates.Running);
+            int runningState = statesMachine.UserStates.GetDefaultStateID(UserStates.DefaultStates.ApplicationRunning);
             statesMachine.ChangeState(runningState, false);
         }
     }

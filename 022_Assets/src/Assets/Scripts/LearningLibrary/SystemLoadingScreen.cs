@@ -27,7 +27,7 @@ namespace LearningLibrary
         {
             application = AppSystem.AppSystem.Application;
 
-            applicationSplashStateID = application.States.UserStates.GetDefaultStateID(AppSystem.UserStates.DefaultStates.ApplicationLoading);
+            applicationSplashStateID = application.States.UserStates.GetDefaultStateID(AppSystem.UserStates.DefaultStates.ApplicationSplash);
             storybookPlaybackStateID = application.States.UserStates.GetUserStateID("StorybookPlaybackState");
             exercisePlaybackStateID = application.States.UserStates.GetUserStateID("ContentPlaybackState");
 

@@ -221,7 +221,7 @@ namespace LearningLibrary
 		{	
 			BackendConfiguration deserializeConfig = null;
 
-			if (Utils.Json.TryDeserialize<BackendConfiguration>(json, out deserializeConfig))
+			if (Utils.Json.TryDeserialize<BackendConfiguration>(json, false, out deserializeConfig))
 			{
 				this.friendlyName = deserializeConfig.friendlyName;
 				this.acceptLanguages = deserializeConfig.acceptLanguages;

@@ -127,7 +127,7 @@ namespace LearningLibrary
 
             if (backendAvailableRequest == null)
             {
-                backendAvailableRequest = BackendAPI.Backend.Ping(BackendAPI.ServerEndpoint.AccountsService, (BackendAPI.APIRequest.RequestDoneDelegate<int>)null, null);
+                backendAvailableRequest = BackendAPI.Backend.Ping(BackendAPI.ServerEndpoint.Accounts, (BackendAPI.APIRequest.RequestDoneDelegate<int>)null, null);
                 backendAvailableRequestTime = Time.unscaledTime;
             }
             else

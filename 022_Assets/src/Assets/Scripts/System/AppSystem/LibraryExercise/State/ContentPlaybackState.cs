@@ -70,9 +70,9 @@ namespace LearningLibrary
 
 				if (sentLoadingMessage == false)
 				{
-                    pz.Broadcast(courseContentStateUser, "LoadingStarted");
-                    pz.Broadcast(courseContentStateUser, "LoadingCount", 0, 0);
-                    pz.Broadcast(courseContentStateUser, "LoadingProgress", 0f);
+                    exerciseLoadingChannel.Broadcast(courseContentStateUser, "LoadingStarted");
+                    exerciseLoadingChannel.Broadcast(courseContentStateUser, "LoadingCount", 0, 0);
+                    exerciseLoadingChannel.Broadcast(courseContentStateUser, "LoadingProgress", 0f);
                     sentLoadingMessage = true;
 				}
             }
@@ -193,7 +193,7 @@ namespace LearningLibrary
         {
             base.OnStateEnter();
 
-            pz.Broadcast(courseContentStateUser, "LoadingShowBack");
+            exerciseLoadingChannel.Broadcast(courseContentStateUser, "LoadingShowBack");
 
             var application = AppSystem.AppSystem.Application;
             application.ToggleSystemCamera(false);
