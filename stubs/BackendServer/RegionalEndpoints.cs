@@ -23,6 +23,7 @@ namespace BackendServer
                 string bundleId = call.Text("app");
                 JsonNode app = State.Settings["apps"].AsArray().FirstOrDefault(a => a["bundleId"].GetValue<string>() == bundleId);
                 if (app == null) throw new ApiError(404, "APP_NOT_SUPPORTED");
+                if (call.Int("appVersion") < app["minVersion"].GetValue<int>()) throw new ApiError(400, "APP_VERSION_TOO_OLD");
                 return new JsonObject { ["id"] = app["id"].GetValue<int>(), ["version"] = app["version"].GetValue<int>() };
             });
 

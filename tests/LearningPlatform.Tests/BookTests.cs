@@ -31,7 +31,7 @@ namespace LearningPlatform.Tests
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
                     (field.GetValue(null) as System.Collections.IDictionary)?.Clear();
             AudioScene.Master(AudioScene.Mixer());
-            AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "WelveTro", "sample_book.bundle"));
+            AssetBundle bundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "BundledAssetFiles", "34_1.data"));
             AssetLoader.SetAssetBundle(bundle);
             return bundle;
         }

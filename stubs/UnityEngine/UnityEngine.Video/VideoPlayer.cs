@@ -1,7 +1,8 @@
 // Stand-in for Unity's VideoPlayer: keeps its settings and its playback state, and advances the playback time with
 // the frames of the stand-in's loop, raising Unity's events (started, prepareCompleted, loopPointReached,
 // seekCompleted, errorReceived). It decodes and draws nothing: a clip gives the length (its frames and frame rate);
-// a URL names a file that must exist (an http(s) URL is taken as it is) and has no known length.
+// a URL names a file that must exist (an http(s) URL is taken as it is) and has no known length, unless the file is
+// a stand-in video file: text with the lines "frames: <count>" and "frameRate: <per second>".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +22,7 @@ namespace UnityEngine.Video
 
         VideoSource contentSource;
         VideoClip contentClip;
+        VideoClip urlClip; // the length a stand-in video file at the URL gives
         string contentUrl = string.Empty;
         ushort controlledTracks = 1;
         bool preparing, prepared, playing, seekPending;
@@ -64,8 +66,8 @@ namespace UnityEngine.Video
         public bool canSetTimeSource { get { return true; } }
         public bool canSetDirectAudioVolume { get { return audioOutputMode == VideoAudioOutputMode.Direct; } }
 
-        public ulong frameCount { get { return ClipContent ? contentClip.frameCount : 0; } }
-        public float frameRate { get { return ClipContent ? (float)contentClip.frameRate : 0f; } }
+        public ulong frameCount { get { return Playing != null ? Playing.frameCount : 0; } }
+        public float frameRate { get { return Playing != null ? (float)Playing.frameRate : 0f; } }
         public ushort audioTrackCount { get { return ClipContent ? contentClip.audioTrackCount : (ushort)0; } }
 
         public ushort controlledAudioTrackCount
@@ -92,7 +94,8 @@ namespace UnityEngine.Video
 
         bool ClipContent { get { return contentSource == VideoSource.VideoClip && contentClip != null; } }
         bool HasContent { get { return contentSource == VideoSource.VideoClip ? contentClip != null : contentUrl.Length > 0; } }
-        double Length { get { return ClipContent ? contentClip.length : 0; } }
+        VideoClip Playing { get { return ClipContent ? contentClip : contentSource == VideoSource.Url ? urlClip : null; } }
+        double Length { get { return Playing != null ? Playing.length : 0; } }
 
         public void Prepare()
         {
@@ -185,9 +188,22 @@ namespace UnityEngine.Video
                 string path = contentUrl.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(contentUrl).LocalPath : contentUrl;
                 bool remote = path.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || path.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
                 if (!remote && !File.Exists(path)) return "Can't read the video at " + contentUrl + ".";
+                urlClip = remote ? null : StandInVideoFile(File.ReadLines(path));
             }
             frameTexture = new Texture { name = name, width = ClipContent ? (int)contentClip.width : 0, height = ClipContent ? (int)contentClip.height : 0 };
             return null;
+        }
+
+        static VideoClip StandInVideoFile(IEnumerable<string> lines)
+        {
+            var values = new Dictionary<string, string>();
+            foreach (string line in lines)
+            {
+                int colon = line.IndexOf(':');
+                if (colon > 0) values[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+            }
+            bool known = values.TryGetValue("frames", out string frames) & values.TryGetValue("frameRate", out string rate);
+            return known ? new VideoClip(0, 0, ulong.Parse(frames), double.Parse(rate, System.Globalization.CultureInfo.InvariantCulture)) : null;
         }
 
         void Unload()
