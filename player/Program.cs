@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Video;
 
 static class Program
 {
@@ -26,28 +25,7 @@ static class Program
         SetField(app, "appEventSystem", eventSystem);
         appObject.SetActive(true);
 
-        // The boot scene's objects that never unload: the backend start with its configuration asset, content
-        // playback, the progression loader, the backend's callbacks, the cache settings and the loading screens.
-        var backend = new GameObject("Backend");
-        backend.SetActive(false);
-        var configuration = ScriptableObject.CreateInstance<LearningLibrary.BackendRuntimeConfiguration>();
-        configuration.ConfigurationAsset = Resources.Load<TextAsset>("Backend/Development");
-        SetField(backend.AddComponent<LearningLibrary.BackendInitialization>(), "runtimeConfiguration", configuration);
-        backend.AddComponent<BackendAPI.BackendCallbacksInvoker>();
-        backend.SetActive(true);
-        new GameObject("Content Playback", typeof(LearningLibrary.ContentPlayback), typeof(LearningLibrary.ProgressionLoader), typeof(LearningLibrary.StorageSettingsInitialization));
-        var loadingScreens = new GameObject("System Loading Screen");
-        loadingScreens.SetActive(false);
-        var loading = loadingScreens.AddComponent<LearningLibrary.SystemLoadingScreen>();
-        SetField(loading, "loadingScreen", new GameObject("Loading Screen"));
-        SetField(loading, "overlayLoadingScreen", new GameObject("Overlay Loading Screen"));
-        loadingScreens.SetActive(true);
-
-        // The splash scene's intro video: no intro video is shipped, so its player has no clip.
-        var intro = new GameObject("Intro Video");
-        intro.SetActive(false);
-        SetField(intro.AddComponent<LearningLibrary.IntroVideo>(), "videoPlayer", intro.AddComponent<VideoPlayer>());
-        intro.SetActive(true);
+        BootScene.Create(Resources.Load<TextAsset>("Backend/Development"));
 
         // Frames at the engine's pace, so that the backend's answers come in between them as on a device.
         var clock = Stopwatch.StartNew();
@@ -65,7 +43,7 @@ static class Program
     }
 
     // The boot scene holds these references as serialized fields; the scene loader sets them before Awake.
-    static void SetField(object target, string field, object value)
+    internal static void SetField(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }

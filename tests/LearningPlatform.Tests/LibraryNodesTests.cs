@@ -253,7 +253,7 @@ namespace LearningPlatform.Tests
             LibraryContent.Database.LearningPath vowels = trace.Parent;
             Assert.Equal(new object[]
             {
-                ActivityMediaSubType.Trace, new[] { 31 }, "ContentGetHasIcon false", "ContentGetHasIcon true", 1002, 20, 1, 2, MediaType.Song, "Trace A", 0,
+                ActivityMediaSubType.Trace, new[] { 31, 36 }, "ContentGetHasIcon false", "ContentGetHasIcon true", 1002, 20, 1, 2, MediaType.Song, "Trace A", 0,
                 trace.Parameters, 101, "Tracing", new[] { db.GetAssetFileByID(30) }, db.GetAssetFileByID(20),
                 3, vowels.Contents, db.GetContentByID(1003), 101, 0, "Vowels", 2, vowels.Nodes, 1, db.GetCourseByID(11), 11,
                 2, vowels.Nodes[0].Contents, trace, 0, 1, vowels

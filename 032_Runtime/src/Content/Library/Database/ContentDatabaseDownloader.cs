@@ -202,8 +202,16 @@ namespace LibraryContent.Database
 
         private static void OnDatabaseIndexDone(IWebRequest webRequest)
         {
-            isCheckingForUpdates = false;
+            try {
+                ReadDatabaseIndex(webRequest);
+            }
+            finally {
+                isCheckingForUpdates = false;
+            }
+        }
 
+        private static void ReadDatabaseIndex(IWebRequest webRequest)
+        {
             if (webRequest.IsError) {
                 Debug.LogErrorFormat("Failed to download content database index due to error: {0}", webRequest.Exception);
                 return;

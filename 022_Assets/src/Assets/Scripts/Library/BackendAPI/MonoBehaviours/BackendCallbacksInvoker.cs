@@ -8,6 +8,11 @@ namespace BackendAPI
     [AddComponentMenu("Harbor Works/BackendAPI/Backend Callbacks Invoker")]
     public sealed class BackendCallbacksInvoker : MonoBehaviour
     {
+        private void Awake()
+        {
+            Configuration.InvokeCallbacksOnMainThread = true;
+        }
+
         private void Update()
         {
             Callbacks.InvokePending();
