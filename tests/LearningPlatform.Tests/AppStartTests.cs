@@ -14,7 +14,9 @@ using LibraryStats;
 using static LibraryStats.ProfileStats;
 using Profiles;
 using Screens;
+using UnityEngine.SceneManagement;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
 using Server = BackendServer.Server;
@@ -73,6 +75,22 @@ namespace LearningPlatform.Tests
             var content = new GameObject(id + " content");
             Boot.Add(new GameObject(id), "Screens.BasicScreen", ("uniqueScreenID", id), ("screenObject", content));
             return content;
+        }
+
+        /// <summary>The content loading screen as the playback screens hold it: its characters, progress bar and back button.</summary>
+        public static ApplicationUI.LoadingScreen LoadingScreen()
+        {
+            GameObject Character(int i)
+            {
+                var character = new GameObject("Character " + i, typeof(Image));
+                new GameObject("Name", typeof(Text)).transform.SetParent(character.transform);
+                new GameObject("Shadow", typeof(Text)).transform.SetParent(character.transform);
+                return character;
+            }
+            return (ApplicationUI.LoadingScreen)Boot.Add(new GameObject("Loading Screen"), typeof(ApplicationUI.LoadingScreen),
+                ("characters", new[] { Character(0), Character(1) }), ("progressText", new GameObject("Progress Text", typeof(Text)).GetComponent<Text>()),
+                ("progressBarPattern", new GameObject("Pattern", typeof(RectTransform), typeof(RawImage))), ("progressEcco", new GameObject("Ecco")),
+                ("progressBar", new GameObject("Progress Bar")), ("backButton", new GameObject("Back", typeof(Image), typeof(Button))));
         }
 
         public void Dispose()
@@ -202,6 +220,170 @@ namespace LearningPlatform.Tests
                 ContentStatistics stats = Stats(profile, 1002);
                 Assert.Equal((1, 1, 1), (stats.StartCount, stats.FinishCount, stats.CorrectCount));
                 Assert.Contains(1002, ProgressionManager.GetProfileProgression(0L, profile).GetCourseProgression(11).ContentCompleted);
+            }
+        }
+
+        [Fact]
+        public void AVideoPlaysFromTheCacheOnTheVideoScenesPlayerATapPausesItAndItsEndExits()
+        {
+            using (var app = new AppScene())
+            {
+                AppScene.RunUntil("ApplicationRunning");
+                int profile = app.SelectedProfile();
+                var scene = new GameObject("Video Playback"); // as application_playback_video's scene holds it
+                scene.SetActive(false);
+                VideoPlayer player = scene.AddComponent<VideoPlayer>();
+                Boot.Add(scene, typeof(DefaultVideoPlayback), ("videoPlayer", player));
+                scene.SetActive(true);
+
+                ContentPlaybackRequest.IssueContentPlaybackRequest(1001);
+                AppScene.RunUntil("VideoPlaybackState");
+                Assert.Equal(ContentApplication.ContentCache.GetAssetFile(Library.Db.GetAssetFileByID(30)), player.url);
+                Assert.Equal((true, 75UL), (player.isPlaying, player.frameCount));
+                Input.SetMouse(new Vector2(960f, 540f), true);
+                Engine.RunFrames(2);
+                Assert.False(player.isPlaying);
+                Input.SetMouse(new Vector2(960f, 540f), false);
+                Engine.Frame();
+                Input.SetMouse(new Vector2(960f, 540f), true);
+                Engine.RunFrames(2);
+                Assert.True(player.isPlaying);
+
+                AppScene.RunUntil("ApplicationRunning"); // three seconds later it has played to its end
+                Assert.Equal(1, Stats(profile, 1001).FinishCount);
+            }
+        }
+
+        [Fact]
+        public void AStorybookHandsItsBookBundleToTheReaderAndAWelveTroBookOpensInTheBookOfItsScene()
+        {
+            using (var app = new AppScene())
+            {
+                AppScene.RunUntil("ApplicationRunning");
+                ContentPlaybackRequest.IssueContentPlaybackRequest(1003);
+                Assert.True(Boot.FramesUntil(() => AssetBundleManager.GetBundleByID("bookResources") != null));
+                Assert.True(Boot.FramesUntil(() => SceneManager.GetSceneByName("CommonBookScene").isLoaded));
+                ContentApplication.IsContentFinishedLoading = true; // the reader of the book scene has opened the book
+                AppScene.RunUntil("StorybookPlaybackState");
+                ContentPlaybackRequest.IssueContentExitRequest();
+                AppScene.RunUntil("ApplicationRunning");
+                Assert.Null(AssetBundleManager.GetBundleByID("bookResources"));
+
+                AudioScene.Master(AudioScene.Mixer());
+                WelveTro.Books.Book book = BookScene.Create(); // as the WelveTro book's scene holds it
+                using (var log = new LogCapture())
+                {
+                    ContentPlaybackRequest.IssueContentPlaybackRequest(1007);
+                    AppScene.RunUntil("WelvetroPlaybackState");
+                    Assert.True(log.Has("Found book asset: Sun and Moon"));
+                }
+                Assert.Equal(4, BookScene.Pages(book).Length);
+            }
+        }
+
+        [Fact]
+        public void ContentNotCachedIsRefusedOfflineAndAFailedDownloadIsALoadingErrorThatTheLoadingScreenCancels()
+        {
+            using (var app = new AppScene(online: false))
+            {
+                AppScene.RunUntil("ApplicationRunning");
+                ContentPlaybackRequest.IssueContentPlaybackRequest(1002);
+                Engine.RunFrames(3);
+                Assert.Equal(("ApplicationRunning", false), (AppScene.State, AppScene.States.StateChangeInProgress));
+            }
+
+            using (var app = new AppScene())
+            using (var loading = new BusRecorder("Loading Screen", "Application.ExerciseLoadingChannel"))
+            {
+                AppScene.RunUntil("ApplicationRunning");
+                ApplicationUI.LoadingScreen screen = AppScene.LoadingScreen();
+                app.Server.Dispose(); // gone before the backend check notices
+                ContentPlaybackRequest.IssueContentPlaybackRequest(1002);
+                Assert.True(Boot.FramesUntil(() => loading.Received.Any(r => (string)r.message == "LoadingError")));
+                screen.SetErrorState(true); // what the playback screen's loading listener does with it
+                AppScene.RunUntil("ApplicationRunning");
+            }
+        }
+
+        [Fact]
+        public void TheLoadingScreenShowsProgressUntilDoneAndItsBackButtonLeavesTheContent()
+        {
+            using (var app = new AppScene())
+            {
+                AppScene.RunUntil("ApplicationRunning");
+                ApplicationUI.LoadingScreen screen = AppScene.LoadingScreen();
+                GameObject bar = Boot.Get<GameObject>(screen, "progressBar");
+                Text text = Boot.Get<Text>(screen, "progressText");
+                screen.SetText(0, 1);
+                screen.SetProgress(0.5f);
+                Engine.Frame();
+                Assert.Equal(("Downloading...", true, 590f), (text.text, bar.activeSelf, Boot.Get<GameObject>(screen, "progressBarPattern").GetComponent<RectTransform>().sizeDelta.x));
+                screen.SetText(1, 1);
+                screen.SetProgress(1f);
+                Engine.Frame();
+                Assert.False(bar.activeSelf);
+                Assert.Contains(text.text, new[] { "Content loading...", "Soon ready to play!", "Are you ready?" });
+
+                ContentPlaybackRequest.IssueContentPlaybackRequest(1002);
+                AppScene.RunUntil("ContentPlaybackState");
+                Button back = Boot.Get<GameObject>(screen, "backButton").GetComponent<Button>();
+                back.onClick.Invoke(); // not shown yet: nothing happens
+                Engine.RunFrames(3);
+                Assert.Equal("ContentPlaybackState", AppScene.State);
+                screen.ShowBack();
+                AudioScene.Seconds(1.1f);
+                Assert.Equal(1f, back.GetComponent<Image>().color.a);
+                back.onClick.Invoke();
+                AppScene.RunUntil("ApplicationRunning");
+            }
+        }
+
+        [Fact]
+        public void ADownloadableAssetBundleStateLoadsAResourceAssetsSceneBundleWithItsDependencies()
+        {
+            using (var app = new AppScene())
+            {
+                AppScene.RunUntil("ApplicationRunning");
+                int running = AppScene.States.PeekTopState(), playground = AppScene.States.UserStates.RegisterUserState("Playground");
+                AppScene.States.RegisterSystemState(playground, new DownloadableAssetBundleState("playground"));
+                AppScene.States.ChangeState(playground, true);
+                AppScene.RunUntil("Playground");
+                Assert.True(SceneManager.GetSceneByName("Playground").isLoaded);
+                Assert.All(new[] { 35, 40 }, file => Assert.True(ContentApplication.ContentCache.AssetIsAvailable(Library.Db.GetAssetFileByID(file))));
+
+                AppScene.States.ChangeState(running, false);
+                AppScene.RunUntil("ApplicationRunning");
+                Assert.False(SceneManager.GetSceneByName("Playground").isLoaded);
+            }
+        }
+
+        [Fact]
+        public void TheProgressionLoaderFollowsTheProfileAndTheAccountAndMigratesALegacyProgressionFile()
+        {
+            using (var app = new AppScene())
+            {
+                int profile = app.SelectedProfile();
+                string legacy = Path.Combine(Application.persistentDataPath, "learningpath.progression", "learningpath.progression.nodes.guest." + profile);
+                Directory.CreateDirectory(Path.GetDirectoryName(legacy));
+                File.WriteAllText(legacy, "{\"progressionData\":[{\"progressionID\":\"stories.picturebooks_0\",\"completedCount\":1}]}");
+                AppScene.RunUntil("ApplicationRunning");
+                var loader = UnityEngine.Object.FindObjectOfType<ProgressionLoader>();
+                ProfileProgression Loaded() { return Boot.Get<ProfileProgression>(loader, "profileProgression"); }
+                Assert.Equal((0L, profile), (Loaded().AccountID, Loaded().ProfileID));
+                Assert.Contains(1007, Loaded().GetCourseProgression(21).ContentCompleted);
+                Assert.Equal(1, Stats(profile, 1007).FinishCount);
+                Assert.False(File.Exists(legacy));
+
+                int other = app.SelectedProfile();
+                Engine.Frame();
+                Assert.Equal(other, Loaded().ProfileID);
+
+                Configuration.InvokeCallbacksOnMainThread = false; // the test's own calls, answered on their threads
+                long account = BackendStandIn.Account(app.Server, "ida@example.com").AccountId;
+                Configuration.InvokeCallbacksOnMainThread = true;
+                app.Accounts.Manager.Authentication.AuthenticatePassword("ida@example.com", "Pencil-Tree-42", null);
+                Assert.True(Boot.FramesUntil(() => Loaded().AccountID == account));
+                Assert.True(Loaded().IsSynchronizationEnabled);
             }
         }
     }

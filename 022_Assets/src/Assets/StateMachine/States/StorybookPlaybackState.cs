@@ -169,6 +169,19 @@ namespace LearningLibrary
 				return false;
 			}
 
+			bool backendFileError = false;
+			if (!PrepareBackendFiles(out backendFileError))
+			{
+				return false;
+			}
+
+			if (backendFileError)
+			{
+				Debug.LogError("Couldn't prepare files from backend.");
+				CancelStateLoading();
+				return false;
+			}
+
 
 			if (!bundlesLoaded)
 			{
