@@ -1,7 +1,10 @@
 // The host's part: what Unity does with the boot scene. It creates the app's start object, AppSystem, with the
-// camera and event system objects its fields point at, runs the engine stand-in's frames and prints the log.
+// camera and event system objects its fields point at, and the objects the boot scene holds beside it, runs the engine
+// stand-in's frames in real time and prints the log.
 using System;
+using System.Diagnostics;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -22,7 +25,16 @@ static class Program
         SetField(app, "appEventSystem", eventSystem);
         appObject.SetActive(true);
 
-        Engine.RunFrames(frames);
+        BootScene.Create(Resources.Load<TextAsset>("Backend/Development"));
+
+        // Frames at the engine's pace, so that the backend's answers come in between them as on a device.
+        var clock = Stopwatch.StartNew();
+        for (int i = 1; i <= frames; i++)
+        {
+            Engine.Frame();
+            int ahead = (int)(i * Engine.FrameTime * 1000 - clock.ElapsedMilliseconds);
+            if (ahead > 0) Thread.Sleep(ahead);
+        }
         Engine.Quit();
 
         int state = AppSystem.AppSystem.Application.States.PeekTopState();
@@ -31,7 +43,7 @@ static class Program
     }
 
     // The boot scene holds these references as serialized fields; the scene loader sets them before Awake.
-    static void SetField(object target, string field, object value)
+    internal static void SetField(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }

@@ -253,7 +253,7 @@ namespace LearningPlatform.Tests
             LibraryContent.Database.LearningPath vowels = trace.Parent;
             Assert.Equal(new object[]
             {
-                ActivityMediaSubType.Trace, new[] { 31 }, "ContentGetHasIcon false", "ContentGetHasIcon true", 1002, 20, 1, 2, MediaType.Song, "Trace A", 0,
+                ActivityMediaSubType.Trace, new[] { 31, 36 }, "ContentGetHasIcon false", "ContentGetHasIcon true", 1002, 20, 1, 2, MediaType.Song, "Trace A", 0,
                 trace.Parameters, 101, "Tracing", new[] { db.GetAssetFileByID(30) }, db.GetAssetFileByID(20),
                 3, vowels.Contents, db.GetContentByID(1003), 101, 0, "Vowels", 2, vowels.Nodes, 1, db.GetCourseByID(11), 11,
                 2, vowels.Nodes[0].Contents, trace, 0, 1, vowels
@@ -507,11 +507,11 @@ namespace LearningPlatform.Tests
                 .Run();
 
             ContentDatabase db = Library.Db;
-            Content[] order = new[] { 1002, 1003, 1001, 1004, 1005 }.Select(db.GetContentByID).ToArray();
+            Content[] order = new[] { 1002, 1003, 1001, 1004, 1005, 1007 }.Select(db.GetContentByID).ToArray();
             Assert.Equal(new object[]
             {
-                5, order, new[] { order[3], order[4] }, new[] { order[2] }, new[] { order[1] }, order[1], 7L, 1,
-                "ProfileFavouritesCallRemoveContent0 true", "ProfileFavouritesCallRemoveContent1 true", "ProfileFavouritesCallRemoveContent0 false", 3, 0
+                6, order, new[] { order[3], order[4], order[5] }, new[] { order[2] }, new[] { order[1] }, order[1], 7L, 1,
+                "ProfileFavouritesCallRemoveContent0 true", "ProfileFavouritesCallRemoveContent1 true", "ProfileFavouritesCallRemoveContent0 false", 4, 0
             }, values);
         }
     }
