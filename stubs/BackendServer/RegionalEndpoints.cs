@@ -126,7 +126,7 @@ namespace BackendServer
             {
                 JsonNode weather = State.Settings["weather"][call.Account.Country ?? ""];
                 if (weather == null) throw new ApiError(404, "WEATHER_GET_ITEM_FAILED");
-                return new JsonObject { ["weatherResult"] = weather.GetValue<string>() };
+                return new JsonObject { ["weatherResult"] = weather.ToJsonString() }; // the weather as JSON text, as the app reads it
             });
             Route("POST", "log/write", Access.Account, call =>
             {

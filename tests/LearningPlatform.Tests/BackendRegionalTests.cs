@@ -83,7 +83,7 @@ namespace LearningPlatform.Tests
             Assert.Equal("ASSET_FILE_NOT_FOUND", BackendStandIn.Done(Assets.DownloadFile(session, AssetPlatform.Android, 99, 0, missing)).Error);
             Assert.False(File.Exists(missing));
 
-            Assert.Equal("sunny", Ok(Weather.GetWeather(session)).WeatherResult);
+            Assert.Equal(server.State.Settings["weather"]["KR"].ToJsonString(), Ok(Weather.GetWeather(session)).WeatherResult);
             Ok(Logs.WriteLog(session, "opened storybook 3"));
             Assert.EndsWith(session.AccountId + ": opened storybook 3", server.State.Logs.Single());
 

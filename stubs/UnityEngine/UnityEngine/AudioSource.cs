@@ -1,6 +1,7 @@
 // Stand-in for Unity's AudioSource: keeps its clip and settings and plays its clip silently in game time; isPlaying
 // and timeSamples follow the clock from Play until the clip's end (or Stop), looping if set. Pause holds the playback
-// position (time) until UnPause; a clip played to its end stays at its end until played again or stopped.
+// position (time) until UnPause; a clip played to its end stays at its end until played again or stopped. PlayDelayed
+// starts after its delay; a clip played once over the source (PlayOneShot) keeps it playing for the clip's length.
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -11,6 +12,7 @@ namespace UnityEngine
         float startTime;
         bool paused;
         float pausedAt;
+        float oneShotEnd = -1f;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
@@ -25,11 +27,23 @@ namespace UnityEngine
             startTime = Time.time;
         }
 
-        public void Stop() { playing = false; paused = false; }
+        public void PlayDelayed(float delay)
+        {
+            Play();
+            startTime = Time.time + delay;
+        }
+
+        /// <summary>Plays the clip once over what the source plays; the source's clip stays.</summary>
+        public void PlayOneShot(AudioClip clip)
+        {
+            if (clip != null) oneShotEnd = Mathf.Max(oneShotEnd, Time.time + clip.length);
+        }
+
+        public void Stop() { playing = false; paused = false; oneShotEnd = -1f; }
 
         float Played { get { return Time.time - startTime; } }
 
-        public bool isPlaying { get { return playing && !paused && clip != null && (loop || Played < clip.length); } }
+        public bool isPlaying { get { return (playing && !paused && clip != null && Played >= 0f && (loop || Played < clip.length)) || Time.time < oneShotEnd; } }
 
         /// <summary>The sample now playing.</summary>
         public int timeSamples { get { return isPlaying ? (int)(Played * clip.frequency) % clip.samples : 0; } }

@@ -7,5 +7,6 @@ namespace UnityEngine
 
         public Color GetColor() { return color; }
         public void SetColor(Color value) { color = value; }
+        public void SetAlpha(float alpha) { color.a = alpha; }
     }
 }

@@ -21,6 +21,7 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 
         static void Write(LogType type, object message)
         {

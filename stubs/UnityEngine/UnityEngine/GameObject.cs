@@ -125,6 +125,12 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        /// <summary>Calls the method of that name on every script of the object.</summary>
+        public void SendMessage(string methodName)
+        {
+            foreach (Component c in GetComponents(typeof(MonoBehaviour))) Engine.Send(c, methodName);
+        }
+
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))

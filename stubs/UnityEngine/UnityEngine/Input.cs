@@ -12,6 +12,7 @@ namespace UnityEngine
         static Vector2 mouse;
         static bool mouseButton;
         static int mouseDownFrame = -1;
+        static int mouseUpFrame = -1;
 
         public static int touchCount { get { return currentTouches.Length; } }
         public static Touch GetTouch(int index) { return currentTouches[index]; }
@@ -25,17 +26,22 @@ namespace UnityEngine
         /// <summary>Whether the button went down in this frame.</summary>
         public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && mouseDownFrame == Time.frameCount; }
 
+        /// <summary>Whether the button was let go in this frame.</summary>
+        public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseButton && mouseUpFrame == Time.frameCount; }
+
         // Stand-in only, no Unity counterpart: what the device reports from the next frame on.
 
         /// <summary>The touches of the next frames, until set again (none to lift every finger).</summary>
         public static void SetTouches(params Touch[] touches) { currentTouches = (Touch[])touches.Clone(); }
 
-        /// <summary>A mouse at the position with the left button held or not; a press counts as down in the next frame.</summary>
+        /// <summary>A mouse at the position with the left button held or not; a press counts as down (a release as up) in
+        /// the next frame.</summary>
         public static void SetMouse(Vector2 position, bool leftButton)
         {
             hasMouse = true;
             mouse = position;
             if (leftButton && !mouseButton) mouseDownFrame = Time.frameCount + 1;
+            if (!leftButton && mouseButton) mouseUpFrame = Time.frameCount + 1;
             mouseButton = leftButton;
         }
 
@@ -44,7 +50,7 @@ namespace UnityEngine
         {
             currentTouches = new Touch[0];
             hasMouse = mouseButton = false;
-            mouseDownFrame = -1;
+            mouseDownFrame = mouseUpFrame = -1;
         }
 
         public static bool simulateMouseWithTouches { get; set; } = true;

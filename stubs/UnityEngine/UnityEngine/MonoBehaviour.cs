@@ -16,7 +16,17 @@ namespace UnityEngine
             return coroutine;
         }
 
+        /// <summary>Starts the named coroutine method (without arguments); StopCoroutine(methodName) stops it.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var method = System.Linq.Enumerable.First(GetType().GetMethods(Engine.MessageFlags), m => m.Name == methodName && m.GetParameters().Length == 0);
+            Coroutine coroutine = StartCoroutine((IEnumerator)method.Invoke(this, null));
+            coroutine.methodName = methodName;
+            return coroutine;
+        }
+
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
     }

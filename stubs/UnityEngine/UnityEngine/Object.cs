@@ -50,7 +50,15 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null, false); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
 
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        /// <summary>A copy put at the world position and rotation under the parent, placed before it awakes.</summary>
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Instantiate(original, parent, false, clone => { clone.transform.position = position; clone.transform.rotation = rotation; });
+        }
+
+        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Instantiate(original, parent, worldPositionStays, null); }
+
+        static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Action<GameObject> place)
         {
             if (IsDead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject sourceObject = original as GameObject ?? (original as Component)?.gameObject;
@@ -70,6 +78,7 @@ namespace UnityEngine
                 if (pair.Key is Component source && !(source is Transform)) CopyFields(source, pair.Value, map); // the tree is already cloned
             }
             clone.transform.SetParent(parent, worldPositionStays);
+            place?.Invoke(clone);
             clone.SetActive(sourceObject.activeSelf);
             return original is Component c ? map[c] : clone;
         }

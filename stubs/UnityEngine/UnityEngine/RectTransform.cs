@@ -6,6 +6,8 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
         /// <summary>The pivot's place from the anchor point, here the parent's origin: the local position's x and y.</summary>
         public Vector2 anchoredPosition

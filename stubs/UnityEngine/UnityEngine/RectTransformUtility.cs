@@ -11,6 +11,14 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>The point of the rectangle's plane under the screen point, in world space.</summary>
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 localPoint);
+            worldPoint = rect.TransformPoint(localPoint);
+            return true;
+        }
+
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 localPoint) && rect.rect.Contains(localPoint);

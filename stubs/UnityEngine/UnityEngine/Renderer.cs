@@ -1,6 +1,6 @@
 // Stand-in for Unity's Renderer: the materials and render settings of a shown object; nothing is drawn. Reading
 // material gives the renderer its own copy of a shared material the first time, as Unity does. bounds is the
-// world-space box around what it shows.
+// world-space box around what it shows. A MaterialPropertyBlock set on it keeps values drawn over its materials'.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         Material[] materials = new Material[0];
         bool ownCopy;
+        readonly MaterialPropertyBlock properties = new MaterialPropertyBlock();
 
         public Material sharedMaterial
         {
@@ -35,11 +36,18 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
+        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
         public bool receiveShadows { get; set; } = true;
+
+        /// <summary>Copies the values this renderer draws with over its materials' into the block.</summary>
+        public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.CopyFrom(properties); }
+
+        /// <summary>Keeps a copy of the block's values, drawn over the materials' (an empty block: none).</summary>
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { this.properties.CopyFrom(properties); }
 
         /// <summary>The box around what the renderer shows, in world space.</summary>
         public Bounds bounds { get { return transform.TransformBounds(LocalBounds()); } }

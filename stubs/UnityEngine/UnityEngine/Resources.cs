@@ -1,5 +1,6 @@
 // Stand-in for Unity's Resources: assets read from the Resources folder (beside the program, or UNITY_RESOURCES_PATH).
-// An image (PNG, JPG) loads as a texture of its pixels, a sound file as a second of silence.
+// An image (PNG, JPG) loads as a texture of its pixels, a sound file as a second of silence, a .prefab file as the
+// prefab's objects (JSON of a tree of objects, as a stand-in bundle's prefab: BundleAssetData).
 using System;
 using System.IO;
 using System.Linq;
@@ -22,6 +23,7 @@ namespace UnityEngine
                 asset = ImageConversion.LoadTexture(file);
             else if ((extension == ".wav" || extension == ".mp3" || extension == ".ogg") && typeof(T).IsAssignableFrom(typeof(AudioClip)))
                 asset = AudioClip.Create(Path.GetFileNameWithoutExtension(file), 44100, 1, 44100, false); // a second of silence
+            else if (extension == ".prefab" && typeof(T).IsAssignableFrom(typeof(GameObject))) asset = BundleAssetData.Read(null, extension, file);
             else if (typeof(T).IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file));
             else if (typeof(ScriptableObject).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract && typeof(T) != typeof(ScriptableObject))
                 asset = ScriptableObject.Create(typeof(T), so => JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so));

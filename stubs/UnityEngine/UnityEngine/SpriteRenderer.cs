@@ -1,10 +1,11 @@
 // Stand-in for Unity's SpriteRenderer: shows its sprite, sized by the sprite's rectangle and pixels per unit; nothing
-// is drawn.
+// is drawn. Its colour tints the sprite.
 namespace UnityEngine
 {
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
 
         internal override Bounds LocalBounds()
         {

@@ -91,6 +91,7 @@ namespace UnityEngine
         public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -117,6 +118,9 @@ namespace UnityEngine
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
+        /// <summary>Moves the transform along its own axes.</summary>
+        public void Translate(Vector3 translation) { position += rotation * translation; }
+
         public Transform Find(string path)
         {
             Transform current = this;
@@ -142,6 +146,7 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         /// <summary>Turns the forward axis to the point, with the up axis towards worldUp.</summary>
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

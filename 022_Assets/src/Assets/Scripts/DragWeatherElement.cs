@@ -7,7 +7,7 @@ namespace CurlysWeather
 {
     [RequireComponent(typeof(AudioSource))]
     [RequireComponent(typeof(ShowCombinationOfSpecialElement))]
-    public class DragWeatherElement : MonoBehaviour, IPointerClickHandler
+    public class DragWeatherElement : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         private GameObject draggingIcon;
         private Button button;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Anima2D;
-using FenlaTra;
 
 namespace CurlysWeather.Parts
 {
@@ -12,7 +10,9 @@ namespace CurlysWeather.Parts
         RHAND,
         LHAND,
         SPINE,
-        OTHER
+        OTHER,
+        NONE,
+        WHOLEBODY
     }
 
     public enum PropArea

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace CurlysWeather
 {
     public class DragItem : MonoBehaviour,
-        IPointerClickHandler
+        IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         private GameObject draggingIcon;
         private RectTransform draggingPlane;

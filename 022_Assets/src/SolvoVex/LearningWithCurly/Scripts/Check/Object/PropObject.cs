@@ -119,7 +119,7 @@ namespace CurlysWeather.Parts
         [SerializeField]
         private float waitTimeBeforeDestroy = 1f;
 
-        private global::Item item;
+        private Item item;
 
         private ItemSpecifyPosition itemSpecifyPosition;
 
@@ -223,7 +223,7 @@ namespace CurlysWeather.Parts
             set { countInSameObject = value; }
         }
 
-        public global::Item Item
+        public Item Item
         {
             get { return item; }
             set { item = value; }

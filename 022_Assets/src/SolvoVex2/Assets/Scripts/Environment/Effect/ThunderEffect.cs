@@ -61,7 +61,7 @@ namespace CurlysWeather
                 yield return new WaitForSeconds(0.3f);
 
                 StartCoroutine(LightDiffusion(thunderLight, 0.35f, 2f));
-                PlayAudio(AudioChannel.THUNDER);
+                PlayAudio();
                 yield return new WaitForSeconds(0.5f);
 
                 GlobalGameEvents.Thundered();

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using O = System.Object;
-using FenlaTra;
-using FenlaTra.MVVM.Data;
 
 namespace CurlysWeather
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using FenlaTra;
-using FenlaTra.MVVM.Data;
 
 namespace CurlysWeather
 {

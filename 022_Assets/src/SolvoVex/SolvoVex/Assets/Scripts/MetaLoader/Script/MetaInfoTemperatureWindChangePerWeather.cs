@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SQLite4Unity3d;
+using SQLite;
 
 namespace SolvoVex
 {

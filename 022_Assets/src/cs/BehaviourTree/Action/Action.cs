@@ -1,0 +1,9 @@
+namespace CurlysWeather.BehaviourTree
+{
+    /// <summary>
+    /// Leaf node of Behaviour tree that checks or does something.
+    /// </summary>
+    public abstract class Action : Node
+    {
+    }
+}
