@@ -3,7 +3,7 @@ namespace CurlysWeather
 	using UnityEngine;
 
 	/// <summary>
-	/// An effect of particle systems (rain, snow, leaves...): its own and its children's.
+	/// An effect of particle systems (rain, snow, leaves...): its own and its children's. It starts stopped.
 	/// </summary>
 	public class ParticleEffect : Effect
 	{
@@ -50,6 +50,11 @@ namespace CurlysWeather
 		{
 			base.Awake();
 			particles = GetComponentsInChildren<ParticleSystem>();
+
+			foreach(var particle in particles)
+			{
+				particle.Stop();
+			}
 		}
 	}
 }
