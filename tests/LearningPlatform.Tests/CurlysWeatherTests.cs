@@ -89,6 +89,55 @@ namespace LearningPlatform.Tests
             WeatherCenter.InitializeWeather(new WeatherData(weather, temperature, windLevel));
         }
 
+        /// <summary>The clouds' part: the cloud buttons (the special ones show their combination while disabled), the
+        /// cloud counter of the rain cloud, the weather element manager with its cloud prefab, the text balloon, the
+        /// weather name sign and the buttons' sounds.</summary>
+        public WeatherElementManager Clouds()
+        {
+            var sounds = new GameObject("Button Sounds", typeof(AudioSource));
+            Boot.Add(sounds, typeof(AudioPlayByButtons), ("windButtonAudioList", ScriptableObject.CreateInstance<AudioClipList>()),
+                ("temperatureButtonAudioList", ScriptableObject.CreateInstance<AudioClipList>()), ("cloudButtonAudioList", ScriptableObject.CreateInstance<AudioClipList>()));
+            float x = 100f;
+            foreach (var (name, count) in new[] { ("NormalCloud", 0), ("RainCloud", 0), ("SnowCloud", 0), ("Lightning", 5), ("Tornado", 6), ("Typhoon", 7) })
+            {
+                var button = Ui(name, new Vector2(x, 1000f), new Vector2(80f, 80f));
+                x += 100f;
+                button.AddComponent<Button>();
+                button.AddComponent<AudioSource>();
+                Boot.Add(button, typeof(ShowCombinationOfSpecialElement), ("cloudCount", count));
+                button.AddComponent<DragWeatherElement>();
+            }
+            var counter = Ui("RainCloud", new Vector2(300f, 950f), new Vector2(20f, 20f), Canvas.transform.Find("RainCloud"));
+            Ui("Count", new Vector2(300f, 950f), new Vector2(20f, 20f), counter.transform).AddComponent<Text>();
+            counter.AddComponent<CloudCounter>();
+
+            var balloon = new GameObject("Text Balloon");
+            var bubble = Ui("Balloon", new Vector2(960f, 800f), new Vector2(400f, 100f));
+            bubble.SetActive(false);
+            Boot.Add(balloon, typeof(TextBalloon), ("balloon", bubble), ("text", bubble.AddComponent<Text>()));
+            var sign = Ui("Weather Name Sign", new Vector2(960f, 900f), new Vector2(300f, 60f));
+            Ui("Back", new Vector2(960f, 900f), new Vector2(300f, 60f), sign.transform);
+            Ui("Name", new Vector2(960f, 900f), new Vector2(300f, 60f), sign.transform).AddComponent<Text>();
+            sign.AddComponent<WeatherNameSign>();
+
+            var cloud = Child(Prefabs, "Cloud", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D));
+            cloud.GetComponent<BoxCollider2D>().size = new Vector2(2f, 1f);
+            Boot.Add(cloud, typeof(Cloud), ("fadeSpeed", 2f));
+            Sprite[] art = { Art() };
+            var clouds = new GameObject("Clouds", typeof(AudioSource));
+            clouds.transform.position = new Vector3(0f, 3f, 0f);
+            Button Special(string name) { return Canvas.transform.Find(name).GetComponent<Button>(); }
+            return (WeatherElementManager)Boot.Add(clouds, typeof(WeatherElementManager), ("cloudPrefab", cloud), ("lightningButton", Special("Lightning")),
+                ("tornadoButton", Special("Tornado")), ("typhoonButton", Special("Typhoon")), ("normalCloudSprites", art), ("darkCloudSprites", art),
+                ("whiteCloudSprites", art), ("createCloudAudio", Clip("Pop")), ("deleteCloudAudio", Clip("Puff")));
+        }
+
+        /// <summary>Waits for the weather name sign to finish: it blocks input meanwhile.</summary>
+        public static void Signed()
+        {
+            Assert.True(Boot.FramesUntil(() => !UnityEngine.Object.FindObjectOfType<WeatherNameSign>().IsSigning));
+        }
+
         public GameObject Ui(string name, Vector2 screen, Vector2 size, Transform parent = null)
         {
             var go = new GameObject(name, typeof(RectTransform));
@@ -221,6 +270,226 @@ namespace LearningPlatform.Tests
                 Assert.Equal(WindLevel.One.Value, Now.WindLevel);
                 Assert.Null(CalmWeather.CalmWeather.Data);
             }
+        }
+
+        [Fact]
+        public void DroppedCloudsSetTheWeatherByTheirCountsAndTheMetaRulesEnableTheSpecialElements()
+        {
+            var scene = WeatherScene.Build();
+            WeatherElementManager manager = scene.Clouds();
+            scene.Start();
+            WeatherScene.StartWeather(Weather.Sun.Value, 20, WindLevel.One.Value);
+            Transform ui = scene.Canvas.transform;
+            Button lightning = ui.Find("Lightning").GetComponent<Button>(), tornado = ui.Find("Tornado").GetComponent<Button>();
+            Text balloon = ui.Find("Balloon").GetComponent<Text>();
+            int[] weathers = new int[6];
+            for (int i = 0; i < 6; i++)
+            {
+                WeatherScene.Signed();
+                WeatherScene.Click(ui.Find("RainCloud").gameObject);
+                weathers[i] = Now.Weather;
+                if (i == 0)
+                {
+                    Assert.True(balloon.gameObject.activeSelf); // a combination with a rain cloud, the first highlighted
+                    Assert.StartsWith("<sprite=3>", balloon.text);
+                    Assert.EndsWith("= ?", balloon.text);
+                }
+            }
+            // one cloud: still sunny; two and three: cloudy; four and more rain clouds: rain
+            Assert.Equal(new[] { 301, 302, 303, 304, 304, 304 }, weathers);
+            Assert.Equal(6, manager.transform.childCount);
+            Assert.Equal("6", ui.Find("RainCloud/RainCloud/Count").GetComponent<Text>().text);
+
+            // lightning comes with five rain clouds above zero; a tornado needs six and wind of the third level
+            Assert.True(lightning.interactable);
+            Assert.False(tornado.interactable);
+            WeatherScene.Click(tornado.gameObject);
+            Assert.Equal(string.Concat(Enumerable.Repeat("<sprite=2> + ", 6)) + "<sprite=14> + <sprite=8> = ?", balloon.text);
+            WeatherCenter.OnWeatherButtonClicked("wind", WindLevel.Three.Value.ToString());
+            Assert.True(tornado.interactable);
+
+            // a tap takes a cloud away
+            WeatherScene.Signed();
+            Transform cloud = manager.transform.GetChild(0);
+            WeatherScene.Tap(Camera.main.WorldToScreenPoint(cloud.position));
+            Assert.Equal("5", ui.Find("RainCloud/RainCloud/Count").GetComponent<Text>().text);
+            Assert.False(tornado.interactable);
+            Assert.True(Boot.FramesUntil(() => cloud == null));
+            Assert.Equal(5, manager.transform.childCount);
+            Assert.Equal(Weather.Raindrop.Value, Now.Weather);
+
+            // the lightning button drops lightning
+            WeatherScene.Click(lightning.gameObject);
+            Assert.Equal(Weather.Lightning.Value, Now.Weather);
+        }
+
+        /// <summary>The items' prefabs: an umbrella, a kite on its string with its rope and a tail, a snowman prop.</summary>
+        static ItemObjectList Items(WeatherScene scene)
+        {
+            var umbrella = WeatherScene.Child(scene.Prefabs, "Umbrella");
+            Boot.Add(umbrella, typeof(ItemObject), ("id", "item_umbrella"), ("fitPosition", ItemArea.RHAND), ("animationIntParamValue", 1));
+            var kiteItem = WeatherScene.Child(scene.Prefabs, "Kite Item");
+            var kite = WeatherScene.Child(kiteItem, "Kite", typeof(Rigidbody2D), typeof(SpringJoint2D), typeof(LineRenderer));
+            kite.transform.localPosition = new Vector3(2f, 3f, 0f);
+            kite.GetComponent<LineRenderer>().positionCount = 2;
+            WeatherScene.Child(kite, "rope", typeof(LineRenderer), typeof(Rope));
+            WeatherScene.Child(kite, "tail_Red", typeof(LineRenderer), typeof(Rope));
+            Boot.Add(kite, typeof(Kite), ("power", 2));
+            Boot.Add(kiteItem, typeof(ItemObject), ("id", "item_kite"), ("fitPosition", ItemArea.LHAND), ("animationIntParamValue", 2));
+            var snowman = WeatherScene.Child(scene.Prefabs, "Snowman", typeof(ItemSpecifyPosition));
+            WeatherScene.Child(snowman, "Art", typeof(SpriteRenderer));
+            Boot.Add(snowman, typeof(PropObject), ("id", "prop_snowman"));
+
+            var list = ScriptableObject.CreateInstance<ItemObjectList>();
+            Boot.Set(list, "list", new[] { ("item_umbrella", umbrella), ("item_kite", kiteItem), ("prop_snowman", snowman) }
+                .Select(e => new ItemObjectList.ItemObjects { name = e.Item1, Items = new[] { e.Item2 } }).ToList());
+            return list;
+        }
+
+        [Fact]
+        public void ItemsFittingTheWeatherAreEquippedOrPlacedAndRemovedWhenItNoLongerFits()
+        {
+            var scene = WeatherScene.Build();
+            Boot.Set(scene.Character.GetComponent<EquipmentManager>(), "loadedItems", Items(scene));
+            var props = new GameObject("Props");
+            Boot.Add(props, typeof(PlacementManager), ("loadedItems", Boot.Get<ItemObjectList>(scene.Character.GetComponent<EquipmentManager>(), "loadedItems")));
+
+            // the inventory in its scroll view: an item's icon, to click or drag
+            var icons = ScriptableObject.CreateInstance<ItemSpriteList>();
+            Boot.Set(icons, "list", ItemTable.Find(new WeatherData(Weather.Sun.Value, 20, WindLevel.One.Value)).Select(item => new ItemSpriteList.ItemSprite { name = item.Id, sprite = WeatherScene.Art() }).ToList());
+            var icon = scene.Ui("Item", new Vector2(100f, 60f), new Vector2(80f, 80f), scene.Prefabs.transform);
+            Boot.Add(icon, typeof(UiItem), ("image", icon.GetComponent<Image>()));
+            icon.AddComponent<DragItem>();
+            var scroll = scene.Ui("Scroll", new Vector2(300f, 60f), new Vector2(600f, 100f));
+            scroll.AddComponent<ScrollRect>();
+            var inventory = scene.Ui("Inventory", new Vector2(300f, 60f), new Vector2(600f, 100f), scroll.transform);
+            Boot.Add(inventory, typeof(Inventory), ("spriteList", icons), ("itemPrefab", icon), ("itemObjects", new System.Collections.Generic.List<GameObject>()));
+            scene.Start();
+            WeatherScene.StartWeather(Weather.Raindrop.Value, 15, WindLevel.One.Value);
+            Engine.Frame(); // the list of the wind's change goes, that of the weather's stays
+
+            UiItem[] listed = inventory.GetComponentsInChildren<UiItem>();
+            Assert.Equal(new[] { "item_reset", "part_basic", "part_summerwear_set", "part_raincoat_set", "part_wintercoat_set", "prop_snowman",
+                "prop_igloo", "prop_bonfire", "item_kite", "item_umbrella", "item_fishingrod" }, listed.Select(i => i.Item.Id));
+            GameObject Icon(string id) // the list is made anew at each change; its layout places the icons in a row
+            {
+                Engine.Frame();
+                UiItem[] icons = inventory.GetComponentsInChildren<UiItem>();
+                for (int i = 0; i < icons.Length; i++) icons[i].transform.position = new Vector2(60f + 100f * i, 60f);
+                return icons.First(i => i.Item.Id == id).gameObject;
+            }
+            void Drag(string id)
+            {
+                Vector2 from = Icon(id).transform.position, curly = Camera.main.WorldToScreenPoint(scene.Character.transform.position);
+                EventSystem.current.PointerDown(from);
+                EventSystem.current.PointerMove(from + new Vector2(0f, 40f));
+                EventSystem.current.PointerMove(curly);
+                EventSystem.current.PointerUp(curly);
+                Engine.Frame();
+            }
+
+            // an umbrella in the rain: Curly holds it; the sun takes it away
+            Drag("item_umbrella");
+            var curly = scene.Character.GetComponent<CurlysWeather.Character>();
+            Assert.NotNull(scene.Character.transform.Find("Umbrella(Clone)"));
+            Assert.True(curly.HasItem);
+            Assert.True(scene.Curly.GetBool("IsGotItem"));
+            WeatherCenter.OnWeatherButtonClicked("weather", "Sun");
+            Engine.Frame();
+            Assert.Null(scene.Character.transform.Find("Umbrella(Clone)"));
+            Assert.False(curly.HasItem);
+
+            // the kite flies on its string from Curly's hand, farther by the wind; the strongest wind takes it
+            WeatherCenter.OnWeatherButtonClicked("wind", WindLevel.Two.Value.ToString());
+            Drag("item_kite");
+            Transform kite = scene.Character.transform.Find("Kite Item(Clone)/Kite");
+            var spring = kite.GetComponent<SpringJoint2D>();
+            Assert.Equal((4f, 2f, -0.4f), (spring.distance, spring.frequency, kite.GetComponent<Rigidbody2D>().gravityScale), new ApproximateTuple());
+            Assert.Same(scene.Character.transform.Find("Hand").GetComponent<Rigidbody2D>(), spring.connectedBody);
+            Assert.False(kite.Find("rope").gameObject.activeSelf);
+            Engine.Frame();
+            var line = kite.GetComponent<LineRenderer>();
+            Assert.Equal(scene.Character.transform.Find("Hand").position, line.GetPosition(0));
+            Assert.Equal(kite.position, line.GetPosition(1));
+            WeatherCenter.OnWeatherButtonClicked("wind", WindLevel.Three.Value.ToString());
+            Assert.Equal(6f, spring.distance);
+            WeatherCenter.OnWeatherButtonClicked("wind", WindLevel.Four.Value.ToString());
+            Assert.True(kite.Find("rope").gameObject.activeSelf);
+            Assert.False(spring.enabled);
+            Assert.True(Boot.FramesUntil(() => kite == null));
+
+            // a snowman below zero stands on the ground; warmth melts it away
+            WeatherCenter.OnWeatherButtonClicked("temperature", "-5");
+            WeatherScene.Click(Icon("prop_snowman"));
+            Engine.Frame();
+            PropObject placed = props.GetComponentInChildren<PropObject>();
+            Assert.Equal("prop_snowman", placed.Item.Id);
+            Assert.InRange(placed.transform.position.y, -3.2f, -2f);
+            WeatherCenter.OnWeatherButtonClicked("temperature", "10");
+            Assert.True(Boot.FramesUntil(() => placed == null));
+        }
+
+        sealed class ApproximateTuple : System.Collections.Generic.IEqualityComparer<(float, float, float)>
+        {
+            public bool Equals((float, float, float) a, (float, float, float) b) { return Mathf.Approximately(a.Item1, b.Item1) && Mathf.Approximately(a.Item2, b.Item2) && Mathf.Approximately(a.Item3, b.Item3); }
+            public int GetHashCode((float, float, float) t) { return 0; }
+        }
+
+        [Fact]
+        public void TheInformationPanelTellsTheWeatherFromTheMetaDataAndTheTutorialClicksAndDrags()
+        {
+            var scene = WeatherScene.Build();
+            WeatherElementManager clouds = scene.Clouds();
+            var narration = ScriptableObject.CreateInstance<AudioClipList>();
+            Boot.Set(narration, "clips", new System.Collections.Generic.List<AudioClip> { WeatherScene.Clip("Narration_Sun"), WeatherScene.Clip("Narration_Raindrop") });
+            var photos = ScriptableObject.CreateInstance<ItemSpriteArrayList>();
+            Boot.Set(photos, "list", new System.Collections.Generic.List<ItemSpriteArrayList.ItemSprites> { new ItemSpriteArrayList.ItemSprites { name = "photo_rain", sprites = new[] { WeatherScene.Art(), WeatherScene.Art() } } });
+            var panel = scene.Ui("Information", new Vector2(960f, 540f), new Vector2(600f, 400f));
+            scene.Ui("Name", new Vector2(960f, 700f), new Vector2(600f, 50f), panel.transform).AddComponent<Text>();
+            var plain = scene.Ui("Plain", new Vector2(960f, 600f), new Vector2(600f, 100f), panel.transform);
+            scene.Ui("Text", new Vector2(960f, 600f), new Vector2(600f, 100f), plain.transform).AddComponent<Text>();
+            var photo = new GameObject("Photos", typeof(RectTransform));
+            photo.transform.SetParent(panel.transform, false);
+            panel.AddComponent<AudioSource>();
+            Boot.Add(panel, typeof(WeatherInformationPanel), ("narrationClipList", narration), ("weatherImageArrayList", photos), ("photoContent", photo.transform));
+
+            // the tutorial: a click on the rain button of the weather menu, then a rain cloud dragged to the sky
+            var menu = scene.Ui("Weather Menu", new Vector2(960f, 200f), new Vector2(400f, 100f));
+            var rain = scene.Ui("Raindrop", new Vector2(960f, 200f), new Vector2(80f, 80f), menu.transform);
+            rain.AddComponent<Button>();
+            Boot.Add(rain, typeof(TouchedButton), ("kind_big", "weather"), ("kind_middle", "Raindrop"));
+            var sky = new GameObject("Drop Position").transform;
+            sky.position = new Vector3(1400f, 900f, 0f);
+            Type step = typeof(TutorialStarter).GetNestedType("PointerEventData", BindingFlags.NonPublic);
+            object Step(string name, float time, bool drag)
+            {
+                object s = Activator.CreateInstance(step, true);
+                foreach (var (field, value) in new (string, object)[] { ("objectName", name), ("findObjectByName", true), ("pointerDownTime", time), ("isDragging", drag), ("draggingTime", 0.3f), ("dropPosition", sky) })
+                    Boot.Set(s, field, value);
+                return s;
+            }
+            Array steps = Array.CreateInstance(step, 2);
+            steps.SetValue(Step("Raindrop", 0.1f, false), 0);
+            steps.SetValue(Step("RainCloud", 2.5f, true), 1);
+            scene.Start();
+            WeatherScene.StartWeather(Weather.Sun.Value, 20, WindLevel.One.Value);
+            Boot.Add(new GameObject("Tutorial"), typeof(TutorialStarter), ("pointerImage", scene.Ui("Pointer", new Vector2(0f, 0f), new Vector2(40f, 40f)).GetComponent<Image>()), ("eventDataList", steps));
+
+            Assert.True(Boot.FramesUntil(() => Now.Weather == Weather.Raindrop.Value));
+            Assert.Equal("Rainy", panel.transform.GetChild(0).GetComponent<Text>().text);
+            Assert.Equal("Drops of water fall from the clouds.\nTake an umbrella!", plain.GetComponentInChildren<Text>().text);
+            Assert.Equal((Color)new Color32(130, 200, 255, 255), panel.transform.GetChild(0).GetComponent<Text>().color);
+            Assert.Equal("Narration_Raindrop", panel.GetComponent<AudioSource>().clip.name);
+            Image[] shown = photo.GetComponentsInChildren<Image>();
+            Assert.Equal(photos.FindSpriteLIstByName("photo_rain"), shown.Select(i => i.sprite));
+            var information = panel.GetComponent<WeatherInformationPanel>();
+            information.IsOpen = true;
+            Assert.True(panel.GetComponent<AudioSource>().isPlaying);
+
+            // rain brought its four clouds; the dragged rain cloud floats where it was dropped (a cloud sways a unit at most)
+            Assert.Equal(4, clouds.transform.childCount);
+            Assert.True(Boot.FramesUntil(() => clouds.transform.childCount == 5));
+            Assert.InRange(clouds.transform.GetChild(4).position.x - Camera.main.ScreenToWorldPoint(sky.position).x, -1f, 1f);
         }
 
         [Fact]

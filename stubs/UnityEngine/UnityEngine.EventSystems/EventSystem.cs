@@ -103,6 +103,7 @@ namespace UnityEngine.EventSystems
             Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
             if (data.eligibleForClick && data.pointerPress != null && data.pointerPress == GetEventHandler<IPointerClickHandler>(target))
                 Execute<IPointerClickHandler>(data.pointerPress, h => h.OnPointerClick(data));
+            if (data.dragging) Execute<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
             data.eligibleForClick = false;
             data.pointerPress = null;
             data.rawPointerPress = null;

@@ -23,7 +23,7 @@ namespace CurlysWeather
 
         private TextBalloon textBalloon;
 
-        private void Awake()
+        private void Start()
         {
             textBalloon = FindObjectOfType<TextBalloon>();
         }
