@@ -493,6 +493,107 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
+        public void ConditionsMatchTheirRangesAndItemsTheirWeather()
+        {
+            Assert.True(TemperatureCondition.BelowZero.IsMatched(-1) && !TemperatureCondition.BelowZero.IsMatched(0));
+            Assert.True(TemperatureCondition.AboveZero.IsMatched(1) && !TemperatureCondition.AboveZero.IsMatched(0));
+            Assert.True(TemperatureCondition.All.IsMatched(40) && !TemperatureCondition.All.IsMatched(41));
+            Assert.True(WindLevelCondition.BelowFour.IsMatched(403) && !WindLevelCondition.BelowFour.IsMatched(404));
+            Assert.False(new WindLevelCondition(404, 401).IsMatched(402)); // a reversed range matches no level
+            Assert.True(WeatherCondition.GetByElement(Weather.All).IsMatched(Weather.Typhoon.Value));
+            Assert.Equal(305, WeatherCondition.GetByValue("Lightning").id);
+            Assert.True(WeatherCondition.GetByElement(Weather.Raindrop).IsMatched("raindrop"));
+
+            Item umbrella = ItemTable.Find(new WeatherData(Weather.Sun.Value, 20, 401)).Single(i => i.Id == "item_umbrella");
+            Assert.True(umbrella.Condition.IsMatched(new WeatherData(Weather.Lightning.Value, -20, 403)));
+            Assert.False(umbrella.Condition.IsMatched(new WeatherData(Weather.Raindrop.Value, 20, 404)));
+            Assert.False(umbrella.Condition.IsMatched(new WeatherData(Weather.Sun.Value, 20, 401)));
+            Singleton<Data>.Instance().Set(new WeatherData(Weather.Raindrop.Value, 5, 402));
+            Assert.True(umbrella.IsCondtionMatchWithCurrentWeather());
+            Assert.True(new Condition().IsMatched(new WeatherData(Weather.Typhoon.Value, -20, 404)));
+        }
+
+        [Fact]
+        public void CheckConditionComparesThePreviousOrTheNewValueByTheMetaOperators()
+        {
+            var expected = new[] { (1, false), (2, true), (3, false), (4, true), (5, true), (6, false), (7, false) };
+            Assert.Equal(expected, expected.Select(e => (e.Item1, SolvoVex.Math.CompareWithOperator(5, e.Item1, 5))));
+
+            Singleton<Data>.Instance().Set(new WeatherData(Weather.Sun.Value, 10, 401));
+            Singleton<Data>.Instance().Weather = Weather.Raindrop.Value; // the previous weather is sunny, the new rainy
+            Assert.True(new CheckCondition(3, 5, Weather.Sun.Value, true).Run());
+            Assert.True(new CheckCondition(3, 5, Weather.Raindrop.Value, false).Run());
+            Assert.False(new CheckCondition(3, 5, Weather.Sun.Value, false).Run());
+            Assert.True(new CheckCondition(0, 0, 0, true).Run());    // whatever, as a current condition only
+            Assert.False(new CheckCondition(0, 0, 0, false).Run());
+            Assert.True(new CheckCondition(4, 1, 99, false).Run());  // whatever temperature
+            Assert.False(new CheckCondition(4, 3, 50, false).Run()); // out of -20..40
+            Assert.True(new CheckCondition(4, 2, 10, false).Run());
+            Assert.True(new CheckCondition(5, 1, 499, false).Run()); // whatever wind
+            Assert.False(new CheckCondition(5, 5, 405, false).Run());
+            Assert.False(new CheckCondition(7, 5, 1, false).Run());  // no such type
+        }
+
+        [Fact]
+        public void CompositesRunTheirChildrenAsTheirKindAsks()
+        {
+            var ran = new System.Collections.Generic.List<string>();
+            IRunnable Leaf(string name, bool result) { return new LambdaAction(() => { ran.Add(name); return result; }); }
+            var board = new Blackboard(new Clock());
+
+            Assert.False(new Sequencer(board).AddChild(Leaf("a", true)).AddChild(Leaf("b", false)).AddChild(Leaf("c", true)).Run());
+            Assert.True(new Selector(board).AddChild(Leaf("d", false)).AddChild(Leaf("e", true)).AddChild(Leaf("f", true)).Run());
+            Assert.False(new Selector(board).AddChild(Leaf("g", false)).Run());
+            Assert.True(new Looper(board).AddChild(Leaf("h", false)).AddChild(Leaf("i", false)).Run());
+            Assert.False(new Inverter(board).SetChild(Leaf("j", true)).Run());
+            Assert.Equal(new[] { "a", "b", "d", "e", "g", "h", "i", "j" }, ran);
+        }
+
+        [Fact]
+        public void MetaRowsOfAGroupAllMatterAndOnlyTheFirstMatchingWeatherChangeApplies()
+        {
+            WeatherScene.Build().Start();
+            WeatherScene.StartWeather(Weather.Raindrop.Value, -5, WindLevel.Three.Value); // rain below zero is snow
+            Assert.Equal(Weather.Snowflake.Value, Now.Weather);
+            Assert.False(WeatherScene.Playing("LEAF")); // windy, but not above zero: its group's rows all must match
+            WeatherCenter.OnWeatherButtonClicked("temperature", "5");
+            Assert.Equal(Weather.Raindrop.Value, Now.Weather);
+            Assert.True(WeatherScene.Playing("LEAF"));
+            Assert.True(WeatherScene.Playing("RAIN"));   // rain plays for either of its groups: rain or lightning
+            WeatherCenter.OnWeatherButtonClicked("weather", "Lightning");
+            Assert.True(WeatherScene.Playing("RAIN"));
+
+            // a blizzard at 5 °C and the second wind level: "above zero, rain" comes before "calm, snow"
+            WeatherCenter.SetWeather(new WeatherData(Weather.Blizzard.Value, -15, WindLevel.Four.Value));
+            WeatherCenter.OnWeatherButtonClicked("wind", WindLevel.Two.Value.ToString());
+            Assert.Equal(Weather.Snowflake.Value, Now.Weather);
+            WeatherCenter.SetWeather(new WeatherData(Weather.Blizzard.Value, -15, WindLevel.Two.Value));
+            WeatherCenter.OnWeatherButtonClicked("temperature", "5");
+            Assert.Equal(Weather.Raindrop.Value, Now.Weather);
+        }
+
+        [Fact]
+        public void CombosHighlightTheFloatingCloudsAndCloseWhenFull()
+        {
+            var clouds = new[] { "RainCloud", "RainCloud", "SnowCloud" }.Select(n => new GameObject(n)).ToList();
+            var combo = new CurlysWeather.Combination.Combo(new CurlysWeather.Combination.Element("RainCloud"), new CurlysWeather.Combination.Element("RainCloud"), new CurlysWeather.Combination.Element("SnowCloud"));
+            Assert.True(combo.Contains(clouds.Take(2).ToList()));
+            Assert.False(combo.Contains(new[] { clouds[2] }.ToList()));
+            Assert.False(combo.Contains(clouds.Concat(clouds).ToList()));
+
+            var holder = new GameObject("Text Balloon");
+            var bubble = new GameObject("Balloon", typeof(RectTransform));
+            bubble.SetActive(false);
+            var balloon = (TextBalloon)Boot.Add(holder, typeof(TextBalloon), ("balloon", bubble), ("text", bubble.AddComponent<Text>()));
+            combo.UpdateAndDraw(2, balloon);
+            Assert.Equal("<sprite=3> + <sprite=3> + <sprite=4> = ?", bubble.GetComponent<Text>().text);
+            Assert.True(bubble.activeSelf);
+            combo.UpdateAndDraw(3, balloon);
+            Assert.False(bubble.activeSelf);
+            Assert.Null(CurlysWeather.Combination.ComboLookup.FindComboRandomly(new[] { "SnowCloud", "NormalCloud", "RainCloud" }.Select(n => new GameObject(n)).ToList()));
+        }
+
+        [Fact]
         public void ButtonsAndTheSliderChangeTheWeatherAndTheTreesSwitchEffectsAnimatorsFiltersAndSounds()
         {
             var scene = WeatherScene.Build();
