@@ -222,7 +222,7 @@ namespace LearningPlatform.Tests
             return node;
         }
 
-        static RuntimeAnimatorController Controller(params (string name, bool trigger)[] parameters)
+        internal static RuntimeAnimatorController Controller(params (string name, bool trigger)[] parameters)
         {
             return new RuntimeAnimatorController(parameters.Select(p => new AnimatorControllerParameter
             {
@@ -231,7 +231,7 @@ namespace LearningPlatform.Tests
             }).ToArray());
         }
 
-        static GameObject Child(GameObject parent, string name)
+        internal static GameObject Child(GameObject parent, string name)
         {
             var child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);

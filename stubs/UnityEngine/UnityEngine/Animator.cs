@@ -80,6 +80,8 @@ namespace UnityEngine
             if (controller != null && controller.states.Length > 0 && !HasState(layer, stateNameHash)) { Debug.LogWarningFormat("Animator: state with hash {0} does not exist.", stateNameHash); return; }
             pendingState = new AnimatorStateInfo(stateNameHash, normalizedTime);
         }
+        public int layerCount { get { return controller != null ? 1 : 0; } }
+        public string GetLayerName(int layerIndex) { return "Base Layer"; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return state; }
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
         public bool IsInTransition(int layerIndex) { return false; }

@@ -10,6 +10,8 @@ namespace UnityEngine
         }
 
         public int shortNameHash { get; }
+        /// <summary>The stand-in's states are all on layer 0 and known by their names alone: the short name's hash.</summary>
+        public int fullPathHash { get { return shortNameHash; } }
         public float normalizedTime { get; }
     }
 }

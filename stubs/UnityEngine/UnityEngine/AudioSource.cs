@@ -15,6 +15,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
+        public bool mute { get; set; }
         public float spatialBlend { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 

@@ -12,8 +12,15 @@ namespace UnityEngine
     {
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
+            FromJsonOverwrite(json, objectToOverwrite, null);
+        }
+
+        /// <summary>Stand-in only: as FromJsonOverwrite, a string given for a field holding an object (at any depth)
+        /// being a reference that refer turns into the object of the field's type.</summary>
+        internal static void FromJsonOverwrite(string json, object objectToOverwrite, Func<string, Type, Object> refer)
+        {
             if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            using (JsonDocument document = JsonDocument.Parse(json)) Fill(document.RootElement, objectToOverwrite);
+            using (JsonDocument document = JsonDocument.Parse(json)) Fill(document.RootElement, objectToOverwrite, refer);
             (objectToOverwrite as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
@@ -65,10 +72,10 @@ namespace UnityEngine
                     if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute))) yield return field;
         }
 
-        static void Fill(JsonElement json, object target)
+        static void Fill(JsonElement json, object target, Func<string, Type, Object> refer)
         {
             foreach (FieldInfo field in SerializedFields(target.GetType()))
-                if (TryGetValue(json, field, out JsonElement value)) field.SetValue(target, Read(value, field.FieldType, field.GetValue(target)));
+                if (TryGetValue(json, field, out JsonElement value)) field.SetValue(target, Read(value, field.FieldType, field.GetValue(target), refer));
         }
 
         // A field's value in the data under its name, or under a name it had before ([FormerlySerializedAs]).
@@ -80,20 +87,21 @@ namespace UnityEngine
             return false;
         }
 
-        static object Read(JsonElement json, Type type, object existing)
+        static object Read(JsonElement json, Type type, object existing, Func<string, Type, Object> refer)
         {
             if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)) return json.Deserialize(type);
+            if (typeof(Object).IsAssignableFrom(type) && refer != null && json.ValueKind == JsonValueKind.String) return refer(json.GetString(), type);
             if (typeof(Object).IsAssignableFrom(type) || json.ValueKind == JsonValueKind.Null) return existing;
             if (type.IsArray || typeof(IList).IsAssignableFrom(type))
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 var items = new List<object>();
-                foreach (JsonElement item in json.EnumerateArray()) items.Add(Read(item, element, null));
+                foreach (JsonElement item in json.EnumerateArray()) items.Add(Read(item, element, null, refer));
                 return NewList(type, element, items);
             }
             object result = existing ?? (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
                 ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type)); // a class without a default constructor is made unconstructed
-            Fill(json, result);
+            Fill(json, result, refer);
             (result as ISerializationCallbackReceiver)?.OnAfterDeserialize();
             return result;
         }

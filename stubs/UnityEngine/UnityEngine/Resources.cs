@@ -1,5 +1,7 @@
 // Stand-in for Unity's Resources: assets read from the Resources folder (beside the program, or UNITY_RESOURCES_PATH).
-// An image (PNG, JPG) loads as a texture of its pixels, a sound file as a second of silence.
+// An image (PNG, JPG) loads as a texture of its pixels, a sound file as a second of silence, a video file (MP4, WEBM)
+// as a VideoClip of the stand-in video file's figures. A ScriptableObject's field holding an object (at any depth)
+// takes a string naming another asset's path in the folder, loaded as the field's type.
 using System;
 using System.IO;
 using System.Linq;
@@ -22,9 +24,11 @@ namespace UnityEngine
                 asset = ImageConversion.LoadTexture(file);
             else if ((extension == ".wav" || extension == ".mp3" || extension == ".ogg") && typeof(T).IsAssignableFrom(typeof(AudioClip)))
                 asset = AudioClip.Create(Path.GetFileNameWithoutExtension(file), 44100, 1, 44100, false); // a second of silence
+            else if ((extension == ".mp4" || extension == ".webm") && typeof(T).IsAssignableFrom(typeof(Video.VideoClip)))
+                asset = Video.VideoClip.Read(file);
             else if (typeof(T).IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file));
             else if (typeof(ScriptableObject).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract && typeof(T) != typeof(ScriptableObject))
-                asset = ScriptableObject.Create(typeof(T), so => JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so));
+                asset = ScriptableObject.Create(typeof(T), so => JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so, (reference, type) => Load(reference, type)));
             if (asset != null) asset.name = Path.GetFileNameWithoutExtension(file);
             return asset as T;
         }

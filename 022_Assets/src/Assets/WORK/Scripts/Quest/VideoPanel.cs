@@ -50,8 +50,8 @@ namespace QuickClips
                     else
                     {
                         FindObjectOfType<ListenManager>().GoBackMainMenu();
-                        ContentDataBase.userData.FindContentByID(quest.ID).PlayOnce();
                     }
+                    ContentDataBase.userData.FindContentByID(quest.ID).PlayOnce();
 
                     quest = null;
                 }
