@@ -21,6 +21,9 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index) { return scenes[index]; }
         public static Scene GetSceneByName(string name) { return scenes.FirstOrDefault(s => s.name == name || s.path == name); }
 
+        /// <summary>Loads the scene in place of the loaded ones at the next frame, as Unity does.</summary>
+        public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (string.IsNullOrEmpty(sceneName)) return null;

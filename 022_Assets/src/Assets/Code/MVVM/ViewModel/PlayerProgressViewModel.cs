@@ -52,11 +52,11 @@ namespace FenlaTra.MVVM.ViewModel
             SetValue("AverageSuccessRate", averageSuccessRateString);
 
             float averagePlayTime = CalculateAveragePlayTime (results);
-            string averagePlayTimeString = string.Format("Average Playtime: {0:h%.mm.ss}", System.TimeSpan.FromSeconds(Mathf.FloorToInt(averagePlayTime)));
+            string averagePlayTimeString = string.Format("Average Playtime: {0:h\\.mm\\.ss}", System.TimeSpan.FromSeconds(Mathf.FloorToInt(averagePlayTime)));
             SetValue("AveragePlayTime", averagePlayTimeString);
 
             float totalPlayTime = CalculatePlayTime (results);
-            string totalPlayTimeString = string.Format("Total Playtime: {0:h%.mm.ss}", System.TimeSpan.FromSeconds(Mathf.FloorToInt(totalPlayTime)));
+            string totalPlayTimeString = string.Format("Total Playtime: {0:h\\.mm\\.ss}", System.TimeSpan.FromSeconds(Mathf.FloorToInt(totalPlayTime)));
             SetValue("PlayTime", totalPlayTimeString);
 
             int totalPlayCount = CalculatePlayCount (results);
