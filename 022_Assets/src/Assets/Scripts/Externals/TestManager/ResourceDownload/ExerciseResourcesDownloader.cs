@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Exercises;
 
@@ -32,6 +33,15 @@ namespace Exercises.ResourceDownload
 
             TagCollector tagCollector = new TagCollector();
             tagCollector.CollectTagsByCourse(courseID);
+
+            TagData[] tagData = tagCollector.TagDatabase;
+            if (tagData == null)
+            {
+                return;
+            }
+            ExerciseTagRules tagRules = new ExerciseTagRules();
+            tagRules.InitalizeContentType(tagData.Select(tag => tag.contentID).Distinct().ToArray());
+            tagRules.PickoutDownloadDataByExercise(tagData);
         }
     }
 

@@ -1,5 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
+using LibraryContent;
+using LibraryContent.Database;
 
 namespace Exercises.ResourceDownload
 {
@@ -28,6 +30,57 @@ namespace Exercises.ResourceDownload
 
         public void CollectTagsByCourse(string courseID)
         {
+            tagDatabase.Clear();
+
+            Course course = ContentApplication.ContentDatabase.GetCourseByLegacyID(courseID);
+            if (course == null)
+            {
+                Debug.LogWarning("No course in content database : " + courseID);
+                return;
+            }
+
+            //Parameters of the course's exercises, gathered per exercise id (ex. exercise_fill_paint)
+            Dictionary<string, ParameterData> exercises = new Dictionary<string, ParameterData>();
+            foreach (var path in course.LearningPaths)
+            {
+                foreach (Content content in path.Contents)
+                {
+                    if (content.MediaType != MediaType.Activity)
+                    {
+                        continue;
+                    }
+
+                    string exerciseID = exerciseTrigger + "_" + content.TypeName.ToLowerInvariant().Replace(' ', '_');
+                    if (!exercises.ContainsKey(exerciseID))
+                    {
+                        exercises.Add(exerciseID, new ParameterData());
+                    }
+                    exercises[exerciseID].AddAnswers(GetParameterStrings(content, "contentanswers"));
+                    exercises[exerciseID].AddTypes(GetParameterStrings(content, "contenttype"));
+                }
+            }
+
+            foreach (var exercise in exercises)
+            {
+                exercise.Value.RemoveDuplicatedValue();
+                if (exercise.Value.Answers != null)
+                {
+                    SetNewTag(exercise.Value, exercise.Key);
+                }
+            }
+        }
+
+        static string[] GetParameterStrings(Content content, string name)
+        {
+            ContentParameter[] parameters = content.Parameters ?? new ContentParameter[0];
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                if (parameters[i].Name == name)
+                {
+                    return parameters[i].Value as string[] ?? new string[] { parameters[i].Value.ToString() };
+                }
+            }
+            return null;
         }
 
         void SetNewTag(ParameterData parameterInContent, string contentID)
