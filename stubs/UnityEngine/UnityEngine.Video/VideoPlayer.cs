@@ -2,7 +2,7 @@
 // the frames of the stand-in's loop, raising Unity's events (started, prepareCompleted, loopPointReached,
 // seekCompleted, errorReceived). It decodes and draws nothing: a clip gives the length (its frames and frame rate);
 // a URL names a file that must exist (an http(s) URL is taken as it is) and has no known length, unless the file is
-// a stand-in video file: text with the lines "frames: <count>" and "frameRate: <per second>".
+// a stand-in video file (JSON of the clip's figures, as VideoClip reads one).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -188,22 +188,16 @@ namespace UnityEngine.Video
                 string path = contentUrl.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(contentUrl).LocalPath : contentUrl;
                 bool remote = path.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || path.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
                 if (!remote && !File.Exists(path)) return "Can't read the video at " + contentUrl + ".";
-                urlClip = remote ? null : StandInVideoFile(File.ReadLines(path));
+                urlClip = remote ? null : StandInVideoFile(path);
             }
             frameTexture = new Texture { name = name, width = ClipContent ? (int)contentClip.width : 0, height = ClipContent ? (int)contentClip.height : 0 };
             return null;
         }
 
-        static VideoClip StandInVideoFile(IEnumerable<string> lines)
+        static VideoClip StandInVideoFile(string path)
         {
-            var values = new Dictionary<string, string>();
-            foreach (string line in lines)
-            {
-                int colon = line.IndexOf(':');
-                if (colon > 0) values[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
-            }
-            bool known = values.TryGetValue("frames", out string frames) & values.TryGetValue("frameRate", out string rate);
-            return known ? new VideoClip(0, 0, ulong.Parse(frames), double.Parse(rate, System.Globalization.CultureInfo.InvariantCulture)) : null;
+            try { return VideoClip.Read(path); }
+            catch (Exception) { return null; } // not a stand-in video file: no known length
         }
 
         void Unload()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using FenlaTra;
 
 namespace CurlysWeather.Parts
 {

@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 using O = System.Object;
+using FenlaTra;
+using FenlaTra.MVVM.Data;
 
 namespace CurlysWeather
 {

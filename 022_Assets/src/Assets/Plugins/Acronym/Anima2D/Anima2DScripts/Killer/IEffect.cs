@@ -1,4 +1,6 @@
 using UnityEngine;
+using FenlaTra;
+using FenlaTra.MVVM.Data;
 
 namespace CurlysWeather
 {
