@@ -13,5 +13,21 @@ namespace UnityEngine.Events
 
         /// <summary>The object whose method the persistent call calls.</summary>
         public Object GetPersistentTarget(int index) { return persistentCalls[index].Target as Object; }
+
+        /// <summary>
+        /// Stand-in only: the event of an instantiated copy, as Unity copies a serialized event: its persistent calls
+        /// (to the copies of their targets where the copied tree holds them), not the listeners added at run time.
+        /// </summary>
+        internal UnityEventBase CopyPersistentCalls(Dictionary<Object, Object> copies)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (Delegate call in persistentCalls)
+            {
+                Object target = call.Target as Object;
+                copy.persistentCalls.Add(target != null && copies != null && copies.TryGetValue(target, out Object mapped)
+                    ? Delegate.CreateDelegate(call.GetType(), mapped, call.Method) : call);
+            }
+            return copy;
+        }
     }
 }

@@ -91,6 +91,7 @@ namespace UnityEngine
                 {
                     object value = field.GetValue(source);
                     if (map != null && value is Object o && map.TryGetValue(o, out Object mapped)) value = mapped;
+                    if (value is Events.UnityEventBase unityEvent) value = unityEvent.CopyPersistentCalls(map);
                     field.SetValue(target, value);
                 }
             }
