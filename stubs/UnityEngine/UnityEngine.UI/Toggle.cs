@@ -1,11 +1,13 @@
 // Stand-in for Unity's Toggle: an on/off control telling onValueChanged when it flips; in a ToggleGroup, turning one
-// on turns the others off, and the last one on stays on unless the group allows switching off.
+// on turns the others off, and the last one on stays on unless the group allows switching off. A click flips it while
+// it is active and interactable.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
@@ -28,6 +30,12 @@ namespace UnityEngine.UI
                 toggleGroup.Register(this);
                 if (on) toggleGroup.NotifyToggleOn(this);
             }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
         }
 
         internal void Set(bool value, bool sendCallback)

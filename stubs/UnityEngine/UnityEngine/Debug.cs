@@ -8,6 +8,7 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return true; } }
 
         public static void Log(object message) { Write(LogType.Log, message); }
+        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }

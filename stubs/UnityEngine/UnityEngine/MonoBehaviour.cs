@@ -25,6 +25,19 @@ namespace UnityEngine
             return coroutine;
         }
 
+        /// <summary>Calls the named method (without arguments) after the time, in seconds of game time.</summary>
+        public void Invoke(string methodName, float time)
+        {
+            var method = System.Linq.Enumerable.First(GetType().GetMethods(Engine.MessageFlags), m => m.Name == methodName && m.GetParameters().Length == 0);
+            StartCoroutine(InvokeAfter(method, time));
+        }
+
+        IEnumerator InvokeAfter(System.Reflection.MethodInfo method, float time)
+        {
+            if (time > 0f) yield return new WaitForSeconds(time);
+            method.Invoke(this, null);
+        }
+
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Accounts;
 using Localization;
 using Profiles;
-using Profiles.ProfilesData;
+using static Profiles.ProfilesData;
 using Screens;
 
 namespace ApplicationUI

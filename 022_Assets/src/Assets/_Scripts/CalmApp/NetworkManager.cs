@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using BackendAPI;
-using BackendAPI.PromoCode;
+using static BackendAPI.PromoCode;
 using Accounts;
 using LibraryContent.Database;
 using LibraryContent;

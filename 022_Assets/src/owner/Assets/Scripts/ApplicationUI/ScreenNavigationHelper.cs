@@ -21,7 +21,7 @@ namespace ApplicationUI
 
 		[SerializeField]
 		[Tooltip("One button text.")]
-		private AudioClip audioClip = new AudioClip();
+		private AudioClip audioClip = null;
 
 		private void Start()
 		{

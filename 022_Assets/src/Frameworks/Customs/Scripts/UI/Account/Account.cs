@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Script.UI;
 using Accounts;
 using Payment;
 using System.Collections.Generic;

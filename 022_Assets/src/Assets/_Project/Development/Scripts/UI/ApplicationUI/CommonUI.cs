@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Accounts.Kakao;
 using Accounts;
-using CalmUI.Branding;
-using LearningTranslation;
 
 namespace ApplicationUI
 {

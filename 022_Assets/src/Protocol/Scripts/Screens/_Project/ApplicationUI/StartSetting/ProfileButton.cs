@@ -26,14 +26,14 @@ namespace ApplicationUI
 		{
 			isDown = true;
 			downTime = 0f;
-			if(parentProfileSelect.CurrentProfileSelectType == ProfileSelect.ProfileSelectType.Select)
+			if(parentProfileSelect.CurrentProfileSelectType == ProfileSelect.ProfileSelectType.None)
 				fillAmountImage.gameObject.SetActive(true);
 		}
 
 		void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
         {
 			isDown = false;
-			if(downTime < SelectTime && parentProfileSelect.CurrentProfileSelectType == ProfileSelect.ProfileSelectType.Select)
+			if(downTime < SelectTime && parentProfileSelect.CurrentProfileSelectType == ProfileSelect.ProfileSelectType.None)
 			{
 				fillAmountImage.fillAmount = 0;
 				fillAmountImage.gameObject.SetActive(false);
@@ -53,7 +53,7 @@ namespace ApplicationUI
         // Update is called once per frame
         void Update()
         {
-			if (IsDown && parentProfileSelect.CurrentProfileSelectType == ProfileSelect.ProfileSelectType.Select)
+			if (IsDown && parentProfileSelect.CurrentProfileSelectType == ProfileSelect.ProfileSelectType.None)
 			{
 				downTime += Time.deltaTime;
 				fillAmountImage.fillAmount = Mathf.Clamp01(downTime / SelectTime);

@@ -1,5 +1,6 @@
 using CalmScript;
 using UnityEngine;
+using ApplicationUI;
 
 /// <summary>
 /// Calls the Initialize in Account.
@@ -19,6 +20,7 @@ public sealed class AccountCallInitialize : ScriptAction
 	protected override void OnExecuted()
 	{
 		Account account = this.account.GetValue();
+		if (account != null) account.Initialize();
 		SetAsDone();
 	}
 
