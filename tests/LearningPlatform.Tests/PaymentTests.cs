@@ -45,6 +45,13 @@ namespace LearningPlatform.Tests
         /// </summary>
         Store Start(Action create = null)
         {
+            NewStore(create);
+            Store.Instance.OnPurchaseFinished += (successful, product, error) => { lock (finished) finished.Add((successful, product, error)); };
+            return Store.Instance;
+        }
+
+        internal static Store NewStore(Action create = null)
+        {
             Store last = Store.Instance;
             if (last != null) Boot.Get<ReceiptValidator>(last, "receiptValidator").StopAndJoin();
             typeof(Store).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
@@ -54,7 +61,6 @@ namespace LearningPlatform.Tests
             Boot.Fresh();
             create?.Invoke();
             Assert.True(Frames(() => Store.Instance != null && Store.Instance.StoreReady), "the store did not get ready");
-            Store.Instance.OnPurchaseFinished += (successful, product, error) => { lock (finished) finished.Add((successful, product, error)); };
             return Store.Instance;
         }
 

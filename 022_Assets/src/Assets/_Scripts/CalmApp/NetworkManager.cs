@@ -481,7 +481,6 @@ namespace ApplicationUI
 		{
 			LoadingStart();
 			ProfilesManager profilesManager = ProfilesManager.GetProfileManager(Application.persistentDataPath);
-			List<int> profileList = new List<int>(profilesManager.Listing.Profiles);
 			bool changeSelectedProfile = false;
 			for(int i = 0, cntI = IDs.Count; i < cntI; ++i) {
 				int deleteProfileID = IDs[i];
@@ -496,6 +495,7 @@ namespace ApplicationUI
 					changeSelectedProfile = true;
 				}
 			}
+			List<int> profileList = new List<int>(profilesManager.Listing.Profiles);
 			if(changeSelectedProfile && profileList.Count > 0) {
 				profilesManager.Selection.SelectProfile(profileList[0]);
 				profilesManager.Persistence.WriteSelectedProfile(profileList[0]);
