@@ -408,10 +408,12 @@ namespace LearningPlatform.Tests
             ui.LogIn(2);
             ui.Accounts.Restart(); // the app started again, its auto-login stored
             Assert.False(Session.DefaultSession.IsAccountSession);
+            int synchronised = 0;
+            ui.Accounts.Manager.Profiles.OnProfilesChanged += () => synchronised++;
 
             GameObject list = new GameObject("List");
             var select = AccountScreens.Screen<ProfileSelect>("Screen_ProfileSelect", ("pfProfileSelectItem", ui.ProfileItem(typeof(ProfileButton))), ("selectItemParent", list));
-            Assert.True(Boot.FramesUntil(() => Session.DefaultSession.IsAccountSession && !ui.LoadingPopup.activeSelf && list.transform.childCount == 4 && AccountScreens.Listed(list)[1] != null));
+            Assert.True(Boot.FramesUntil(() => synchronised > 0 && !ui.LoadingPopup.activeSelf && list.transform.childCount == 4));
             Engine.RunFrames(2);
             Assert.Equal(new[] { "Ari", "Ben", null, null }, AccountScreens.Listed(list));
             Assert.False(ui.LoadingPopup.activeSelf);
