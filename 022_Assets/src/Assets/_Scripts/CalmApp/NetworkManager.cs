@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using BackendAPI;
-using BackendAPI.PromoCode;
+using static BackendAPI.PromoCode;
 using Accounts;
 using LibraryContent.Database;
 using LibraryContent;
@@ -481,7 +481,6 @@ namespace ApplicationUI
 		{
 			LoadingStart();
 			ProfilesManager profilesManager = ProfilesManager.GetProfileManager(Application.persistentDataPath);
-			List<int> profileList = new List<int>(profilesManager.Listing.Profiles);
 			bool changeSelectedProfile = false;
 			for(int i = 0, cntI = IDs.Count; i < cntI; ++i) {
 				int deleteProfileID = IDs[i];
@@ -496,6 +495,7 @@ namespace ApplicationUI
 					changeSelectedProfile = true;
 				}
 			}
+			List<int> profileList = new List<int>(profilesManager.Listing.Profiles);
 			if(changeSelectedProfile && profileList.Count > 0) {
 				profilesManager.Selection.SelectProfile(profileList[0]);
 				profilesManager.Persistence.WriteSelectedProfile(profileList[0]);
