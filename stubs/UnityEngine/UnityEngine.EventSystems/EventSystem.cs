@@ -14,6 +14,8 @@ namespace UnityEngine.EventSystems
 
         public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
         public bool sendNavigationEvents { get; set; } = true;
+        /// <summary>How far (in pixels) a pointer moves before a press becomes a drag.</summary>
+        public int pixelDragThreshold { get; set; } = 10;
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, null); }
 
@@ -78,7 +80,7 @@ namespace UnityEngine.EventSystems
             data.position = screenPosition;
             EnterAndExit(data, Raycast(data));
             if (data.pointerDrag == null) return;
-            if (!data.dragging && (!data.useDragThreshold || (screenPosition - data.pressPosition).sqrMagnitude >= DragThreshold * DragThreshold))
+            if (!data.dragging && (!data.useDragThreshold || (screenPosition - data.pressPosition).sqrMagnitude >= pixelDragThreshold * pixelDragThreshold))
             {
                 Execute<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
                 data.dragging = true;

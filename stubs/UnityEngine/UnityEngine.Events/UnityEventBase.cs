@@ -14,6 +14,8 @@ namespace UnityEngine.Events
         /// <summary>The object whose method the persistent call calls.</summary>
         public Object GetPersistentTarget(int index) { return persistentCalls[index].Target as Object; }
 
+        public string GetPersistentMethodName(int index) { return persistentCalls[index].Method.Name; }
+
         /// <summary>
         /// Stand-in only: the event of an instantiated copy, as Unity copies a serialized event: its persistent calls
         /// (to the copies of their targets where the copied tree holds them), not the listeners added at run time.

@@ -18,6 +18,8 @@ namespace UnityEngine.UI
         }
 
         public virtual Color color { get; set; } = Color.white;
+        /// <summary>Whether pointer raycasts hit this graphic.</summary>
+        public bool raycastTarget { get; set; } = true;
         public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
         public virtual Material material { get { return assignedMaterial ?? defaultMaterial; } set { assignedMaterial = value; } }
         public virtual Material materialForRendering { get { return material; } }
@@ -75,7 +77,7 @@ namespace UnityEngine.UI
 
         public virtual bool Raycast(Vector2 sp, Camera eventCamera)
         {
-            if (!isActiveAndEnabled || !RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera)) return false;
+            if (!raycastTarget || !isActiveAndEnabled || !RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera)) return false;
             foreach (ICanvasRaycastFilter filter in GetComponents<ICanvasRaycastFilter>())
             {
                 if (filter is Behaviour b && !b.isActiveAndEnabled) continue;

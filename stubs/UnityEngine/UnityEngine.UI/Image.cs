@@ -2,7 +2,7 @@
 // an alpha hit test against the sprite's pixels.
 namespace UnityEngine.UI
 {
-    public class Image : Graphic, ICanvasRaycastFilter
+    public class Image : MaskableGraphic, ICanvasRaycastFilter
     {
         public enum Type
         {

@@ -1,7 +1,7 @@
 // Stand-in for Unity's RawImage: a Graphic showing a texture; nothing is drawn.
 namespace UnityEngine.UI
 {
-    public class RawImage : Graphic
+    public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
 

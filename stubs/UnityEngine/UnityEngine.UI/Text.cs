@@ -2,7 +2,7 @@
 // stand-in TextGenerator (no glyphs are drawn).
 namespace UnityEngine.UI
 {
-    public class Text : Graphic
+    public class Text : MaskableGraphic
     {
         string content = "";
         TextGenerator generator, layoutGenerator;

@@ -70,5 +70,7 @@ namespace UnityEngine
         /// <summary>An orthographic camera views a box orthographicSize high above and below its centre.</summary>
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
+        /// <summary>The camera's drawing order: higher depths draw over lower ones.</summary>
+        public float depth { get; set; }
     }
 }

@@ -10,5 +10,9 @@ namespace UnityEngine
         public RenderMode renderMode { get; set; }
         public int targetDisplay { get; set; }
         public bool pixelPerfect { get; set; }
+        public bool overridePixelPerfect { get; set; }
+        public bool overrideSorting { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingOrder { get; set; }
     }
 }

@@ -4,6 +4,7 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour, ICanvasRaycastFilter
     {
         public bool blocksRaycasts { get; set; } = true;
+        public float alpha { get; set; } = 1f;
 
         public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return blocksRaycasts; }
     }

@@ -13,6 +13,9 @@ namespace UnityEngine
 
         public Material material { get; set; }
 
+        /// <summary>The glyphs of the font's texture; setting it (to null) drops them to be rebuilt.</summary>
+        public CharacterInfo[] characterInfo { get; set; } = new CharacterInfo[0];
+
         /// <summary>There is no glyph texture to fill.</summary>
         public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
 

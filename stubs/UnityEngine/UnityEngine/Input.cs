@@ -16,6 +16,7 @@ namespace UnityEngine
 
         public static int touchCount { get { return currentTouches.Length; } }
         public static Touch GetTouch(int index) { return currentTouches[index]; }
+        public static Touch[] touches { get { return (Touch[])currentTouches.Clone(); } }
 
         public static bool mousePresent { get { return hasMouse; } }
         public static Vector3 mousePosition { get { return mouse; } }

@@ -14,10 +14,12 @@ namespace UnityEngine
         public float y { get { return m_Y; } set { m_Y = value; } }
         public float width { get { return m_Width; } set { m_Width = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public float xMin { get { return m_X; } }
-        public float yMin { get { return m_Y; } }
-        public float xMax { get { return m_X + m_Width; } }
-        public float yMax { get { return m_Y + m_Height; } }
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+        /// <summary>Setting an edge moves that edge only: the opposite edge stays.</summary>
+        public float xMin { get { return m_X; } set { m_Width += m_X - value; m_X = value; } }
+        public float yMin { get { return m_Y; } set { m_Height += m_Y - value; m_Y = value; } }
+        public float xMax { get { return m_X + m_Width; } set { m_Width = value - m_X; } }
+        public float yMax { get { return m_Y + m_Height; } set { m_Height = value - m_Y; } }
         public Vector2 size { get { return new Vector2(m_Width, m_Height); } }
 
         public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }

@@ -223,7 +223,7 @@ namespace Acronym.HiddenObjectGame
 
         public void EndCountEffect() {
             if ((int)CountDisplayRefresh <= 1) Invoke("RefreshCountDisplay", CountDisplayRefreshDelay);
-            if (CountDisplayStyle == HiddenObjectCountDisplayStyle.Fade) {
+            if (CountDisplayStyle == HiddenObjectCountDisplayStyle.OnWhenFoundThenFade) {
                 fadeCountDisplayCoroutine = StartCoroutine(FadeCountDisplayAfterDelay());
             }
         }

@@ -199,19 +199,19 @@ namespace Acronym
 
             switch (this.PageLoadType)
             {
-                case BookPageLoadTypes.TwoPage:
+                case BookPageLoadTypes.TwoPages:
                     this.m_loadBookCoroutine = this.LoadBookCoroutine;
                     this.m_loadNextPageCoroutine = this.LoadNextPageCoroutine_TwoPage;
                     this.m_loadPreviousPageCoroutine = this.LoadPreviousPageCoroutine_TwoPage;
                     this.m_loadPageFromThumbnailCoroutine = this.LoadPageFromThumbnailCoroutine_TwoPage;
                     break;
-                case BookPageLoadTypes.ThreePage:
+                case BookPageLoadTypes.ThreePages:
                     this.m_loadBookCoroutine = this.LoadBookCoroutine;
                     this.m_loadNextPageCoroutine = this.LoadNextPageCoroutine_ThreePage;
                     this.m_loadPreviousPageCoroutine = this.LoadPreviousPageCoroutine_ThreePage;
                     this.m_loadPageFromThumbnailCoroutine = this.LoadPageFromThumbnailCoroutine_ThreePage;
                     break;
-                case BookPageLoadTypes.TwoPageWithLoad:
+                case BookPageLoadTypes.TwoPagesWithLoad:
                     this.m_loadBookCoroutine = this.LoadBookCoroutine;
                     this.m_loadNextPageCoroutine = this.LoadNextPageCoroutine_TwoPageWithLoad;
                     this.m_loadPreviousPageCoroutine = this.LoadPreviousPageCoroutine_TwoPageWithLoad;
@@ -312,7 +312,7 @@ namespace Acronym
                 {
                     switch (this.PageLoadType)
                     {
-                        case BookPageLoadTypes.TwoPage:
+                        case BookPageLoadTypes.TwoPages:
                             this.currentPage.StopReading(transition.StopCurrentPageDuration);
                             Book.Audio.StopEffects();
 
@@ -320,7 +320,7 @@ namespace Acronym
                                 Book.UI.LoadingPanel.SetActive(true);
                             StartCoroutine(this.m_loadPreviousPageCoroutine(this.currentPageIndex, transition.LoadPageDelay, null));
                             break;
-                        case BookPageLoadTypes.ThreePage:
+                        case BookPageLoadTypes.ThreePages:
                             this.currentPage.StopReading(transition.StopCurrentPageDuration);
                             Book.Audio.FadeOutEffects(transition.StopCurrentPageDuration);
 
@@ -338,7 +338,7 @@ namespace Acronym
                                 StartCoroutine(this.m_loadPreviousPageCoroutine(this.currentPageIndex, transition.LoadPageDelay, this.nextPage));
                             }
                             break;
-                        case BookPageLoadTypes.TwoPageWithLoad:
+                        case BookPageLoadTypes.TwoPagesWithLoad:
                             this.currentPage.StopReading(0f);
                             Book.Audio.StopEffects();
 
@@ -381,13 +381,13 @@ namespace Acronym
                     {
                         switch (this.PageLoadType)
                         {
-                            case BookPageLoadTypes.TwoPage:
+                            case BookPageLoadTypes.TwoPages:
                                 StartCoroutine(this.m_loadNextPageCoroutine(this.currentPageIndex + 1, duration, this.currentPage));
                                 break;
-                            case BookPageLoadTypes.ThreePage:
+                            case BookPageLoadTypes.ThreePages:
                                 StartCoroutine(this.m_loadNextPageCoroutine(this.currentPageIndex + 1, duration, this.previousPage));
                                 break;
-                            case BookPageLoadTypes.TwoPageWithLoad:
+                            case BookPageLoadTypes.TwoPagesWithLoad:
                                 StartCoroutine(this.m_loadNextPageCoroutine(this.currentPageIndex + 1, duration, this.currentPage));
                                 break;
                         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Acronym.CalmScript;
 using CurlysWeather;
 
 namespace Acronym.MagicWand {

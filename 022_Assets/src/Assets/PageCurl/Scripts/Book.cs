@@ -1,0 +1,127 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PageCurl
+{
+	/// <summary>
+	/// A two-page book whose page corners are dragged to curl the page over the spine. Left and Right show the open
+	/// spread; a curled page shows its back on LeftNext (turning forward) or RightNext (turning back). Released, the page
+	/// completes its turn when its corner has crossed the spine and falls back otherwise, through the completion controller
+	/// on the object if there is one.
+	/// </summary>
+	public class Book : MonoBehaviour
+	{
+		public delegate void DragPageToPointDelegate(Vector3 point);
+
+		public Texture[] bookPages = new Texture[0];
+		public bool interactable = true;
+		public int currentPage;
+		[Range(0.1f, 2f)] public float ReleaseTime = 0.3f;
+
+		public RawImage Left;
+		public RawImage LeftNext;
+		public RawImage Right;
+		public RawImage RightNext;
+
+		/// <summary>Whoever drives the page now (a reader's drag, the teaser); null when nobody does.</summary>
+		public object Conductor;
+
+		private FlipMode mode;
+		private Vector3 corner;
+
+		public int TotalPageCount { get { return bookPages.Length; } }
+
+		public bool IsPageDragging { get; private set; }
+
+		/// <summary>True while a page is curled, dragged or falling back into place.</summary>
+		public bool IsActive { get; private set; }
+
+		/// <summary>Where the dragged page corner is.</summary>
+		public Vector3 Corner { get { return corner; } }
+
+		private Rect Area { get { return ((RectTransform)transform).rect; } }
+
+		public Vector3 EndBottomLeft { get { return new Vector3(Area.xMin, Area.yMin); } }
+		public Vector3 EndBottomRight { get { return new Vector3(Area.xMax, Area.yMin); } }
+		public Vector3 SpineTop { get { return new Vector3((Area.xMin + Area.xMax) / 2f, Area.yMax); } }
+
+		private void Start()
+		{
+			UpdateSprites();
+		}
+
+		public void DragRightPageToPoint(Vector3 point)
+		{
+			if (currentPage >= TotalPageCount) return;
+			StartDrag(FlipMode.RightToLeft, RightNext, currentPage + 1);
+			corner = point;
+		}
+
+		public void DragLeftPageToPoint(Vector3 point)
+		{
+			if (currentPage <= 0) return;
+			StartDrag(FlipMode.LeftToRight, LeftNext, currentPage - 2);
+			corner = point;
+		}
+
+		public void ReleasePage()
+		{
+			if (!IsPageDragging) return;
+			IsPageDragging = false;
+
+			bool flip = (mode == FlipMode.RightToLeft) ? corner.x < SpineTop.x : corner.x > SpineTop.x;
+			ICompletionController controller = GetComponent<ICompletionController>();
+
+			if (controller != null)
+			{
+				if (flip) controller.StartFlipCompletion(this, mode);
+				else controller.StartCancelCompletion(this, mode);
+			}
+			else
+			{
+				StartCoroutine(Complete(flip));
+			}
+		}
+
+		private void StartDrag(FlipMode dragMode, RawImage back, int backPage)
+		{
+			if (IsPageDragging) return;
+			mode = dragMode;
+			IsPageDragging = true;
+			IsActive = true;
+			back.texture = PageTexture(backPage);
+			back.gameObject.SetActive(true);
+		}
+
+		private IEnumerator Complete(bool flip)
+		{
+			Vector3 from = corner;
+			Vector3 end = (mode == FlipMode.RightToLeft) == flip ? EndBottomLeft : EndBottomRight;
+
+			for (float time = 0f; time < ReleaseTime; time += Time.deltaTime)
+			{
+				corner = Vector3.Lerp(from, end, time / ReleaseTime);
+				yield return null;
+			}
+
+			corner = end;
+			if (flip) currentPage += (mode == FlipMode.RightToLeft) ? 2 : -2;
+			LeftNext.gameObject.SetActive(false);
+			RightNext.gameObject.SetActive(false);
+			UpdateSprites();
+			IsActive = false;
+		}
+
+		private void UpdateSprites()
+		{
+			Left.texture = PageTexture(currentPage - 1);
+			Right.texture = PageTexture(currentPage);
+		}
+
+		private Texture PageTexture(int index)
+		{
+			return (index >= 0 && index < bookPages.Length) ? bookPages[index] : null;
+		}
+	}
+}

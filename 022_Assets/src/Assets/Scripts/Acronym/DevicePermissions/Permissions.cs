@@ -1,0 +1,5 @@
+namespace Acronym.DevicePermissions {
+    public static class Permissions {
+        public delegate void PermissionCallback(bool granted);
+    }
+}

@@ -1,0 +1,163 @@
+using System.Collections;
+using System.Collections.Generic;
+using HardCore.Unity;
+using UnityEngine;
+
+namespace Acronym
+{
+    /// <summary>
+    /// The book's audio: the narrated sentence, a clicked word, page effects and the music, with mute and fades.
+    /// </summary>
+    public class BookAudio : MonoBehaviour
+    {
+        [SerializeField]
+        private AudioSource sentenceSource;
+
+        [SerializeField]
+        private AudioSource wordSource;
+
+        [SerializeField]
+        private AudioSource musicSource;
+
+        private readonly List<AudioSource> effectSources = new List<AudioSource>();
+        private bool muted;
+
+        public bool IsMuted { get { return muted; } }
+
+        public AudioSource SentenceSource { get { return sentenceSource; } }
+
+        private void Awake()
+        {
+            sentenceSource = sentenceSource ?? gameObject.AddComponent<AudioSource>();
+            wordSource = wordSource ?? gameObject.AddComponent<AudioSource>();
+            musicSource = musicSource ?? gameObject.AddComponent<AudioSource>();
+        }
+
+        public void PlaySentence(AudioClip clip, float volume)
+        {
+            Play(sentenceSource, clip, volume);
+        }
+
+        public void PlayWord(AudioClip clip)
+        {
+            sentenceSource.Stop();
+            Play(wordSource, clip, 1f);
+        }
+
+        public void PlayEffect(HardCoreAudioClip effect)
+        {
+            if (effect == null || effect.Clip == null)
+            {
+                return;
+            }
+
+            AudioSource source = effectSources.Find(s => !s.isPlaying);
+
+            if (source == null)
+            {
+                source = gameObject.AddComponent<AudioSource>();
+                effectSources.Add(source);
+            }
+
+            Play(source, effect.Clip, 1f);
+        }
+
+        public void PlayEffects(IEnumerable<HardCoreAudioClip> effects)
+        {
+            foreach (HardCoreAudioClip effect in effects)
+            {
+                PlayEffect(effect);
+            }
+        }
+
+        public void StopSentence()
+        {
+            sentenceSource.Stop();
+        }
+
+        public void FadeOutSentence(float duration)
+        {
+            StartCoroutine(FadeOut(sentenceSource, duration));
+        }
+
+        public void StopWord()
+        {
+            wordSource.Stop();
+        }
+
+        public void StopEffects()
+        {
+            effectSources.ForEach(s => s.Stop());
+        }
+
+        public void FadeOutEffects(float duration)
+        {
+            effectSources.ForEach(s => StartCoroutine(FadeOut(s, duration)));
+        }
+
+        public void FadeOutMusic(float duration)
+        {
+            StartCoroutine(FadeOut(musicSource, duration));
+        }
+
+        /// <summary>
+        /// Stops every sound and forgets the effect sources.
+        /// </summary>
+        public void StopAndClear()
+        {
+            StopAllCoroutines();
+            StopSentence();
+            StopWord();
+            musicSource.Stop();
+            effectSources.ForEach(s => Destroy(s));
+            effectSources.Clear();
+        }
+
+        public void Toggle()
+        {
+            muted = !muted;
+            sentenceSource.mute = muted;
+            wordSource.mute = muted;
+            musicSource.mute = muted;
+            effectSources.ForEach(s => s.mute = muted);
+        }
+
+        public void Pause(bool pause)
+        {
+            foreach (AudioSource source in GetComponents<AudioSource>())
+            {
+                if (pause)
+                {
+                    source.Pause();
+                }
+                else
+                {
+                    source.UnPause();
+                }
+            }
+        }
+
+        private void Play(AudioSource source, AudioClip clip, float volume)
+        {
+            source.clip = clip;
+            source.volume = volume;
+            source.mute = muted;
+            source.loop = false;
+            source.Play();
+        }
+
+        private IEnumerator FadeOut(AudioSource source, float duration)
+        {
+            float start = source.volume;
+
+            for (float time = 0f; time < duration && source.isPlaying; time += Time.deltaTime)
+            {
+                source.volume = Mathf.Lerp(start, 0f, time / duration);
+                yield return null;
+            }
+
+            source.Stop();
+            source.volume = start;
+        }
+    }
+}

@@ -1,0 +1,80 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Acronym
+{
+    /// <summary>
+    /// Turns a page over: the page's camera draws into a render texture that is curled away (forward) or back in.
+    /// </summary>
+    public class BookPageTurn : MonoBehaviour
+    {
+        private RenderTexture renderTexture;
+        private IRenderTextureClient client;
+
+        public bool Turning { get; private set; }
+
+        /// <summary>How far the page is turned over, 0 flat to 1 gone.</summary>
+        public float Progress { get; private set; }
+
+        public RenderTexture RenderTexture { get { return renderTexture; } }
+
+        public void CreateRenderTexture(IRenderTextureClient textureClient)
+        {
+            ReleaseRenderTexture(client);
+            client = textureClient;
+            renderTexture = new RenderTexture(textureClient.Width, textureClient.Height, 24);
+
+            if (textureClient.Camera != null)
+            {
+                textureClient.Camera.targetTexture = renderTexture;
+            }
+        }
+
+        public void ReleaseRenderTexture(IRenderTextureClient textureClient)
+        {
+            if (textureClient == null || textureClient != client)
+            {
+                return;
+            }
+
+            if (client.Camera != null)
+            {
+                client.Camera.targetTexture = null;
+            }
+
+            renderTexture.Release();
+            renderTexture = null;
+            client = null;
+        }
+
+        public void TurnForward(float duration, UnityAction onFinished)
+        {
+            StartCoroutine(Turn(0f, 1f, duration, onFinished));
+        }
+
+        public void TurnBackward(float duration, UnityAction onFinished)
+        {
+            StartCoroutine(Turn(1f, 0f, duration, onFinished));
+        }
+
+        private IEnumerator Turn(float from, float to, float duration, UnityAction onFinished)
+        {
+            Turning = true;
+
+            for (float time = 0f; time < duration; time += Time.deltaTime)
+            {
+                Progress = Mathf.Lerp(from, to, time / duration);
+                yield return null;
+            }
+
+            Progress = to;
+            Turning = false;
+
+            if (onFinished != null)
+            {
+                onFinished();
+            }
+        }
+    }
+}
