@@ -1,8 +1,8 @@
 // Stand-in only, no Unity counterpart: the data of an asset of a stand-in bundle, read from the file the bundle names
 // for it. A .prefab file is JSON of a tree of objects, each {"name", "active", "components": [{"type": full class
-// name, "fields": {...}}], "children": [...]}; an .asset file is JSON of a ScriptableObject's fields, "m_Script"
+// name, "fields": {...}, "enabled": false for a component saved disabled}], "children": [...]}; an .asset file is JSON of a ScriptableObject's fields, "m_Script"
 // naming its class; an image file is a texture of its pixels; any other file is a TextAsset of its bytes. Fields are
-// filled as JsonUtility fills them; a field holding an object, or an array or list of them, takes references: a
+// filled as JsonUtility fills them; a field holding an object (at any depth), or an array or list of them, takes references: a
 // string naming another asset of the bundle, or "/path" naming an object of the prefab's own tree ("/" its root); a
 // component field takes that object's component of the field's type.
 using System;
@@ -28,7 +28,7 @@ namespace UnityEngine
                         GameObject root = Build(prefab.RootElement, null, fills);
                         foreach (var (component, fields) in fills)
                         {
-                            JsonUtility.FromJsonOverwrite(fields.GetRawText(), component);
+                            JsonUtility.FromJsonOverwrite(fields.GetRawText(), component, (reference, type) => Resolve(reference, type, bundle, root));
                             Refer(component, fields, bundle, root);
                         }
                         return root;
@@ -38,7 +38,7 @@ namespace UnityEngine
                     {
                         return ScriptableObject.Create(FindType(asset.RootElement.GetProperty("m_Script").GetString()), so =>
                         {
-                            JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so);
+                            JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so, (reference, type) => Resolve(reference, type, bundle, null));
                             Refer(so, asset.RootElement, bundle, null);
                         });
                     }
@@ -62,6 +62,7 @@ namespace UnityEngine
                     Type type = FindType(entry.GetProperty("type").GetString());
                     Component component = go.GetComponents(type).FirstOrDefault(c => c.GetType() == type) ?? go.AddComponent(type);
                     if (entry.TryGetProperty("fields", out JsonElement fields)) fills.Add((component, fields));
+                    if (entry.TryGetProperty("enabled", out JsonElement enabled) && !enabled.GetBoolean() && component is Behaviour behaviour) behaviour.enabled = false;
                 }
             if (json.TryGetProperty("children", out JsonElement children))
                 foreach (JsonElement child in children.EnumerateArray()) Build(child, go.transform, fills);
@@ -99,7 +100,7 @@ namespace UnityEngine
         {
             Object asset = reference.StartsWith("/")
                 ? (reference == "/" ? root.transform : root.transform.Find(reference.Substring(1)))?.gameObject
-                : bundle.LoadAsset(reference, typeof(Object));
+                : bundle.LoadAsset(reference, typeof(Component).IsAssignableFrom(type) ? typeof(Object) : type); // a sprite of an image asset too
             if (typeof(Component).IsAssignableFrom(type)) return (asset as GameObject)?.GetComponent(type);
             return type.IsInstanceOfType(asset) ? asset : null;
         }

@@ -5,8 +5,8 @@ using UnityEngine.UI;
 namespace PageCurl
 {
 	/// <summary>
-	/// A two-page book whose page corners are dragged to curl the page over the spine. Left and Right show the open
-	/// spread; a curled page shows its back on LeftNext (turning forward) or RightNext (turning back). Released, the page
+	/// A two-page book whose page corners are dragged to curl a page over the spine. Left, Right, LeftNext and RightNext
+	/// show only while a page curls: the turning page's front and back, and the page it uncovers. Released, the page
 	/// completes its turn when its corner has crossed the spine and falls back otherwise, through the completion controller
 	/// on the object if there is one.
 	/// </summary>
@@ -16,6 +16,7 @@ namespace PageCurl
 
 		public Texture[] bookPages = new Texture[0];
 		public bool interactable = true;
+		/// <summary>The page on the right of the open spread (the left one is the page before).</summary>
 		public int currentPage;
 		[Range(0.1f, 2f)] public float ReleaseTime = 0.3f;
 
@@ -46,22 +47,17 @@ namespace PageCurl
 		public Vector3 EndBottomRight { get { return new Vector3(Area.xMax, Area.yMin); } }
 		public Vector3 SpineTop { get { return new Vector3((Area.xMin + Area.xMax) / 2f, Area.yMax); } }
 
-		private void Start()
-		{
-			UpdateSprites();
-		}
-
 		public void DragRightPageToPoint(Vector3 point)
 		{
 			if (currentPage >= TotalPageCount) return;
-			StartDrag(FlipMode.RightToLeft, RightNext, currentPage + 1);
+			StartDrag(FlipMode.RightToLeft, Right, Left, RightNext, currentPage, currentPage + 1, currentPage + 2);
 			corner = point;
 		}
 
 		public void DragLeftPageToPoint(Vector3 point)
 		{
 			if (currentPage <= 0) return;
-			StartDrag(FlipMode.LeftToRight, LeftNext, currentPage - 2);
+			StartDrag(FlipMode.LeftToRight, Left, Right, LeftNext, currentPage - 1, currentPage - 2, currentPage - 3);
 			corner = point;
 		}
 
@@ -84,14 +80,15 @@ namespace PageCurl
 			}
 		}
 
-		private void StartDrag(FlipMode dragMode, RawImage back, int backPage)
+		private void StartDrag(FlipMode dragMode, RawImage front, RawImage back, RawImage next, int frontPage, int backPage, int nextPage)
 		{
 			if (IsPageDragging) return;
 			mode = dragMode;
 			IsPageDragging = true;
 			IsActive = true;
-			back.texture = PageTexture(backPage);
-			back.gameObject.SetActive(true);
+			Show(front, frontPage);
+			Show(back, backPage);
+			Show(next, nextPage);
 		}
 
 		private IEnumerator Complete(bool flip)
@@ -107,21 +104,18 @@ namespace PageCurl
 
 			corner = end;
 			if (flip) currentPage += (mode == FlipMode.RightToLeft) ? 2 : -2;
-			LeftNext.gameObject.SetActive(false);
-			RightNext.gameObject.SetActive(false);
-			UpdateSprites();
+			foreach (RawImage image in new[] { Left, LeftNext, Right, RightNext })
+			{
+				image.texture = null;
+				image.gameObject.SetActive(false);
+			}
 			IsActive = false;
 		}
 
-		private void UpdateSprites()
+		private void Show(RawImage image, int index)
 		{
-			Left.texture = PageTexture(currentPage - 1);
-			Right.texture = PageTexture(currentPage);
-		}
-
-		private Texture PageTexture(int index)
-		{
-			return (index >= 0 && index < bookPages.Length) ? bookPages[index] : null;
+			image.texture = (index >= 0 && index < bookPages.Length) ? bookPages[index] : null;
+			image.gameObject.SetActive(true);
 		}
 	}
 }

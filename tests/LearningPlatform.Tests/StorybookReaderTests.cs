@@ -1,0 +1,180 @@
+using System;
+using System.IO;
+using System.Linq;
+using Acronym;
+using Acronym.HiddenObjectGame;
+using Acronym.MagicWand;
+using HardCore.Unity;
+using LibraryContent;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace LearningPlatform.Tests
+{
+    /// <summary>The objects of the storybook reader's scene (acro_commonbookscene), as the scene holds them.</summary>
+    sealed class ReaderScene
+    {
+        public const string Art = "assets/acronym/little_fox/art/";
+        public BookLoader Loader;
+        public BookUI UI;
+        public BookAudio Audio;
+        public BookPageTurn Turn;
+        public Panel_ReadBook ReadBook;
+        public Panel_Thumbnails Thumbnails;
+        public Panel_Pause Pause;
+        public GameObject Previous, Next, Restart, WandButton, MagicWand;
+        public Text PageNumber;
+        public MagicWandStampRenderer Stamps;
+        public HiddenObjectManager Hidden;
+        public HiddenObjectCountDisplay Count;
+        public BookPageController[] Controllers;
+
+        public static GameObject Ui(string name, Transform parent, params Type[] components)
+        {
+            var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static Text Label(string name, Transform parent) { return Ui(name, parent, typeof(Text)).GetComponent<Text>(); }
+
+        /// <summary>A fresh player, the reader's scene, and the sample book's bundle registered as "bookResources" (as
+        /// StorybookPlaybackState registers a book's bundle) unless the app does it.</summary>
+        public static ReaderScene Create(bool registerBundle = true)
+        {
+            if (registerBundle)
+            {
+                Boot.Fresh();
+                AssetBundleManager.UnloadAllAssetBundles();
+                AssetBundleManager.AddAssetBundle("bookResources", AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "BundledAssetFiles", "41_1.data")));
+            }
+            var s = new ReaderScene();
+            new GameObject("EventSystem", typeof(EventSystem));
+            s.Audio = new GameObject("Book Audio").AddComponent<BookAudio>();
+            s.Turn = new GameObject("Page Turn").AddComponent<BookPageTurn>();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+
+            Transform canvas = Ui("Book UI", null, typeof(Canvas)).transform;
+            var empty = ("textToRebuild", (object)new Text[0]);
+            GameObject read = Ui("Read Book", canvas);
+            read.SetActive(false);
+            GameObject Button(string name) { return Ui(name, read.transform, typeof(Image), typeof(Button), typeof(RectTweenPosition)); }
+            s.Previous = Button("Previous");
+            s.Next = Button("Next");
+            s.Next.AddComponent<RectTweenWidthHeight>().enabled = false;
+            s.Restart = Button("Restart");
+            s.WandButton = Button("Magic Wand Button");
+            GameObject thumbnailButton = Button("Thumbnails Button");
+            GameObject pageNumber = Ui("Page Number", read.transform, typeof(RectTweenPosition));
+            s.PageNumber = Label("Text", pageNumber.transform);
+
+            s.MagicWand = Ui("Magic Wand", read.transform);
+            s.MagicWand.SetActive(false);
+            var touchPanel = (Panel_MagicWand)Boot.Add(Ui("Touch Panel", s.MagicWand.transform), typeof(Panel_MagicWand), empty);
+            GameObject trail = Ui("Trail", prefabs.transform, typeof(ParticleSystem));
+            s.Stamps = (MagicWandStampRenderer)Boot.Add(s.MagicWand, typeof(MagicWandStampRenderer), ("StampCanvas", Ui("Stamps", s.MagicWand.transform).transform));
+            Boot.Add(s.MagicWand, typeof(MagicWandInput), ("TouchEffect", trail), ("TouchPanel", touchPanel), ("Renderer", s.Stamps));
+            s.MagicWand.AddComponent<MagicWandPresentation>();
+
+            s.Pause = (Panel_Pause)Boot.Add(Ui("Pause", read.transform), typeof(Panel_Pause), empty);
+            GameObject thumbnail = Ui("Thumbnail", prefabs.transform, typeof(Button));
+            Boot.Add(thumbnail, typeof(UIThumbnail), ("image", Ui("Image", thumbnail.transform, typeof(Image)).GetComponent<Image>()),
+                ("highlight", Ui("Highlight", thumbnail.transform, typeof(Image)).GetComponent<Image>()), ("pageNumber", Label("Number", thumbnail.transform)));
+            GameObject thumbnails = Ui("Thumbnails", read.transform);
+            s.Thumbnails = (Panel_Thumbnails)Boot.Add(thumbnails, typeof(Panel_Thumbnails), empty, ("thumbnailPrefab", thumbnail.GetComponent<UIThumbnail>()),
+                ("content", Ui("Content", thumbnails.transform).transform));
+            s.ReadBook = (Panel_ReadBook)Boot.Add(read, typeof(Panel_ReadBook), empty, ("previousButton", s.Previous), ("nextButton", s.Next),
+                ("restartButton", s.Restart), ("magicWandButton", s.WandButton), ("thumbnailButton", thumbnailButton), ("pageNumberImage", pageNumber),
+                ("pageNumberText", s.PageNumber), ("magicWand", s.MagicWand));
+            var loading = (Panel_Loading)Boot.Add(Ui("Loading", canvas), typeof(Panel_Loading), empty);
+            GameObject interstitial = Ui("Interstitial", canvas);
+            interstitial.SetActive(false);
+            GameObject error = Ui("Error", canvas);
+            error.SetActive(false);
+            s.UI = (BookUI)Boot.Add(canvas.gameObject, typeof(BookUI), ("readBookPanel", s.ReadBook), ("loadingPanel", loading),
+                ("interstitialLoadPanel", Boot.Add(interstitial, typeof(Panel_InterstitialLoad), empty)),
+                ("errorPanel", Boot.Add(error, typeof(Panel_Error), empty, ("titleText", Label("Title", error.transform)), ("errorText", Label("Error", error.transform)))));
+
+            s.Controllers = Enumerable.Range(1, 3).Select(i =>
+            {
+                var controller = new GameObject("Page Controller " + i);
+                Ui("Camera", controller.transform, typeof(Camera), typeof(BookCameraZoomer));
+                Ui("Canvas", controller.transform, typeof(Canvas)).GetComponent<RectTransform>().sizeDelta = new Vector2(1024f, 768f);
+                return (BookPageController)Boot.Add(controller, typeof(BookPageController), ("bgImage", Ui("Background", controller.transform, typeof(Image)).GetComponent<Image>()));
+            }).ToArray();
+            s.Loader = (BookLoader)Boot.Add(new GameObject("Book Loader"), typeof(BookLoader), ("controllers", s.Controllers.ToList()));
+
+            GameObject count = Ui("Found Count", canvas);
+            s.Count = (HiddenObjectCountDisplay)Boot.Add(count, typeof(HiddenObjectCountDisplay), ("numberDisplay", Label("Number", count.transform)), ("totalDisplay", Label("Total", count.transform)));
+            GameObject found = Ui("Found", prefabs.transform, typeof(RectTweenPosition));
+            found.GetComponent<RectTweenPosition>().to = new Vector2(0f, 60f);
+            Boot.Add(found, typeof(HiddenObjectCountDisplay), ("numberDisplay", Label("Number", found.transform)), ("totalDisplay", Label("Total", found.transform)));
+            HardCoreAudioClip Clip(string name) { return new HardCoreAudioClip { Clip = AudioScene.Clip(name, 1f) }; }
+            s.Hidden = (HiddenObjectManager)Boot.Add(new GameObject("Hidden Objects"), typeof(HiddenObjectManager), ("Reveal", new HiddenObjectStartRevealData()),
+                ("RevealLast", new HiddenObjectStartRevealData()), ("FoundAllClip", Clip("found all")), ("CountUpClips", new[] { Clip("one"), Clip("two") }.ToList()),
+                ("FoundCountPrefab", found.GetComponent<HiddenObjectCountDisplay>()), ("CurrentCountDisplay", s.Count));
+            return s;
+        }
+
+        /// <summary>Opens the sample book as the scene's start does (its book asset at the bundle's fixed place) and runs
+        /// until it has loaded.</summary>
+        public void Open()
+        {
+            Loader.LoadBook(new ResourceReference { path = "book" });
+            Assert.True(Engine.RunUntil(() => Loader.Initialized, 300));
+        }
+
+        public BookPage Page { get { return Loader.CurrentPage; } }
+
+        public string PageName { get { return Page.name.Replace("(Clone)", ""); } }
+
+        /// <summary>The highlighted word buttons of the current page.</summary>
+        public string[] Highlighted()
+        {
+            return Page.GetComponentsInChildren<UIWordButton>().Where(w => w.GetComponent<Image>().color.a > 0f).Select(w => w.name).ToArray();
+        }
+    }
+
+    public class StorybookReaderTests
+    {
+        static string[] Names(BookLoader loader)
+        {
+            return new[] { loader.PreviousController, loader.CurrentController, loader.NextController }
+                .Select(c => c == null ? "-" : c.GetComponentInChildren<BookPage>()?.name.Replace("(Clone)", "") ?? "-").ToArray();
+        }
+
+        [Fact]
+        public void AStorybookContentOpensItsBookInTheReaderWithItsFirstTwoPagesThumbnailsAndPanels()
+        {
+            using (var app = new AppScene())
+            using (var log = new LogCapture())
+            {
+                AppScene.RunUntil("ApplicationRunning");
+                ContentPlaybackRequest.IssueContentPlaybackRequest(1100);
+                Assert.True(Boot.FramesUntil(() => AssetBundleManager.GetBundleByID("bookResources") != null));
+                ReaderScene reader = ReaderScene.Create(registerBundle: false); // the common book scene's objects
+                Assert.True(reader.UI.LoadingPanel.Active);
+                reader.Open();
+                AppScene.RunUntil("StorybookPlaybackState");
+
+                Assert.Equal((3, 2), (reader.Loader.PageCount, reader.Loader.BookAsset.HiddenObjectCount));
+                Assert.Equal(new[] { "-", "page1", "page2" }, Names(reader.Loader));
+                Assert.Single(reader.Controllers, c => c.Available);
+                Assert.Equal(new[] { 0, 1, 2 }, reader.Thumbnails.Thumbnails.Select(t => t.Index));
+                Assert.Equal("3", Boot.Get<Text>(reader.Thumbnails.Thumbnails[2], "pageNumber").text);
+                Assert.Equal((false, true, false), (reader.UI.LoadingPanel.Active, reader.ReadBook.Active, reader.UI.InterstitialLoadPanel.Active));
+                Assert.Equal((false, true, "1"), (reader.Previous.activeSelf, reader.Next.activeSelf, reader.PageNumber.text));
+                Assert.NotNull(reader.Page.GetComponent<RawImage>().texture); // its picture from the bundle's bytes
+                Assert.Equal(Book.ReadMode.ReadToMe, Book.Mode);
+
+                reader.ReadBook.NextPage(); // the page read reaches the app's storybook state
+                ContentPlaybackRequest.IssueContentExitRequest();
+                AppScene.RunUntil("ApplicationRunning");
+                Assert.True(log.Has("Player read 2 / 3 pages."));
+            }
+        }
+    }
+}
