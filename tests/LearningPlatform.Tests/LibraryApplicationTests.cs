@@ -25,7 +25,7 @@ namespace LearningPlatform.Tests
 
         public bool IsOverlayShown { get { return false; } }
         public bool IsContentFinishedLoading { get; set; }
-        public BookPageLoadTypes BookPageLoadType { get { return BookPageLoadTypes.ThreePages; } }
+        public BookPageLoadTypes BookPageLoadType { get; set; } = BookPageLoadTypes.ThreePages;
         public IContentUserDataStore ContentUserDataStore { get; set; }
         public bool ShowOverlay() { Calls.Add("show"); return true; }
         public bool HideOverlay() { Calls.Add("hide"); return true; }

@@ -129,6 +129,12 @@ namespace LearningPlatform.Tests
 
         public BookPage Page { get { return Loader.CurrentPage; } }
 
+        /// <summary>Runs until the page in view has loaded: its nav buttons enabled, the loading panel gone.</summary>
+        public void Settle()
+        {
+            Assert.True(Engine.RunUntil(() => ReadBook.NavButtonsEnabled && !UI.LoadingPanel.Active, 300));
+        }
+
         public string PageName { get { return Page.name.Replace("(Clone)", ""); } }
 
         /// <summary>The highlighted word buttons of the current page.</summary>
@@ -140,6 +146,59 @@ namespace LearningPlatform.Tests
 
     public class StorybookReaderTests
     {
+        /// <summary>The reader in a host asking for the page load type, the book open.</summary>
+        static (ReaderScene, TestContentHost) Open(BookPageLoadTypes loadType, Book.ReadMode? mode = null)
+        {
+            ReaderScene reader = ReaderScene.Create();
+            var host = new TestContentHost { BookPageLoadType = loadType };
+            host.Set();
+            if (mode.HasValue) Book.Mode = mode.Value; // what the scene's mode choice does once the loader has woken
+            reader.Open();
+            return (reader, host);
+        }
+
+        static string[] Progress(TestContentHost host) { return host.Calls.Where(c => c.StartsWith("progress")).ToArray(); }
+
+        [Fact]
+        public void PagesTurnForwardAfterTheTurnBackBehindTheLoadingPanelAndToAThumbnailsPageWithinTheBooksBounds()
+        {
+            var (reader, host) = Open(BookPageLoadTypes.TwoPages);
+            try
+            {
+                reader.ReadBook.NextPage();
+                Assert.True(reader.Turn.Turning);
+                AudioScene.Seconds(BookLoader.PageTurnForwardDuration - 0.1f);
+                Assert.Equal("page1", reader.PageName); // until the turn's time has passed
+                reader.Settle();
+                Assert.Equal(new[] { "-", "page2", "page3" }, Names(reader.Loader));
+                Assert.Equal((true, true, "2"), (reader.Previous.activeSelf, reader.Next.activeSelf, reader.PageNumber.text));
+
+                Book.PageTurnMethod.NextPage();
+                reader.Settle();
+                Assert.Equal("page3", reader.PageName);
+                Assert.False(reader.Next.activeSelf); // the last page
+                Book.PageTurnMethod.NextPage();
+                Engine.RunFrames(3);
+                Assert.Equal((2, false), (reader.Loader.CurrentPageIndex, reader.Turn.Turning));
+
+                reader.ReadBook.PreviousPage();
+                Assert.True(reader.UI.LoadingPanel.Active);
+                reader.Settle();
+                Assert.Equal(new[] { "-", "page2", "page3" }, Names(reader.Loader));
+
+                reader.Thumbnails.SetActive(true);
+                reader.Thumbnails.Thumbnails[0].Button.onClick.Invoke();
+                Assert.False(reader.Thumbnails.Active);
+                reader.Settle();
+                Assert.Equal(new[] { "-", "page1", "page2" }, Names(reader.Loader));
+                Assert.False(reader.Loader.HasPreviousPage);
+                Book.PageTurnMethod.PreviousPage();
+                Assert.False(reader.UI.LoadingPanel.Active);
+
+                Assert.Equal(new[] { "progress 1/0", "progress 2/3", "progress 3/3", "progress 2/3", "progress 1/3" }, Progress(host));
+            }
+            finally { TestContentHost.Unset(); }
+        }
         static string[] Names(BookLoader loader)
         {
             return new[] { loader.PreviousController, loader.CurrentController, loader.NextController }
