@@ -386,5 +386,36 @@ namespace LearningPlatform.Tests
                 Assert.True(Loaded().IsSynchronizationEnabled);
             }
         }
+
+        [Fact]
+        public void AStorybookContentOpensItsBookInTheReaderWithItsFirstTwoPagesThumbnailsAndPanels()
+        {
+            using (var app = new AppScene())
+            using (var log = new LogCapture())
+            {
+                AppScene.RunUntil("ApplicationRunning");
+                ContentPlaybackRequest.IssueContentPlaybackRequest(1100);
+                Assert.True(Boot.FramesUntil(() => AssetBundleManager.GetBundleByID("bookResources") != null));
+                ReaderScene reader = ReaderScene.Create(registerBundle: false); // the common book scene's objects
+                Assert.True(reader.UI.LoadingPanel.Active);
+                reader.Open();
+                AppScene.RunUntil("StorybookPlaybackState");
+
+                Assert.Equal((3, 2), (reader.Loader.PageCount, reader.Loader.BookAsset.HiddenObjectCount));
+                Assert.Equal(new[] { "-", "page1", "page2" }, StorybookReaderTests.Names(reader.Loader));
+                Assert.Single(reader.Controllers, c => c.Available);
+                Assert.Equal(new[] { 0, 1, 2 }, reader.Thumbnails.Thumbnails.Select(t => t.Index));
+                Assert.Equal("3", Boot.Get<Text>(reader.Thumbnails.Thumbnails[2], "pageNumber").text);
+                Assert.Equal((false, true, false), (reader.UI.LoadingPanel.Active, reader.ReadBook.Active, reader.UI.InterstitialLoadPanel.Active));
+                Assert.Equal((false, true, "1"), (reader.Previous.activeSelf, reader.Next.activeSelf, reader.PageNumber.text));
+                Assert.NotNull(reader.Page.GetComponent<RawImage>().texture); // its picture from the bundle's bytes
+                Assert.Equal(Acronym.Book.ReadMode.ReadToMe, Acronym.Book.Mode);
+
+                reader.ReadBook.NextPage(); // the page read reaches the app's storybook state
+                ContentPlaybackRequest.IssueContentExitRequest();
+                AppScene.RunUntil("ApplicationRunning");
+                Assert.True(log.Has("Player read 2 / 3 pages."));
+            }
+        }
     }
 }

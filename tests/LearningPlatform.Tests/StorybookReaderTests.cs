@@ -144,6 +144,7 @@ namespace LearningPlatform.Tests
         }
     }
 
+    [Collection("Engine")]
     public class StorybookReaderTests
     {
         /// <summary>The reader in a host asking for the page load type, the book open.</summary>
@@ -157,7 +158,74 @@ namespace LearningPlatform.Tests
             return (reader, host);
         }
 
+        /// <summary>The host gone and the book's bundle unloaded, as leaving the content does.</summary>
+        static void Close()
+        {
+            TestContentHost.Unset();
+            AssetBundleManager.UnloadAllAssetBundles();
+        }
+
+        static bool Plays(AudioSource source, string clip) { return source.isPlaying && source.clip.name == clip; }
+
         static string[] Progress(TestContentHost host) { return host.Calls.Where(c => c.StartsWith("progress")).ToArray(); }
+
+        [Fact]
+        public void ReadToMeReadsEachSentenceWithItsWordHighlightsAndWordButtonsThenFadesOnATurnPausesAndExits()
+        {
+            var (reader, host) = Open(BookPageLoadTypes.TwoPages);
+            try
+            {
+                AudioSource sentence = reader.Audio.SentenceSource;
+                Assert.True(reader.ReadBook.IsReading);
+                Assert.True(Plays(sentence, "page1_sentence1"));
+                AudioScene.Seconds(0.4f); // the second word's time: 0.3 to 0.55
+                Assert.Equal(new[] { "Fox" }, reader.Highlighted());
+                AudioScene.Seconds(1f);
+                Assert.True(Plays(sentence, "page1_sentence2"));
+                Assert.Equal(new[] { "is" }, reader.Highlighted());
+
+                reader.Page.GetComponentsInChildren<UIWordButton>().First(w => w.name == "wakes").GetComponent<Button>().onClick.Invoke();
+                Assert.False(sentence.isPlaying);
+                Assert.Contains(reader.Audio.GetComponents<AudioSource>(), a => Plays(a, "wakes"));
+                Assert.Contains("wakes", reader.Highlighted());
+
+                reader.ReadBook.Restart(); // the restart button reads the page again from its first sentence
+                Assert.True(Plays(sentence, "page1_sentence1"));
+                reader.ReadBook.Pause();
+                Assert.True(reader.Pause.Active);
+                AudioScene.Seconds(3f);
+                Assert.Equal(("page1_sentence1", false), (sentence.clip.name, sentence.isPlaying)); // paused, not read on
+                reader.Pause.Resume();
+                AudioScene.Seconds(2.2f);
+                Assert.False(reader.ReadBook.IsReading); // read to its end: the next button is highlighted
+                Assert.True(reader.Next.GetComponent<RectTweenWidthHeight>().enabled);
+
+                var effect = new HardCoreAudioClip { Clip = AudioScene.Clip("chime", 3f) };
+                reader.ReadBook.Restart();
+                reader.Audio.PlayEffect(effect);
+                reader.ReadBook.NextPage(); // the sentence and the effects fade out over the turn
+                AudioScene.Seconds(0.5f);
+                AudioSource chime = reader.Audio.GetComponents<AudioSource>().Single(a => a.clip == effect.Clip);
+                Assert.True(sentence.isPlaying && sentence.volume < 1f && chime.isPlaying && chime.volume < 1f);
+                Assert.Empty(reader.Highlighted());
+                AudioScene.Seconds(2.5f);
+                Assert.DoesNotContain(reader.Audio.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name != "page2_sentence1");
+
+                var toggle = (UIToggleAudio)Boot.Add(ReaderScene.Ui("Audio", reader.ReadBook.transform, typeof(Image)), typeof(UIToggleAudio));
+                toggle.Button.onClick.Invoke();
+                Assert.True(reader.Audio.IsMuted && sentence.mute);
+                toggle.Button.onClick.Invoke();
+                Assert.False(sentence.mute);
+
+                reader.ReadBook.Pause();
+                reader.Pause.Exit();
+                Assert.False(reader.Pause.Active);
+                Engine.Frame();
+                Assert.Null(reader.Page);
+                Assert.DoesNotContain(reader.Audio.GetComponents<AudioSource>(), a => a.isPlaying);
+            }
+            finally { Close(); }
+        }
 
         [Fact]
         public void PagesTurnForwardAfterTheTurnBackBehindTheLoadingPanelAndToAThumbnailsPageWithinTheBooksBounds()
@@ -197,43 +265,12 @@ namespace LearningPlatform.Tests
 
                 Assert.Equal(new[] { "progress 1/0", "progress 2/3", "progress 3/3", "progress 2/3", "progress 1/3" }, Progress(host));
             }
-            finally { TestContentHost.Unset(); }
+            finally { Close(); }
         }
-        static string[] Names(BookLoader loader)
+        internal static string[] Names(BookLoader loader)
         {
             return new[] { loader.PreviousController, loader.CurrentController, loader.NextController }
                 .Select(c => c == null ? "-" : c.GetComponentInChildren<BookPage>()?.name.Replace("(Clone)", "") ?? "-").ToArray();
-        }
-
-        [Fact]
-        public void AStorybookContentOpensItsBookInTheReaderWithItsFirstTwoPagesThumbnailsAndPanels()
-        {
-            using (var app = new AppScene())
-            using (var log = new LogCapture())
-            {
-                AppScene.RunUntil("ApplicationRunning");
-                ContentPlaybackRequest.IssueContentPlaybackRequest(1100);
-                Assert.True(Boot.FramesUntil(() => AssetBundleManager.GetBundleByID("bookResources") != null));
-                ReaderScene reader = ReaderScene.Create(registerBundle: false); // the common book scene's objects
-                Assert.True(reader.UI.LoadingPanel.Active);
-                reader.Open();
-                AppScene.RunUntil("StorybookPlaybackState");
-
-                Assert.Equal((3, 2), (reader.Loader.PageCount, reader.Loader.BookAsset.HiddenObjectCount));
-                Assert.Equal(new[] { "-", "page1", "page2" }, Names(reader.Loader));
-                Assert.Single(reader.Controllers, c => c.Available);
-                Assert.Equal(new[] { 0, 1, 2 }, reader.Thumbnails.Thumbnails.Select(t => t.Index));
-                Assert.Equal("3", Boot.Get<Text>(reader.Thumbnails.Thumbnails[2], "pageNumber").text);
-                Assert.Equal((false, true, false), (reader.UI.LoadingPanel.Active, reader.ReadBook.Active, reader.UI.InterstitialLoadPanel.Active));
-                Assert.Equal((false, true, "1"), (reader.Previous.activeSelf, reader.Next.activeSelf, reader.PageNumber.text));
-                Assert.NotNull(reader.Page.GetComponent<RawImage>().texture); // its picture from the bundle's bytes
-                Assert.Equal(Book.ReadMode.ReadToMe, Book.Mode);
-
-                reader.ReadBook.NextPage(); // the page read reaches the app's storybook state
-                ContentPlaybackRequest.IssueContentExitRequest();
-                AppScene.RunUntil("ApplicationRunning");
-                Assert.True(log.Has("Player read 2 / 3 pages."));
-            }
         }
     }
 }

@@ -92,9 +92,20 @@ namespace UnityEngine
                     object value = field.GetValue(source);
                     if (map != null && value is Object o && map.TryGetValue(o, out Object mapped)) value = mapped;
                     if (value is Events.UnityEventBase unityEvent) value = unityEvent.CopyPersistentCalls(map);
+                    if (map != null && (field.IsPublic || field.IsDefined(typeof(SerializeField))) && value is System.Collections.IList list && (value.GetType().IsArray || value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+                        && list.Cast<object>().Any(i => i is Object o && map.ContainsKey(o)))
+                        value = CopyList(list, map); // a serialized array or list of objects of the copied tree: the copy's own, of their copies
                     field.SetValue(target, value);
                 }
             }
+        }
+
+        static object CopyList(System.Collections.IList list, Dictionary<Object, Object> map)
+        {
+            Type type = list.GetType();
+            Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            var items = list.Cast<object>().Select(i => map != null && i is Object o && map.TryGetValue(o, out Object mapped) ? mapped : i).ToList();
+            return JsonUtility.NewList(type, element, items);
         }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }

@@ -71,6 +71,11 @@ namespace LearningLibrary
 		/// </summary>
 		public void AddContentSceneDownload(IAppState state, float progress)
 		{
+			if (this.contentDownloads.Count == 0 && this.resourceDownloads.Count == 0)
+			{
+				// A new loading starts: a storybook's loading is never finished here, so it must not count in the next one.
+				this.finishedContentDownloads = 0;
+			}
 			this.contentDownloads[state] = progress;
 			ReportProgress();
 		}
