@@ -228,6 +228,207 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
+        public void HiddenObjectsFoundAreRevealedAndCountedAgainstTheBooksCountWithTheirCutOutMesh()
+        {
+            var (reader, host) = Open(BookPageLoadTypes.TwoPages);
+            try
+            {
+                Book.PageTurnMethod.LoadPage(2);
+                reader.Settle();
+                Engine.RunFrames(3);
+                Transform page = reader.Page.transform;
+                Mesh cutOut = page.Find("Acorn").GetComponentInChildren<HardCoreCanvasMeshRenderer>().Mesh;
+                Assert.Equal((5, 9), (cutOut.vertices.Length, cutOut.triangles.Length)); // the outline's five corners in three triangles
+                Assert.Equal(new Vector2(0.5f, 1f), cutOut.uv[2]); // the top corner at the picture's top middle
+                Assert.False(reader.Count.gameObject.activeSelf);
+
+                page.Find("Acorn (Button)").GetComponent<Button>().onClick.Invoke();
+                Engine.Frame();
+                var acorn = page.Find("Acorn").GetComponent<HiddenObject>();
+                Assert.Equal(HiddenObjectStatus.Reveal, acorn.Status);
+                Assert.True(reader.Count.gameObject.activeSelf);
+                AudioScene.Seconds(0.6f); // revealed: the count floats up over it
+                Assert.Equal(HiddenObjectStatus.Fade, acorn.Status);
+                Assert.Equal(new Vector2(120f, 120f), ((RectTransform)acorn.transform).sizeDelta);
+                var found = page.GetComponentInChildren<HiddenObjectCountDisplay>();
+                Assert.Equal(new[] { "1", "2" }, found.GetComponentsInChildren<Text>().Select(t => t.text));
+                Assert.Contains(reader.Audio.GetComponents<AudioSource>(), a => Plays(a, "one"));
+                AudioScene.Seconds(1.2f);
+                Assert.Null(page.GetComponentInChildren<HiddenObjectCountDisplay>());
+                Assert.Equal(new[] { "1", "2" }, reader.Count.GetComponentsInChildren<Text>().Select(t => t.text));
+                AudioScene.Seconds(3.5f);
+                Assert.False(reader.Count.gameObject.activeSelf); // faded out after its delay
+
+                page.Find("Mushroom (Button)").GetComponent<Button>().onClick.Invoke();
+                Assert.Null(page.Find("Acorn (Button)"));
+                AudioScene.Seconds(0.6f);
+                Assert.Contains(reader.Audio.GetComponents<AudioSource>(), a => Plays(a, "two"));
+                Assert.Contains(reader.Audio.GetComponents<AudioSource>(), a => Plays(a, "found all"));
+                AudioScene.Seconds(1.2f);
+                Assert.Equal(new[] { "2", "2" }, reader.Count.GetComponentsInChildren<Text>().Select(t => t.text));
+            }
+            finally { Close(); }
+        }
+
+        [Fact]
+        public void TheMagicWandOfAWandPageDrawsTouchTrailsAsThePagesStamps()
+        {
+            var (reader, host) = Open(BookPageLoadTypes.TwoPages);
+            try
+            {
+                Assert.False(reader.WandButton.activeSelf); // no wand on the first page
+                reader.ReadBook.NextPage();
+                reader.Settle();
+                Assert.True(reader.WandButton.activeSelf);
+                reader.MagicWand.SetActive(true); // what the wand button does
+
+                Input.SetTouches(new Touch { fingerId = 3, position = new Vector2(100f, 100f) });
+                Engine.Frame();
+                Transform touchPanel = reader.MagicWand.transform.Find("Touch Panel");
+                Assert.Equal(1, touchPanel.childCount); // the finger's trail
+                Input.SetTouches(new Touch { fingerId = 3, position = new Vector2(150f, 100f) });
+                Engine.Frame();
+                Assert.Equal(1 + 10, reader.Stamps.Stamps.Count); // 50 pixels in steps of the 4.8 pixel dead zone
+                RawImage last = reader.Stamps.Stamps.Last();
+                Assert.Equal((ReaderScene.Art + "star").Split('/').Last(), last.texture.name);
+                Assert.Equal((new Color(1f, 0.8f, 0.2f, 1f), new Vector3(2f, 2f, 2f)), (last.color, last.transform.localScale));
+                Assert.True(Vector2.Distance(new Vector2(150f, 100f), last.rectTransform.anchoredPosition) < 0.1f);
+
+                Input.SetTouches();
+                Engine.Frame();
+                Assert.Equal(0, touchPanel.childCount);
+                reader.ReadBook.PreviousPage(); // a page without a wand takes it away
+                reader.Settle();
+                Assert.Equal((false, false, 0), (reader.MagicWand.activeSelf, reader.WandButton.activeSelf, reader.Stamps.Stamps.Count));
+            }
+            finally { Close(); }
+        }
+
+        [Fact]
+        public void TheTeaserCurlsTheIdlePageAndLetsItFallBackAndAButtonDisablerHoldsAButtonForItsTime()
+        {
+            Boot.Fresh();
+            var root = ReaderScene.Ui("Book", null);
+            ((RectTransform)root.transform).sizeDelta = new Vector2(800f, 600f);
+            RawImage Page(string name)
+            {
+                GameObject image = ReaderScene.Ui(name, root.transform, typeof(RawImage));
+                image.SetActive(false);
+                return image.GetComponent<RawImage>();
+            }
+            root.SetActive(false);
+            var book = (PageCurl.Book)Boot.Add(root, typeof(PageCurl.Book), ("bookPages", new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) }),
+                ("Left", Page("Left")), ("LeftNext", Page("Left Next")), ("Right", Page("Right")), ("RightNext", Page("Right Next")));
+            var teaser = root.AddComponent<PageCurl.Teaser>();
+            root.SetActive(true);
+
+            AudioScene.Seconds(4.8f);
+            Assert.False(book.IsPageDragging);
+            AudioScene.Seconds(0.5f); // idle for five seconds: the right page's corner curls in
+            Assert.True(book.IsPageDragging && book.Conductor == (object)teaser);
+            Assert.True(book.Right.isActiveAndEnabled && !book.Right.raycastTarget);
+            Assert.Same(book.bookPages[0], book.Right.texture);
+            AudioScene.Seconds(0.5f);
+            Assert.Equal(new Vector3(240f, -210f, 0f), book.Corner); // a fifth of the way in, 15% up
+            AudioScene.Seconds(1f); // held, then released: it falls back, the page not turned
+            Assert.Equal((false, false, null, 0), (book.IsPageDragging, book.IsActive, book.Conductor, book.currentPage));
+            Assert.True(!book.Right.gameObject.activeSelf && book.Right.raycastTarget);
+
+            book.currentPage = 3; // the last page: nothing to curl
+            AudioScene.Seconds(12f);
+            Assert.False(book.IsActive);
+
+            GameObject go = ReaderScene.Ui("Next", null, typeof(Image), typeof(Button));
+            go.AddComponent<RectTweenPosition>();
+            var disabler = (ButtonDisabler)Boot.Add(go, typeof(ButtonDisabler), ("MinimumDisableTime", 0.5f));
+            Engine.Frame();
+            disabler.OnPointerClick(null);
+            Button button = go.GetComponent<Button>();
+            Assert.False(button.enabled);
+            AudioScene.Seconds(0.4f);
+            Assert.False(button.enabled);
+            AudioScene.Seconds(0.2f);
+            Assert.True(button.enabled);
+        }
+
+        [Fact]
+        public void ThePageWindowFollowsTheHostsLoadTypeThreePagesKeepThePreviousAndTwoWithLoadLoadItBehindTheInterstitial()
+        {
+            var (reader, host) = Open(BookPageLoadTypes.ThreePages);
+            try
+            {
+                reader.ReadBook.NextPage();
+                reader.Settle();
+                Assert.Equal(new[] { "page1", "page2", "page3" }, Names(reader.Loader));
+                Assert.DoesNotContain(reader.Controllers, c => c.Available);
+                reader.ReadBook.PreviousPage(); // the kept previous page turns back over the current one
+                Assert.True(reader.Turn.Turning);
+                Assert.False(reader.UI.LoadingPanel.Active);
+                AudioScene.Seconds(BookLoader.PageTurnBackDuration - 0.1f);
+                Assert.Equal("page2", reader.PageName);
+                reader.Settle();
+                Assert.Equal(new[] { "-", "page1", "page2" }, Names(reader.Loader));
+            }
+            finally { Close(); }
+
+            (reader, host) = Open(BookPageLoadTypes.TwoPagesWithLoad);
+            try
+            {
+                reader.ReadBook.NextPage();
+                reader.Settle();
+                Assert.Equal(new[] { "-", "page2", "page3" }, Names(reader.Loader));
+                reader.ReadBook.PreviousPage();
+                Assert.True(reader.UI.InterstitialLoadPanel.Active);
+                Assert.True(Engine.RunUntil(() => !reader.UI.InterstitialLoadPanel.Active, 30)); // loaded: it turns back in
+                Assert.True(reader.Turn.Turning);
+                reader.Settle();
+                Assert.Equal(new[] { "-", "page1", "page2" }, Names(reader.Loader));
+                Assert.Equal(new[] { "progress 1/0", "progress 2/3", "progress 1/3" }, Progress(host));
+            }
+            finally { Close(); }
+        }
+
+        [Fact]
+        public void ReadMyselfLeavesThePageUnreadAndARecordableBookTakesTheRecordingModesWithItsLock()
+        {
+            var (reader, host) = Open(BookPageLoadTypes.TwoPages, Book.ReadMode.ReadMyself);
+            try
+            {
+                Assert.False(reader.ReadBook.IsReading);
+                Assert.False(reader.Audio.SentenceSource.isPlaying);
+                Assert.False(reader.Restart.activeSelf);
+                reader.Page.GetComponentsInChildren<UIWordButton>()[0].GetComponent<Button>().onClick.Invoke();
+                Assert.DoesNotContain(reader.Audio.GetComponents<AudioSource>(), a => a.isPlaying); // word buttons are for read-to-me
+                reader.ReadBook.NextPage();
+                reader.Settle();
+                Assert.False(reader.ReadBook.IsReading);
+                reader.Loader.RecordModeLocked = true;
+                Assert.False(reader.Loader.RecordModeLocked); // no lock outside the recording modes
+            }
+            finally { Close(); }
+
+            string recordings = Path.Combine(Application.persistentDataPath, "Recordings", "book");
+            foreach (bool recorded in new[] { false, true })
+            {
+                reader = ReaderScene.Create();
+                if (recorded) File.WriteAllText(Path.Combine(recordings, "page1_sentence1.wav"), "a recording");
+                AssetBundleManager.GetBundleByID("bookResources").LoadAsset<BookAsset>("WelveTro/book.asset").recordable = true;
+                try
+                {
+                    reader.Open();
+                    Assert.Equal(recorded ? Book.ReadMode.RecordableMixed : Book.ReadMode.RecordableDefault, Book.Mode);
+                    Assert.Equal(recorded, reader.Loader.AnyRecordingExists());
+                    Assert.True(reader.ReadBook.IsReading);
+                    reader.Loader.RecordModeLocked = true;
+                    Assert.True(reader.Loader.RecordModeLocked);
+                }
+                finally { Close(); }
+                Directory.CreateDirectory(recordings);
+            }
+            Directory.Delete(recordings, true);
+        }
+
+        [Fact]
         public void PagesTurnForwardAfterTheTurnBackBehindTheLoadingPanelAndToAThumbnailsPageWithinTheBooksBounds()
         {
             var (reader, host) = Open(BookPageLoadTypes.TwoPages);
