@@ -404,8 +404,8 @@ namespace LearningPlatform.Tests
                 Assert.Equal((3, 2), (reader.Loader.PageCount, reader.Loader.BookAsset.HiddenObjectCount));
                 Assert.Equal(new[] { "-", "page1", "page2" }, StorybookReaderTests.Names(reader.Loader));
                 Assert.Single(reader.Controllers, c => c.Available);
-                Assert.Equal(new[] { 0, 1, 2 }, reader.Thumbnails.Thumbnails.Select(t => t.Index));
-                Assert.Equal("3", Boot.Get<Text>(reader.Thumbnails.Thumbnails[2], "pageNumber").text);
+                Assert.Equal(new[] { 0, 1, 2 }, Boot.Get<System.Collections.Generic.List<Acronym.UIThumbnail>>(reader.Thumbnails, "thumbnails").Select(t => t.Index));
+                Assert.Equal("3", Boot.Get<Text>(Boot.Get<System.Collections.Generic.List<Acronym.UIThumbnail>>(reader.Thumbnails, "thumbnails")[2], "pageNumber").text);
                 Assert.Equal((false, true, false), (reader.UI.LoadingPanel.Active, reader.ReadBook.Active, reader.UI.InterstitialLoadPanel.Active));
                 Assert.Equal((false, true, "1"), (reader.Previous.activeSelf, reader.Next.activeSelf, reader.PageNumber.text));
                 Assert.NotNull(reader.Page.GetComponent<RawImage>().texture); // its picture from the bundle's bytes

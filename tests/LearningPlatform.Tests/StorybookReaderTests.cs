@@ -175,7 +175,7 @@ namespace LearningPlatform.Tests
             var (reader, host) = Open(BookPageLoadTypes.TwoPages);
             try
             {
-                AudioSource sentence = reader.Audio.SentenceSource;
+                AudioSource sentence = Boot.Get<AudioSource>(reader.Audio, "sentenceSource");
                 Assert.True(reader.ReadBook.IsReading);
                 Assert.True(Plays(sentence, "page1_sentence1"));
                 AudioScene.Seconds(0.4f); // the second word's time: 0.3 to 0.55
@@ -193,6 +193,8 @@ namespace LearningPlatform.Tests
                 Assert.True(Plays(sentence, "page1_sentence1"));
                 reader.ReadBook.Pause();
                 Assert.True(reader.Pause.Active);
+                reader.Page.GetComponentsInChildren<UIWordButton>()[0].GetComponent<Button>().onClick.Invoke();
+                Assert.DoesNotContain(reader.Audio.GetComponents<AudioSource>(), a => a.isPlaying); // no word while paused
                 AudioScene.Seconds(3f);
                 Assert.Equal(("page1_sentence1", false), (sentence.clip.name, sentence.isPlaying)); // paused, not read on
                 reader.Pause.Resume();
@@ -288,8 +290,8 @@ namespace LearningPlatform.Tests
                 Assert.Equal(1, touchPanel.childCount); // the finger's trail
                 Input.SetTouches(new Touch { fingerId = 3, position = new Vector2(150f, 100f) });
                 Engine.Frame();
-                Assert.Equal(1 + 10, reader.Stamps.Stamps.Count); // 50 pixels in steps of the 4.8 pixel dead zone
-                RawImage last = reader.Stamps.Stamps.Last();
+                Assert.Equal(1 + 10, Boot.Get<System.Collections.Generic.List<RawImage>>(reader.Stamps, "stamps").Count); // 50 pixels in steps of the 4.8 pixel dead zone
+                RawImage last = Boot.Get<System.Collections.Generic.List<RawImage>>(reader.Stamps, "stamps").Last();
                 Assert.Equal((ReaderScene.Art + "star").Split('/').Last(), last.texture.name);
                 Assert.Equal((new Color(1f, 0.8f, 0.2f, 1f), new Vector3(2f, 2f, 2f)), (last.color, last.transform.localScale));
                 Assert.True(Vector2.Distance(new Vector2(150f, 100f), last.rectTransform.anchoredPosition) < 0.1f);
@@ -299,7 +301,7 @@ namespace LearningPlatform.Tests
                 Assert.Equal(0, touchPanel.childCount);
                 reader.ReadBook.PreviousPage(); // a page without a wand takes it away
                 reader.Settle();
-                Assert.Equal((false, false, 0), (reader.MagicWand.activeSelf, reader.WandButton.activeSelf, reader.Stamps.Stamps.Count));
+                Assert.Equal((false, false, 0), (reader.MagicWand.activeSelf, reader.WandButton.activeSelf, Boot.Get<System.Collections.Generic.List<RawImage>>(reader.Stamps, "stamps").Count));
             }
             finally { Close(); }
         }
@@ -395,7 +397,7 @@ namespace LearningPlatform.Tests
             try
             {
                 Assert.False(reader.ReadBook.IsReading);
-                Assert.False(reader.Audio.SentenceSource.isPlaying);
+                Assert.False(Boot.Get<AudioSource>(reader.Audio, "sentenceSource").isPlaying);
                 Assert.False(reader.Restart.activeSelf);
                 reader.Page.GetComponentsInChildren<UIWordButton>()[0].GetComponent<Button>().onClick.Invoke();
                 Assert.DoesNotContain(reader.Audio.GetComponents<AudioSource>(), a => a.isPlaying); // word buttons are for read-to-me
@@ -456,7 +458,7 @@ namespace LearningPlatform.Tests
                 Assert.Equal(new[] { "-", "page2", "page3" }, Names(reader.Loader));
 
                 reader.Thumbnails.SetActive(true);
-                reader.Thumbnails.Thumbnails[0].Button.onClick.Invoke();
+                Boot.Get<System.Collections.Generic.List<UIThumbnail>>(reader.Thumbnails, "thumbnails")[0].Button.onClick.Invoke();
                 Assert.False(reader.Thumbnails.Active);
                 reader.Settle();
                 Assert.Equal(new[] { "-", "page1", "page2" }, Names(reader.Loader));

@@ -65,7 +65,7 @@ namespace Acronym
         }
 
         /// <summary>
-        /// Makes the active page's hot spots (word buttons, hidden objects) clickable or not.
+        /// Makes the active page's hot spots (its word buttons) answer or not.
         /// </summary>
         public static void HotSpot(bool enabled)
         {

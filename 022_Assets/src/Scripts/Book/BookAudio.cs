@@ -24,8 +24,6 @@ namespace Acronym
 
         public bool IsMuted { get { return muted; } }
 
-        public AudioSource SentenceSource { get { return sentenceSource; } }
-
         private void Awake()
         {
             sentenceSource = sentenceSource ?? gameObject.AddComponent<AudioSource>();

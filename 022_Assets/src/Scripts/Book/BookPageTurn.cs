@@ -17,8 +17,6 @@ namespace Acronym
         /// <summary>How far the page is turned over, 0 flat to 1 gone.</summary>
         public float Progress { get; private set; }
 
-        public RenderTexture RenderTexture { get { return renderTexture; } }
-
         public void CreateRenderTexture(IRenderTextureClient textureClient)
         {
             ReleaseRenderTexture(client);

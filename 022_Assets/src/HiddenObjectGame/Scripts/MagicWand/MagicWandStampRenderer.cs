@@ -19,8 +19,6 @@ namespace Acronym.MagicWand
 
         private readonly List<RawImage> stamps = new List<RawImage>();
 
-        public IList<RawImage> Stamps { get { return stamps; } }
-
         public override void AddPosition(Vector2 position) {
             var stamp = new GameObject("Stamp", typeof(RectTransform), typeof(RawImage)).GetComponent<RawImage>();
             stamp.transform.SetParent(StampCanvas, false);

@@ -69,6 +69,11 @@ namespace Acronym
 		/// </summary>
 		public void OnTextButtonClicked(UIWordButton button)
 		{
+			if(!Book.HotSpotsEnabled)
+			{
+				return;
+			}
+
 			StartEnd segment = Segments.ElementAtOrDefault(words.IndexOf(button));
 
 			if(segment == null || segment.clip == null)

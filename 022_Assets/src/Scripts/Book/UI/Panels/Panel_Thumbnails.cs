@@ -16,8 +16,6 @@ namespace Acronym
 
         private readonly List<UIThumbnail> thumbnails = new List<UIThumbnail>();
 
-        public IList<UIThumbnail> Thumbnails { get { return thumbnails; } }
-
         public void Initialize(Sprite[] sprites)
         {
             thumbnails.ForEach(t => Destroy(t.gameObject));
