@@ -38,6 +38,14 @@ namespace LearningPlatform.Tests
             return go;
         }
 
+        /// <summary>A sound as the inspector sets one: a clip of silence of the length.</summary>
+        public static HardCoreAudioClip Sound(string name, float seconds)
+        {
+            var sound = new HardCoreAudioClip();
+            Boot.Set(sound, "clip", AudioScene.Clip(name, seconds));
+            return sound;
+        }
+
         static Text Label(string name, Transform parent) { return Ui(name, parent, typeof(Text)).GetComponent<Text>(); }
 
         /// <summary>A fresh player, the reader's scene, and the sample book's bundle registered as "bookResources" (as
@@ -112,9 +120,8 @@ namespace LearningPlatform.Tests
             GameObject found = Ui("Found", prefabs.transform, typeof(RectTweenPosition));
             found.GetComponent<RectTweenPosition>().to = new Vector2(0f, 60f);
             Boot.Add(found, typeof(HiddenObjectCountDisplay), ("numberDisplay", Label("Number", found.transform)), ("totalDisplay", Label("Total", found.transform)));
-            HardCoreAudioClip Clip(string name) { return new HardCoreAudioClip { Clip = AudioScene.Clip(name, 1f) }; }
             s.Hidden = (HiddenObjectManager)Boot.Add(new GameObject("Hidden Objects"), typeof(HiddenObjectManager), ("Reveal", new HiddenObjectStartRevealData()),
-                ("RevealLast", new HiddenObjectStartRevealData()), ("FoundAllClip", Clip("found all")), ("CountUpClips", new[] { Clip("one"), Clip("two") }.ToList()),
+                ("RevealLast", new HiddenObjectStartRevealData()), ("FoundAllClip", Sound("found all", 1f)), ("CountUpClips", new[] { Sound("one", 1f), Sound("two", 1f) }.ToList()),
                 ("FoundCountPrefab", found.GetComponent<HiddenObjectCountDisplay>()), ("CurrentCountDisplay", s.Count));
             return s;
         }
@@ -202,7 +209,7 @@ namespace LearningPlatform.Tests
                 Assert.False(reader.ReadBook.IsReading); // read to its end: the next button is highlighted
                 Assert.True(reader.Next.GetComponent<RectTweenWidthHeight>().enabled);
 
-                var effect = new HardCoreAudioClip { Clip = AudioScene.Clip("chime", 3f) };
+                HardCoreAudioClip effect = ReaderScene.Sound("chime", 3f);
                 reader.ReadBook.Restart();
                 reader.Audio.PlayEffect(effect);
                 reader.ReadBook.NextPage(); // the sentence and the effects fade out over the turn

@@ -12,7 +12,6 @@ namespace HardCore.Unity
 		public AudioClip Clip
 		{
 			get { return this.clip; }
-			set { this.clip = value; }
 		}
 	}
 }
