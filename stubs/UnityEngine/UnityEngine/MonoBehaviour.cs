@@ -25,23 +25,25 @@ namespace UnityEngine
             return coroutine;
         }
 
+        /// <summary>Calls the named method (without arguments) after the time, in seconds of game time.</summary>
+        public void Invoke(string methodName, float time)
+        {
+            var method = System.Linq.Enumerable.First(GetType().GetMethods(Engine.MessageFlags), m => m.Name == methodName && m.GetParameters().Length == 0);
+            StartCoroutine(InvokeAfter(method, time));
+        }
+
+        IEnumerator InvokeAfter(System.Reflection.MethodInfo method, float time)
+        {
+            if (time > 0f) yield return new WaitForSeconds(time);
+            method.Invoke(this, null);
+        }
+
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
 
-        /// <summary>Calls the named method of this script after the delay (a stopped-in-time coroutine of its own).</summary>
-        public void Invoke(string methodName, float time) { invokes.Add(StartCoroutine(Invoking(methodName, time))); }
-
         /// <summary>Cancels the calls Invoke has not made yet.</summary>
-        public void CancelInvoke() { invokes.ForEach(StopCoroutine); invokes.Clear(); }
-
-        readonly System.Collections.Generic.List<Coroutine> invokes = new System.Collections.Generic.List<Coroutine>();
-
-        IEnumerator Invoking(string methodName, float time)
-        {
-            if (time > 0f) yield return new WaitForSeconds(time);
-            GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
-        }
+        public void CancelInvoke() { Engine.StopCoroutines(this, root => root.GetType().Name.Contains(nameof(InvokeAfter))); }
     }
 }
