@@ -26,9 +26,10 @@ namespace Acronym
 
         private void Awake()
         {
-            sentenceSource = sentenceSource ?? gameObject.AddComponent<AudioSource>();
-            wordSource = wordSource ?? gameObject.AddComponent<AudioSource>();
-            musicSource = musicSource ?? gameObject.AddComponent<AudioSource>();
+            // Sources the scene doesn't give are the book's own.
+            if (sentenceSource == null) sentenceSource = gameObject.AddComponent<AudioSource>();
+            if (wordSource == null) wordSource = gameObject.AddComponent<AudioSource>();
+            if (musicSource == null) musicSource = gameObject.AddComponent<AudioSource>();
         }
 
         public void PlaySentence(AudioClip clip, float volume)
