@@ -42,5 +42,8 @@ namespace UnityEngine
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
+
+        /// <summary>Cancels the calls Invoke has not made yet.</summary>
+        public void CancelInvoke() { Engine.StopCoroutines(this, root => root.GetType().Name.Contains(nameof(InvokeAfter))); }
     }
 }
