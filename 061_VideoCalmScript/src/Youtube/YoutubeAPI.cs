@@ -29,7 +29,7 @@ namespace Video.Youtube
             if(string.IsNullOrEmpty(url))
                 return null;
 
-            Match match = VideoUrlPattern.Match(url.Trim());
+            System.Text.RegularExpressions.Match match = VideoUrlPattern.Match(url.Trim());
             return match.Success ? match.Groups[1].Value : null;
         }
 

@@ -47,6 +47,14 @@ namespace UnityEngine.EventSystems
             }
         }
 
+        /// <summary>Whether the mouse pointer is over an object that a raycaster of the scene finds.</summary>
+        public bool IsPointerOverGameObject()
+        {
+            var results = new List<RaycastResult>();
+            RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, results);
+            return results.Count > 0;
+        }
+
         // Stand-in only, no Unity counterpart: a caller presses, moves and releases a pointer (a touch, by its id) at
         // screen positions, and the event system sends the pointer, drag and click events to the handlers of the
         // objects under it, as Unity's input module does with a touch.

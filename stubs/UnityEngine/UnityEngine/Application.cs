@@ -24,6 +24,8 @@ namespace UnityEngine
         }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
+        /// <summary>The frame rate the player aims at (-1: the platform's default), kept as set.</summary>
+        public static int targetFrameRate { get; set; } = -1;
         public static string version { get { return Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0"; } }
         public static string productName { get { return "LearningPlatform"; } }
         public static string identifier { get { return "com.DefaultCompany.LearningPlatform"; } }

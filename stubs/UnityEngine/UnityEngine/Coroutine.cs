@@ -30,6 +30,8 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
+    /// <summary>Waits for the next fixed step: the next frame, as the stand-in steps physics once a frame.</summary>
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {

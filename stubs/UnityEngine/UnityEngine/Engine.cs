@@ -51,6 +51,7 @@ namespace UnityEngine
             foreach (AsyncOperation op in operations.ToArray()) if (op.Step()) operations.Remove(op);
             List<Behaviour> live = LiveBehaviours();
             foreach (Behaviour b in live) if (!b.started && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
+            PhysicsMessages.Step();
             foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled) Send(b, "Update");
             StepCoroutines(false);
             foreach (Behaviour b in LiveBehaviours()) if (b.started && b.isActiveAndEnabled) Send(b, "LateUpdate");
@@ -99,6 +100,7 @@ namespace UnityEngine
             SceneManager.Clear();
             AssetBundle.UnloadAllForReset();
             Input.Clear();
+            PhysicsMessages.Clear();
             Application.ClearUserAuthorization();
             started = false; // the next run starts anew: RuntimeInitializeOnLoadMethods run again
         }

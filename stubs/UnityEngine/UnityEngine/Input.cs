@@ -57,5 +57,8 @@ namespace UnityEngine
         }
 
         public static bool simulateMouseWithTouches { get; set; } = true;
+
+        /// <summary>The device's gyroscope: a device held still.</summary>
+        public static Gyroscope gyro { get; } = new Gyroscope();
     }
 }

@@ -9,5 +9,8 @@ namespace UnityEngine
 
         /// <summary>The screen's pixels per inch, those of a desktop display.</summary>
         public static float dpi { get { return 96f; } }
+
+        /// <summary>Seconds without touches before the screen dims (SleepTimeout.NeverSleep: never), kept as set.</summary>
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 }

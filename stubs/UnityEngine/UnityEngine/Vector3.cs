@@ -8,6 +8,8 @@ namespace UnityEngine
     {
         public float x, y, z;
 
+        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
+
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) : this(x, y, 0f) { }
 

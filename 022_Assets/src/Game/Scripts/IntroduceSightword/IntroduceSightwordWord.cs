@@ -236,7 +236,7 @@ namespace IntroduceSightword
         public IEnumerator CreateWordSound() {
             string[] wordTags = this.GetWordSoundTags();
             ResourceFilterRules rules = ResourceManager.Rules.ResourceFilterRules.CreateFromTags(wordTags);
-            Resource[] resources = ResourceDatabase.GetResources(typeof(AudioClip), rules, liveResources: true);
+            Resource[] resources = ResourceDatabase.GetResources(typeof(AudioClip), rules, true);
             Resource soundResource = null;
             if (resources != null && resources.Length > 0) {
                 soundResource = resources[0];

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ResourceManager;
 using ResourceManager.Components;
+using ResourceManager.Rules;
 using Audio;
 namespace Introduce
 {

@@ -12,5 +12,8 @@ namespace ResourceManager.Rules
 		NameContains,
 		FileNameContains,
 		PathContains,
+		RESOURCE_PATH = PathContains,
+		Path = PathContains,
+		AnimalName = PathContains,
 	}
 }
