@@ -120,7 +120,7 @@ namespace LearningPlatform.Tests
 
             // Each file's version is the highest for compatibility version 3 on this platform (standalone), shared
             // files also from the versions for every compatibility version (0).
-            Assert.Equal(new[] { 1, 1, 1, 2, 2, 4, 1, 1, 1, 1, 1 }, db.GetAllAssetFiles().Select(f => f.Version));
+            Assert.Equal(new[] { 1, 1, 1, 2, 2, 4, 1, 1, 1, 1, 1, 1, 1, 1 }, db.GetAllAssetFiles().Select(f => f.Version));
             byte[] song = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "assets", "30", "2", "standalone", "apple_song.mp4"));
             Assert.Equal((Utils.CRC.ComputeCRC32(song), (long)song.Length), (db.GetAssetFileByID(30).CRC, db.GetAssetFileByID(30).Size));
         }

@@ -507,11 +507,11 @@ namespace LearningPlatform.Tests
                 .Run();
 
             ContentDatabase db = Library.Db;
-            Content[] order = new[] { 1002, 1003, 1001, 1004, 1005, 1007 }.Select(db.GetContentByID).ToArray();
+            Content[] order = new[] { 1002, 1003, 1001, 1004, 1005, 1007, 1202, 1203, 1204 }.Select(db.GetContentByID).ToArray();
             Assert.Equal(new object[]
             {
-                6, order, new[] { order[3], order[4], order[5] }, new[] { order[2] }, new[] { order[1] }, order[1], 7L, 1,
-                "ProfileFavouritesCallRemoveContent0 true", "ProfileFavouritesCallRemoveContent1 true", "ProfileFavouritesCallRemoveContent0 false", 4, 0
+                order.Length, order, order.Skip(3).Take(5).ToArray(), new[] { order[2] }, new[] { order[1] }, order[1], 7L, 1,
+                "ProfileFavouritesCallRemoveContent0 true", "ProfileFavouritesCallRemoveContent1 true", "ProfileFavouritesCallRemoveContent0 false", order.Length - 2, 0
             }, values);
         }
     }

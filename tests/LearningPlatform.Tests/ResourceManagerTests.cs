@@ -157,7 +157,7 @@ namespace LearningPlatform.Tests
         {
             Func<ResourceFilterRules, string[]> sprites = rules => ResourceScene.Names(ResourceDatabase.GetResources(typeof(Sprite), rules));
             Assert.Equal(new[] { "cow", "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "FARM")));
-            Assert.Equal(new[] { "lion" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "farm", true)));
+            Assert.Equal(new[] { "lion", "meadow", "sun", "sunny_day" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "farm", true)));
             Assert.Equal(new[] { "cow", "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.InGroup, "Animals/Farm")));
             Assert.Equal(new[] { "cow", "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.InGroup, "farm")));
             Assert.Empty(sprites(ResourceScene.Rule(ResourceRuleTypes.InGroup, "Anim"))); // whole folders only
@@ -170,7 +170,7 @@ namespace LearningPlatform.Tests
             GlobalParameters.SetValues("kind", new[] { "cow", "{wild}" });
             GlobalParameters.SetValue("wild", "lion");
             Assert.Equal(new[] { "cow", "lion" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "kind", false, true)));
-            Assert.Equal(new[] { "pig" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "kind", true, true)));
+            Assert.Equal(new[] { "meadow", "pig", "sun", "sunny_day" }, sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "kind", true, true)));
             Assert.Empty(sprites(ResourceScene.Rule(ResourceRuleTypes.HasTag, "nothing", false, true)));
             Assert.Equal(2, ResourceScene.Rule(ResourceRuleTypes.HasTag, "kind", false, true).EvaluateAllMatches(typeof(Sprite)));
         }

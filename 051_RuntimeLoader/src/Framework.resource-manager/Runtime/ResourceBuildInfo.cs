@@ -10,6 +10,6 @@ namespace ResourceManager
 		/// <summary>
 		/// The time the bundled resource database was built; a downloaded database older than this is replaced with it.
 		/// </summary>
-		internal static readonly DateTime BuildDate = new DateTime(2026, 12, 10, 0, 0, 0, DateTimeKind.Utc);
+		internal static readonly DateTime BuildDate = new DateTime(2026, 12, 10, 22, 0, 0, DateTimeKind.Utc);
 	}
 }
