@@ -1,0 +1,180 @@
+using System;
+using System.Linq;
+using Audio;
+using LibraryContent;
+using ResourceManager;
+using ResourceManager.Rules;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace LearningPlatform.Tests
+{
+    /// <summary>
+    /// Scene set-up of the activities (022): a fresh player with the content's startup parameters set as its playback
+    /// sets them (the content's own parameters), a host that hears the content's reports, the AudioMaster, an
+    /// orthographic main camera looking at the canvas's middle over the 1920x1080 screen (a world point is so many pixels
+    /// from the middle of the screen, as the camera canvas's scale makes it), the
+    /// EventSystem, the "Canvas" and the loading screen the content app hides; prefabs under an inactive holder.
+    /// </summary>
+    sealed class ActivityScene
+    {
+        public TestContentHost Host;
+        public GameObject Camera, Canvas, Prefabs, Loading;
+
+        public static ActivityScene Build(int contentID)
+        {
+            ResourceScene.Reset();
+            var s = new ActivityScene { Host = new TestContentHost() };
+            s.Host.Set();
+            ContentApplication.ContentStartupParameters.ClearAllStartupParameters();
+            if (contentID != 0) Library.Db.GetContentByID(contentID).ApplyParameters();
+            AudioScene.Master(AudioScene.Mixer());
+            s.Camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            s.Camera.GetComponent<Camera>().orthographic = true;
+            s.Camera.GetComponent<Camera>().orthographicSize = 540f;
+            s.Camera.transform.position = new Vector3(0f, 0f, -100f);
+            new GameObject("EventSystem", typeof(EventSystem));
+            s.Canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            ((RectTransform)s.Canvas.transform).sizeDelta = new Vector2(1920f, 1080f);
+            s.Loading = new GameObject("WaitUntilLoaded(Clone)");
+            WeatherScene.Child(s.Loading, "Background");
+            s.Prefabs = new GameObject("Prefabs");
+            s.Prefabs.SetActive(false);
+            return s;
+        }
+
+        public GameObject Ui(string name, GameObject parent, params Type[] components)
+        {
+            var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>A legacy Animation holding clips of the given names, a second long each.</summary>
+        public static Animation Clips(GameObject go, params string[] names)
+        {
+            var animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+            foreach (string name in names) animation.AddClip(new AnimationClip(name, 1f), name);
+            return animation;
+        }
+
+        /// <summary>The clips the AudioMaster's sources play now.</summary>
+        public static string[] Playing()
+        {
+            return UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name).ToArray();
+        }
+
+        /// <summary>Runs frames until the clip plays (so many seconds at most).</summary>
+        public static bool Plays(string clip, float seconds = 10f)
+        {
+            return Engine.RunUntil(() => Playing().Contains(clip), Mathf.RoundToInt(seconds / Engine.FrameTime));
+        }
+
+        /// <summary>The mouse pressed over a world point, dragged to another over some frames and let go there.</summary>
+        public static void Drag(Vector3 fromPoint, Vector3 toPoint)
+        {
+            Vector2 from = (Vector2)fromPoint + new Vector2(960f, 540f), to = (Vector2)toPoint + new Vector2(960f, 540f);
+            Input.SetMouse(from, true);
+            Engine.RunFrames(2);
+            for (int i = 1; i <= 5; i++)
+            {
+                Input.SetMouse(Vector2.Lerp(from, to, i / 5f), true);
+                Engine.Frame();
+            }
+            Engine.RunFrames(2);
+            Input.SetMouse(to, false);
+            Engine.RunFrames(2);
+        }
+
+        public static bool Seconds(Func<bool> condition, float seconds)
+        {
+            return Engine.RunUntil(condition, Mathf.RoundToInt(seconds / Engine.FrameTime));
+        }
+    }
+
+    [Collection("Engine")]
+    public class IntroduceSightwordTests
+    {
+        /// <summary>The Introduce Sightword scene: its camera, the canvas's parents for the background, words, sentences
+        /// and effects, the cartoon character Bada and its text box, and the game manager with its prefabs (the word
+        /// with its letters and reset button, the sentence with its parts, the effects).</summary>
+        static IntroduceSightword.IntroduceSightwordGameManager Scene(ActivityScene s, out Material back)
+        {
+            GameObject backgrounds = s.Ui("Backgrounds", s.Canvas), words = s.Ui("Words", s.Canvas), sentences = s.Ui("Sentences", s.Canvas), effects = s.Ui("Effects", s.Canvas);
+            sentences.transform.localPosition = new Vector3(0f, -300f, 0f);
+
+            var letter = s.Ui("Letter", s.Prefabs, typeof(Text), typeof(CalmUI.UITextOutline));
+            letter.GetComponent<Text>().fontSize = 65;
+            Boot.Add(letter, typeof(IntroduceSightword.IntroduceSightwordLetter), ("animationTime", 0.3f), ("animationCurve", new AnimationCurve()));
+            ActivityScene.Clips(letter, "TextSizeUp");
+            var reset = s.Ui("Reset", s.Prefabs, typeof(Image), typeof(Button));
+            var word = s.Ui("Sightword", s.Prefabs, typeof(Text), typeof(CalmUI.UITextOutline), typeof(BoxCollider2D), typeof(Rigidbody2D));
+            ((RectTransform)word.transform).sizeDelta = new Vector2(200f, 100f);
+            word.GetComponent<BoxCollider2D>().enabled = false;
+            Boot.Add(word, typeof(IntroduceSightword.IntroduceSightwordWord), ("letters", letter), ("resetButtonObject", reset));
+            ActivityScene.Clips(word, "TextAlarm", "TextSizeUp");
+            var part = s.Ui("Sentence Part", s.Prefabs, typeof(Text), typeof(CalmUI.UITextOutline));
+            part.GetComponent<Text>().fontSize = 40;
+            ActivityScene.Clips(part, "SizeDown");
+            var sentence = s.Ui("Sentence", s.Prefabs);
+            Boot.Add(sentence, typeof(IntroduceSightword.IntroduceSightwordSentence), ("sentenceObj", part));
+            ActivityScene.Clips(sentence, "TextSizeUp");
+            var effect = s.Ui("Effect", s.Prefabs, typeof(Image));
+            Boot.Add(effect, typeof(IntroduceSightword.IntroduceEffect), ("distanceCurve", new AnimationCurve()), ("alphaCurve", new AnimationCurve()), ("scaleCurve", new AnimationCurve()));
+
+            var bada = new GameObject("Bada", typeof(Animator));
+            bada.SetActive(false);
+            var textBox = new GameObject("TextBox");
+            WeatherScene.Child(textBox, "Text", typeof(TextMesh));
+            ActivityScene.Clips(textBox, "TextBoxSize");
+            textBox.SetActive(false);
+            back = new Material(Graphic.defaultGraphicMaterial);
+            return (IntroduceSightword.IntroduceSightwordGameManager)Boot.Add(new GameObject("Game Manager"), typeof(IntroduceSightword.IntroduceSightwordGameManager),
+                ("cameraGameobject", s.Camera), ("backgroundImageParent", backgrounds), ("sightwordParent", words), ("sightword", word),
+                ("sentenceParent", sentences), ("sentence", sentence), ("effect", Enumerable.Repeat(effect, 9).ToArray()), ("effectTransform", effects.transform),
+                ("bada", bada), ("textBox", textBox), ("back", back));
+        }
+
+        [Fact]
+        public void TheChildSpellsTheWordAndDragsItIntoItsSentence()
+        {
+            var s = ActivityScene.Build(1202);
+            var game = Scene(s, out Material back);
+            Engine.Frame();
+
+            var word = UnityEngine.Object.FindObjectOfType<IntroduceSightword.IntroduceSightwordWord>();
+            var sentence = Boot.Get<System.Collections.Generic.List<IntroduceSightword.IntroduceSightwordSentence>>(game, "sentences")[0];
+            Assert.Equal("sun", word.GetComponent<Text>().text); // the content's word, and its sentence in parts
+            Assert.True(ActivityScene.Plays("intro")); // all preloaded: the stage is made and the intro plays
+            Assert.NotNull(back.mainTexture); // the random background's picture
+            Assert.False(s.Loading.transform.GetChild(0).gameObject.activeSelf);
+            Assert.True(ActivityScene.Seconds(() => s.Host.IsContentFinishedLoading, 1f));
+
+            Assert.True(ActivityScene.Plays("sun", 10f)); // the word comes in and says itself
+            Assert.True(ActivityScene.Seconds(() => !game.IsLockLayout, 15f)); // Bada's introduction is over
+            word.TouchSightword();
+            Assert.True(ActivityScene.Seconds(() => word.Step == 1, 1f));
+            var letters = word.GetComponentsInChildren<IntroduceSightword.IntroduceSightwordLetter>();
+            Assert.Equal(new[] { "s", "u", "n" }, letters.Select(l => l.Letter));
+            letters[1].TouchLetter(); // out of turn: it shakes and counts nothing
+            letters[0].TouchLetter();
+            Assert.True(ActivityScene.Plays("s", 0.2f));
+            letters[1].TouchLetter();
+            letters[2].TouchLetter();
+            Assert.Equal(2, word.Step);
+            Assert.True(ActivityScene.Seconds(() => word.Step == 3, 6f)); // said twice, then the sentence shows
+
+            Text slot = sentence.GetComponentsInChildren<Text>().Single(t => t.text.Contains("sun"));
+            ActivityScene.Drag(word.transform.position, slot.transform.position + new Vector3(300f, 0f, 0f)); // let go elsewhere: it goes back
+            Assert.True(ActivityScene.Seconds(() => word.Step == 3, 6f));
+            ActivityScene.Drag(word.transform.position, slot.transform.position);
+            Assert.True(ActivityScene.Seconds(() => slot.text == "sun", 6f)); // in its slot, the word fills it
+            Assert.True(ActivityScene.Plays("the_sun_is_hot", 3f));
+            Assert.DoesNotContain("finished", s.Host.Calls);
+            Assert.True(ActivityScene.Seconds(() => s.Host.Calls.Contains("finished"), 15f));
+            TestContentHost.Unset();
+        }
+    }
+}
