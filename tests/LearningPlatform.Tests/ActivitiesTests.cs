@@ -177,4 +177,104 @@ namespace LearningPlatform.Tests
             TestContentHost.Unset();
         }
     }
+
+    [Collection("Engine")]
+    public class IntroduceTests
+    {
+        /// <summary>The Introduce scene: the game manager over the canvas with its background pattern, the UI and its box,
+        /// the boxes' parent and its prefabs: the stage (its background parent and frame, the card with its front and
+        /// back, the text board with the word and the sentence), a box and the touch effect.</summary>
+        static Introduce.IntroduceGameManager Scene(ActivityScene s)
+        {
+            var stage = s.Ui("Stage", s.Prefabs);
+            s.Ui("BackgroundParent", stage);
+            var background = s.Ui("Background", stage);
+            ActivityScene.Clips(background, "BackClear");
+            var textBack = s.Ui("TextBackground", stage);
+            ActivityScene.Clips(textBack, "TextBack0", "TextBack1");
+            var frame = s.Ui("Frame", s.Prefabs, typeof(Image));
+
+            var card = s.Ui("Card", stage);
+            ActivityScene.Clips(card, "CardIdle", "CardClear");
+            var cardBack = s.Ui("Card Back", card, typeof(Image));
+            s.Ui("Picture", cardBack);
+            var cardFront = s.Ui("Card Front", card, typeof(Image), typeof(Button));
+            ActivityScene.Clips(cardFront, "CardAlpha0");
+
+            var text = s.Ui("Text", stage);
+            var word = s.Ui("Word", text, typeof(Text), typeof(CalmUI.UITextOutline), typeof(BoxCollider2D), typeof(Rigidbody2D));
+            word.GetComponent<Text>().fontSize = 80;
+            ActivityScene.Clips(word, "TextSizeUp");
+            var sentence = s.Ui("Sentence", text);
+            ActivityScene.Clips(sentence, "TextSizeUp", "TextClear");
+            var part = s.Ui("Sentence Word", s.Prefabs, typeof(Text), typeof(CalmUI.UITextOutline));
+            part.GetComponent<Text>().fontSize = 60;
+            ActivityScene.Clips(part, "TextSizeUp");
+
+            var manager = (Introduce.IntroduceStage)Boot.Add(stage, typeof(Introduce.IntroduceStage), ("background", background), ("TextBackground", textBack),
+                ("cardParent", cardBack.transform), ("frame", frame), ("effectSound", new AudioClip[0]));
+            var textManager = (Introduce.IntroduceText)Boot.Add(text, typeof(Introduce.IntroduceText), ("word", word.GetComponent<Text>()), ("sentence", sentence),
+                ("sentenceWord", part), ("stageManager", manager));
+            Boot.Add(word, typeof(Introduce.IntroduceWord), ("textManager", textManager));
+            var cardManager = (Introduce.IntroduceCard)Boot.Add(card, typeof(Introduce.IntroduceCard), ("cardBack", cardBack), ("cardFront", cardFront), ("stageManager", manager));
+            Boot.Set(manager, "cardManager", cardManager);
+            Boot.Set(manager, "textManager", textManager);
+
+            var box = s.Ui("Box", s.Prefabs, typeof(Image));
+            ActivityScene.Clips(box, "BoxImageChange");
+            var effect = s.Ui("Effect", s.Prefabs, typeof(Image), typeof(Introduce.IntroduceEffect));
+            var ui = s.Ui("UI", s.Canvas);
+            var uiBox = s.Ui("UI Box", ui, typeof(Image), typeof(Button));
+            ActivityScene.Clips(uiBox, "BoxAlpha0", "BoxAlpha1", "BoxImageChange2");
+            var pattern = s.Ui("Background Pattern", s.Canvas, typeof(Image));
+            return (Introduce.IntroduceGameManager)Boot.Add(new GameObject("Game Manager"), typeof(Introduce.IntroduceGameManager), ("gameStage", stage),
+                ("box", box), ("ui", ui), ("uiBox", uiBox), ("boxParent", s.Ui("Boxes", ui).transform), ("effect", effect), ("canvas", s.Canvas.transform),
+                ("BackgrpundPatternList", new[] { Sprite.Create(new Texture2D(4, 4), new Rect(0f, 0f, 4f, 4f), Vector2.zero) }),
+                ("BackgrpundPattern", pattern.GetComponent<Image>()));
+        }
+
+        [Fact]
+        public void TheCardFlipsAndTheWordIsDraggedIntoTheHighlightedSentence()
+        {
+            var s = ActivityScene.Build(1203);
+            var game = Scene(s);
+            Engine.Frame();
+
+            var stage = UnityEngine.Object.FindObjectOfType<Introduce.IntroduceStage>();
+            Assert.Equal(("keyword", "sun", "The sun is hot."), (stage.StageData.parameterType, stage.StageData.parameterWord, stage.StageData.parameterSentence));
+            Assert.True(ActivityScene.Plays("intro"));
+            Assert.Equal(1, stage.Step);
+            Assert.Equal(new[] { "sunny_day" }, stage.BackgroundParent.GetComponentsInChildren<Image>().Where(i => i.sprite != null).Select(i => i.sprite.name)); // the sentence's picture
+            Assert.Equal(new[] { "sun" }, stage.ImageParent.GetComponentsInChildren<Image>().Where(i => i.sprite != null).Select(i => i.sprite.name)); // the word's picture on the card
+            Assert.True(ActivityScene.Seconds(() => s.Host.IsContentFinishedLoading, 1f));
+            var word = stage.GetComponentInChildren<Introduce.IntroduceWord>();
+            Text slot = stage.GetComponentsInChildren<Text>().Single(t => t != word.GetComponent<Text>() && t.text.Contains("sun"));
+            Assert.Equal("<color=#FFFFFF>sun</color>", slot.text); // the sentence in parts, "The ", "sun", " is ", "hot."
+            Assert.Equal(new Color(0.101f, 0.345f, 0.592f, 1f), slot.GetComponent<CalmUI.UITextOutline>().effectColor); // the target word highlighted
+
+            ActivityScene.Drag(word.transform.position, slot.transform.position); // before the card is flipped the word stays
+            Assert.Equal(new Vector3(0f, 276f, 0f), word.transform.localPosition);
+            var card = stage.GetComponentInChildren<Introduce.IntroduceCard>();
+            card.CardTouch();
+            Assert.Equal(2, stage.Step);
+            Assert.True(card.transform.Find("Card Front").GetComponent<Animation>().IsPlaying("CardAlpha0"));
+            Assert.Null(card.transform.Find("Card Front").GetComponent<Button>());
+            stage.GetComponentInChildren<Introduce.IntroduceText>().PlayWordSound(); // the card's flip animation ends: the word says itself
+            Assert.True(ActivityScene.Plays("sun", 3f));
+            Assert.True(ActivityScene.Seconds(() => stage.Step == 3, 5f));
+
+            ActivityScene.Drag(word.transform.position, slot.transform.position);
+            Assert.True(ActivityScene.Seconds(() => stage.Step == 4, 3f));
+            Assert.Equal("sun", slot.text);
+            Assert.Equal(Color.white, slot.GetComponent<CalmUI.UITextOutline>().effectColor);
+            Assert.True(ActivityScene.Plays("the_sun_is_hot", 3f));
+            Assert.True(ActivityScene.Seconds(() => Boot.Get<GameObject>(game, "uiBox").GetComponent<Animation>().IsPlaying("BoxAlpha1"), 5f));
+            game.TouchBox();
+            Assert.Equal(5, stage.Step);
+            Assert.True(ActivityScene.Plays("thanks", 5f));
+            Assert.DoesNotContain("finished", s.Host.Calls);
+            Assert.True(ActivityScene.Seconds(() => s.Host.Calls.Contains("finished"), 5f));
+            TestContentHost.Unset();
+        }
+    }
 }
