@@ -277,4 +277,65 @@ namespace LearningPlatform.Tests
             TestContentHost.Unset();
         }
     }
+
+    [Collection("Engine")]
+    public class MatchTests
+    {
+        /// <summary>The Match scene: the game manager with the targets' and pieces' parents, the object that plays its
+        /// animation at the end, and the prefabs: a target (its camera, frame, size animation and trigger box) and a
+        /// piece (a raw image of the target camera's view, its frame, a box and a rigidbody).</summary>
+        static Match.MatchGameManager Scene(ActivityScene s)
+        {
+            s.Camera.transform.position = new Vector3(0f, 0f, -1000f);
+            var target = s.Ui("Target", s.Prefabs, typeof(Camera), typeof(BoxCollider));
+            target.GetComponent<BoxCollider>().size = new Vector3(120f, 120f, 200f);
+            target.GetComponent<BoxCollider>().isTrigger = true;
+            ActivityScene.Clips(target, "TargetSize");
+            Boot.Add(target, typeof(Match.MatchTarget), ("frame", s.Ui("Frame", target, typeof(Image)).GetComponent<Image>()));
+            var piece = s.Ui("Piece", s.Prefabs, typeof(RawImage), typeof(BoxCollider), typeof(Rigidbody));
+            piece.GetComponent<BoxCollider>().size = new Vector3(100f, 100f, 10f);
+            piece.GetComponent<Rigidbody>().isKinematic = true;
+            Boot.Add(piece, typeof(Match.MatchPiece), ("frame", s.Ui("Frame", piece, typeof(Image)).GetComponent<Image>()));
+            var obj = new GameObject("Object");
+            ActivityScene.Clips(obj, "Object").clip = obj.GetComponent<Animation>()["Object"].clip;
+            return (Match.MatchGameManager)Boot.Add(new GameObject("Game Manager"), typeof(Match.MatchGameManager), ("targets", target), ("pieces", piece),
+                ("obj", obj), ("targetPerant", s.Ui("Targets", s.Canvas).transform), ("piecePerant", s.Ui("Pieces", s.Canvas).transform));
+        }
+
+        [Fact]
+        public void APieceDroppedOnItsTargetMatchesAndOnTheOtherGoesBack()
+        {
+            var s = ActivityScene.Build(1204);
+            var game = Scene(s);
+            Engine.RunFrames(2);
+            Assert.True(s.Host.IsContentFinishedLoading);
+            Assert.False(s.Loading.transform.GetChild(0).gameObject.activeSelf);
+            var targets = Boot.Get<Match.MatchTarget[]>(game, "target");
+            var pieces = Boot.Get<Match.MatchPiece[]>(game, "piece");
+            Assert.Equal(2, targets.Length);
+            for (int i = 0; i < 2; i++)
+            {
+                RenderTexture view = targets[i].GetCamera.targetTexture; // each piece shows its target camera's view
+                Assert.Same(view, pieces[i].GetComponent<RawImage>().texture);
+                Assert.Equal((256, 256), (view.width, view.height));
+            }
+
+            Vector3 start = pieces[0].transform.localPosition;
+            ActivityScene.Drag(pieces[0].transform.position, targets[1].transform.position); // on the other target
+            Assert.True(Vector3.Distance(pieces[0].transform.localPosition, start) > 100f);
+            Assert.True(ActivityScene.Seconds(() => Vector3.Distance(pieces[0].transform.localPosition, start) < 0.1f, 5f));
+            Engine.RunFrames(30);
+            Assert.True(pieces[0] != null && targets[0] != null && targets[1] != null);
+
+            ActivityScene.Drag(pieces[0].transform.position, targets[0].transform.position);
+            Assert.True(ActivityScene.Seconds(() => pieces[0] == null && targets[0] == null, 5f)); // matched: both go
+            Assert.True(targets[1] != null);
+            ActivityScene.Drag(pieces[1].transform.position, targets[1].transform.position);
+            Assert.True(ActivityScene.Seconds(() => pieces[1] == null && targets[1] == null, 5f));
+            Assert.True(ActivityScene.Seconds(() => Boot.Get<GameObject>(game, "obj").GetComponent<Animation>().IsPlaying("Object"), 1f));
+            Assert.DoesNotContain("finished", s.Host.Calls);
+            Assert.True(ActivityScene.Seconds(() => s.Host.Calls.Contains("finished"), 3f));
+            TestContentHost.Unset();
+        }
+    }
 }
