@@ -338,4 +338,61 @@ namespace LearningPlatform.Tests
             TestContentHost.Unset();
         }
     }
+
+    [Collection("Engine")]
+    public class IdleAnimationAndFpsCounterTests
+    {
+        public IdleAnimationAndFpsCounterTests() { Boot.Fresh(); }
+
+        static Animator Character(string name)
+        {
+            var animator = new GameObject(name, typeof(Animator)).GetComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController(new[] { "IdleTrigger", "Blink" }
+                .Select(t => new AnimatorControllerParameter { name = t, type = AnimatorControllerParameterType.Trigger })
+                .Append(new AnimatorControllerParameter { name = "IdleBlend", type = AnimatorControllerParameterType.Float }).ToArray());
+            return animator;
+        }
+
+        [Fact]
+        public void IdleAnimationsPlayTheAlternativeIdleAndBlinkOnTime()
+        {
+            Animator trigger = Character("Trigger"), blend = Character("Blend"), never = Character("Never"), blinking = Character("Blinking");
+            Boot.Add(trigger.gameObject, typeof(Exercise.CharacterIdleAnimation), ("characterAnimator", trigger), ("idleEvaluatePeriod", 1f), ("idleAlternativeChance", 1f));
+            Boot.Add(blend.gameObject, typeof(Exercise.CharacterIdleAnimation), ("characterAnimator", blend), ("useBlendTree", true), ("idleEvaluatePeriod", 1f),
+                ("idleAlternativeChance", 1f), ("idleBlendTime", 0.5f));
+            Boot.Add(never.gameObject, typeof(Exercise.CharacterIdleAnimation), ("characterAnimator", never), ("idleEvaluatePeriod", 1f), ("idleAlternativeChance", 0f));
+            Boot.Add(blinking.gameObject, typeof(Exercises.CharacterBlink), ("animator", blinking), ("blinkIntervalLow", 2f), ("blinkIntervalHigh", 2f));
+
+            AudioScene.Seconds(0.9f);
+            Assert.False(trigger.GetBool("IdleTrigger"));
+            Assert.Equal(0f, blend.GetFloat("IdleBlend"));
+            AudioScene.Seconds(0.2f); // a period passed: the alternative idle, by trigger or blend
+            Assert.True(trigger.GetBool("IdleTrigger"));
+            Assert.Equal(1f, blend.GetFloat("IdleBlend"));
+            Assert.False(blend.GetBool("IdleTrigger"));
+            AudioScene.Seconds(0.5f); // the blend's time is over
+            Assert.Equal(0f, blend.GetFloat("IdleBlend"));
+            Assert.False(blinking.GetBool("Blink"));
+            AudioScene.Seconds(0.5f);
+            Assert.True(blinking.GetBool("Blink"));
+            AudioScene.Seconds(2f);
+            Assert.False(never.GetBool("IdleTrigger")); // no chance, no alternative
+        }
+
+        [Fact]
+        public void FpsCountersShowTheFrameRateTheySet()
+        {
+            Application.targetFrameRate = -1;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
+            var text = new GameObject("FPS", typeof(RectTransform), typeof(Text), typeof(FPSCounter)).GetComponent<Text>();
+            var development = new GameObject("Development FPS", typeof(RectTransform), typeof(Text));
+            Boot.Add(development, typeof(UnityStandardAssets.Utility.FPSCounter), ("onlyDevelopment", true));
+            Assert.Equal((60, 0, 0, SleepTimeout.NeverSleep), (Application.targetFrameRate, QualitySettings.vSyncCount, QualitySettings.antiAliasing, Screen.sleepTimeout));
+
+            Assert.True(Boot.FramesUntil(() => !string.IsNullOrEmpty(text.text))); // half a second of real time
+            Assert.Matches(@"^\d+ FPS, .+ Resolution, 60 frame rate\.$", text.text);
+            Assert.True(development.activeSelf); // a development build shows it
+            Assert.True(Boot.FramesUntil(() => !string.IsNullOrEmpty(development.GetComponent<Text>().text)));
+        }
+    }
 }

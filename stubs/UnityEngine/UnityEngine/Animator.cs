@@ -55,6 +55,7 @@ namespace UnityEngine
         public void SetInteger(int id, int value) { Set(id, value); }
         public int GetInteger(string name) { return Get(StringToHash(name), 0); }
         public void SetFloat(string name, float value) { Set(StringToHash(name), value); }
+        public float GetFloat(string name) { return Get(StringToHash(name), 0f); }
         public void SetTrigger(string name) { Set(StringToHash(name), true); }
         public void SetTrigger(int id) { Set(id, true); }
 
