@@ -263,6 +263,9 @@ namespace LearningPlatform.Tests
             Assert.True(ActivityScene.Plays("sun", 3f));
             Assert.True(ActivityScene.Seconds(() => stage.Step == 3, 5f));
 
+            ActivityScene.Drag(word.transform.position, slot.transform.position + new Vector3(0f, 300f, 0f)); // let go elsewhere: back to its place
+            Assert.True(ActivityScene.Seconds(() => word.transform.localPosition == new Vector3(0f, 276f, 0f), 3f));
+            Assert.Equal(3, stage.Step);
             ActivityScene.Drag(word.transform.position, slot.transform.position);
             Assert.True(ActivityScene.Seconds(() => stage.Step == 4, 3f));
             Assert.Equal("sun", slot.text);
@@ -393,6 +396,65 @@ namespace LearningPlatform.Tests
             Assert.Matches(@"^\d+ FPS, .+ Resolution, 60 frame rate\.$", text.text);
             Assert.True(development.activeSelf); // a development build shows it
             Assert.True(Boot.FramesUntil(() => !string.IsNullOrEmpty(development.GetComponent<Text>().text)));
+        }
+    }
+
+    [Collection("Engine")]
+    public class ActivityRulesTests
+    {
+        public ActivityRulesTests()
+        {
+            ResourceScene.Reset();
+            ContentApplication.ContentStartupParameters.ClearAllStartupParameters();
+        }
+
+        static void Parameter<T>(string key, T value) { ContentApplication.ContentStartupParameters.AddStartupParameter(new GenericStartupParameter<T>(key, value), false); }
+
+        [Fact]
+        public void StartupParametersGiveWordAndSentencePairsOrTheDefaults()
+        {
+            Func<(string, string)[]> sightword = () => IntroduceSightword.IntroduceSightwordStartupParameters.CreateStageDataFromParameters().Select(d => (d.ParameterWord, d.ParameterSentence)).ToArray();
+            Func<(string, string, string)[]> introduce = () => Introduce.IntroduceStartupParameters.CreateStageDataFromParameters().Select(d => (d.parameterType, d.parameterWord, d.parameterSentence)).ToArray();
+            Assert.Equal(new[] { ("curly", "curly"), ("Four", "Four little sheep.") }, sightword());
+            Assert.Equal(new[] { ("keyword", "curly", "curly"), ("number", "Four", "Four little sheep.") }, introduce());
+
+            Parameter("contentanswers", new[] { "sun", "The sun is hot.", "4" }); // an array, then a string: in order; a word alone is its own sentence
+            Parameter("contentanswers", "moon");
+            Parameter("contentanswers", 7); // neither a string nor strings: not an answer
+            Assert.Equal(new[] { ("sun", "The sun is hot."), ("4", "moon") }, sightword());
+            Assert.Equal(new[] { ("keyword", "sun", "The sun is hot."), ("keyword", "4", "moon") }, introduce()); // no type: keyword
+            Parameter("contenttype", "color");
+            Assert.Equal(new[] { "color", "color" }, introduce().Select(d => d.Item1)); // the last type for the stages after it
+            Parameter("contentanswers", "tree");
+            Assert.Equal(("tree", "tree"), sightword()[2]);
+        }
+
+        [Fact]
+        public void StageDataTagsTheirResources()
+        {
+            var keyword = new Introduce.IntroduceStageData("keyword", "sun", "The sun, is \"hot\"!");
+            Assert.Equal(new[] { "Thesunishot", "background" }, keyword.GetBackgroundTags());
+            Assert.Equal(new[] { "sun", "keyword" }, keyword.GetImageTags());
+            Assert.Equal(new[] { "Thesunishot", "introduce", "sentence" }, keyword.GetSentenceSoundTags());
+            var number = new Introduce.IntroduceStageData("number", "4", "Four little sheep.");
+            Assert.Equal(new[] { "random", "background" }, number.GetBackgroundTags());
+            Assert.Equal(new[] { "four", "number", "introduce" }, number.GetImageTags()); // a digit by its name
+            Assert.Equal(new[] { "four", "introduce", "word" }, number.GetWordSoundTags());
+            var sightword = new IntroduceSightword.IntroduceSightwordStageData("ice cream", "I like ice-cream.");
+            Assert.Equal(new[] { "icecream", "introduce", "word" }, sightword.GetWordSoundTags());
+            Assert.Equal(new[] { "Ilikeicecream", "introduce", "sentence" }, sightword.GetSentenceSoundTags());
+            Assert.Equal(new[] { "c", "introduce", "word" }, sightword.GetLetterSoundTags(3));
+            Assert.Null(sightword.GetLetterSoundTags(8));
+
+            // The tags find the content's resources; the activities' path rules pick one resource by its path.
+            Func<Type, string[], string[]> names = (type, tags) => ResourceScene.Names(ResourceDatabase.GetResources(type, ResourceScene.Tags(tags)));
+            Assert.Equal(new[] { "sunny_day" }, names(typeof(Sprite), new Introduce.IntroduceStageData("keyword", "sun", "The sun is hot.").GetBackgroundTags()));
+            Assert.Equal(new[] { "meadow" }, names(typeof(Sprite), number.GetBackgroundTags()));
+            Assert.Equal(new[] { "the_sun_is_hot" }, names(typeof(AudioClip), new IntroduceSightword.IntroduceSightwordStageData("sun", "The sun is hot.").GetSentenceSoundTags()));
+            Assert.Equal(new[] { "intro" }, names(typeof(AudioClip), new Introduce.IntroducePreloader().GetIntroSoundTags()));
+            Assert.Empty(names(typeof(Sprite), new Introduce.IntroducePreloader().GetIntroSoundTags())); // sounds only
+            foreach (ResourceRuleTypes byPath in new[] { ResourceRuleTypes.RESOURCE_PATH, ResourceRuleTypes.Path, ResourceRuleTypes.AnimalName })
+                Assert.Equal(new[] { "s" }, ResourceScene.Names(ResourceDatabase.GetResources(typeof(AudioClip), ResourceScene.Rule(byPath, "Assets/Resources/Activities/Letters/s.mp3"))));
         }
     }
 }
