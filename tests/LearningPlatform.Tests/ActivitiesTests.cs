@@ -88,6 +88,14 @@ namespace LearningPlatform.Tests
             Engine.RunFrames(2);
         }
 
+        /// <summary>The content reports its finish within so many seconds, and not before; then the host goes.</summary>
+        public void Finishes(float seconds)
+        {
+            Assert.DoesNotContain("finished", Host.Calls);
+            Assert.True(Seconds(() => Host.Calls.Contains("finished"), seconds));
+            TestContentHost.Unset();
+        }
+
         public static bool Seconds(Func<bool> condition, float seconds)
         {
             return Engine.RunUntil(condition, Mathf.RoundToInt(seconds / Engine.FrameTime));
@@ -172,9 +180,7 @@ namespace LearningPlatform.Tests
             ActivityScene.Drag(word.transform.position, slot.transform.position);
             Assert.True(ActivityScene.Seconds(() => slot.text == "sun", 6f)); // in its slot, the word fills it
             Assert.True(ActivityScene.Plays("the_sun_is_hot", 3f));
-            Assert.DoesNotContain("finished", s.Host.Calls);
-            Assert.True(ActivityScene.Seconds(() => s.Host.Calls.Contains("finished"), 15f));
-            TestContentHost.Unset();
+            s.Finishes(15f);
         }
     }
 
@@ -275,9 +281,7 @@ namespace LearningPlatform.Tests
             game.TouchBox();
             Assert.Equal(5, stage.Step);
             Assert.True(ActivityScene.Plays("thanks", 5f));
-            Assert.DoesNotContain("finished", s.Host.Calls);
-            Assert.True(ActivityScene.Seconds(() => s.Host.Calls.Contains("finished"), 5f));
-            TestContentHost.Unset();
+            s.Finishes(5f);
         }
     }
 
@@ -336,9 +340,7 @@ namespace LearningPlatform.Tests
             ActivityScene.Drag(pieces[1].transform.position, targets[1].transform.position);
             Assert.True(ActivityScene.Seconds(() => pieces[1] == null && targets[1] == null, 5f));
             Assert.True(ActivityScene.Seconds(() => Boot.Get<GameObject>(game, "obj").GetComponent<Animation>().IsPlaying("Object"), 1f));
-            Assert.DoesNotContain("finished", s.Host.Calls);
-            Assert.True(ActivityScene.Seconds(() => s.Host.Calls.Contains("finished"), 3f));
-            TestContentHost.Unset();
+            s.Finishes(3f);
         }
     }
 
