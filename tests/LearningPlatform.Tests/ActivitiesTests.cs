@@ -31,6 +31,14 @@ namespace LearningPlatform.Tests
             ContentApplication.ContentStartupParameters.ClearAllStartupParameters();
             if (contentID != 0) Library.Db.GetContentByID(contentID).ApplyParameters();
             AudioScene.Master(AudioScene.Mixer());
+            s.Objects();
+            return s;
+        }
+
+        /// <summary>The scene's own objects: its camera, EventSystem, canvas, the loading screen and the prefabs.</summary>
+        public ActivityScene Objects()
+        {
+            var s = this;
             s.Camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
             s.Camera.GetComponent<Camera>().orthographic = true;
             s.Camera.GetComponent<Camera>().orthographicSize = 540f;
@@ -312,35 +320,43 @@ namespace LearningPlatform.Tests
         [Fact]
         public void APieceDroppedOnItsTargetMatchesAndOnTheOtherGoesBack()
         {
-            var s = ActivityScene.Build(1204);
-            var game = Scene(s);
-            Engine.RunFrames(2);
-            Assert.True(s.Host.IsContentFinishedLoading);
-            Assert.False(s.Loading.transform.GetChild(0).gameObject.activeSelf);
-            var targets = Boot.Get<Match.MatchTarget[]>(game, "target");
-            var pieces = Boot.Get<Match.MatchPiece[]>(game, "piece");
-            Assert.Equal(2, targets.Length);
-            for (int i = 0; i < 2; i++)
+            using (var app = new AppScene())
             {
-                RenderTexture view = targets[i].GetCamera.targetTexture; // each piece shows its target camera's view
-                Assert.Same(view, pieces[i].GetComponent<RawImage>().texture);
-                Assert.Equal((256, 256), (view.width, view.height));
+                AppScene.RunUntil("ApplicationRunning");
+                ContentPlaybackRequest.IssueContentPlaybackRequest(1204); // downloads and loads the scene bundle
+                AppScene.RunUntil("ContentPlaybackState");
+                Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Assets/Game/Match/Match.unity").isLoaded);
+                var s = new ActivityScene().Objects(); // as the loaded scene holds them
+                var game = Scene(s);
+                Engine.RunFrames(2);
+                Assert.True(ContentApplication.IsContentFinishedLoading);
+                Assert.False(s.Loading.transform.GetChild(0).gameObject.activeSelf);
+                var targets = Boot.Get<Match.MatchTarget[]>(game, "target");
+                var pieces = Boot.Get<Match.MatchPiece[]>(game, "piece");
+                Assert.Equal(2, targets.Length);
+                for (int i = 0; i < 2; i++)
+                {
+                    RenderTexture view = targets[i].GetCamera.targetTexture; // each piece shows its target camera's view
+                    Assert.Same(view, pieces[i].GetComponent<RawImage>().texture);
+                    Assert.Equal((256, 256), (view.width, view.height));
+                }
+
+                Vector3 start = pieces[0].transform.localPosition;
+                ActivityScene.Drag(pieces[0].transform.position, targets[1].transform.position); // on the other target
+                Assert.True(Vector3.Distance(pieces[0].transform.localPosition, start) > 100f);
+                Assert.True(ActivityScene.Seconds(() => Vector3.Distance(pieces[0].transform.localPosition, start) < 0.1f, 5f));
+                Engine.RunFrames(30);
+                Assert.True(pieces[0] != null && targets[0] != null && targets[1] != null);
+
+                ActivityScene.Drag(pieces[0].transform.position, targets[0].transform.position);
+                Assert.True(ActivityScene.Seconds(() => pieces[0] == null && targets[0] == null, 5f)); // matched: both go
+                Assert.True(targets[1] != null);
+                ActivityScene.Drag(pieces[1].transform.position, targets[1].transform.position);
+                Assert.True(ActivityScene.Seconds(() => pieces[1] == null && targets[1] == null, 5f));
+                Assert.True(ActivityScene.Seconds(() => Boot.Get<GameObject>(game, "obj").GetComponent<Animation>().IsPlaying("Object"), 1f));
+                Assert.Equal("ContentPlaybackState", AppScene.State);
+                AppScene.RunUntil("ApplicationRunning"); // the finish reported exits the content
             }
-
-            Vector3 start = pieces[0].transform.localPosition;
-            ActivityScene.Drag(pieces[0].transform.position, targets[1].transform.position); // on the other target
-            Assert.True(Vector3.Distance(pieces[0].transform.localPosition, start) > 100f);
-            Assert.True(ActivityScene.Seconds(() => Vector3.Distance(pieces[0].transform.localPosition, start) < 0.1f, 5f));
-            Engine.RunFrames(30);
-            Assert.True(pieces[0] != null && targets[0] != null && targets[1] != null);
-
-            ActivityScene.Drag(pieces[0].transform.position, targets[0].transform.position);
-            Assert.True(ActivityScene.Seconds(() => pieces[0] == null && targets[0] == null, 5f)); // matched: both go
-            Assert.True(targets[1] != null);
-            ActivityScene.Drag(pieces[1].transform.position, targets[1].transform.position);
-            Assert.True(ActivityScene.Seconds(() => pieces[1] == null && targets[1] == null, 5f));
-            Assert.True(ActivityScene.Seconds(() => Boot.Get<GameObject>(game, "obj").GetComponent<Animation>().IsPlaying("Object"), 1f));
-            s.Finishes(3f);
         }
     }
 
