@@ -61,8 +61,6 @@ namespace UnityEngine.EventSystems
         // screen positions, and the event system sends the pointer, drag and click events to the handlers of the
         // objects under it, as Unity's input module does with a touch.
 
-        const float DragThreshold = 10f;
-
         readonly Dictionary<int, PointerEventData> pointers = new Dictionary<int, PointerEventData>();
         readonly Dictionary<int, List<GameObject>> hovered = new Dictionary<int, List<GameObject>>();
 

@@ -29,7 +29,7 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             var method = System.Linq.Enumerable.First(GetType().GetMethods(Engine.MessageFlags), m => m.Name == methodName && m.GetParameters().Length == 0);
-            StartCoroutine(InvokeAfter(method, time));
+            StartCoroutine(InvokeAfter(method, time)).methodName = nameof(Invoke); // CancelInvoke stops it by that name
         }
 
         IEnumerator InvokeAfter(System.Reflection.MethodInfo method, float time)
@@ -44,6 +44,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
 
         /// <summary>Cancels the calls Invoke has not made yet.</summary>
-        public void CancelInvoke() { Engine.StopCoroutines(this, root => root.GetType().Name.Contains(nameof(InvokeAfter))); }
+        public void CancelInvoke() { Engine.StopCoroutines(this, nameof(Invoke)); }
     }
 }

@@ -104,7 +104,7 @@ namespace UnityEngine
         {
             Type type = list.GetType();
             Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-            var items = list.Cast<object>().Select(i => map != null && i is Object o && map.TryGetValue(o, out Object mapped) ? mapped : i).ToList();
+            var items = list.Cast<object>().Select(i => i is Object o && map.TryGetValue(o, out Object mapped) ? mapped : i).ToList();
             return JsonUtility.NewList(type, element, items);
         }
 
