@@ -19,7 +19,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using AccountScreen = ApplicationUI.Account;
-using Texts = Localization.Localization;
 using Server = BackendServer.Server;
 
 namespace LearningPlatform.Tests
@@ -77,8 +76,6 @@ namespace LearningPlatform.Tests
             NoticePopup.SetActive(false);
             return NoticeTitle.text;
         }
-
-        public static string LT(string key) { return Texts.LT(key); }
 
         /// <summary>
         /// A screen component with its serialized fields holding blank scene objects of their types (an input field
@@ -247,8 +244,6 @@ namespace LearningPlatform.Tests
             Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
         }
 
-        static string LT(string key) { return AccountScreens.LT(key); }
-
         static void SignIn(AccountScreen screen, string email, string password)
         {
             AccountScreens.Part<InputField>(screen, "signInPopup", "email").text = email;
@@ -283,7 +278,7 @@ namespace LearningPlatform.Tests
             Assert.Equal("Log in", AccountScreens.Part<Text>(screen, "main", "loginCheck").text);
 
             SignUp(screen, Email, Password, Password);
-            Assert.Equal(LT("PROFILE_REGISTER"), ui.Notice());
+            Assert.Equal("PROFILE_REGISTER".LT(), ui.Notice());
             Verify(Email);
 
             SignIn(screen, Email, "Pencil-Tree-43");
@@ -291,7 +286,7 @@ namespace LearningPlatform.Tests
             Assert.False(Session.DefaultSession.IsAccountSession);
             AccountScreens.Part<InputField>(screen, "signInPopup", "email").text = Email;
             screen.OnForgotPassword();
-            Assert.Equal(LT("FORGOT_PASSWORD"), ui.Notice());
+            Assert.Equal("FORGOT_PASSWORD".LT(), ui.Notice());
             Assert.NotNull(ui.Server.State.FindAccount(Email).PasswordResetKey);
 
             SignIn(screen, Email, Password);
@@ -313,7 +308,7 @@ namespace LearningPlatform.Tests
             AccountScreens.Part<InputField>(screen, "passwordChangePopup", "newPassword").text = "Paper-Cloud-77";
             AccountScreens.Part<InputField>(screen, "passwordChangePopup", "reEnterPassword").text = "Paper-Cloud-77";
             screen.OnPasswordChange();
-            Assert.Equal(LT("PASSWORD_CHANGE_FINISH"), ui.Notice());
+            Assert.Equal("PASSWORD_CHANGE_FINISH".LT(), ui.Notice());
             Assert.True(Boot.FramesUntil(() => !Session.DefaultSession.IsAccountSession && AccountScreens.Part<Text>(screen, "main", "email").text == ""));
             Assert.Equal(BackendAPI.Authentication.GenerateUserPasswordHash(Email, "Paper-Cloud-77"), ui.Server.State.FindAccount(Email).PasswordHash);
             Assert.Equal("Guest", ui.Store.Data.GetProfileData(ui.Store.Selection.SelectedProfile).Name);
@@ -345,7 +340,7 @@ namespace LearningPlatform.Tests
             foreach (var (email, password, again, error) in cases)
             {
                 SignUp(screen, email, password, again);
-                Assert.Equal(LT(error), ui.Notice());
+                Assert.Equal(error.LT(), ui.Notice());
             }
             Assert.Null(ui.Server.State.FindAccount(Email));
         }
@@ -472,10 +467,10 @@ namespace LearningPlatform.Tests
                 ("pfProfileSelectItem", ui.ProfileItem(typeof(ParentProfileButton))), ("selectItemParent", list));
             Engine.Frame();
             Assert.Equal(new[] { "Guest", null, null, null }, AccountScreens.Listed(list));
-            Assert.Equal(LT("SUBSCRIPTION_INACTIVE"), Boot.Get<Text>(select, "subscriptionText").text);
+            Assert.Equal("SUBSCRIPTION_INACTIVE".LT(), Boot.Get<Text>(select, "subscriptionText").text);
 
             select.OnProfileCrate();
-            Assert.Equal(LT("PROFILE_CREATE"), Boot.Get<Text>(edit, "mainTitleText").text);
+            Assert.Equal("PROFILE_CREATE".LT(), Boot.Get<Text>(edit, "mainTitleText").text);
             Boot.Get<InputField>(edit, "nameText").text = "Dana";
             edit.OnNameValueChange();
             Boot.Get<InputField>(edit, "yearText").text = "2019";
@@ -488,18 +483,18 @@ namespace LearningPlatform.Tests
             ui.Store.Selection.SelectProfile(guest);
             ui.Store.Persistence.WriteSelectedProfile(guest);
             edit.Initialize(ParentProfileEdit.ProfileType.ProfileEdit);
-            Assert.Equal(("Guest", LT("PROFILE_EDIT")), (Boot.Get<InputField>(edit, "nameText").text, Boot.Get<Text>(edit, "mainTitleText").text));
+            Assert.Equal(("Guest", "PROFILE_EDIT".LT()), (Boot.Get<InputField>(edit, "nameText").text, Boot.Get<Text>(edit, "mainTitleText").text));
             Boot.Get<InputField>(edit, "nameText").text = "Eli";
             edit.OnNameValueChange();
             edit.OnSaveProfileData();
-            Assert.Equal(LT("CHARACTER_CHOICE_EMPTY"), ui.Notice()); // the guest has none yet
+            Assert.Equal("CHARACTER_CHOICE_EMPTY".LT(), ui.Notice()); // the guest has none yet
             edit.OnCharacterChoice(3);
             edit.OnSaveProfileData();
             Assert.True(Boot.FramesUntil(() => ui.Server.State.Profiles[guest].Name == "Eli" && !ui.LoadingPopup.activeSelf));
             Assert.Equal(("Eli", 3), (ui.Store.Data.GetProfileData(guest).Name, ui.Server.State.Profiles[guest].Avatar));
 
             edit.OnDataReset();
-            Assert.Equal(LT("PROGRESS_DATA_RESET_FINISH"), ui.Notice());
+            Assert.Equal("PROGRESS_DATA_RESET_FINISH".LT(), ui.Notice());
             Assert.Equal(0, ProgressionManager.GetProfileProgression(accountId, guest).GetCourseProgression(course).NodeIndex);
 
             // Dana, made on the account, stays a local profile until the next synchronisation; Eli (the guest) is the account's
@@ -512,7 +507,7 @@ namespace LearningPlatform.Tests
             select.OnShowDeletePopup();
             Assert.True(Boot.Get<GameObject>(select, "deletePopup").activeSelf);
             select.OnDeletePopupOK();
-            Assert.Equal(LT("PROFILE_DELETE_FINISH"), ui.Notice());
+            Assert.Equal("PROFILE_DELETE_FINISH".LT(), ui.Notice());
             Assert.Equal(new[] { "Dana" }, ui.Server.State.Profiles.Values.Select(p => p.Name));
             int dana = ui.Store.Listing.Profiles.Single();
             Assert.Equal(("Dana", dana), (ui.Store.Data.GetProfileData(dana).Name, ui.Store.Selection.SelectedProfile));
@@ -530,11 +525,11 @@ namespace LearningPlatform.Tests
             Engine.Frame();
 
             select.OnProfileCrate();
-            Assert.Equal(LT("NOT_PROFILE_CREATE"), ui.Notice());
+            Assert.Equal("NOT_PROFILE_CREATE".LT(), ui.Notice());
             select.CurrentProfileSelectType = ParentProfileSelect.ProfileSelectType.Delete;
             AccountScreens.Tap(list, 0);
             select.OnShowDeletePopup();
-            Assert.Equal(LT("NOT_PROFILE_CREATE"), ui.Notice());
+            Assert.Equal("NOT_PROFILE_CREATE".LT(), ui.Notice());
 
             ui.LogIn(2);
             select.Initialize();
@@ -542,13 +537,13 @@ namespace LearningPlatform.Tests
             Assert.Equal(new[] { "Guest", "Finn", null, null }, AccountScreens.Listed(list));
             select.CurrentProfileSelectType = ParentProfileSelect.ProfileSelectType.Delete;
             select.OnShowDeletePopup();
-            Assert.Equal(LT("NOT_CHOICE_PROFILE"), ui.Notice());
+            Assert.Equal("NOT_CHOICE_PROFILE".LT(), ui.Notice());
             AccountScreens.Tap(list, 0);
             select.OnShowDeletePopup();
-            Assert.Equal(LT("GUEST_INCLUDED_AND_CAN_NOT_BE_DELETED"), ui.Notice());
+            Assert.Equal("GUEST_INCLUDED_AND_CAN_NOT_BE_DELETED".LT(), ui.Notice());
             AccountScreens.Tap(list, 1);
             select.OnDeletePopupOK();
-            Assert.Equal(LT("CANT_DELETE_PROFILE"), ui.Notice());
+            Assert.Equal("CANT_DELETE_PROFILE".LT(), ui.Notice());
             Assert.Equal(2, ui.Store.Listing.Profiles.Count());
             Assert.Equal(2, ui.Server.State.Profiles.Count);
         }
@@ -579,8 +574,8 @@ namespace LearningPlatform.Tests
         static int[] Asked(KidsLockPopup gate)
         {
             string text = Boot.Get<Text>(gate, "challengeText").text;
-            string words = text.Substring(LT("KIDS_LOCK_CHALLENGE").IndexOf("{0}"));
-            return words.Split(", ").Select(w => Enumerable.Range(0, 10).Single(d => LT("KIDS_LOCK_NUMBER_" + d) == w)).ToArray();
+            string words = text.Substring("KIDS_LOCK_CHALLENGE".LT().IndexOf("{0}"));
+            return words.Split(", ").Select(w => Enumerable.Range(0, 10).Single(d => ("KIDS_LOCK_NUMBER_" + d).LT() == w)).ToArray();
         }
 
         [Fact]
