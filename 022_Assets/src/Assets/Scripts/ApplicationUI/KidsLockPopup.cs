@@ -58,11 +58,11 @@ namespace ApplicationUI
             for (int i = 0; i < challengeLength; ++i)
             {
                 challenge[i] = Random.Range(0, 10);
-                words[i] = Localization.Localization.LT("KIDS_LOCK_NUMBER_" + challenge[i]);
+                words[i] = ("KIDS_LOCK_NUMBER_" + challenge[i]).LT();
             }
             if (challengeText != null)
             {
-                challengeText.text = string.Format(Localization.Localization.LT("KIDS_LOCK_CHALLENGE"), string.Join(", ", words));
+                challengeText.text = string.Format("KIDS_LOCK_CHALLENGE".LT(), string.Join(", ", words));
             }
             if (answerText != null)
             {
