@@ -251,8 +251,10 @@ namespace LearningPlatform.Tests
 
         static void Download(Content content)
         {
+            Configuration.InvokeCallbacksOnMainThread = true; // as the app's BackendCallbacksInvoker sets it: finished files go into the cache one at a time
             ContentAssetFileDownloader.DownloadContentRequest request = ContentApplication.AssetDownloader.DownloadContentAssets(content);
-            BackendStandIn.Until(() => request.IsDone);
+            BackendStandIn.Until(() => { Callbacks.InvokePending(); return request.IsDone; });
+            Configuration.InvokeCallbacksOnMainThread = false;
             Assert.True(request.IsSuccessful, request.ErrorID);
         }
 
