@@ -63,6 +63,19 @@ namespace LearningPlatform.Tests
             Session.DefaultSession = Session;
         }
 
+        /// <summary>The profile's progression, its backend callbacks on the main thread as the app's BackendCallbacksInvoker sets them.</summary>
+        public ProfileProgression Progression()
+        {
+            Configuration.InvokeCallbacksOnMainThread = true;
+            return ProfileRecords.Progression(AccountId, ProfileId);
+        }
+
+        /// <summary>Runs the backend callbacks on this thread, as the app's frames do, until the condition holds.</summary>
+        public void Until(Func<bool> condition)
+        {
+            BackendStandIn.Until(() => { Callbacks.InvokePending(); return condition(); });
+        }
+
         public long AccountId { get { return Session.AccountId; } }
 
         public Progress[] ServerProgress(int course)
@@ -73,6 +86,8 @@ namespace LearningPlatform.Tests
         public void Dispose()
         {
             Server.Dispose();
+            Callbacks.InvokePending();
+            Configuration.InvokeCallbacksOnMainThread = false;
             Session.DefaultSession = null;
             ProfileRecords.Clear();
         }
@@ -86,9 +101,9 @@ namespace LearningPlatform.Tests
         {
             using (var scene = new ProgressionScene())
             {
-                ProfileProgression progression = ProfileRecords.Progression(scene.AccountId, scene.ProfileId);
+                ProfileProgression progression = scene.Progression();
                 Assert.Same(progression, ProgressionManager.GetProfileProgression(scene.AccountId, scene.ProfileId));
-                BackendStandIn.Until(() => progression.LastFullSynchronizeDate > DateTime.MinValue);
+                scene.Until(() => progression.LastFullSynchronizeDate > DateTime.MinValue);
 
                 progression.AddProgression(11, 0, 0, 1001);
                 progression.ReportExamResults(11, 1, 1004, new[] { 0, 2, 0, 0 });
@@ -97,14 +112,14 @@ namespace LearningPlatform.Tests
                 Assert.False(progression.HasCompletedNode(11, 0, 0));
                 ProfileProgression.ExamResults exam = progression.GetExamResultsForContent(1004).Single();
                 Assert.Equal((4, 3, 0.75f), (exam.AnswerCount, exam.CorrectCount, exam.CorrectPercentage));
-                BackendStandIn.Until(() => exam.HasSynchronized && progression.GetCourseProgression(11).HasSynchronized);
+                scene.Until(() => exam.HasSynchronized && progression.GetCourseProgression(11).HasSynchronized);
                 Assert.Equal(new[] { 1001 }, scene.ServerProgress(11).Single().ContentsFinished);
                 lock (scene.Server.State) Assert.Equal("1004: 3 of 0,2,0,0", scene.Server.State.Exams.Select(e => e.ExamId + ": " + e.Score + " of " + string.Join(",", e.Answers)).Single());
 
                 progression.AddProgression(11, 0, 1, 1003);
                 Assert.True(progression.HasCompletedNode(11, 0, 0));
                 Assert.True(progression.HasCompletedContent(11, 0, 0, 1002)); // a passed node counts all its contents
-                BackendStandIn.Until(() => progression.GetCourseProgression(11).HasSynchronized);
+                scene.Until(() => progression.GetCourseProgression(11).HasSynchronized);
                 Assert.Contains(scene.ServerProgress(11), p => p.NodeId == 1 && p.ContentsFinished.SequenceEqual(new[] { 1003 }));
 
                 // The app restarts: the progression reads its file back.
@@ -119,10 +134,10 @@ namespace LearningPlatform.Tests
                 DateTime saved = reloaded.LastFullSynchronizeDate;
                 Assert.True(saved > DateTime.MinValue);
                 reloaded.IsSynchronizationEnabled = true;
-                BackendStandIn.Until(() => reloaded.LastFullSynchronizeDate > saved);
+                scene.Until(() => reloaded.LastFullSynchronizeDate > saved);
                 Assert.True(reloaded.RemoveProgression(11));
                 Assert.Equal((0, 0, 2), (reloaded.GetCourseProgression(11).LearningPathIndex, reloaded.GetCourseProgression(11).NodeIndex, reloaded.GetCourseProgression(11).Version));
-                BackendStandIn.Until(() => scene.ServerProgress(11).Length == 0);
+                scene.Until(() => scene.ServerProgress(11).Length == 0);
                 Assert.Single(reloaded.GetExamResultsForCourse(11));
             }
         }
@@ -142,7 +157,7 @@ namespace LearningPlatform.Tests
 
                 // Here, under another account's session, nothing is sent.
                 Session.DefaultSession = BackendStandIn.Account(scene.Server, "other@example.com");
-                ProfileProgression progression = ProfileRecords.Progression(scene.AccountId, scene.ProfileId);
+                ProfileProgression progression = scene.Progression();
                 progression.AddProgression(11, 0, 0, 1001);
                 progression.AddProgression(12, 0, 0, 1005);
                 progression.AddProgression(13, 0, 2);
@@ -151,7 +166,7 @@ namespace LearningPlatform.Tests
 
                 Session.DefaultSession = scene.Session;
                 progression.SaveAndSynchronize();
-                BackendStandIn.Until(() => progression.LastFullSynchronizeDate > DateTime.MinValue && progression.GetCourseProgression(12).HasSynchronized);
+                scene.Until(() => progression.LastFullSynchronizeDate > DateTime.MinValue && progression.GetCourseProgression(12).HasSynchronized);
 
                 ProfileProgression.CourseProgression ahead = progression.GetCourseProgression(11);
                 Assert.Equal("1/0: 1004", Where(ahead)); // the backend's: further on
@@ -161,7 +176,7 @@ namespace LearningPlatform.Tests
                 Assert.Equal((0, 0, 2), (cleared.LearningPathIndex, cleared.NodeIndex, cleared.Version)); // ours: a newer version
                 Assert.Equal("0/0: 1005", Where(progression.GetCourseProgression(12)));
                 Assert.Equal(new[] { 1005 }, scene.ServerProgress(12).Single().ContentsFinished); // ours, sent
-                BackendStandIn.Until(() => scene.ServerProgress(13).Length == 0); // our clear, sent
+                scene.Until(() => scene.ServerProgress(13).Length == 0); // our clear, sent
                 Assert.Equal("1004: 1,0", progression.GetExamResults().Select(e => e.ContentID + ": " + string.Join(",", e.Answers)).Single());
                 Assert.False(log.Has("Unable to")); // nothing went under the other account's session, which the backend would refuse
             }
