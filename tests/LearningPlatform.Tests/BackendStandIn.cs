@@ -48,6 +48,12 @@ namespace LearningPlatform.Tests
             Xunit.Assert.True(SpinWait.SpinUntil(condition, 10000), "timed out");
         }
 
+        /// <summary>Runs the backend callbacks on this thread, as the app's frames do, until the condition holds.</summary>
+        public static void UntilOnMainThread(Func<bool> condition)
+        {
+            Until(() => { Callbacks.InvokePending(); return condition(); });
+        }
+
         /// <summary>An API key session, as the app creates at start.</summary>
         public static Session KeySession()
         {

@@ -253,7 +253,7 @@ namespace LearningPlatform.Tests
         {
             Configuration.InvokeCallbacksOnMainThread = true; // as the app's BackendCallbacksInvoker sets it: finished files go into the cache one at a time
             ContentAssetFileDownloader.DownloadContentRequest request = ContentApplication.AssetDownloader.DownloadContentAssets(content);
-            BackendStandIn.Until(() => { Callbacks.InvokePending(); return request.IsDone; });
+            BackendStandIn.UntilOnMainThread(() => request.IsDone);
             Configuration.InvokeCallbacksOnMainThread = false;
             Assert.True(request.IsSuccessful, request.ErrorID);
         }

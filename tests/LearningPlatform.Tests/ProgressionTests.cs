@@ -70,12 +70,6 @@ namespace LearningPlatform.Tests
             return ProfileRecords.Progression(AccountId, ProfileId);
         }
 
-        /// <summary>Runs the backend callbacks on this thread, as the app's frames do, until the condition holds.</summary>
-        public void Until(Func<bool> condition)
-        {
-            BackendStandIn.Until(() => { Callbacks.InvokePending(); return condition(); });
-        }
-
         public long AccountId { get { return Session.AccountId; } }
 
         public Progress[] ServerProgress(int course)
@@ -103,7 +97,7 @@ namespace LearningPlatform.Tests
             {
                 ProfileProgression progression = scene.Progression();
                 Assert.Same(progression, ProgressionManager.GetProfileProgression(scene.AccountId, scene.ProfileId));
-                scene.Until(() => progression.LastFullSynchronizeDate > DateTime.MinValue);
+                BackendStandIn.UntilOnMainThread(() => progression.LastFullSynchronizeDate > DateTime.MinValue);
 
                 progression.AddProgression(11, 0, 0, 1001);
                 progression.ReportExamResults(11, 1, 1004, new[] { 0, 2, 0, 0 });
@@ -112,14 +106,14 @@ namespace LearningPlatform.Tests
                 Assert.False(progression.HasCompletedNode(11, 0, 0));
                 ProfileProgression.ExamResults exam = progression.GetExamResultsForContent(1004).Single();
                 Assert.Equal((4, 3, 0.75f), (exam.AnswerCount, exam.CorrectCount, exam.CorrectPercentage));
-                scene.Until(() => exam.HasSynchronized && progression.GetCourseProgression(11).HasSynchronized);
+                BackendStandIn.UntilOnMainThread(() => exam.HasSynchronized && progression.GetCourseProgression(11).HasSynchronized);
                 Assert.Equal(new[] { 1001 }, scene.ServerProgress(11).Single().ContentsFinished);
                 lock (scene.Server.State) Assert.Equal("1004: 3 of 0,2,0,0", scene.Server.State.Exams.Select(e => e.ExamId + ": " + e.Score + " of " + string.Join(",", e.Answers)).Single());
 
                 progression.AddProgression(11, 0, 1, 1003);
                 Assert.True(progression.HasCompletedNode(11, 0, 0));
                 Assert.True(progression.HasCompletedContent(11, 0, 0, 1002)); // a passed node counts all its contents
-                scene.Until(() => progression.GetCourseProgression(11).HasSynchronized);
+                BackendStandIn.UntilOnMainThread(() => progression.GetCourseProgression(11).HasSynchronized);
                 Assert.Contains(scene.ServerProgress(11), p => p.NodeId == 1 && p.ContentsFinished.SequenceEqual(new[] { 1003 }));
 
                 // The app restarts: the progression reads its file back.
@@ -134,10 +128,10 @@ namespace LearningPlatform.Tests
                 DateTime saved = reloaded.LastFullSynchronizeDate;
                 Assert.True(saved > DateTime.MinValue);
                 reloaded.IsSynchronizationEnabled = true;
-                scene.Until(() => reloaded.LastFullSynchronizeDate > saved);
+                BackendStandIn.UntilOnMainThread(() => reloaded.LastFullSynchronizeDate > saved);
                 Assert.True(reloaded.RemoveProgression(11));
                 Assert.Equal((0, 0, 2), (reloaded.GetCourseProgression(11).LearningPathIndex, reloaded.GetCourseProgression(11).NodeIndex, reloaded.GetCourseProgression(11).Version));
-                scene.Until(() => scene.ServerProgress(11).Length == 0);
+                BackendStandIn.UntilOnMainThread(() => scene.ServerProgress(11).Length == 0);
                 Assert.Single(reloaded.GetExamResultsForCourse(11));
             }
         }
@@ -166,7 +160,7 @@ namespace LearningPlatform.Tests
 
                 Session.DefaultSession = scene.Session;
                 progression.SaveAndSynchronize();
-                scene.Until(() => progression.LastFullSynchronizeDate > DateTime.MinValue && progression.GetCourseProgression(12).HasSynchronized);
+                BackendStandIn.UntilOnMainThread(() => progression.LastFullSynchronizeDate > DateTime.MinValue && progression.GetCourseProgression(12).HasSynchronized);
 
                 ProfileProgression.CourseProgression ahead = progression.GetCourseProgression(11);
                 Assert.Equal("1/0: 1004", Where(ahead)); // the backend's: further on
@@ -176,7 +170,7 @@ namespace LearningPlatform.Tests
                 Assert.Equal((0, 0, 2), (cleared.LearningPathIndex, cleared.NodeIndex, cleared.Version)); // ours: a newer version
                 Assert.Equal("0/0: 1005", Where(progression.GetCourseProgression(12)));
                 Assert.Equal(new[] { 1005 }, scene.ServerProgress(12).Single().ContentsFinished); // ours, sent
-                scene.Until(() => scene.ServerProgress(13).Length == 0); // our clear, sent
+                BackendStandIn.UntilOnMainThread(() => scene.ServerProgress(13).Length == 0); // our clear, sent
                 Assert.Equal("1004: 1,0", progression.GetExamResults().Select(e => e.ContentID + ": " + string.Join(",", e.Answers)).Single());
                 Assert.False(log.Has("Unable to")); // nothing went under the other account's session, which the backend would refuse
             }
