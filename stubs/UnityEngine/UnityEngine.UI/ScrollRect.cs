@@ -9,6 +9,7 @@ namespace UnityEngine.UI
         public RectTransform content { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
+        public bool inertia { get; set; } = true;
 
         public virtual void OnBeginDrag(PointerEventData eventData) { }
 

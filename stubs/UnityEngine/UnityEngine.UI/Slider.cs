@@ -19,10 +19,12 @@ namespace UnityEngine.UI
         public float value { get { return current; } set { Set(value); } }
         public float minValue { get { return min; } set { min = value; Set(current); } }
         public float maxValue { get { return max; } set { max = value; Set(current); } }
+        /// <summary>Values are rounded to whole numbers.</summary>
+        public bool wholeNumbers { get; set; }
 
         void Set(float input)
         {
-            input = Mathf.Clamp(input, min, max);
+            input = Mathf.Clamp(wholeNumbers ? Mathf.Round(input) : input, min, max);
             if (input == current) return;
             current = input;
             onValueChanged?.Invoke(current);

@@ -52,6 +52,9 @@ namespace UnityEngine
         // UNITY_USER_AUTHORIZATION lists (comma separated, e.g. "WebCam"); unset, the user allows nothing.
         static readonly HashSet<UserAuthorization> authorized = new HashSet<UserAuthorization>();
 
+        /// <summary>Opens nothing (no browser or store here): the URL is logged.</summary>
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+
         public static bool HasUserAuthorization(UserAuthorization mode) { return authorized.Contains(mode); }
 
         public static AsyncOperation RequestUserAuthorization(UserAuthorization mode)

@@ -72,5 +72,10 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         /// <summary>The camera's drawing order: higher depths draw over lower ones.</summary>
         public float depth { get; set; }
+
+        /// <summary>The part of the target the camera draws to, in viewport units; its pixel size follows.</summary>
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public int pixelWidth { get { return (int)(rect.width * (targetTexture != null ? targetTexture.width : Screen.width)); } }
+        public int pixelHeight { get { return (int)(rect.height * (targetTexture != null ? targetTexture.height : Screen.height)); } }
     }
 }

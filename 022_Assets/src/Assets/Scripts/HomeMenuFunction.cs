@@ -335,7 +335,7 @@ namespace ApplicationUI
             List<Content> contents = new List<Content>();
 
             Course course = courses[0];
-            LearningPath[] learningPaths = course.LearningPaths;
+            LibraryContent.Database.LearningPath[] learningPaths = course.LearningPaths;
             for (int i = 0; i < learningPaths.Length; ++i)
             {
                 foreach (Content content in learningPaths[i].Contents)
@@ -376,7 +376,7 @@ namespace ApplicationUI
             List<Content> contents = new List<Content>();
 
             Course course = courses[0];
-            LearningPath[] learningPaths = course.LearningPaths;
+            LibraryContent.Database.LearningPath[] learningPaths = course.LearningPaths;
             for(int i = 0; i < learningPaths.Length; ++i)
             {
                 foreach(Content content in learningPaths[i].Contents)
@@ -854,7 +854,7 @@ namespace ApplicationUI
         public void SelectSubject(int subjectID)
         {
             ProfilesManager profilesManager = ProfilesManager.GetProfileManager(Application.persistentDataPath);
-            ProfilesSelection selection = profilesManager.Selection;
+            ProfileSelection selection = profilesManager.Selection;
             if (selection.HasSelectedProfile)
             {
                 int selectedProfile = selection.SelectedProfile;

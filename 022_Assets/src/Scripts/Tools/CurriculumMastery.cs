@@ -41,12 +41,12 @@ namespace ApplicationUI
 
         private MasteryCourse CreateMasteryCourse(ContentDatabase contentDatabase, Course course)
         {
-            LearningPath[] learningPaths = course.LearningPaths;
+            LibraryContent.Database.LearningPath[] learningPaths = course.LearningPaths;
             MasteryLevel[] masteryLevels = new MasteryLevel[learningPaths.Length];
 
             for (int i = 0; i < learningPaths.Length; i++)
             {
-                LearningPath learningPath = learningPaths[i];
+                LibraryContent.Database.LearningPath learningPath = learningPaths[i];
                 string levelName = learningPath.Name;
 
                 if (string.IsNullOrEmpty(levelName))

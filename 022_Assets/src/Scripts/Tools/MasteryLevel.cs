@@ -7,7 +7,7 @@ namespace ApplicationUI
 {
     public class MasteryLevel
     {
-        public MasteryLevel(LearningPath learningPath, string name)
+        public MasteryLevel(LibraryContent.Database.LearningPath learningPath, string name)
         {
             this.learningPath = learningPath;
             levelName = name;
@@ -17,7 +17,7 @@ namespace ApplicationUI
             exams = CreateExams();
         }
 
-        public LearningPath LearningPath
+        public LibraryContent.Database.LearningPath LearningPath
         {
             get { return learningPath; }
         }
@@ -90,7 +90,7 @@ namespace ApplicationUI
             }
         }
 
-        private static MasteryNode[] CreateNodes(LearningPath learningPath)
+        private static MasteryNode[] CreateNodes(LibraryContent.Database.LearningPath learningPath)
         {
             LearningPathNode[] learningPathNodes = learningPath.Nodes;
             MasteryNode[] nodes = new MasteryNode[learningPathNodes.Length];
@@ -179,7 +179,7 @@ namespace ApplicationUI
         }
 
         private string levelName = string.Empty;
-        private LearningPath learningPath;
+        private LibraryContent.Database.LearningPath learningPath;
         private MasteryNode[] nodes;
         private MasteryExam[] exams;
 

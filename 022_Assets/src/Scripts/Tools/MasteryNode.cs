@@ -55,7 +55,7 @@ namespace ApplicationUI
         public int CompletedContentCount(ProfileProgression profileProgression)
         {
             int numCompletedContent = 0;
-            LearningPath parentPath = learningPathNode.Parent;
+            LibraryContent.Database.LearningPath parentPath = learningPathNode.Parent;
             int pathIndex = parentPath.Index;
             Course parentCourse = parentPath.Parent;
             int courseID = parentCourse.ID;

@@ -178,6 +178,7 @@ namespace ApplicationUI
                 courseID = 0;
             }
 
+            ParentSubjectDetail.Instance.PopupIndex = courseIndex;
             ParentSubjectDetail.Instance.CourseID = courseID;
 
             ParentSubjectDetail.Instance.Initialize(medalCount, completedContentCount, contentCount);

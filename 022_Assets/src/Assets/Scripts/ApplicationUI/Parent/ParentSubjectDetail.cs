@@ -116,6 +116,9 @@ namespace ApplicationUI
 
         public int CourseID { get { return this.courseID; } set { this.courseID = value; } }
 
+        // Index of the course whose popup is shown.
+        public int PopupIndex { get; set; }
+
         private void Start()
         {
             if (mastery == null)

@@ -41,11 +41,29 @@ namespace CurlysWeather
                 return false;
             }
 
+            return RaycastUI().Exists(result => result.module is GraphicRaycaster);
+        }
+
+        /// <summary>
+        /// Is the pointer over this UI object or one of its children?
+        /// </summary>
+        public static bool IsTouchedThisUI(GameObject obj)
+        {
+            if (obj == null || EventSystem.current == null)
+            {
+                return false;
+            }
+
+            return RaycastUI().Exists(result => result.gameObject.transform.IsChildOf(obj.transform));
+        }
+
+        private static List<RaycastResult> RaycastUI()
+        {
             var eventData = new PointerEventData(EventSystem.current);
             eventData.position = PointerPosition();
             var results = new List<RaycastResult>();
             EventSystem.current.RaycastAll(eventData, results);
-            return results.Exists(result => result.module is GraphicRaycaster);
+            return results;
         }
 
         /// <summary>

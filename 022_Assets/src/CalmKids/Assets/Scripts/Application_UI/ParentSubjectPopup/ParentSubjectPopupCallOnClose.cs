@@ -13,11 +13,11 @@ namespace ApplicationUI
         /// Parent Subject Popup (API)
         /// </summary>
         [ScriptPort("parentSubjectPopup", "The Parent Subject Popup.")]
-        private InputPort<ApplicationUI.ParentSubjectPopup> parentSubjectPopup = new InputPort<ApplicationUI.ParentSubjectPopup>();
+        private InputPort<ApplicationUI.ParentSubjectDetail> parentSubjectPopup = new InputPort<ApplicationUI.ParentSubjectDetail>();
 
         protected override void OnExecuted()
         {
-            ApplicationUI.ParentSubjectPopup parentSubjectPopupInstance = parentSubjectPopup.GetValue();
+            ApplicationUI.ParentSubjectDetail parentSubjectPopupInstance = parentSubjectPopup.GetValue();
 
             if (parentSubjectPopupInstance != null)
             {

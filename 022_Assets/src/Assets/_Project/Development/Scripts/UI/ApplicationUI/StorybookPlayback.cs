@@ -1,6 +1,5 @@
 namespace ApplicationUI
 {
-    using LearningTranslation;
     using GaldeVio;
     using UnityEngine;
 

@@ -13,7 +13,7 @@ namespace ApplicationUI
         /// Parent Subject Popup (API)
         /// </summary>
         [ScriptPort("parentSubjectPopup", "The Parent Subject Popup.")]
-        private InputPort<ApplicationUI.ParentSubjectPopup> parentSubjectPopup = new InputPort<ApplicationUI.ParentSubjectPopup>();
+        private InputPort<ApplicationUI.ParentSubjectDetail> parentSubjectPopup = new InputPort<ApplicationUI.ParentSubjectDetail>();
 
         /// <summary>
         /// The popup index value to set for the Parent Subject Popup.
@@ -23,7 +23,7 @@ namespace ApplicationUI
 
         protected override void OnExecuted()
         {
-            ApplicationUI.ParentSubjectPopup parentSubjectPopupInstance = parentSubjectPopup.GetValue();
+            ApplicationUI.ParentSubjectDetail parentSubjectPopupInstance = parentSubjectPopup.GetValue();
 
             if (parentSubjectPopupInstance != null)
             {

@@ -305,16 +305,16 @@ namespace ApplicationUI
 
         public void OnAccountInitialize()
         {
-            CommonUI.Instance.OverlayLoading(displayValue: true, loadingTime: 0f);
+            CommonUI.Instance.OverlayLoading(flag: true, waitTime: 0f);
             if (!AppSystem.AppStateVariables.NetworkAccessAvailable || !AppSystem.AppStateVariables.BackendAccessAvailable)
             {
                 CommonUI.Instance.Notice(Localization.Localization.LT("DNS_FAILURE"));
-                CommonUI.Instance.OverlayLoading(displayValue: false, loadingTime: 0f);
+                CommonUI.Instance.OverlayLoading(flag: false, waitTime: 0f);
                 return;
             }
 
             ScreenMove("screen_Account");
-            CommonUI.Instance.OverlayLoading(displayValue: false, loadingTime: 0f);
+            CommonUI.Instance.OverlayLoading(flag: false, waitTime: 0f);
         }
 
         public void ScreenMove(string screenID)

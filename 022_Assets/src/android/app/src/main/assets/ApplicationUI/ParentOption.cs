@@ -151,7 +151,7 @@ namespace ApplicationUI
                 versionColor = new Color(1f, 1f, 1f, 1f);
                 versionImage.GetComponent<ButtonSound>().enabled = false;
 
-                versionText.text = Localization.Localization.LT(id: "NEWEST_VERSION");
+                versionText.text = Localization.Localization.LT(stringID: "NEWEST_VERSION");
                 versionText.color = new Color(0.3f, 0.7f, 1f, 1f);
             }
             else
@@ -159,7 +159,7 @@ namespace ApplicationUI
                 versionColor = new Color(0.6f, 0.6f, 0.6f, 1f);
                 versionImage.GetComponent<ButtonSound>().enabled = true;
 
-                versionText.text = Localization.Localization.LT(id: "OLD_VERSION");
+                versionText.text = Localization.Localization.LT(stringID: "OLD_VERSION");
                 versionText.color = versionColor;
             }
             versionImage.color = versionColor;
@@ -209,7 +209,7 @@ namespace ApplicationUI
         public void OnShowPrivacyPolicyPopup()
         {
             privacyPolicyPopup.SetActive(true);
-            contentText.text = Localization.Localization.LT(id: "PRIVACY_POLICY_CONTENT");
+            contentText.text = Localization.Localization.LT(stringID: "PRIVACY_POLICY_CONTENT");
             contentText.GetComponent<ContentSizeFitter>().SetLayoutVertical();
             contentRect.sizeDelta = new Vector2(x: 0, y: contentText.GetComponent<RectTransform>().rect.height);
             contentRect.localPosition = Vector3.zero;
@@ -232,32 +232,32 @@ namespace ApplicationUI
             {
                 case (int)SettingsOptionButton.HearingProtection:
                     backgroundSize.y = 320;
-                    title = Localization.Localization.LT(id: "HEARING_PROTECTION");
-                    desc = Localization.Localization.LT(id: "HEARING_PROTECTION_CONTENT");
+                    title = Localization.Localization.LT(stringID: "HEARING_PROTECTION");
+                    desc = Localization.Localization.LT(stringID: "HEARING_PROTECTION_CONTENT");
                     break;
 
                 case (int)SettingsOptionButton.HDVideo:
                     backgroundSize.y = 410;
-                    title = Localization.Localization.LT(id: "HD_VIDEO");
-                    desc = Localization.Localization.LT(id: "HD_VIDEO_CONTENT");
+                    title = Localization.Localization.LT(stringID: "HD_VIDEO");
+                    desc = Localization.Localization.LT(stringID: "HD_VIDEO_CONTENT");
                     break;
 
                 case (int)SettingsOptionButton.PreventSleepMode:
                     backgroundSize.y = 310;
-                    title = Localization.Localization.LT(id: "PREVENT_SLEEP_MODE");
-                    desc = Localization.Localization.LT(id: "PREVENT_SLEEP_MODE_CONTENT");
+                    title = Localization.Localization.LT(stringID: "PREVENT_SLEEP_MODE");
+                    desc = Localization.Localization.LT(stringID: "PREVENT_SLEEP_MODE_CONTENT");
                     break;
 
                 case (int)SettingsOptionButton.Storage:
                     backgroundSize.y = 300;
-                    title = Localization.Localization.LT(id: "STORAGE");
-                    desc = Localization.Localization.LT(id: "STORAGE_CONTENT");
+                    title = Localization.Localization.LT(stringID: "STORAGE");
+                    desc = Localization.Localization.LT(stringID: "STORAGE_CONTENT");
                     break;
 
                 case (int)SettingsOptionButton.CellularData:
                     backgroundSize.y = 350;
-                    title = Localization.Localization.LT(id: "CELLULAR_DATA");
-                    desc = Localization.Localization.LT(id: "CELLULAR_DATA_CONTENT");
+                    title = Localization.Localization.LT(stringID: "CELLULAR_DATA");
+                    desc = Localization.Localization.LT(stringID: "CELLULAR_DATA_CONTENT");
                     break;
             }
 
