@@ -92,9 +92,8 @@ namespace UnityEngine
                     object value = field.GetValue(source);
                     if (map != null && value is Object o && map.TryGetValue(o, out Object mapped)) value = mapped;
                     if (value is Events.UnityEventBase unityEvent) value = unityEvent.CopyPersistentCalls(map);
-                    if (map != null && (field.IsPublic || field.IsDefined(typeof(SerializeField))) && value is System.Collections.IList list && (value.GetType().IsArray || value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
-                        && list.Cast<object>().Any(i => i is Object o && map.ContainsKey(o)))
-                        value = CopyList(list, map); // a serialized array or list of objects of the copied tree: the copy's own, of their copies
+                    if (map != null && (field.IsPublic || field.IsDefined(typeof(SerializeField))) && value is System.Collections.IList list && (value.GetType().IsArray || value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)))
+                        value = CopyList(list, map); // a serialized array or list: the copy's own, holding the copies of the copied tree's objects
                     field.SetValue(target, value);
                 }
             }

@@ -169,7 +169,7 @@ namespace ApplicationUI
                 main.GetComponent<ParentSubjectDetailItem>().Initialize(pathIndex, course);
                 pathLists.Add(main);
 
-                lastInstanced = pathIndex;
+                lastInstanced = pathIndex + 1;
             }
 
             if (lastInstanced < 3)
