@@ -160,6 +160,9 @@ namespace ApplicationUI
         private void OnEnable()
         {
             kidsLockGameObject.SetActive(false);
+            videoPlayer = video.GetComponent<VideoPlayer>();
+            thumbnailTransform = thumbnail.GetComponent<RectTransform>();
+            videoTransform = video.GetComponent<RectTransform>();
             Initialize();
 
             //스크롤 초기화
