@@ -19,14 +19,14 @@ using Xunit;
 namespace LearningPlatform.Tests
 {
     /// <summary>
-    /// 022's home menu as its scene holds it, over the account screens' CommonUI and the backend stand-in: the app's
-    /// content database updated from the backend (its newer database, whose first course "Letters" has six contents
-    /// that are neither songs nor app links), the music player playing another playlist, the home and level select
-    /// screens, and the home menu with its daily button prefab, carousel video, thumbnail, video buttons and favourites button.
+    /// 022's home menu as its scene holds it, over the account screens' CommonUI and the backend stand-in: the bundled
+    /// content database (its first course "Letters" has six contents that are neither songs nor app links), the music
+    /// player playing another playlist, the home and level select screens, and the home menu with its daily button
+    /// prefab, carousel video, thumbnail, video buttons and favourites button.
     /// </summary>
     sealed class HomeMenuScene : IDisposable
     {
-        public static readonly int[] DailyChoices = { 1002, 1003, 1004, 1008, 1009, 1010 }; // Letters' contents, less songs (1001, 1006) and the app link (1011)
+        public static readonly int[] DailyChoices = { 1002, 1003, 1004, 1008, 1009, 1010 }; // Letters' contents, less the song (1001) and the app link (1011)
         public readonly AccountScreens Ui = new AccountScreens();
         public readonly BusRecorder Sleep = new BusRecorder("test.home.sleep", "PreventSleep");
         public readonly List<Content> Played = new List<Content>();
@@ -53,11 +53,6 @@ namespace LearningPlatform.Tests
             typeof(PersistentSettings).GetField("singletonInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             FavouritesManager.ClearCache();
             ContentPlaybackRequest.OnContentPlaybackRequest += Played.Add;
-            Library.Rerun(typeof(ContentDatabaseDownloader)); // the app's start updates the content database
-            ContentDatabaseDownloader.DatabaseIndexUrl = Ui.Server.BaseUrl + "content_db.index";
-            ContentDatabaseDownloader.CheckForUpdates();
-            Assert.True(Boot.FramesUntil(() => Library.Db.GetContentByID(1008) != null));
-
             AudioScene.Master(AudioScene.Mixer());
             Music = (MusicPlayer)Boot.Add(new GameObject("Music Player"), typeof(MusicPlayer), ("channel", "Music"), ("playlist", AudioScene.Playlist(AudioScene.Clip("Title", 3f))), ("crossFade", 0.5f));
             Video.GetComponent<VideoPlayer>().playOnAwake = false;
@@ -133,8 +128,6 @@ namespace LearningPlatform.Tests
             Ui.Dispose();
             FavouritesManager.ClearCache();
             favourites.ForEach(File.Delete);
-            Library.Rerun(typeof(ContentDatabaseDownloader));
-            Library.Restart(); // the bundled database again, for the tests that read it
         }
     }
 

@@ -507,7 +507,7 @@ namespace LearningPlatform.Tests
                 .Run();
 
             ContentDatabase db = Library.Db;
-            Content[] order = new[] { 1002, 1003, 1001, 1004, 1005, 1007, 1100, 1202, 1203, 1204 }.Select(db.GetContentByID).ToArray();
+            Content[] order = new[] { 1002, 1003, 1001, 1004, 1005, 1007, 1008, 1009, 1010, 1011, 1100, 1202, 1203, 1204 }.Select(db.GetContentByID).ToArray();
             Assert.Equal(new object[]
             {
                 order.Length, order, order.Skip(3).Take(5).ToArray(), new[] { order[2] }, new[] { order[1] }, order[1], 7L, 1,

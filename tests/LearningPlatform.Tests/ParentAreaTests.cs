@@ -178,20 +178,20 @@ namespace LearningPlatform.Tests
             Assert.Equal(("Noa", "2017", "001"), (Boot.Get<Text>(card, "mainName").text, Boot.Get<Text>(card, "mainAge").text, Boot.Get<Text>(card, "mainMedal").text));
             Assert.Same(Boot.Get<Sprite[]>(card, "mainIcons")[0], Boot.Get<Image>(card, "mainIcon").sprite);
             Assert.Equal("Subscribed: 2 courses", Boot.Get<Text>(card, "subscriptionText").text);
-            // Reading: 3 of its 5 contents; Stories: all 5, its medal shown
-            Assert.Equal(new[] { "60%", "100%" }, Enumerable.Range(0, 2).Select(i => Part<Text>(card, "circleClass", i, "progress").text));
-            Assert.Equal(new[] { 0.6f, 1f }, Enumerable.Range(0, 2).Select(i => Part<Image>(card, "circleClass", i, "circle").fillAmount));
+            // Reading: 3 of its 9 contents; Stories: all 5, its medal shown
+            Assert.Equal(new[] { "33%", "100%" }, Enumerable.Range(0, 2).Select(i => Part<Text>(card, "circleClass", i, "progress").text));
+            Assert.Equal(new[] { 0.33f, 1f }, Enumerable.Range(0, 2).Select(i => Part<Image>(card, "circleClass", i, "circle").fillAmount));
             Assert.Equal(new[] { false, true }, Enumerable.Range(0, 2).Select(i => Part<Image>(card, "circleClass", i, "medal").gameObject.activeSelf));
 
             card.OnSubjectShow(0);
-            Assert.Equal(("60%", "001"), (Boot.Get<Text>(subject, "topProgress").text, Boot.Get<Text>(subject, "topMedalCount").text));
-            Assert.Equal(new[] { "<color=#FFFFFFFF>3</color>/4 75% 001", "<color=#FFFFFFFF>0</color>/1 0% 000" }, Enumerable.Range(0, 2)
+            Assert.Equal(("33%", "001"), (Boot.Get<Text>(subject, "topProgress").text, Boot.Get<Text>(subject, "topMedalCount").text));
+            Assert.Equal(new[] { "<color=#FFFFFFFF>3</color>/8 37% 001", "<color=#FFFFFFFF>0</color>/1 0% 000" }, Enumerable.Range(0, 2)
                 .Select(i => Part<Text>(subject, "infomations", i, "rightNumberProgress").text + " " + Part<Text>(subject, "infomations", i, "rightProgress").text + " " + Part<Text>(subject, "infomations", i, "rightMedalCount").text));
 
             subject.OnPopupShow(0);
             Assert.True(popup.gameObject.activeSelf);
             Assert.Equal((0, 11), (popup.PopupIndex, popup.CourseID));
-            Assert.Equal(("001", "<color=#0df1ff>3</color>/4", "Reading"), (Boot.Get<Text>(popup, "mainMedal").text, Boot.Get<Text>(popup, "mainCount").text, Boot.Get<Text>(popup, "mainTitle").text));
+            Assert.Equal(("001", "<color=#0df1ff>3</color>/8", "Reading"), (Boot.Get<Text>(popup, "mainMedal").text, Boot.Get<Text>(popup, "mainCount").text, Boot.Get<Text>(popup, "mainTitle").text));
             Transform columns = Boot.Get<GameObject>(popup, "mainScrollContent").transform;
             ParentSubjectDetailItem[] months = columns.GetComponentsInChildren<ParentSubjectDetailItem>();
             Assert.Equal(new[] { "Month 1 100%", "Month 2 0%", " " }, months.Select(m => Boot.Get<Text>(m, "pathName").text + " " + (Boot.Get<GameObject>(m, "progressBG").activeSelf ? Boot.Get<Text>(m, "perText").text : "")));
@@ -375,16 +375,16 @@ namespace LearningPlatform.Tests
             Library.Restart();
             ProfileRecords.Clear();
             Subject reading = Library.Db.GetAllSubjects()[0];
-            Assert.Equal("1: 0/5 exams 0/1 medals 0 (0.00, 0.00)", Counts(ParentsStatistics.GetProgressForSubject(reading, null)));
+            Assert.Equal("1: 0/9 exams 0/1 medals 0 (0.00, 0.00)", Counts(ParentsStatistics.GetProgressForSubject(reading, null)));
 
             ProfileProgression progression = ProgressionManager.GetProfileProgression(7, 1);
             progression.AddProgression(11, 0, 0, 1001);
             progression.ReportExamResults(11, 1, 1004, new[] { 1, 1, 1, 1 }); // all wrong: taken all the same
             progression.ReportExamResults(11, 1, 1004, new[] { 0, 0, 0, 0 });
             ParentsStatistics.StatisticsData subject = ParentsStatistics.GetProgressForSubject(reading, progression);
-            Assert.Equal("1: 1/5 exams 1/1 medals 1 (0.20, 1.00)", Counts(subject));
-            Assert.Equal(new[] { "11: 1/4 exams 1/1 medals 1 (0.25, 1.00)", "12: 0/1 exams 0/0 medals 0 (0.00, 0.00)" }, subject.children.Select(Counts));
-            Assert.Equal(new[] { "101: 1/3 exams 0/0 medals 0 (0.33, 0.00)", "102: 0/1 exams 1/1 medals 1 (0.00, 1.00)" }, subject.children[0].children.Select(Counts));
+            Assert.Equal("1: 1/9 exams 1/1 medals 1 (0.11, 1.00)", Counts(subject));
+            Assert.Equal(new[] { "11: 1/8 exams 1/1 medals 1 (0.13, 1.00)", "12: 0/1 exams 0/0 medals 0 (0.00, 0.00)" }, subject.children.Select(Counts));
+            Assert.Equal(new[] { "101: 1/3 exams 0/0 medals 0 (0.33, 0.00)", "102: 0/5 exams 1/1 medals 1 (0.00, 1.00)" }, subject.children[0].children.Select(Counts));
             ProgressionManager.ClearCache();
             ProfileRecords.Clear();
         }
@@ -396,7 +396,7 @@ namespace LearningPlatform.Tests
             ProfileRecords.Clear();
             MasteryCourse letters = new CurriculumMastery().GetCourseWithID(11);
             Assert.Null(new CurriculumMastery().GetCourseWithID(99));
-            Assert.Equal(new[] { "Vowels 3 0", "Consonants 1 1" }, letters.Levels.Select(l => l.LevelName + " " + l.ContentCount + " " + l.ExamCount));
+            Assert.Equal(new[] { "Vowels 3 0", "Consonants 5 1" }, letters.Levels.Select(l => l.LevelName + " " + l.ContentCount + " " + l.ExamCount));
 
             ProfileProgression progression = ProgressionManager.GetProfileProgression(7, 1);
             progression.AddProgression(11, 0, 1, 1003);
