@@ -31,8 +31,6 @@ namespace LearningPlatform.Tests
         public readonly int Profile;
         public readonly ProfileProgression Progression;
         readonly GameObject prefabs = new GameObject("Parent Prefabs");
-        readonly Content exam = Library.Db.GetContentByID(1004);
-        readonly ContentParameter[] examParameters;
 
         public ParentArea()
         {
@@ -44,9 +42,6 @@ namespace LearningPlatform.Tests
             Assert.True(Boot.FramesUntil(() => Ui.Accounts.Manager.Information.SubscriptionInformation?.Type == SubscriptionType.Standard));
             Profile = Ui.Store.Listing.Profiles.Single();
             Progression = ProgressionManager.GetProfileProgression(Ui.Accounts.Manager.Information.AccountInformation.ID, Profile);
-            // The letter quiz asks for the keywords of its four questions.
-            examParameters = exam.Parameters;
-            Boot.Set(exam, "parameters", examParameters.Concat(new[] { "a", "e", "i", "o" }.Select(k => new ContentParameter("contentanswers", new[] { k }))).ToArray());
         }
 
         /// <summary>The settings as a restarted app has them, read anew from its settings.json.</summary>
@@ -129,7 +124,6 @@ namespace LearningPlatform.Tests
 
         public void Dispose()
         {
-            Boot.Set(exam, "parameters", examParameters);
             Ui.Dispose();
             LanguageLoader.SetLanguage("en");
             ResetSettings();
