@@ -15,6 +15,7 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
             textures = new Dictionary<string, Texture>(source.textures);
             floats = new Dictionary<string, float>(source.floats);
+            offsets = new Dictionary<string, Vector2>(source.offsets);
         }
 
         public Texture mainTexture { get; set; }
@@ -48,11 +49,11 @@ namespace UnityEngine
         public Texture GetTexture(string name) { return name == "_MainTex" ? mainTexture : textures.TryGetValue(name, out Texture value) ? value : null; }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0f; }
 
         Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(name, out Vector2 value) ? value : Vector2.zero; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0f; }
     }
 }
