@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using ApplicationUI;
 using Audio;
 using Favourites;
 using LibraryContent;
 using LibraryContent.Database;
 using Screens;
-using Settings;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -39,18 +36,9 @@ namespace LearningPlatform.Tests
         public HomeMenuFunction Home;
         readonly List<string> favourites = new List<string>();
 
-        /// <summary>Favourites are kept in the folder FavouritesManager fixes at its first use: the default one, as in the app.</summary>
-        static HomeMenuScene()
-        {
-            string previous = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-            RuntimeHelpers.RunClassConstructor(typeof(FavouritesManager).TypeHandle);
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
-        }
-
         public HomeMenuScene()
         {
-            typeof(PersistentSettings).GetField("singletonInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            ParentArea.ResetSettings();
             FavouritesManager.ClearCache();
             ContentPlaybackRequest.OnContentPlaybackRequest += Played.Add;
             AudioScene.Master(AudioScene.Mixer());

@@ -14,7 +14,8 @@ namespace LearningPlatform.Tests
 {
     /// <summary>
     /// Each profile's progression (035) and statistics (036), kept in the folders their managers fix at first use, as
-    /// in the app, where persistentDataPath never changes: the tests use them first on the default folder.
+    /// in the app, where persistentDataPath never changes: the tests use them first on the default folder (and so the
+    /// favourites' manager (018), which fixes its folder the same way).
     /// </summary>
     static class ProfileRecords
     {
@@ -26,6 +27,7 @@ namespace LearningPlatform.Tests
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
             RuntimeHelpers.RunClassConstructor(typeof(ProgressionManager).TypeHandle);
             RuntimeHelpers.RunClassConstructor(typeof(StatsManager).TypeHandle);
+            RuntimeHelpers.RunClassConstructor(typeof(Favourites.FavouritesManager).TypeHandle);
             ProgressionFolder = Path.Combine(Path.GetFullPath(Application.persistentDataPath), "user_progression");
             StatsFolder = Path.Combine(Path.GetFullPath(Application.persistentDataPath), "user_stats");
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previous);
