@@ -21,11 +21,6 @@ namespace CalmKakao
         /// <summary>Tells when the signed-in user's access token changes (signed in, refreshed or signed out).</summary>
         public static event System.Action OnAccessTokenUpdated;
 
-        /// <summary>The signed-in user's access token, null when nobody is signed in.</summary>
-        public static string AccessToken { get { return accessToken; } }
-
-        public static bool IsLoggedIn { get { return accessToken != null; } }
-
         /// <summary>Shows Kakao's sign-in; here the user leaves it without signing in.</summary>
         public static void Login(LoginFinished onFinished)
         {

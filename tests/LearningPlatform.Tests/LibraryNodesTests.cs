@@ -163,8 +163,6 @@ namespace LearningPlatform.Tests
             Library.Restart();
         }
 
-        static string Names(object items) { return string.Join(",", ((System.Collections.IEnumerable)items).Cast<object>()); }
-
         [Fact]
         public void DatabaseAndDownloaderNodesLookUpTheDatabase()
         {

@@ -46,7 +46,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void Stop() { foreach (AnimationState s in States().Values) s.Stop(); }
         public void Stop(string name) { this[name]?.Stop(); }
         public void Rewind() { foreach (AnimationState s in States().Values) s.time = 0f; }
     }

@@ -28,7 +28,7 @@ namespace UnityEngine
         {
             if (started) return;
             started = true;
-            var methods = new List<(RuntimeInitializeLoadType, MethodInfo)>();
+            var methods = new List<MethodInfo>();
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == "UnityEngine")))
             {
                 Type[] types;
@@ -36,11 +36,10 @@ namespace UnityEngine
                 foreach (Type type in types)
                     foreach (MethodInfo m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        var attribute = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-                        if (attribute != null && m.GetParameters().Length == 0) methods.Add((attribute.loadType, m));
+                        if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)) && m.GetParameters().Length == 0) methods.Add(m);
                     }
             }
-            foreach (var entry in methods.OrderBy(e => e.Item1 == RuntimeInitializeLoadType.BeforeSceneLoad ? 0 : 1)) Invoke(null, entry.Item2, null);
+            foreach (MethodInfo m in methods) Invoke(null, m, null);
         }
 
         /// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, end of frame, destruction.</summary>

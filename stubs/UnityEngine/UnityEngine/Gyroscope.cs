@@ -7,6 +7,5 @@ namespace UnityEngine
 
         public bool enabled { get; set; }
         public Vector3 rotationRateUnbiased { get { return Vector3.zero; } }
-        public Vector3 rotationRate { get { return Vector3.zero; } }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Material: keeps its name, shader, main texture and the colour, texture and float properties set
+// Stand-in for Unity's Material: keeps its name, shader, main texture and the colour properties and texture offsets set
 // on it; nothing is drawn.
 using System.Collections.Generic;
 
@@ -13,8 +13,6 @@ namespace UnityEngine
             mainTexture = source.mainTexture;
             shader = source.shader;
             colors = new Dictionary<string, Color>(source.colors);
-            textures = new Dictionary<string, Texture>(source.textures);
-            floats = new Dictionary<string, float>(source.floats);
             offsets = new Dictionary<string, Vector2>(source.offsets);
         }
 
@@ -26,8 +24,6 @@ namespace UnityEngine
         public Texture GetTexture(int nameID) { return textureIds.TryGetValue(nameID, out Texture value) ? value : null; }
 
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public Material(Shader shader) : this(shader.name) { this.shader = shader; }
 
@@ -39,17 +35,14 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { return colors.TryGetValue(name, out Color value) ? value : Color.white; }
 
-        /// <summary>"_MainTex" is the main texture.</summary>
+        /// <summary>"_MainTex" is the main texture; the others draw nothing here.</summary>
         public void SetTexture(string name, Texture value)
         {
             if (name == "_MainTex") mainTexture = value;
-            else textures[name] = value;
         }
 
-        public Texture GetTexture(string name) { return name == "_MainTex" ? mainTexture : textures.TryGetValue(name, out Texture value) ? value : null; }
-
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0f; }
+        /// <summary>Draws nothing here.</summary>
+        public void SetFloat(string name, float value) { }
 
         Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 

@@ -15,8 +15,6 @@ namespace UnityEngine
         /// <summary>The colour set under the name; clear (all zero) if none is.</summary>
         public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
 
-        public void Clear() { colors.Clear(); }
-
         internal void CopyFrom(MaterialPropertyBlock other)
         {
             colors.Clear();

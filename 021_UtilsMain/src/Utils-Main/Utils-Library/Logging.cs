@@ -52,16 +52,6 @@ namespace Utils
 		}
 
 		/// <summary>
-		/// Logs a warning message.
-		/// </summary>
-		public static void LogWarning(string text)
-		{
-			ILogger current = logger;
-			if(current != null)
-				current.LogWarning(text);
-		}
-
-		/// <summary>
 		/// Logs an error message.
 		/// </summary>
 		public static void LogError(string text)

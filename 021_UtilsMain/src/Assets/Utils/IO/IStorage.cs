@@ -15,11 +15,6 @@ namespace Utils.IO
 
         bool ContainsKey(string key);
 
-        /// <summary>
-        /// Gets a value stored with <see cref="SetData{T}"/>; false if the key is missing or does not hold a T.
-        /// </summary>
-        bool TryGetData<T>(string key, out T data);
-
         bool TryGetByteData(string key, out byte[] data);
 
         /// <summary>
