@@ -1,4 +1,4 @@
-// Stand-in for Unity's RectOffset: the left, right, top and bottom offsets of a rectangle's edges.
+// Stand-in for Unity's RectOffset: offsets of a rectangle's edges (the top and bottom ones that layouts set here).
 using System;
 
 namespace UnityEngine
@@ -6,8 +6,6 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        public int left { get; set; }
-        public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
     }
