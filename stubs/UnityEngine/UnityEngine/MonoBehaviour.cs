@@ -8,28 +8,28 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
         /// <summary>Starts the named coroutine method with its one argument; StopCoroutine(methodName) stops it.</summary>
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName, object value) { return StartNamedCoroutine(methodName, value); }
+
+        /// <summary>Starts the named coroutine method (without arguments); StopCoroutine(methodName) stops it.</summary>
+        public Coroutine StartCoroutine(string methodName) { return StartNamedCoroutine(methodName); }
+
+        Coroutine StartNamedCoroutine(string methodName, params object[] args)
         {
-            var method = System.Linq.Enumerable.First(GetType().GetMethods(Engine.MessageFlags), m => m.Name == methodName && m.GetParameters().Length == 1);
-            Coroutine coroutine = StartCoroutine((IEnumerator)method.Invoke(this, new[] { value }));
+            Coroutine coroutine = StartCoroutine((IEnumerator)Method(methodName, args.Length).Invoke(this, args));
             coroutine.methodName = methodName;
             return coroutine;
         }
 
-        /// <summary>Starts the named coroutine method (without arguments); StopCoroutine(methodName) stops it.</summary>
-        public Coroutine StartCoroutine(string methodName)
+        /// <summary>The script's method of the name that takes that many arguments.</summary>
+        System.Reflection.MethodInfo Method(string name, int parameters)
         {
-            var method = System.Linq.Enumerable.First(GetType().GetMethods(Engine.MessageFlags), m => m.Name == methodName && m.GetParameters().Length == 0);
-            Coroutine coroutine = StartCoroutine((IEnumerator)method.Invoke(this, null));
-            coroutine.methodName = methodName;
-            return coroutine;
+            return System.Linq.Enumerable.First(GetType().GetMethods(Engine.MessageFlags), m => m.Name == name && m.GetParameters().Length == parameters);
         }
 
         /// <summary>Calls the named method (without arguments) after the time, in seconds of game time.</summary>
         public void Invoke(string methodName, float time)
         {
-            var method = System.Linq.Enumerable.First(GetType().GetMethods(Engine.MessageFlags), m => m.Name == methodName && m.GetParameters().Length == 0);
-            StartCoroutine(InvokeAfter(method, time)).methodName = nameof(Invoke); // CancelInvoke stops it by that name
+            StartCoroutine(InvokeAfter(Method(methodName, 0), time)).methodName = nameof(Invoke); // CancelInvoke stops it by that name
         }
 
         IEnumerator InvokeAfter(System.Reflection.MethodInfo method, float time)
