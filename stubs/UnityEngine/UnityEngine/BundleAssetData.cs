@@ -6,11 +6,9 @@
 // string naming another asset of the bundle, or "/path" naming an object of the prefab's own tree ("/" its root); a
 // component field takes that object's component of the field's type.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -27,20 +25,14 @@ namespace UnityEngine
                         var fills = new List<(Component, JsonElement)>();
                         GameObject root = Build(prefab.RootElement, null, fills);
                         foreach (var (component, fields) in fills)
-                        {
                             JsonUtility.FromJsonOverwrite(fields.GetRawText(), component, (reference, type) => Resolve(reference, type, bundle, root));
-                            Refer(component, fields, bundle, root);
-                        }
                         return root;
                     }
                 case ".asset":
                     using (JsonDocument asset = JsonDocument.Parse(File.ReadAllText(file)))
                     {
                         return ScriptableObject.Create(FindType(asset.RootElement.GetProperty("m_Script").GetString()), so =>
-                        {
-                            JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so, (reference, type) => Resolve(reference, type, bundle, null));
-                            Refer(so, asset.RootElement, bundle, null);
-                        });
+                            JsonUtility.FromJsonOverwrite(asset.RootElement.GetRawText(), so, (reference, type) => Resolve(reference, type, bundle, null)));
                     }
                 case ".png": case ".jpg": case ".jpeg":
                     return ImageConversion.LoadTexture(file);
@@ -73,27 +65,6 @@ namespace UnityEngine
         {
             Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(fullName)).FirstOrDefault(t => t != null);
             return type ?? throw new TypeLoadException("No class " + fullName + " for a bundle asset.");
-        }
-
-        // Sets the fields holding objects from their references in the data.
-        static void Refer(object target, JsonElement fields, AssetBundle bundle, GameObject root)
-        {
-            foreach (JsonProperty property in fields.EnumerateObject())
-            {
-                FieldInfo field = null;
-                for (Type t = target.GetType(); t != null && field == null; t = t.BaseType)
-                    field = t.GetField(property.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field == null) continue;
-                Type type = field.FieldType;
-                Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && typeof(IList).IsAssignableFrom(type) ? type.GetGenericArguments()[0] : null;
-                if (typeof(Object).IsAssignableFrom(type) && property.Value.ValueKind == JsonValueKind.String)
-                    field.SetValue(target, Resolve(property.Value.GetString(), type, bundle, root));
-                else if (element != null && typeof(Object).IsAssignableFrom(element) && property.Value.ValueKind == JsonValueKind.Array)
-                {
-                    List<object> items = property.Value.EnumerateArray().Select(i => (object)Resolve(i.GetString(), element, bundle, root)).ToList();
-                    field.SetValue(target, JsonUtility.NewList(type, element, items));
-                }
-            }
         }
 
         static Object Resolve(string reference, Type type, AssetBundle bundle, GameObject root)
