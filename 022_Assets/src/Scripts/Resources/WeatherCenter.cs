@@ -31,9 +31,6 @@ namespace CurlysWeather
 		public static event System.Action<int, int>							OnWindLevelChanged			= (a, b) => {};			// 바람세기가 변경되었다.
 		public static event System.Action<bool>								OnDayNightChanged			= (a)		=> {};			// 낮밤이 변경되었다.
 
-		// Condition types of the behaviour tree. (CheckCondition)
-		public enum ID { TEMPERATURE = 4, WIND = 5 }
-
 		// Property
 		public static bool IsDay { get { return isDay; } private set { isDay = value; } }
 

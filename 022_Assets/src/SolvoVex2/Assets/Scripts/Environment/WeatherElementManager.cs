@@ -417,8 +417,8 @@ namespace CurlysWeather
 					Sequencer seq = new Sequencer(blackboard);
 
 					MetaInfoTemperatureWindChangePerWeather info = MetaTableTemperatureWindChangePerWeather.GetInfo(condition.Weather.Value);
-					seq.AddChild(new CheckCondition((int)WeatherCenter.ID.TEMPERATURE, info.TemperatureConditionOperator, info.TemperatureConditionValue, false))
-						.AddChild(new CheckCondition((int)WeatherCenter.ID.WIND, info.WindConditionOperator, info.WindConditionValue, false));
+					seq.AddChild(new CheckCondition(Enums.WeatherType.TEMPERATURE, info.TemperatureConditionOperator, info.TemperatureConditionValue, false))
+						.AddChild(new CheckCondition(Enums.WeatherType.WIND, info.WindConditionOperator, info.WindConditionValue, false));
 
 					condition.ActivateButton.interactable = (seq.Run()) ? true : false;
 				}
