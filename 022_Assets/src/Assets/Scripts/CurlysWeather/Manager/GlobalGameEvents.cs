@@ -60,11 +60,6 @@ namespace CurlysWeather
             if (OnChangedCloth != null) OnChangedCloth(gotCloth);
         }
 
-        public static void UsingItem(bool usingItem)
-        {
-            if (OnUsingItem != null) OnUsingItem(usingItem);
-        }
-
         public static void ChangedHasItem(bool hasItem)
         {
             if (OnChangedHasItem != null) OnChangedHasItem(hasItem);
