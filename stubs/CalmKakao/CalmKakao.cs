@@ -1,7 +1,7 @@
-// Stand-in for CalmKakao, the app's Kakao SDK plugin (sign-in with a Kakao account, sign-out, the session's access
-// token). Kakao's sign-in page can't be shown here and nobody completes it: a login ends cancelled on the next frame
-// and leaves nobody signed in; a logout with nobody signed in is refused. Answers come on the main thread, in a frame
-// after the call, as the plugin's messages to its object do.
+// Stand-in for CalmKakao, the app's Kakao SDK plugin (sign-in with a Kakao account, sign-out). Kakao's sign-in page
+// can't be shown here and nobody completes it: a login ends cancelled on the next frame and leaves nobody signed in; a
+// logout with nobody signed in is refused. Answers come on the main thread, in a frame after the call, as the plugin's
+// messages to its object do.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,11 +15,7 @@ namespace CalmKakao
         public delegate void LoginFinished(bool successful, string accessToken, string error);
         public delegate void LogoutFinished(bool successful, string error);
 
-        static string accessToken;
         static CalmKakaoMessages messages;
-
-        /// <summary>Tells when the signed-in user's access token changes (signed in, refreshed or signed out).</summary>
-        public static event System.Action OnAccessTokenUpdated;
 
         /// <summary>Shows Kakao's sign-in; here the user leaves it without signing in.</summary>
         public static void Login(LoginFinished onFinished)
@@ -27,20 +23,10 @@ namespace CalmKakao
             Answer(() => { if (onFinished != null) onFinished(false, null, LoginCancelled); });
         }
 
-        /// <summary>Signs the user out of Kakao.</summary>
+        /// <summary>Signs the user out of Kakao; here nobody is signed in.</summary>
         public static void Logout(LogoutFinished onFinished)
         {
-            Answer(() =>
-            {
-                if (accessToken == null)
-                {
-                    if (onFinished != null) onFinished(false, NotLoggedIn);
-                    return;
-                }
-                accessToken = null;
-                if (OnAccessTokenUpdated != null) OnAccessTokenUpdated();
-                if (onFinished != null) onFinished(true, null);
-            });
+            Answer(() => { if (onFinished != null) onFinished(false, NotLoggedIn); });
         }
 
         static void Answer(System.Action answer)
