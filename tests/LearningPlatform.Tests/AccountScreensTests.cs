@@ -141,9 +141,9 @@ namespace LearningPlatform.Tests
             return account;
         }
 
-        public static T Part<T>(AccountScreen account, string group, string field)
+        public static T Part<T>(object owner, string group, string field)
         {
-            return Boot.Get<T>(Boot.Get<object>(account, group), field);
+            return Boot.Get<T>(Boot.Get<object>(owner, group), field);
         }
 
         /// <summary>

@@ -28,8 +28,7 @@ namespace LearningPlatform.Tests
             ResourceScene.Reset();
             var s = new ActivityScene { Host = new TestContentHost() };
             s.Host.Set();
-            ContentApplication.ContentStartupParameters.ClearAllStartupParameters();
-            if (contentID != 0) Library.Db.GetContentByID(contentID).ApplyParameters();
+            Library.Db.GetContentByID(contentID).ApplyParameters();
             AudioScene.Master(AudioScene.Mixer());
             s.Objects();
             return s;
@@ -53,12 +52,7 @@ namespace LearningPlatform.Tests
             return s;
         }
 
-        public GameObject Ui(string name, GameObject parent, params Type[] components)
-        {
-            var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
+        public GameObject Ui(string name, GameObject parent, params Type[] components) { return ReaderScene.Ui(name, parent.transform, components); }
 
         /// <summary>A legacy Animation holding clips of the given names, a second long each.</summary>
         public static Animation Clips(GameObject go, params string[] names)
@@ -77,7 +71,7 @@ namespace LearningPlatform.Tests
         /// <summary>Runs frames until the clip plays (so many seconds at most).</summary>
         public static bool Plays(string clip, float seconds = 10f)
         {
-            return Engine.RunUntil(() => Playing().Contains(clip), Mathf.RoundToInt(seconds / Engine.FrameTime));
+            return Seconds(() => Playing().Contains(clip), seconds);
         }
 
         /// <summary>The mouse pressed over a world point, dragged to another over some frames and let go there.</summary>

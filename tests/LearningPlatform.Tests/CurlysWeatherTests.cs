@@ -46,16 +46,17 @@ namespace LearningPlatform.Tests
             s.Prefabs = new GameObject("Prefabs");
             s.Prefabs.SetActive(false);
 
+            var moods = Moods.Select(m => (m, false)).Concat(Triggers.Select(t => (t, true))).ToArray(); // Bool parameters and triggers
             s.Character = new GameObject("Character", typeof(BoxCollider));
             s.Curly = Child(s.Character, "Curly", typeof(Animator)).GetComponent<Animator>();
-            s.Curly.runtimeAnimatorController = Controller();
+            s.Curly.runtimeAnimatorController = MapScene.Controller(moods);
             Child(s.Character, "Hand", typeof(Rigidbody2D));
             Boot.Add(s.Character, typeof(EquipmentManager), ("loadedItems", items ?? ScriptableObject.CreateInstance<ItemObjectList>()));
             s.Character.AddComponent<CharacterDrag>();
             s.Character.AddComponent<CharacterSpecifyPosition>();
             var eccos = new GameObject("Eccos");
             s.Ecco = Child(eccos, "Ecco", typeof(Animator)).GetComponent<Animator>();
-            s.Ecco.runtimeAnimatorController = Controller();
+            s.Ecco.runtimeAnimatorController = MapScene.Controller(moods);
 
             s.Effects = new GameObject("Effects");
             var filter = Child(s.Effects, "Filter");
@@ -63,7 +64,7 @@ namespace LearningPlatform.Tests
             Boot.Add(filter, typeof(FilterEffect), ("alphaRain", 0.4f), ("alphaSnow", 0.5f), ("alphaThunder", 0.6f), ("alphaBlizzard", 0.7f), ("alphaTyphoon", 0.8f));
             var thunder = Child(s.Effects, "THUNDER");
             GameObject bolt = Child(thunder, "Bolt", typeof(SpriteRenderer)), flash = Child(thunder, "Flash", typeof(SpriteRenderer));
-            Child(thunder, "Sound", typeof(AudioSource)).GetComponent<AudioSource>().clip = Clip("Thunder");
+            Child(thunder, "Sound", typeof(AudioSource)).GetComponent<AudioSource>().clip = AudioScene.Clip("Thunder", 1f);
             Boot.Add(thunder, typeof(ThunderEffect), ("thunder", bolt.transform), ("thunderLight", flash.transform), ("thunderTime", 0.5f));
             foreach (string name in new[] { "CLOUD1", "CLOUD2" })
             {
@@ -129,7 +130,7 @@ namespace LearningPlatform.Tests
             Button Special(string name) { return Canvas.transform.Find(name).GetComponent<Button>(); }
             return (WeatherElementManager)Boot.Add(clouds, typeof(WeatherElementManager), ("cloudPrefab", cloud), ("lightningButton", Special("Lightning")),
                 ("tornadoButton", Special("Tornado")), ("typhoonButton", Special("Typhoon")), ("normalCloudSprites", art), ("darkCloudSprites", art),
-                ("whiteCloudSprites", art), ("createCloudAudio", Clip("Pop")), ("deleteCloudAudio", Clip("Puff")));
+                ("whiteCloudSprites", art), ("createCloudAudio", AudioScene.Clip("Pop", 1f)), ("deleteCloudAudio", AudioScene.Clip("Puff", 1f)));
         }
 
         /// <summary>Waits for the weather name sign to finish: it blocks input meanwhile.</summary>
@@ -155,15 +156,7 @@ namespace LearningPlatform.Tests
             return go;
         }
 
-        public static AudioClip Clip(string name) { return AudioClip.Create(name, 44100, 1, 44100, false); }
-
         public static Sprite Art() { return Sprite.Create(new Texture2D(4, 4), new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f)); }
-
-        static RuntimeAnimatorController Controller()
-        {
-            return new RuntimeAnimatorController(Moods.Select(m => new AnimatorControllerParameter { name = m })
-                .Concat(Triggers.Select(t => new AnimatorControllerParameter { name = t, type = AnimatorControllerParameterType.Trigger })).ToArray());
-        }
 
         /// <summary>A click of a UI object through the EventSystem, as a tap.</summary>
         public static void Click(GameObject target)
@@ -441,7 +434,7 @@ namespace LearningPlatform.Tests
             var scene = WeatherScene.Build();
             WeatherElementManager clouds = scene.Clouds();
             var narration = ScriptableObject.CreateInstance<AudioClipList>();
-            Boot.Set(narration, "clips", new System.Collections.Generic.List<AudioClip> { WeatherScene.Clip("Narration_Sun"), WeatherScene.Clip("Narration_Raindrop") });
+            Boot.Set(narration, "clips", new System.Collections.Generic.List<AudioClip> { AudioScene.Clip("Narration_Sun", 1f), AudioScene.Clip("Narration_Raindrop", 1f) });
             var photos = ScriptableObject.CreateInstance<ItemSpriteArrayList>();
             Boot.Set(photos, "list", new System.Collections.Generic.List<ItemSpriteArrayList.ItemSprites> { new ItemSpriteArrayList.ItemSprites { name = "photo_rain", sprites = new[] { WeatherScene.Art(), WeatherScene.Art() } } });
             var panel = scene.Ui("Information", new Vector2(960f, 540f), new Vector2(600f, 400f));
@@ -625,7 +618,7 @@ namespace LearningPlatform.Tests
             foreach (int level in new[] { 2, 3, 4 })
             {
                 var source = WeatherScene.Child(windSounds, "Wind " + level, typeof(AudioSource)).GetComponent<AudioSource>();
-                source.clip = WeatherScene.Clip("Wind");
+                source.clip = AudioScene.Clip("Wind", 1f);
                 source.loop = true;
             }
             windSounds.AddComponent<WindSoundEffect>();

@@ -38,7 +38,7 @@ namespace LearningPlatform.Tests
 
         public HomeMenuScene()
         {
-            ParentArea.ResetSettings();
+            SettingsTests.Restarted();
             FavouritesManager.ClearCache();
             ContentPlaybackRequest.OnContentPlaybackRequest += Played.Add;
             AudioScene.Master(AudioScene.Mixer());

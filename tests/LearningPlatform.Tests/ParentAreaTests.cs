@@ -35,20 +35,13 @@ namespace LearningPlatform.Tests
         public ParentArea()
         {
             prefabs.SetActive(false);
-            ResetSettings();
+            SettingsTests.Restarted();
             Ui.AccountMade("Noa");
             Ui.Server.State.FindAccount(AccountScreens.Email).StandardExpiry = DateTime.UtcNow.AddDays(30);
             Ui.LogIn(1);
             Assert.True(Boot.FramesUntil(() => Ui.Accounts.Manager.Information.SubscriptionInformation?.Type == SubscriptionType.Standard));
             Profile = Ui.Store.Listing.Profiles.Single();
             Progression = ProgressionManager.GetProfileProgression(Ui.Accounts.Manager.Information.AccountInformation.ID, Profile);
-        }
-
-        /// <summary>The settings as a restarted app has them, read anew from its settings.json.</summary>
-        public static PersistentSettings ResetSettings()
-        {
-            typeof(PersistentSettings).GetField("singletonInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            return PersistentSettings.Instance();
         }
 
         static Sprite[] Sprites(int count)
@@ -126,7 +119,7 @@ namespace LearningPlatform.Tests
         {
             Ui.Dispose();
             LanguageLoader.SetLanguage("en");
-            ResetSettings();
+            SettingsTests.Restarted();
         }
     }
 
@@ -143,11 +136,6 @@ namespace LearningPlatform.Tests
         static T Part<T>(object owner, string group, int index, string field)
         {
             return Boot.Get<T>(((Array)Boot.Get<object>(owner, group)).GetValue(index), field);
-        }
-
-        static T Part<T>(object owner, string group, string field)
-        {
-            return Boot.Get<T>(Boot.Get<object>(owner, group), field);
         }
 
         [Fact]
@@ -235,17 +223,17 @@ namespace LearningPlatform.Tests
             Assert.True(mixer.GetFloat("Volume", out float volume));
             Assert.Equal((-20f, 0.5f), (volume, music.MusicVolume));
             Assert.Same(toggles[1], Toggle(SettingsToggleButton.CellularData).sprite);
-            SettingsOption saved = ParentArea.ResetSettings().settingsOption;
+            SettingsOption saved = SettingsTests.Restarted().settingsOption;
             Assert.Equal((true, true, true, false), (saved.Sound, saved.HDVideo, saved.SleepMode, saved.CellularData));
             options.OnToggle((int)SettingsToggleButton.HearingProtection);
             mixer.GetFloat("Volume", out volume);
-            Assert.Equal((0f, 1f, false), (volume, music.MusicVolume, ParentArea.ResetSettings().settingsOption.Sound));
+            Assert.Equal((0f, 1f, false), (volume, music.MusicVolume, SettingsTests.Restarted().settingsOption.Sound));
 
             // The cache size: the slider's steps are the sizes offered.
             Assert.Equal((2f, "1.00GB"), (options.storageSlider.value, Boot.Get<Text>(options, "storageText").text));
             options.storageSlider.value = 1;
             Assert.Equal("512MB", Boot.Get<Text>(options, "storageText").text);
-            Assert.Equal((512L << 20, 512L << 20), (ParentArea.ResetSettings().settingsOption.CacheStorageLimitBytes, ContentApplication.ContentCache.CacheSizeLimit));
+            Assert.Equal((512L << 20, 512L << 20), (SettingsTests.Restarted().settingsOption.CacheStorageLimitBytes, ContentApplication.ContentCache.CacheSizeLimit));
             options.storageSlider.value = 9;
             Assert.Equal((2L << 30, "2.00GB"), (PersistentSettings.Instance().settingsOption.CacheStorageLimitBytes, Boot.Get<Text>(options, "storageText").text));
 
@@ -262,11 +250,11 @@ namespace LearningPlatform.Tests
             Assert.Equal((true, true), (options.GetOptionValue((int)SettingsToggleButton.HDVideo), options.GetOptionValue((int)SettingsToggleButton.NoSleepMode)));
 
             options.OnShowHelpPopup((int)SettingsOptionButton.Storage);
-            Assert.True(Part<GameObject>(options, "helpPopup", "backGround").activeSelf);
-            Assert.Equal(("Storage", "How much space downloaded contents may take on this device.", new Vector2(1000, 300)), (Part<Text>(options, "helpPopup", "title").text,
-                Part<Text>(options, "helpPopup", "desc").text, Part<Image>(options, "helpPopup", "backGroundImage").rectTransform.sizeDelta));
+            Assert.True(AccountScreens.Part<GameObject>(options, "helpPopup", "backGround").activeSelf);
+            Assert.Equal(("Storage", "How much space downloaded contents may take on this device.", new Vector2(1000, 300)), (AccountScreens.Part<Text>(options, "helpPopup", "title").text,
+                AccountScreens.Part<Text>(options, "helpPopup", "desc").text, AccountScreens.Part<Image>(options, "helpPopup", "backGroundImage").rectTransform.sizeDelta));
             options.OnCloseHelpPopup();
-            Assert.False(Part<GameObject>(options, "helpPopup", "backGround").activeSelf);
+            Assert.False(AccountScreens.Part<GameObject>(options, "helpPopup", "backGround").activeSelf);
 
             Transform[] panels = Boot.Get<Transform[]>(options, "guidePenals");
             panels[1].localPosition = new Vector3(0, -400, 0);
@@ -379,7 +367,6 @@ namespace LearningPlatform.Tests
             Assert.Equal("1: 1/9 exams 1/1 medals 1 (0.11, 1.00)", Counts(subject));
             Assert.Equal(new[] { "11: 1/8 exams 1/1 medals 1 (0.13, 1.00)", "12: 0/1 exams 0/0 medals 0 (0.00, 0.00)" }, subject.children.Select(Counts));
             Assert.Equal(new[] { "101: 1/3 exams 0/0 medals 0 (0.33, 0.00)", "102: 0/5 exams 1/1 medals 1 (0.00, 1.00)" }, subject.children[0].children.Select(Counts));
-            ProgressionManager.ClearCache();
             ProfileRecords.Clear();
         }
 
@@ -408,7 +395,6 @@ namespace LearningPlatform.Tests
 
             exam.UpdateKeywords(new[] { new ContentParameter("contentanswers", "sun"), new ContentParameter("questions", 2), new ContentParameter("contentanswers", new[] { "moon", "night" }) });
             Assert.Equal(new[] { "sun", "moon" }, exam.Keywords);
-            ProgressionManager.ClearCache();
             ProfileRecords.Clear();
         }
 
@@ -418,7 +404,7 @@ namespace LearningPlatform.Tests
             using (var ui = new AccountScreens())
             {
                 ContentApplication.ContentCache.InitializeStorage();
-                PersistentSettings settings = ParentArea.ResetSettings();
+                PersistentSettings settings = SettingsTests.Restarted();
                 settings.settingsOption.HDVideo = true;
                 settings.settingsOption.CacheStorageLimitBytes = 1L << 30;
                 settings.SettingsSaveData();
@@ -428,7 +414,7 @@ namespace LearningPlatform.Tests
                 options.OnToggle((int)SettingsToggleButton.HDVideo);
                 string[] errors = LogCapture.Errors(() => options.OnToggle((int)SettingsToggleButton.HearingProtection));
                 Assert.Equal(new[] { "Can't set hearing protection volume. No audio master." }, errors);
-                SettingsOption saved = ParentArea.ResetSettings().settingsOption;
+                SettingsOption saved = SettingsTests.Restarted().settingsOption;
                 Assert.Equal((true, false), (saved.Sound, saved.HDVideo));
 
                 // Without preset sizes the slider runs from 256 MB to 2 GB.
@@ -440,9 +426,9 @@ namespace LearningPlatform.Tests
                     sizes.Add(Boot.Get<Text>(options, "storageText").text + " " + ContentApplication.ContentCache.CacheSizeLimit / (1 << 20));
                 }
                 Assert.Equal(new[] { "1.13GB 1152", "256MB 256", "2.00GB 2048" }, sizes);
-                Assert.Equal(2048L << 20, ParentArea.ResetSettings().settingsOption.CacheStorageLimitBytes);
+                Assert.Equal(2048L << 20, SettingsTests.Restarted().settingsOption.CacheStorageLimitBytes);
             }
-            ParentArea.ResetSettings();
+            SettingsTests.Restarted();
         }
     }
 }

@@ -20,13 +20,6 @@ namespace LearningPlatform.Tests
 
         public void Dispose() { Directory.Delete(bundleFolder, true); }
 
-        static GameObject BasicScreen(string id)
-        {
-            var content = new GameObject(id + " content");
-            Boot.Add(new GameObject(id), "Screens.BasicScreen", ("uniqueScreenID", id), ("screenObject", content));
-            return content;
-        }
-
         static Animator AnimatedScreen(string id)
         {
             var content = new GameObject(id + " content");
@@ -43,7 +36,7 @@ namespace LearningPlatform.Tests
             string path = Path.Combine(bundleFolder, id);
             File.WriteAllText(path, "scene: Assets/Screens/" + id + ".unity\n");
             UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = null;
-            onLoaded = (scene, mode) => { if (scene.name == id) { SceneManager.sceneLoaded -= onLoaded; BasicScreen(id); } };
+            onLoaded = (scene, mode) => { if (scene.name == id) { SceneManager.sceneLoaded -= onLoaded; AppScene.Screen(id); } };
             SceneManager.sceneLoaded += onLoaded;
             return path;
         }
@@ -51,7 +44,7 @@ namespace LearningPlatform.Tests
         [Fact]
         public void SetActiveScreenShowsOneScreenAndThePreviousScreenComesBackFromTheStack()
         {
-            GameObject home = BasicScreen("home");
+            GameObject home = AppScene.Screen("home");
             Animator menu = AnimatedScreen("menu");
             ScreenManager screens = ScreenManager.Global;
 

@@ -30,7 +30,7 @@ namespace LearningPlatform.Tests
         }
 
         /// <summary>The settings as a restarted app has them: read anew from settings.json.</summary>
-        static PersistentSettings Restarted()
+        internal static PersistentSettings Restarted()
         {
             typeof(PersistentSettings).GetField("singletonInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             return PersistentSettings.Instance();
