@@ -14,9 +14,6 @@ namespace Acronym
 
         public bool Turning { get; private set; }
 
-        /// <summary>How far the page is turned over, 0 flat to 1 gone.</summary>
-        public float Progress { get; private set; }
-
         public void CreateRenderTexture(IRenderTextureClient textureClient)
         {
             ReleaseRenderTexture(client);
@@ -48,25 +45,23 @@ namespace Acronym
 
         public void TurnForward(float duration, UnityAction onFinished)
         {
-            StartCoroutine(Turn(0f, 1f, duration, onFinished));
+            StartCoroutine(Turn(duration, onFinished));
         }
 
         public void TurnBackward(float duration, UnityAction onFinished)
         {
-            StartCoroutine(Turn(1f, 0f, duration, onFinished));
+            StartCoroutine(Turn(duration, onFinished));
         }
 
-        private IEnumerator Turn(float from, float to, float duration, UnityAction onFinished)
+        private IEnumerator Turn(float duration, UnityAction onFinished)
         {
             Turning = true;
 
             for (float time = 0f; time < duration; time += Time.deltaTime)
             {
-                Progress = Mathf.Lerp(from, to, time / duration);
                 yield return null;
             }
 
-            Progress = to;
             Turning = false;
 
             if (onFinished != null)

@@ -3,13 +3,11 @@ using UnityEngine;
 namespace Acronym
 {
     /// <summary>
-    /// Hides its object while the book is captured to video, and counts the pages read for the capture's indicator.
+    /// Hides its object while the book is captured to video.
     /// </summary>
     public class TurnOffForVideoCapture : MonoBehaviour
     {
         public static bool VideoCaptureMode;
-
-        public static int PagesCompleted { get; private set; }
 
         private void OnEnable()
         {
@@ -19,9 +17,9 @@ namespace Acronym
             }
         }
 
+        /// <summary>A page was read; no capture's indicator counts it here.</summary>
         public static void NextPage()
         {
-            PagesCompleted++;
         }
     }
 }
