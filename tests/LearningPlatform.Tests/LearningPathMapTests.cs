@@ -43,7 +43,7 @@ namespace LearningPlatform.Tests
         public MapDataLoader Loader;
         public LearningPathProgression Progression;
         public int ProfileId;
-        readonly GameObject prefabs = new GameObject("Prefabs");
+        readonly GameObject prefabs;
         readonly List<Content> played = new List<Content>();
 
         public MapScene()
@@ -52,6 +52,7 @@ namespace LearningPlatform.Tests
             ProfileRecords.Clear();
             LanguageLoader.SetLanguage("en");
             ContentPlaybackRequest.OnContentPlaybackRequest += played.Add;
+            prefabs = new GameObject("Prefabs"); // after the fresh player, which would take it out of the scene
             prefabs.SetActive(false);
             Camera = new GameObject("Main Camera", typeof(Camera), typeof(PhysicsRaycaster)) { tag = "MainCamera" }.GetComponent<Camera>();
             Camera.orthographic = true;

@@ -89,6 +89,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (type.Assembly != typeof(Object).Assembly && !Serialized(field)) continue; // a script's other fields keep what its initializers gave the copy
                     object value = field.GetValue(source);
                     if (map != null && value is Object o && map.TryGetValue(o, out Object mapped)) value = mapped;
                     if (value is Events.UnityEventBase unityEvent) value = unityEvent.CopyPersistentCalls(map);
@@ -97,6 +98,12 @@ namespace UnityEngine
                     field.SetValue(target, value);
                 }
             }
+        }
+
+        /// <summary>Whether Unity serializes a script's field: public and not [NonSerialized], or [SerializeField]; never a readonly one.</summary>
+        static bool Serialized(FieldInfo field)
+        {
+            return !field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField)));
         }
 
         static object CopyList(System.Collections.IList list, Dictionary<Object, Object> map)
