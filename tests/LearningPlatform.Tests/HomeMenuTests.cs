@@ -188,6 +188,9 @@ namespace LearningPlatform.Tests
             Assert.True(Boot.FramesUntil(() => !home.FullScreenAnimation));
             Assert.Equal((new Vector2(600f, 340f), Vector3.zero, false), (frame.sizeDelta, frame.localPosition, home.FullScreenValue));
             Assert.True(Boot.Get<Mask>(home, "videoMask").enabled);
+            home.OnVideoPlay(); // played to its end: stopped, and the music back
+            video.time = 9.9;
+            Assert.True(Boot.FramesUntil(() => home.VideoStateValue == HomeMenuFunction.VideoPlaybackState.Stop && scene.Plays("Home")));
         }
 
         [Fact]

@@ -161,6 +161,8 @@ namespace ApplicationUI
         {
             kidsLockGameObject.SetActive(false);
             videoPlayer = video.GetComponent<VideoPlayer>();
+            videoPlayer.loopPointReached -= VideoPlayer_loopPointReached;
+            videoPlayer.loopPointReached += VideoPlayer_loopPointReached;
             thumbnailTransform = thumbnail.GetComponent<RectTransform>();
             videoTransform = video.GetComponent<RectTransform>();
             Initialize();
