@@ -324,6 +324,21 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
+        public void AfterFiveWrongPasswordsTheLoginIsLockedAndTheNoticeSaysSo()
+        {
+            AccountScreen screen = Ui().Account();
+            ui.AccountMade();
+            for (int i = 0; i < 5; i++)
+            {
+                SignIn(screen, Email, "Pencil-Tree-43");
+                Assert.Equal("INVALID_LOGIN".LT(), ui.Notice());
+            }
+            SignIn(screen, Email, Password);
+            Assert.Equal("Too many wrong passwords. Please try again later.", ui.Notice());
+            Assert.False(Session.DefaultSession.IsAccountSession);
+        }
+
+        [Fact]
         public void RegisteringChecksTheFieldsAndThePasswordPolicyBeforeAskingTheBackend()
         {
             AccountScreen screen = Ui().Account();
@@ -632,12 +647,13 @@ namespace LearningPlatform.Tests
             Ui();
             KidsLockPopup gate = Gate(out GameObject[] digits);
             gate.gameObject.SetActive(true);
-            int[] first = (int[])Boot.Get<int[]>(gate, "challenge").Clone();
-            foreach (int digit in first.Take(2)) gate.OnButtonNumberCheck(digits[digit]);
+            Text answer = Boot.Get<Text>(gate, "answerText");
+            foreach (int digit in Asked(gate).Take(2)) gate.OnButtonNumberCheck(digits[digit]);
+            Assert.Equal("**", answer.text);
             gate.OnClose();
             gate.gameObject.SetActive(true);
-            Assert.Equal(0, Boot.Get<int>(gate, "entered"));
-            Assert.NotSame(first, Boot.Get<int[]>(gate, "challenge"));
+            Assert.Equal("", answer.text); // the entered digits cleared
+            Assert.Equal(Boot.Get<int[]>(gate, "challenge"), Asked(gate)); // and the number it asks now shown
 
             gate.ChallengeDone = true; // as a script's "Set KidsLockPopup ChallengeDone" does
             foreach (int digit in Asked(gate)) gate.OnButtonNumberCheck(digits[digit]);
