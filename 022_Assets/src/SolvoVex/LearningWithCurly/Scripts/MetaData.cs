@@ -19,7 +19,7 @@ namespace SolvoVex
 	        string DBPath = string.Empty;
             string tempPath = string.Format("{0}/{1}", Application.persistentDataPath, fileName);
 
-            WWW www = new WWW(Application.platform == RuntimePlatform.Android ? "jar:file://" + Application.dataPath + "!/assets/" + fileName : "file://" + Application.streamingAssetsPath + "/" + fileName);
+            WWW www = new WWW("jar:file://" + Application.dataPath + "!/assets/" + fileName);
             
             while (!www.isDone) ;
 
