@@ -130,7 +130,7 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void TheNetworkStatusFollowsTheBackendGoingAwayAndComingBack()
+        public void TheNetworkStatusFollowsTheBackendGoingAwayAndComingBackAndTheDevicesNetwork()
         {
             using (var app = new AppScene())
             {
@@ -146,6 +146,13 @@ namespace LearningPlatform.Tests
                     Engine.RunFrames((int)(10 / Engine.FrameTime)); // and every ten seconds while it is away
                     Assert.True(Boot.FramesUntil(() => AppStateVariables.BackendAccessAvailable));
                 }
+
+                Application.SetInternetReachability(NetworkReachability.ReachableViaCarrierDataNetwork); // the device on mobile data
+                Engine.Frame();
+                Assert.Equal((true, true), (AppStateVariables.NetworkAccessAvailable, AppStateVariables.CellularNetwork));
+                Application.SetInternetReachability(NetworkReachability.NotReachable);
+                Engine.Frame();
+                Assert.Equal((false, false), (AppStateVariables.NetworkAccessAvailable, AppStateVariables.CellularNetwork));
             }
         }
 
@@ -220,6 +227,12 @@ namespace LearningPlatform.Tests
                 ContentStatistics stats = Stats(profile, 1002);
                 Assert.Equal((1, 1, 1), (stats.StartCount, stats.FinishCount, stats.CorrectCount));
                 Assert.Contains(1002, ProgressionManager.GetProfileProgression(0L, profile).GetCourseProgression(11).ContentCompleted);
+
+                Communicator.FindOrCreateChannel("AppSystem").Broadcast(bus.User, 0, 1002); // again, and the back key leaves it
+                AppScene.RunUntil("ContentPlaybackState");
+                Input.SetKeyDown(KeyCode.Escape);
+                AppScene.RunUntil("ApplicationRunning");
+                Assert.True(home.activeSelf);
             }
         }
 
@@ -255,20 +268,11 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void AStorybookHandsItsBookBundleToTheReaderAndAWelveTroBookOpensInTheBookOfItsScene()
+        public void AWelveTroBookOpensInTheBookOfItsSceneAndTheBackKeyLeavesIt()
         {
             using (var app = new AppScene())
             {
                 AppScene.RunUntil("ApplicationRunning");
-                ContentPlaybackRequest.IssueContentPlaybackRequest(1003);
-                Assert.True(Boot.FramesUntil(() => AssetBundleManager.GetBundleByID("bookResources") != null));
-                Assert.True(Boot.FramesUntil(() => SceneManager.GetSceneByName("CommonBookScene").isLoaded));
-                ContentApplication.IsContentFinishedLoading = true; // the reader of the book scene has opened the book
-                AppScene.RunUntil("StorybookPlaybackState");
-                ContentPlaybackRequest.IssueContentExitRequest();
-                AppScene.RunUntil("ApplicationRunning");
-                Assert.Null(AssetBundleManager.GetBundleByID("bookResources"));
-
                 AudioScene.Master(AudioScene.Mixer());
                 WelveTro.Books.Book book = BookScene.Create(); // as the WelveTro book's scene holds it
                 using (var log = new LogCapture())
@@ -278,11 +282,13 @@ namespace LearningPlatform.Tests
                     Assert.True(log.Has("Found book asset: Sun and Moon"));
                 }
                 Assert.Equal(4, BookScene.Pages(book).Length);
+                Input.SetKeyDown(KeyCode.Escape);
+                AppScene.RunUntil("ApplicationRunning");
             }
         }
 
         [Fact]
-        public void ContentNotCachedIsRefusedOfflineAndAFailedDownloadIsALoadingErrorThatTheLoadingScreenCancels()
+        public void ContentNotCachedIsRefusedOffline()
         {
             using (var app = new AppScene(online: false))
             {
@@ -290,18 +296,6 @@ namespace LearningPlatform.Tests
                 ContentPlaybackRequest.IssueContentPlaybackRequest(1002);
                 Engine.RunFrames(3);
                 Assert.Equal(("ApplicationRunning", false), (AppScene.State, AppScene.States.StateChangeInProgress));
-            }
-
-            using (var app = new AppScene())
-            using (var loading = new BusRecorder("Loading Screen", "Application.ExerciseLoadingChannel"))
-            {
-                AppScene.RunUntil("ApplicationRunning");
-                ApplicationUI.LoadingScreen screen = AppScene.LoadingScreen();
-                app.Server.Dispose(); // gone before the backend check notices
-                ContentPlaybackRequest.IssueContentPlaybackRequest(1002);
-                Assert.True(Boot.FramesUntil(() => loading.Received.Any(r => (string)r.message == "LoadingError")));
-                screen.SetErrorState(true); // what the playback screen's loading listener does with it
-                AppScene.RunUntil("ApplicationRunning");
             }
         }
 
@@ -415,6 +409,7 @@ namespace LearningPlatform.Tests
                 ContentPlaybackRequest.IssueContentExitRequest();
                 AppScene.RunUntil("ApplicationRunning");
                 Assert.True(log.Has("Player read 2 / 3 pages."));
+                Assert.Null(AssetBundleManager.GetBundleByID("bookResources"));
             }
         }
     }

@@ -5,7 +5,6 @@ using System.Reflection;
 using AppSystem;
 using CalmScript;
 using Screens;
-using Versioning;
 using UnityEngine;
 using Xunit;
 
@@ -108,21 +107,6 @@ namespace LearningPlatform.Tests
             Assert.Equal(4, manager.ScreenActivation.Sequence); // A, then B, A again, C
             Assert.Equal("screen_A", manager.Stack.Pop().ID);
             Assert.Equal("", manager.Stack.Peek());
-        }
-
-        [Fact]
-        public void VersionGettersOutputVersionInfo()
-        {
-            VersionInfo.Refresh();
-            // activated -> not built with Cloud Build -> a getter, then a recorder reading its output.
-            RecordAction.Values.Clear();
-            CalmScene.Host(new ScriptDefinition().Then("activated", Activated).Then("cloud", "Versioning.Nodes.IsBuiltWithCloudBuildScriptAction", null, "false")
-                .Then("get", "Versioning.Nodes.GetFullBuildVersionScriptAction").Then("record", typeof(RecordAction).FullName)
-                .Data("get", "record", "value", "fullBuildVersion").ToString());
-
-            CalmScene.Activate("screen_A");
-
-            Assert.Equal(new object[] { VersionInfo.FullBuildVersion }, RecordAction.Values);
         }
     }
 

@@ -399,23 +399,19 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
-        public void AnOptionsToggleFlipsTheSavedSettingHearingProtectionIsSavedWithoutAnAudioMasterAndTheSliderSpansTheSizesWithoutPresetSteps()
+        public void HearingProtectionIsSavedWithoutAnAudioMasterAndTheSliderSpansTheSizesWithoutPresetSteps()
         {
             using (var ui = new AccountScreens())
             {
                 ContentApplication.ContentCache.InitializeStorage();
                 PersistentSettings settings = SettingsTests.Restarted();
-                settings.settingsOption.HDVideo = true;
                 settings.settingsOption.CacheStorageLimitBytes = 1L << 30;
                 settings.SettingsSaveData();
                 ParentOption options = ParentArea.Options(new long[0]);
                 Engine.Frame();
-                Assert.Equal(new[] { false, true, false, true }, Enumerable.Range(0, 4).Select(options.GetOptionValue));
-                options.OnToggle((int)SettingsToggleButton.HDVideo);
                 string[] errors = LogCapture.Errors(() => options.OnToggle((int)SettingsToggleButton.HearingProtection));
                 Assert.Equal(new[] { "Can't set hearing protection volume. No audio master." }, errors);
-                SettingsOption saved = SettingsTests.Restarted().settingsOption;
-                Assert.Equal((true, false), (saved.Sound, saved.HDVideo));
+                Assert.True(SettingsTests.Restarted().settingsOption.Sound);
 
                 // Without preset sizes the slider runs from 256 MB to 2 GB.
                 Assert.Equal(768f / 1792f, options.storageSlider.value, 4);

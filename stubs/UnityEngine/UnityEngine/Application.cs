@@ -30,8 +30,9 @@ namespace UnityEngine
         public static string productName { get { return "LearningPlatform"; } }
         public static string identifier { get { return "com.DefaultCompany.LearningPlatform"; } }
 
-        /// <summary>The machine is on a local network; whether a server answers is up to that server.</summary>
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        /// <summary>What the device says of its network: a local network (whether a server answers is up to that server)
+        /// unless a caller says otherwise (SetInternetReachability).</summary>
+        public static NetworkReachability internetReachability { get; private set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string unityVersion { get { return "2017.4.0f1"; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
@@ -68,6 +69,10 @@ namespace UnityEngine
         }
 
         internal static void ClearUserAuthorization() { authorized.Clear(); }
+
+        /// <summary>Stand-in only, no Unity counterpart: the network the device reports from now on (none, mobile data
+        /// or a local network).</summary>
+        public static void SetInternetReachability(NetworkReachability reachability) { internetReachability = reachability; }
     }
 
     public enum RuntimePlatform

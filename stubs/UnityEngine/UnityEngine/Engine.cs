@@ -101,6 +101,7 @@ namespace UnityEngine
             Input.Clear();
             PhysicsMessages.Clear();
             Application.ClearUserAuthorization();
+            Application.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
             started = false; // the next run starts anew: RuntimeInitializeOnLoadMethods run again
         }
 

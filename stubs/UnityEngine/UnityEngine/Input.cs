@@ -1,5 +1,6 @@
 // Stand-in for Unity's legacy Input: the device is a touch screen, as the tablets the app runs on; no touches come in
-// unless a caller sets them (SetTouches), and there is a mouse once a caller sets one (SetMouse).
+// unless a caller sets them (SetTouches), there is a mouse once a caller sets one (SetMouse), and a key (the Android
+// back key is Escape) goes down only when a caller presses it (SetKeyDown).
 namespace UnityEngine
 {
     public static class Input
@@ -13,6 +14,8 @@ namespace UnityEngine
         static bool mouseButton;
         static int mouseDownFrame = -1;
         static int mouseUpFrame = -1;
+        static KeyCode keyDown;
+        static int keyDownFrame = -1;
 
         public static int touchCount { get { return currentTouches.Length; } }
         public static Touch GetTouch(int index) { return currentTouches[index]; }
@@ -27,8 +30,8 @@ namespace UnityEngine
         /// <summary>Whether the button went down in this frame.</summary>
         public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && mouseDownFrame == Time.frameCount; }
 
-        /// <summary>Whether the key went down in this frame: never, the device has no keyboard.</summary>
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        /// <summary>Whether the key went down in this frame.</summary>
+        public static bool GetKeyDown(KeyCode key) { return key == keyDown && keyDownFrame == Time.frameCount; }
 
         /// <summary>Whether the button was let go in this frame.</summary>
         public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseButton && mouseUpFrame == Time.frameCount; }
@@ -49,12 +52,19 @@ namespace UnityEngine
             mouseButton = leftButton;
         }
 
-        /// <summary>No touches and no mouse, as a fresh player has.</summary>
+        /// <summary>A key that goes down in the next frame (and is let go after it).</summary>
+        public static void SetKeyDown(KeyCode key)
+        {
+            keyDown = key;
+            keyDownFrame = Time.frameCount + 1;
+        }
+
+        /// <summary>No touches, no mouse and no key, as a fresh player has.</summary>
         internal static void Clear()
         {
             currentTouches = new Touch[0];
             hasMouse = mouseButton = false;
-            mouseDownFrame = mouseUpFrame = -1;
+            mouseDownFrame = mouseUpFrame = keyDownFrame = -1;
         }
 
         public static bool simulateMouseWithTouches { get; set; } = true;
