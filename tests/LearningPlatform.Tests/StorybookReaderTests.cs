@@ -337,9 +337,7 @@ namespace LearningPlatform.Tests
             Assert.True(book.IsPageDragging && book.Conductor == (object)teaser);
             Assert.True(book.Right.isActiveAndEnabled && !book.Right.raycastTarget);
             Assert.Same(book.bookPages[0], book.Right.texture);
-            AudioScene.Seconds(0.5f);
-            Assert.Equal(new Vector3(240f, -210f, 0f), book.Corner); // a fifth of the way in, 15% up
-            AudioScene.Seconds(1f); // held, then released: it falls back, the page not turned
+            AudioScene.Seconds(1.5f); // held, then released: it falls back, the page not turned
             Assert.Equal((false, false, null, 0), (book.IsPageDragging, book.IsActive, book.Conductor, book.currentPage));
             Assert.True(!book.Right.gameObject.activeSelf && book.Right.raycastTarget);
 
@@ -371,7 +369,6 @@ namespace LearningPlatform.Tests
                 Assert.Equal(new[] { "page1", "page2", "page3" }, Names(reader.Loader));
                 Assert.DoesNotContain(reader.Controllers, c => c.Available);
                 reader.ReadBook.PreviousPage(); // the kept previous page turns back over the current one
-                Assert.True(reader.Turn.Turning);
                 Assert.False(reader.UI.LoadingPanel.Active);
                 AudioScene.Seconds(BookLoader.PageTurnBackDuration - 0.1f);
                 Assert.Equal("page2", reader.PageName);
@@ -389,7 +386,6 @@ namespace LearningPlatform.Tests
                 reader.ReadBook.PreviousPage();
                 Assert.True(reader.UI.InterstitialLoadPanel.Active);
                 Assert.True(Engine.RunUntil(() => !reader.UI.InterstitialLoadPanel.Active, 30)); // loaded: it turns back in
-                Assert.True(reader.Turn.Turning);
                 reader.Settle();
                 Assert.Equal(new[] { "-", "page1", "page2" }, Names(reader.Loader));
                 Assert.Equal(new[] { "progress 1/0", "progress 2/3", "progress 1/3" }, Progress(host));
@@ -444,7 +440,6 @@ namespace LearningPlatform.Tests
             try
             {
                 reader.ReadBook.NextPage();
-                Assert.True(reader.Turn.Turning);
                 AudioScene.Seconds(BookLoader.PageTurnForwardDuration - 0.1f);
                 Assert.Equal("page1", reader.PageName); // until the turn's time has passed
                 reader.Settle();
@@ -457,7 +452,7 @@ namespace LearningPlatform.Tests
                 Assert.False(reader.Next.activeSelf); // the last page
                 Book.PageTurnMethod.NextPage();
                 Engine.RunFrames(3);
-                Assert.Equal((2, false), (reader.Loader.CurrentPageIndex, reader.Turn.Turning));
+                Assert.Equal(2, reader.Loader.CurrentPageIndex);
 
                 reader.ReadBook.PreviousPage();
                 Assert.True(reader.UI.LoadingPanel.Active);

@@ -12,8 +12,6 @@ namespace Acronym
         private RenderTexture renderTexture;
         private IRenderTextureClient client;
 
-        public bool Turning { get; private set; }
-
         public void CreateRenderTexture(IRenderTextureClient textureClient)
         {
             ReleaseRenderTexture(client);
@@ -55,14 +53,10 @@ namespace Acronym
 
         private IEnumerator Turn(float duration, UnityAction onFinished)
         {
-            Turning = true;
-
             for (float time = 0f; time < duration; time += Time.deltaTime)
             {
                 yield return null;
             }
-
-            Turning = false;
 
             if (onFinished != null)
             {

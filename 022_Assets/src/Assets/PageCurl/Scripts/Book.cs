@@ -38,9 +38,6 @@ namespace PageCurl
 		/// <summary>True while a page is curled, dragged or falling back into place.</summary>
 		public bool IsActive { get; private set; }
 
-		/// <summary>Where the dragged page corner is.</summary>
-		public Vector3 Corner { get { return corner; } }
-
 		private Rect Area { get { return ((RectTransform)transform).rect; } }
 
 		public Vector3 EndBottomLeft { get { return new Vector3(Area.xMin, Area.yMin); } }
