@@ -20,7 +20,10 @@ public sealed class AccountCallInitialize : ScriptAction
 	protected override void OnExecuted()
 	{
 		Account account = this.account.GetValue();
-		if (account != null) account.Initialize();
+		if (account != null)
+		{
+			account.Initialize();
+		}
 		SetAsDone();
 	}
 
