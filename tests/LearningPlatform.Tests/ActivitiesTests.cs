@@ -151,11 +151,14 @@ namespace LearningPlatform.Tests
         public void TheChildSpellsTheWordAndDragsItIntoItsSentence()
         {
             var s = ActivityScene.Build(1202);
+            ActivityRulesTests.Parameter("contentanswers", new[] { "sun", "The sun is hot." }); // a second word: the one with sounds, which a sightword waits out
             var game = Scene(s, out Material back);
             Engine.Frame();
 
-            var word = UnityEngine.Object.FindObjectOfType<IntroduceSightword.IntroduceSightwordWord>();
-            var sentence = Boot.Get<System.Collections.Generic.List<IntroduceSightword.IntroduceSightwordSentence>>(game, "sentences")[0];
+            var words = Boot.Get<System.Collections.Generic.List<IntroduceSightword.IntroduceSightwordWord>>(game, "sightwords").ToArray();
+            var sentences = Boot.Get<System.Collections.Generic.List<IntroduceSightword.IntroduceSightwordSentence>>(game, "sentences").ToArray();
+            var word = words[0];
+            var sentence = sentences[0];
             Assert.Equal("sun", word.GetComponent<Text>().text); // the content's word, and its sentence in parts
             Assert.True(ActivityScene.Plays("intro")); // all preloaded: the stage is made and the intro plays
             Assert.NotNull(back.mainTexture); // the random background's picture
@@ -182,6 +185,18 @@ namespace LearningPlatform.Tests
             ActivityScene.Drag(word.transform.position, slot.transform.position);
             Assert.True(ActivityScene.Seconds(() => slot.text == "sun", 6f)); // in its slot, the word fills it
             Assert.True(ActivityScene.Plays("the_sun_is_hot", 3f));
+
+            Assert.True(ActivityScene.Seconds(() => !game.IsLockLayout, 10f)); // the sentence said twice: the second word's turn
+            word = words[1];
+            sentence = sentences[1];
+            word.TouchSightword();
+            Assert.True(ActivityScene.Seconds(() => word.Step == 1, 1f));
+            foreach (var letter in word.GetComponentsInChildren<IntroduceSightword.IntroduceSightwordLetter>()) letter.TouchLetter();
+            Assert.True(ActivityScene.Seconds(() => word.Step == 3, 6f));
+            slot = sentence.GetComponentsInChildren<Text>().Single(t => t.text.Contains("sun"));
+            Assert.Equal("<color=#7e8283>sun</color>", slot.text); // the second sentence has its own slot
+            ActivityScene.Drag(word.transform.position, slot.transform.position);
+            Assert.True(ActivityScene.Seconds(() => slot.text == "sun", 6f));
             s.Finishes(15f);
         }
     }
@@ -245,6 +260,8 @@ namespace LearningPlatform.Tests
         public void TheCardFlipsAndTheWordIsDraggedIntoTheHighlightedSentence()
         {
             var s = ActivityScene.Build(1203);
+            ActivityRulesTests.Parameter("contenttype", "number");
+            ActivityRulesTests.Parameter("contentanswers", new[] { "3", "I see 3 little pigs." }); // a second stage, a number
             var game = Scene(s);
             Engine.Frame();
 
@@ -282,6 +299,22 @@ namespace LearningPlatform.Tests
             Assert.True(ActivityScene.Seconds(() => Boot.Get<GameObject>(game, "uiBox").GetComponent<Animation>().IsPlaying("BoxAlpha1"), 5f));
             game.TouchBox();
             Assert.Equal(5, stage.Step);
+            Assert.True(ActivityScene.Plays("tryagain", 5f)); // the next stage comes in
+
+            stage = Boot.Get<Introduce.IntroduceStage[]>(game, "stageObjects")[1];
+            Assert.True(ActivityScene.Seconds(() => stage.transform.localPosition == Vector3.zero, 5f));
+            word = stage.GetComponentInChildren<Introduce.IntroduceWord>();
+            slot = stage.GetComponentsInChildren<Text>().Single(t => t != word.GetComponent<Text>() && t.text.Contains("3"));
+            Assert.Equal("<color=#FFFFFF>3</color>", slot.text); // "I ", "see ", "3", " little ", "pigs."
+            Assert.Equal(new Color(0.101f, 0.345f, 0.592f, 1f), slot.GetComponent<CalmUI.UITextOutline>().effectColor);
+            stage.GetComponentInChildren<Introduce.IntroduceCard>().CardTouch();
+            stage.GetComponentInChildren<Introduce.IntroduceText>().PlayWordSound();
+            Assert.True(ActivityScene.Seconds(() => stage.Step == 3, 5f));
+            ActivityScene.Drag(word.transform.position, slot.transform.position);
+            Assert.True(ActivityScene.Seconds(() => stage.Step == 4, 3f));
+            Assert.Equal("3", slot.text);
+            Assert.True(ActivityScene.Seconds(() => Boot.Get<GameObject>(game, "uiBox").GetComponent<Animation>().IsPlaying("BoxAlpha1"), 5f));
+            game.TouchBox();
             Assert.True(ActivityScene.Plays("thanks", 5f));
             s.Finishes(5f);
         }
@@ -420,7 +453,7 @@ namespace LearningPlatform.Tests
             ContentApplication.ContentStartupParameters.ClearAllStartupParameters();
         }
 
-        static void Parameter<T>(string key, T value) { ContentApplication.ContentStartupParameters.AddStartupParameter(new GenericStartupParameter<T>(key, value), false); }
+        internal static void Parameter<T>(string key, T value) { ContentApplication.ContentStartupParameters.AddStartupParameter(new GenericStartupParameter<T>(key, value), false); }
 
         [Fact]
         public void StartupParametersGiveWordAndSentencePairsOrTheDefaults()
