@@ -168,7 +168,7 @@ namespace UnityEngine.EventSystems
             return target == null ? Enumerable.Empty<T>() : target.GetComponents<Component>().Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).OfType<T>();
         }
 
-        static bool Execute<T>(GameObject target, Action<T> call)
+        internal static bool Execute<T>(GameObject target, Action<T> call)
         {
             T[] handlers = Handlers<T>(target).ToArray();
             foreach (T handler in handlers) call(handler);

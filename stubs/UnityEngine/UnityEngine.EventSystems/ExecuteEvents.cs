@@ -1,7 +1,5 @@
 // Stand-in for Unity's ExecuteEvents: sends an event to the enabled handlers of that kind on an object, as the
 // EventSystem does.
-using System.Linq;
-
 namespace UnityEngine.EventSystems
 {
     public static class ExecuteEvents
@@ -16,10 +14,7 @@ namespace UnityEngine.EventSystems
         /// <summary>Whether the object had a handler.</summary>
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
-            if (target == null) return false;
-            T[] handlers = target.GetComponents<Component>().Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).OfType<T>().ToArray();
-            foreach (T handler in handlers) functor(handler, eventData);
-            return handlers.Length > 0;
+            return EventSystem.Execute<T>(target, h => functor(h, eventData));
         }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         KeyValuePair<string, AnimationClip>[] clips = new KeyValuePair<string, AnimationClip>[0];
         Dictionary<string, AnimationState> states;
-        Animation statesOwner; // an instantiated copy shares the field values: it makes states of its own
 
         /// <summary>The default clip, which Play() plays.</summary>
         public AnimationClip clip { get; set; }
@@ -18,12 +17,12 @@ namespace UnityEngine
         public void AddClip(AnimationClip clip, string newName)
         {
             clips = clips.Where(c => c.Key != newName).Append(new KeyValuePair<string, AnimationClip>(newName, clip)).ToArray();
-            if (statesOwner == this) states.Remove(newName);
+            states?.Remove(newName);
         }
 
         Dictionary<string, AnimationState> States()
         {
-            if (statesOwner != this) { states = new Dictionary<string, AnimationState>(); statesOwner = this; }
+            if (states == null) states = new Dictionary<string, AnimationState>();
             foreach (var c in clips) if (!states.ContainsKey(c.Key)) states[c.Key] = new AnimationState(c.Key, c.Value);
             return states;
         }

@@ -9,9 +9,7 @@ namespace UnityEngine
         public void SetColor(Color value) { color = value; }
         public void SetAlpha(float alpha) { color.a = alpha; }
 
-        Mesh mesh;
-        Material material;
-        public void SetMesh(Mesh value) { mesh = value; }
-        public void SetMaterial(Material value, Texture texture) { material = value; if (value != null && texture != null) value.mainTexture = texture; }
+        public void SetMesh(Mesh value) { }
+        public void SetMaterial(Material value, Texture texture) { if (value != null && texture != null) value.mainTexture = texture; }
     }
 }

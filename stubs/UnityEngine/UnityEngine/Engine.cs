@@ -198,8 +198,7 @@ namespace UnityEngine
 
         internal static void StopCoroutine(Coroutine coroutine) { if (coroutine != null) { coroutine.done = true; coroutines.Remove(coroutine); } }
         internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine) { StopCoroutine(coroutines.FirstOrDefault(c => c.owner == owner && c.stack.LastOrDefault() == routine)); }
-        internal static void StopCoroutines(MonoBehaviour owner) { foreach (Coroutine c in coroutines.Where(c => c.owner == owner).ToArray()) StopCoroutine(c); }
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName) { foreach (Coroutine c in coroutines.Where(c => c.owner == owner && c.methodName == methodName).ToArray()) StopCoroutine(c); }
+        internal static void StopCoroutines(MonoBehaviour owner, string methodName = null) { foreach (Coroutine c in coroutines.Where(c => c.owner == owner && (methodName == null || c.methodName == methodName)).ToArray()) StopCoroutine(c); }
 
         static void StepCoroutines(bool endOfFrame)
         {

@@ -69,7 +69,12 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute))) yield return field;
+                    if (IsSerialized(field)) yield return field;
+        }
+
+        internal static bool IsSerialized(FieldInfo field)
+        {
+            return (field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsNotSerialized;
         }
 
         static void Fill(JsonElement json, object target, Func<string, Type, Object> refer)

@@ -93,7 +93,7 @@ namespace UnityEngine
                     object value = field.GetValue(source);
                     if (map != null && value is Object o && map.TryGetValue(o, out Object mapped)) value = mapped;
                     if (value is Events.UnityEventBase unityEvent) value = unityEvent.CopyPersistentCalls(map);
-                    if (map != null && (field.IsPublic || field.IsDefined(typeof(SerializeField))) && value is System.Collections.IList list && (value.GetType().IsArray || value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)))
+                    if (map != null && JsonUtility.IsSerialized(field) && value is System.Collections.IList list && (value.GetType().IsArray || value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)))
                         value = CopyList(list, map); // a serialized array or list: the copy's own, holding the copies of the copied tree's objects
                     field.SetValue(target, value);
                 }
@@ -103,7 +103,7 @@ namespace UnityEngine
         /// <summary>Whether Unity serializes a script's field: public and not [NonSerialized], or [SerializeField]; never a readonly one.</summary>
         static bool Serialized(FieldInfo field)
         {
-            return !field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField)));
+            return !field.IsInitOnly && JsonUtility.IsSerialized(field);
         }
 
         static object CopyList(System.Collections.IList list, Dictionary<Object, Object> map)
