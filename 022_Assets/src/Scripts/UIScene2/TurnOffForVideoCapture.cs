@@ -3,19 +3,11 @@ using UnityEngine;
 namespace Acronym
 {
     /// <summary>
-    /// Hides its object while the book is captured to video.
+    /// Whether the book is captured to video, when effects such as the sparkles stay off.
     /// </summary>
     public class TurnOffForVideoCapture : MonoBehaviour
     {
         public static bool VideoCaptureMode;
-
-        private void OnEnable()
-        {
-            if (VideoCaptureMode)
-            {
-                gameObject.SetActive(false);
-            }
-        }
 
         /// <summary>A page was read; no capture's indicator counts it here.</summary>
         public static void NextPage()
