@@ -41,7 +41,6 @@ namespace LearningPlatform.Tests
             Library.Restart(false);
             ProfileRecords.Clear();
             if (store) PaymentTests.NewStore();
-            Session.DefaultSession = BackendStandIn.KeySession();
             LanguageLoader.SetLanguage("en");
             NetworkManager.Instance = null;
             ScreenNavigationHelper.Instance = null;

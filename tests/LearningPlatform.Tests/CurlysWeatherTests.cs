@@ -30,7 +30,7 @@ namespace LearningPlatform.Tests
         static readonly string[] Moods = { "IsGoDownWithParachute", "IsUsingItem", "IsGotItem", "IsDragging", "IsWind4", "IsWind3AndWet", "IsWind3", "IsFeelHot", "IsFeelBitterlyCold", "IsFeelCold", "IsWet", "IsSunny" };
         static readonly string[] Triggers = { "WeatherChanged", "Thundered", "Touched", "Sunny", "Rainy", "GotCloth", "GotItem", "StartTornado", "Wind4", "Wet", "FeelCold", "FeelHot" };
 
-        public static WeatherScene Build(ItemObjectList items = null)
+        public static WeatherScene Build()
         {
             Boot.Fresh();
             WeatherCenter.ResetEvents();
@@ -51,7 +51,7 @@ namespace LearningPlatform.Tests
             s.Curly = Child(s.Character, "Curly", typeof(Animator)).GetComponent<Animator>();
             s.Curly.runtimeAnimatorController = MapScene.Controller(moods);
             Child(s.Character, "Hand", typeof(Rigidbody2D));
-            Boot.Add(s.Character, typeof(EquipmentManager), ("loadedItems", items ?? ScriptableObject.CreateInstance<ItemObjectList>()));
+            Boot.Add(s.Character, typeof(EquipmentManager), ("loadedItems", ScriptableObject.CreateInstance<ItemObjectList>()));
             s.Character.AddComponent<CharacterDrag>();
             s.Character.AddComponent<CharacterSpecifyPosition>();
             var eccos = new GameObject("Eccos");
@@ -343,9 +343,10 @@ namespace LearningPlatform.Tests
         public void ItemsFittingTheWeatherAreEquippedOrPlacedAndRemovedWhenItNoLongerFits()
         {
             var scene = WeatherScene.Build();
-            Boot.Set(scene.Character.GetComponent<EquipmentManager>(), "loadedItems", Items(scene));
+            ItemObjectList items = Items(scene);
+            Boot.Set(scene.Character.GetComponent<EquipmentManager>(), "loadedItems", items);
             var props = new GameObject("Props");
-            Boot.Add(props, typeof(PlacementManager), ("loadedItems", Boot.Get<ItemObjectList>(scene.Character.GetComponent<EquipmentManager>(), "loadedItems")));
+            Boot.Add(props, typeof(PlacementManager), ("loadedItems", items));
 
             // the inventory in its scroll view: an item's icon, to click or drag
             var icons = ScriptableObject.CreateInstance<ItemSpriteList>();

@@ -56,7 +56,7 @@ namespace LearningPlatform.Tests
         static Animator Animator(string name, string parameter)
         {
             Animator animator = new GameObject(name).AddComponent<Animator>();
-            animator.runtimeAnimatorController = new RuntimeAnimatorController(new[] { new AnimatorControllerParameter { name = parameter, type = AnimatorControllerParameterType.Bool } });
+            animator.runtimeAnimatorController = MapScene.Controller((parameter, false));
             return animator;
         }
 

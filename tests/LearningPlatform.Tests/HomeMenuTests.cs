@@ -62,8 +62,7 @@ namespace LearningPlatform.Tests
                 ("scrollMask", new GameObject("Scroll Mask", typeof(RectTransform))), ("video", Video), ("thumbnail", Thumbnail), ("VideoControlButton", VideoButtons),
                 ("favoritesButton", Favourites), ("curve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f)), ("ScreenAnimationTime", 0.25f),
                 ("learningPathButton", new[] { new GameObject("Learning Path", typeof(Animator)) }));
-            Boot.Get<GameObject[]>(Home, "learningPathButton")[0].GetComponent<Animator>().runtimeAnimatorController =
-                new RuntimeAnimatorController(new[] { new AnimatorControllerParameter { name = "hide", type = AnimatorControllerParameterType.Trigger } });
+            Boot.Get<GameObject[]>(Home, "learningPathButton")[0].GetComponent<Animator>().runtimeAnimatorController = MapScene.Controller(("hide", true));
             if (onScreen) Home.transform.SetParent(Screens["screen_HomeMenu"].transform);
             return Home;
         }

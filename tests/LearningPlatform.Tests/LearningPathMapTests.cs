@@ -237,7 +237,7 @@ namespace LearningPlatform.Tests
             }).ToArray());
         }
 
-        internal static GameObject Child(GameObject parent, string name)
+        static GameObject Child(GameObject parent, string name)
         {
             var child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);

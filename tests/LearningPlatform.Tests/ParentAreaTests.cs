@@ -28,7 +28,6 @@ namespace LearningPlatform.Tests
     sealed class ParentArea : IDisposable
     {
         public readonly AccountScreens Ui = new AccountScreens();
-        public readonly int Profile;
         public readonly ProfileProgression Progression;
         readonly GameObject prefabs = new GameObject("Parent Prefabs");
 
@@ -40,8 +39,7 @@ namespace LearningPlatform.Tests
             Ui.Server.State.FindAccount(AccountScreens.Email).StandardExpiry = DateTime.UtcNow.AddDays(30);
             Ui.LogIn(1);
             Assert.True(Boot.FramesUntil(() => Ui.Accounts.Manager.Information.SubscriptionInformation?.Type == SubscriptionType.Standard));
-            Profile = Ui.Store.Listing.Profiles.Single();
-            Progression = ProgressionManager.GetProfileProgression(Ui.Accounts.Manager.Information.AccountInformation.ID, Profile);
+            Progression = ProgressionManager.GetProfileProgression(Ui.Accounts.Manager.Information.AccountInformation.ID, Ui.Store.Listing.Profiles.Single());
         }
 
         static Sprite[] Sprites(int count)

@@ -118,12 +118,7 @@ namespace LearningPlatform.Tests
         }
 
         /// <summary>Taps the content's button on the screen.</summary>
-        public void Click(string title)
-        {
-            Vector2 at = Button(title).transform.position;
-            EventSystem.current.PointerDown(at);
-            EventSystem.current.PointerUp(at);
-        }
+        public void Click(string title) { WeatherScene.Click(Button(title).gameObject); }
 
         /// <summary>Runs until the video stops for a question, and chooses the example showing the answer, as its button does.</summary>
         public bool Answer(string answer)

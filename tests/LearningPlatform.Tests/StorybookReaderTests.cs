@@ -20,14 +20,12 @@ namespace LearningPlatform.Tests
         public BookLoader Loader;
         public BookUI UI;
         public BookAudio Audio;
-        public BookPageTurn Turn;
         public Panel_ReadBook ReadBook;
         public Panel_Thumbnails Thumbnails;
         public Panel_Pause Pause;
         public GameObject Previous, Next, Restart, WandButton, MagicWand;
         public Text PageNumber;
         public MagicWandStampRenderer Stamps;
-        public HiddenObjectManager Hidden;
         public HiddenObjectCountDisplay Count;
         public BookPageController[] Controllers;
 
@@ -61,7 +59,7 @@ namespace LearningPlatform.Tests
             var s = new ReaderScene();
             new GameObject("EventSystem", typeof(EventSystem));
             s.Audio = new GameObject("Book Audio").AddComponent<BookAudio>();
-            s.Turn = new GameObject("Page Turn").AddComponent<BookPageTurn>();
+            new GameObject("Page Turn").AddComponent<BookPageTurn>();
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
 
@@ -120,7 +118,7 @@ namespace LearningPlatform.Tests
             GameObject found = Ui("Found", prefabs.transform, typeof(RectTweenPosition));
             found.GetComponent<RectTweenPosition>().to = new Vector2(0f, 60f);
             Boot.Add(found, typeof(HiddenObjectCountDisplay), ("numberDisplay", Label("Number", found.transform)), ("totalDisplay", Label("Total", found.transform)));
-            s.Hidden = (HiddenObjectManager)Boot.Add(new GameObject("Hidden Objects"), typeof(HiddenObjectManager), ("Reveal", new HiddenObjectStartRevealData()),
+            Boot.Add(new GameObject("Hidden Objects"), typeof(HiddenObjectManager), ("Reveal", new HiddenObjectStartRevealData()),
                 ("RevealLast", new HiddenObjectStartRevealData()), ("FoundAllClip", Sound("found all", 1f)), ("CountUpClips", new[] { Sound("one", 1f), Sound("two", 1f) }.ToList()),
                 ("FoundCountPrefab", found.GetComponent<HiddenObjectCountDisplay>()), ("CurrentCountDisplay", s.Count));
             return s;
