@@ -312,6 +312,10 @@ namespace LearningPlatform.Tests
             Assert.InRange(information.SubscriptionInformation.ExpireDate, DateTime.Now.AddDays(9), DateTime.Now.AddDays(11));
             Assert.Equal(new[] { "101", "202" }, information.PurchasedCoursesInformation.PurchasedCourses.Keys.OrderBy(k => k));
             Assert.Equal(account.Id, information.AccountInformation.ID);
+            var changes = new List<(string, bool)>();
+            scene.Manager.Authentication.OnAccountChanged += (e, o) => changes.Add((e, o));
+            scene.Manager.Authentication.Deauthenticate(); // logging out of an offline login tells the listeners
+            Assert.Equal(new[] { (string.Empty, false) }, changes);
         }
 
         [Fact]

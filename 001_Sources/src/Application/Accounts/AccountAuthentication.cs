@@ -124,6 +124,7 @@ namespace Accounts
 
         public void Deauthenticate()
         {
+            bool wasOffline = isOffline;
             isOffline = false;
             persistence.ClearInformation();
             persistence.ClearAutoLoginData();
@@ -139,6 +140,10 @@ namespace Accounts
             else
             {
                 Debug.LogError("Can't restore session, current session isn't account session.");
+                if (wasOffline)
+                {
+                    onAccountChanged(string.Empty, isOffline);
+                }
             }
         }
         public bool AutoLogin(OperationFinished onFinished)
