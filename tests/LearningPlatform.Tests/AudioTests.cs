@@ -232,6 +232,9 @@ namespace LearningPlatform.Tests
             Assert.Equal(0.5f, second.volume);
 
             Assert.True(AudioScene.Playing(first, "A")); // the playlist starts again
+            music.SetPause(true, 0f); // without a fade it pauses at once
+            Engine.Frame();
+            Assert.DoesNotContain(sources, s => s.isPlaying);
         }
 
         [Fact]

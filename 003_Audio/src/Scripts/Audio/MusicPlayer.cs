@@ -71,6 +71,7 @@ namespace Audio
 			playlistPlaybackIndex = 0;
 			var clip = GetClipFromPlaylist();
 			FlipSourceInOut();
+			sourceOut.loop = false;
 			PreparePlayingClip(clip);
 			ConfigureAudioSource(source);
 		}
@@ -89,6 +90,11 @@ namespace Audio
 			if (fadeTargetDelta > 0f)
 			{
 				pauseFadeTime = pauseFadeLength * (1f - fadeTargetDelta);
+			}
+
+			if (pauseFadeLength <= 0f)
+			{
+				pauseVolumeModifier = pauseVolumeTarget;
 			}
 		}
 
@@ -154,7 +160,7 @@ namespace Audio
 			if (source.clip != null && !source.loop)
 			{
 				var remain = source.clip.length - source.time;
-				if (remain <= crossFade)
+				if (remain <= crossFade || (pauseVolumeModifier > 0f && !source.isPlaying))
 				{
 					FlipSourceInOut();
 					playlistPlaybackIndex++;
