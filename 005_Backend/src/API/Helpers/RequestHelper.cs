@@ -325,8 +325,11 @@ namespace BackendAPI.Helpers
 
 
 			// Enqueue the request and queue update to start it
-			webRequestQueue.Enqueue(request, priority);
-			UpdateRequestQueue();
+			lock (activeWebRequestList)
+			{
+				webRequestQueue.Enqueue(request, priority);
+				UpdateRequestQueue();
+			}
 
 
 			// Return IWebRequest reference for anyone else
@@ -396,8 +399,11 @@ namespace BackendAPI.Helpers
 
 
 			// Enqueue the request and queue update to start it
-			webRequestQueue.Enqueue(request, priority);
-			UpdateRequestQueue();
+			lock (activeWebRequestList)
+			{
+				webRequestQueue.Enqueue(request, priority);
+				UpdateRequestQueue();
+			}
 
 
 			// Return IWebRequest reference for anyone else
@@ -531,8 +537,11 @@ namespace BackendAPI.Helpers
 
 
 			// Enqueue the request and queue update to start it
-			webRequestQueue.Enqueue(request, priority);
-			UpdateRequestQueue();
+			lock (activeWebRequestList)
+			{
+				webRequestQueue.Enqueue(request, priority);
+				UpdateRequestQueue();
+			}
 
 
 			// Return IWebRequest reference for anyone else
@@ -548,6 +557,10 @@ namespace BackendAPI.Helpers
 			// Quickly abort all queued requests and remove them from the queue --
 			// this will also prevent finished requests being inserted to the request
 			// queue because we removed their done event handler
+			IWebRequest[] activeRequests;
+
+			lock (activeWebRequestList)
+			{
 			foreach (IWebRequest queuedRequest in webRequestQueue)
 			{
 				queuedRequest.Done -= OnWebRequestDone;
@@ -560,8 +573,9 @@ namespace BackendAPI.Helpers
 			// Quickly abort all active requests and remove them from the list
 			// -- this will also prevent finished requests being re-inserted to the
 			// request queue because we removed their done event handler
-			IWebRequest[] activeRequests = activeWebRequestList.ToArray();
+			activeRequests = activeWebRequestList.ToArray();
 			activeWebRequestList.Clear();
+			}
 
 			for (int count = 0; count < activeRequests.Length; count++)
 			{
