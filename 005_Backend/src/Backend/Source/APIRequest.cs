@@ -984,7 +984,7 @@ namespace BackendAPI
 		{
 			string directoryPath = Path.GetDirectoryName(filePath);
 
-			if (!Directory.Exists(directoryPath))
+			if (!String.IsNullOrEmpty(directoryPath) && !Directory.Exists(directoryPath))
 			{
 				Directory.CreateDirectory(directoryPath);
 			}
