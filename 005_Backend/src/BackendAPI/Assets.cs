@@ -106,7 +106,7 @@ namespace BackendAPI
 			// First check if the directory already exists.
 			string directoryPath = System.IO.Path.GetDirectoryName(path);
 
-			if (!System.IO.Directory.Exists(directoryPath))
+			if (!string.IsNullOrEmpty(directoryPath) && !System.IO.Directory.Exists(directoryPath))
 			{
 				// If it does not exist, create the directories including all their 
 				// parents.
