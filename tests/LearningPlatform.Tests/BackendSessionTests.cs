@@ -75,6 +75,9 @@ namespace LearningPlatform.Tests
             Assert.True(session.HasAdminRight("content.test.storybook"));
             Assert.False(session.HasAdminRight("content.review"));
             Assert.True(session.HasAdminRights(new[] { "content.test.a", "content.test.b" }));
+            var again = new ManualResetEventSlim(); // a reactivation asked in a reactivation's callback calls back too
+            session.ForceReactivate((s, e) => session.ForceReactivate((s2, e2) => again.Set()));
+            Assert.True(again.Wait(10000));
 
             // A second device logs in; the first lists both and revokes the second, then itself.
             Assert.True(BackendStandIn.Done(Authentication.Authenticate("kim@example.com", "Pencil-Tree-42", "tablet-2", "Tablet", "Tab S")).IsSuccessful);

@@ -332,9 +332,10 @@ namespace BackendAPI
             lock (reactivateSyncObj)
             {
                 reactivateRequest = null;
-                for (int r = reactivateCallbacks.Count, i = 0; i < r; i++)
-                    reactivateCallbacks[i].Invoke(success, errorID);
-                reactivateCallbacks.Clear();
+                List<ReactivateCallback> callbacks = reactivateCallbacks;
+                reactivateCallbacks = new List<ReactivateCallback>();
+                for (int r = callbacks.Count, i = 0; i < r; i++)
+                    callbacks[i].Invoke(success, errorID);
             }
         }
 
