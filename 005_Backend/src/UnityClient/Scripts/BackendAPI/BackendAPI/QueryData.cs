@@ -56,7 +56,7 @@ namespace BackendAPI
 		public void Add(string key, Enum value)
 		{
 			Type underlyingType = Enum.GetUnderlyingType(value.GetType());
-			object value2 = Convert.ChangeType(value, underlyingType, CultureInfo.InvariantCulture);
+			object value2 = Convert.ChangeType(value, (underlyingType == typeof(ulong)) ? typeof(ulong) : typeof(long), CultureInfo.InvariantCulture);
 			this.Add(key, value2);
 		}
 
