@@ -115,7 +115,7 @@ namespace BackendAPI.Simple
 			// if two files are const and only one needs to be written all other files that should have the same date
 			// are pushed forward as well preventing identical timestamps, also bigger files take precedence
 			// over small files.
-			int ticks = (int)((DateTime.UtcNow - fileInfo.LastWriteTimeUtc).TotalMinutes);
+			int ticks = (int)((fileInfo.LastWriteTimeUtc - DateTime.UtcNow).TotalMinutes);
 			int size = (int)(fileInfo.Length / BytesPerMinuteScore);
 			return ticks + size;
 		}
