@@ -188,7 +188,8 @@ namespace WelveTro.Pages
             isLoading = false;
             isLoaded = false;
             backgroundImage.texture = null;
-            pageTexture.Unload();
+            if (pageTexture != null)
+                pageTexture.Unload();
             for (int i = 0; i < pageObjects.Length; i++)
                 pageObjects[i].Unload();
         }
