@@ -43,7 +43,8 @@ namespace WelveTro.Pages
         private void UnloadImage()
         {
             image.texture = null;
-            texture.Unload();
+            if (texture != null)
+                texture.Unload();
         }
 
         void IPageObject.Load()
