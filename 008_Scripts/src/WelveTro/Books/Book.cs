@@ -495,6 +495,7 @@ namespace WelveTro.Books
             {
                 var page = pages[i];
                 page.UnloadPage();
+                Destroy(page.gameObject);
             }
 
             pages = null;
