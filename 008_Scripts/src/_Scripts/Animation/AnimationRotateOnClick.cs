@@ -168,13 +168,13 @@ namespace WelveTro.Animation
                     switch(axis)
                     {
                         case RotationAxis.X:
-                            transform.localEulerAngles = (Vector3.right * rotation);
+                            transform.localEulerAngles = new Vector3(rotation, transform.localEulerAngles.y, transform.localEulerAngles.z);
                             break;
                         case RotationAxis.Y:
-                            transform.localEulerAngles = (Vector3.up * rotation);
+                            transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, rotation, transform.localEulerAngles.z);
                             break;
                         case RotationAxis.Z:
-                            transform.localEulerAngles = (Vector3.forward * rotation);
+                            transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, rotation);
                             break;
                     }
 
