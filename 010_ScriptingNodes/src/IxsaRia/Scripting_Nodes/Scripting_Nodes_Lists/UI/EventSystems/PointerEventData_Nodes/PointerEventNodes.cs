@@ -81,6 +81,7 @@ namespace CalmScript
         protected override void OnExecuted()
         {
             PointerEventData _pointerEventData = pointerEventData.GetValue();
+            result.Value = _pointerEventData != null && _pointerEventData.eligibleForClick;
             if (_pointerEventData != null)
             {
                 if (_pointerEventData.eligibleForClick)
