@@ -97,7 +97,7 @@ namespace CalmWeb.Http
 			}
 			else
 			{
-				Finish(Perform().GetAwaiter().GetResult());
+				Finish(Task.Run(() => Perform()).GetAwaiter().GetResult());
 			}
 		}
 
