@@ -504,6 +504,7 @@ namespace Character
             // Find if we have any bones out of the good list.
             Transform[] allBones = FindInObject(this.source, this.nameBuffer).GetComponentsInChildren<Transform>();
             length = allBones.Length;
+            bones = new string[length];
             string boneName = "";
             index = 0;
             for (int ii = 0; ii < length; ++ii)
