@@ -100,7 +100,7 @@ namespace Character
                     return this.lookPosition;
                 }
                 else
-                    return base.LookPosition;
+                    return this.lookPosition = base.LookPosition;
             }
         }
 
