@@ -151,14 +151,18 @@ namespace Character
 				// we should always use better and better character representations...
 				// Therefore we don't need to adjust MESH as the user changes character parts
 				// to enable, disable or restore fur on the constituent parts.
+				for (int i = 0; i < lp; i++)
+				{
+					startOffset += smrs[i].sharedMesh.vertexCount;
+				}
+				furExcludeMap = new bool[startOffset];
+				for (int i = 0; i < startOffset; i++)
+				{
+					furExcludeMap[i] = true;
+				}
+				startOffset = 0;
 				if (cm.FurExclude)
 				{
-					for (int i = 0; i < lp; i++)
-					{
-						startOffset += smrs[i].sharedMesh.vertexCount;
-					}
-					furExcludeMap = new bool[startOffset];
-					startOffset = 0;
 					for (int i = 0; i < lp; i++)
 					{
 						var cp = smrs[i].GetComponent<CharacterPart>();
