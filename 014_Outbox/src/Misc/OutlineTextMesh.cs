@@ -237,6 +237,8 @@ namespace Effects
             else
             {
                 ResourceGfxData();
+                if (gfxData)
+                    OutlineInitialize();
             }
         }
     }
