@@ -356,10 +356,13 @@ namespace Effects
 			{
 				if (textureBuffer[i].r > 0 && textureBuffer[i].r >= particleCutoff)
 				{
-					particlesIndex[particleCount] = i;
-					particlesOffset[particleCount].x = i % _width - _offset;
-					particlesOffset[particleCount].y = i / _width - _offset;
-					particlesScale[particleCount] = textureBuffer[i].r / 255f;
+					if (particleCount < particleAllocated)
+					{
+						particlesIndex[particleCount] = i;
+						particlesOffset[particleCount].x = i % _width - _offset;
+						particlesOffset[particleCount].y = i / _width - _offset;
+						particlesScale[particleCount] = textureBuffer[i].r / 255f;
+					}
 					
 					particleCount++;
 				}
@@ -396,6 +399,7 @@ namespace Effects
 			{
 				//This could be solved by generating new material buffers.
 				Debug.LogErrorFormat("To few particles for map[{0}], allocate {1}.\n", mapID, particleCount);
+				particleCount = particleAllocated;
 			}
 		}
 
