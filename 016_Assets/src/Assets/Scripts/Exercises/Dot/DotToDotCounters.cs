@@ -58,7 +58,7 @@ namespace Exercise.Dot.Text
             mainDotCounters.name = "MainDotCounters";
             mainDotCounters.transform.position = parentObject.transform.position;
             mainDotCounters.transform.localPosition = Vector3.zero;
-            mainDotCounters.transform.parent = parentObject.transform;
+            mainDotCounters.transform.SetParent(parentObject.transform, false);
 
             if (prefab != null)
             {
