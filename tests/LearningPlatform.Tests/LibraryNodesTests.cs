@@ -471,6 +471,7 @@ namespace LearningPlatform.Tests
             Assert.True(mina.RemoveContent(1003));
             Assert.False(mina.RemoveContent(db.GetContentByID(1003)));
             Assert.Equal(0, FavouritesManager.GetProfileFavourites(7, 2).ContentCount); // each profile its own
+            Assert.Empty(FavouritesManager.GetProfileFavourites(7, 2).GetContents(0, 5)); // an empty list has an empty first page
 
             string path = FavouritesManager.GetProfileFavouritesSavePath(7, 1);
             Assert.Equal(new[] { 1001, 1002 }, Utils.Json.Deserialize<Dictionary<string, int[]>>(File.ReadAllText(path))["contents"]);

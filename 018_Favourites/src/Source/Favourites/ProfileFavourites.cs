@@ -110,7 +110,7 @@ namespace Favourites
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public Content[] GetContents(int offset, int count)
         {
-            if (offset < 0 || offset >= contentList.Count)
+            if (offset < 0 || offset > contentList.Count)
             {
                 throw new ArgumentOutOfRangeException(nameof(offset));
             }
@@ -159,7 +159,7 @@ namespace Favourites
         /// <exception cref="ArgumentOutOfRangeException"></exception>
         public Content[] GetContents(MediaType mediaType, int offset, int count)
         {
-            if (offset < 0 || offset >= contentList.Count)
+            if (offset < 0 || offset > contentList.Count)
             {
                 throw new ArgumentOutOfRangeException(nameof(offset));
             }
