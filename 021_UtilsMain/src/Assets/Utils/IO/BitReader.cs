@@ -151,7 +151,7 @@ namespace Utils.IO
                 }
                 else {
                     endOfStream = true;
-                    chunkSizeBits = (int)(bitLength - totalBytesReadEnd * 8);
+                    chunkSizeBits = (int)(bitLength - chunkStartPosition * 8);
                 }
             }
 
@@ -261,6 +261,9 @@ namespace Utils.IO
                     for (long i = 0; i < count; i++) {
                         if (ReadBit()) {
                             buffer[copyDestIndex] |= (byte)(1 << copyDestBitIndex);
+                        }
+                        else {
+                            buffer[copyDestIndex] &= (byte)~(1 << copyDestBitIndex);
                         }
 
                         if (copyDestBitIndex == 7) {
@@ -466,10 +469,19 @@ namespace Utils.IO
                     }
 
                     forwardSeekAmount -= BitsLeftInChunk;
+                    bitIndex = chunkSizeBits;
 
                     while (forwardSeekAmount > 0 && !endOfStream) {
                         ReadNextChunk();
-                        forwardSeekAmount -= BitsLeftInChunk;
+
+                        if (forwardSeekAmount < BitsLeftInChunk) {
+                            bitIndex += (int)forwardSeekAmount;
+                            forwardSeekAmount = 0;
+                        }
+                        else {
+                            forwardSeekAmount -= BitsLeftInChunk;
+                            bitIndex = chunkSizeBits;
+                        }
                     }
 
                     if (forwardSeekAmount > 0) {
@@ -706,7 +718,9 @@ namespace Utils.IO
 
             byte[] buffer = new byte[count];
 
-            Read(buffer, 0, count);
+            if (Read(buffer, 0, count) < count) {
+                throw new EndOfStreamException();
+            }
 
             return buffer;
         }
