@@ -67,7 +67,7 @@ namespace Utils
 				var value = DeserializeValue(context, reader, underType);
 				return Enum.ToObject(type, value);
 			}
-			else if(type.IsValueType && type.IsPrimitive)
+			else if(type.IsValueType && (type.IsPrimitive || (type == typeof(decimal) && reader.Peek() != '{')))
 			{
 				return DeserializeValue(context, reader, type);
 			}
@@ -464,7 +464,7 @@ namespace Utils
 					}
 				}
 				double num;
-				if(Double.TryParse(text, out num))
+				if(Double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out num))
 				{
 					return num;
 				}
@@ -1072,7 +1072,7 @@ namespace Utils
 		private static bool TryParseDateTime(string dateTimeString, out DateTime result)
 		{
 			bool success = false;
-			if (DateTime.TryParseExact(dateTimeString, Json.JsonDateFormat, CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal, out result))
+			if (DateTime.TryParseExact(dateTimeString, Json.JsonDateFormat, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out result))
 			{
 				success = true;
 			}
