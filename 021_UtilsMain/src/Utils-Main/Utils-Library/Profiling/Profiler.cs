@@ -122,7 +122,7 @@ namespace Utils.Profiling
 			TimeSpan ownRunTime = TimeSpan.FromTicks(myTicks);
 
 			int maxRowLength = maxNameLength - tabIndex;
-			string sType = "{0,-" + maxRowLength.ToString() + "} | {1:00.00000,10} | {2:00.00000,10} | {3,10} | {4,16} | {5,16} | {6,16} |";
+			string sType = "{0,-" + maxRowLength.ToString() + "} | {1,10:00.00000} | {2,10:00.00000} | {3,10} | {4,16} | {5,16} | {6,16} |";
 			writer.WriteLine(string.Format(sType, entry.name, totalTime, myTiming, entry.runCount, totalRunTime, averageRunTime, ownRunTime));
 
 			// print the next level for this entry
