@@ -44,6 +44,6 @@ namespace Utils.Serialization
 			}
 		}
 
-		static Dictionary<Type, MappedTypeProperties> cachedTypes = new Dictionary<Type, MappedTypeProperties>();
+		readonly Dictionary<Type, MappedTypeProperties> cachedTypes = new Dictionary<Type, MappedTypeProperties>();
 	}
 }
