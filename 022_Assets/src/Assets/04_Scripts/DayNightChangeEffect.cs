@@ -179,7 +179,7 @@ namespace CurlysWeather
 
 		private IEnumerator SettingScale(Transform setSunMoon)
 		{
-			preScale = setSunMoon.localScale.x;
+			preScale = Mathf.Abs(setSunMoon.localScale.x);
 			float endScale = 0.9f;
 			float currentScale = setSunMoon.localScale.x;
 			
@@ -247,7 +247,9 @@ namespace CurlysWeather
 			int loopCountOfNight = nightSprite != null ? nightSprite.Length : 0;
 			foreach(var sprite in nightSprite)
 			{
-				SpriteFader.FadeIn(sprite, alphaAdjustSpeed, baseAlpha_Night_allFilter
+				int nightIndex = Array.IndexOf(nightSprite, sprite);
+				float targetAlpha = nightIndex == 2 ? baseAlpha_Stars : nightIndex == 1 ? baseAlpha_Night_allFilter : 1.0f;
+				SpriteFader.FadeIn(sprite, alphaAdjustSpeed, targetAlpha
 					, 0.0f, endActionAfterFade);
 			}
 
