@@ -100,6 +100,11 @@ namespace CurlysWeather
 			WeatherCenter.OnDayNightChanged += OnDayNightChange;
 		}
 
+		private void OnDestroy()
+		{
+			WeatherCenter.OnDayNightChanged -= OnDayNightChange;
+		}
+
 		private void Start()
 		{
 			int loopCountofSunset = sunsetSprite != null ? sunsetSprite.Length : 0;

@@ -61,6 +61,11 @@ namespace CurlysWeather
 			WeatherCenter.OnWeatherChanged += FilterFadeIn;
 		}
 
+		private void OnDestroy()
+		{
+			WeatherCenter.OnWeatherChanged -= FilterFadeIn;
+		}
+
 		public override void Play()
 		{
 			if(IsPlaying)

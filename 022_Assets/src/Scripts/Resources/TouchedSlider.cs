@@ -92,6 +92,11 @@ namespace CurlysWeather
             transform.parent.gameObject.SetActive(false);
         }
 
+        private void OnDestroy()
+        {
+            WeatherCenter.OnTemperatureChanged -= TemperatureChanged;
+        }
+
 		private void OnEnable()
 		{
 			slider.value = sliderValue;

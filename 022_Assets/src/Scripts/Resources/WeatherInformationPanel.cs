@@ -77,6 +77,11 @@ namespace CurlysWeather
 			WeatherCenter.OnWeatherChanged += OnWeatherChanged;
 		}
 
+		private void OnDestroy ()
+		{
+			WeatherCenter.OnWeatherChanged -= OnWeatherChanged;
+		}
+
 		private void OnWeatherChanged (int prev, int weather)
 		{
 			if (prevWeather == weather)						return;

@@ -194,6 +194,11 @@ namespace CurlysWeather
             WeatherCenter.OnWindLevelChanged += OnWindLevelChanged;
         }
 
+        private void OnDestroy()
+        {
+            WeatherCenter.OnWindLevelChanged -= OnWindLevelChanged;
+        }
+
         private void Update()
         {
             this.tentacleData.MoveHead(this.origin.transform.position);

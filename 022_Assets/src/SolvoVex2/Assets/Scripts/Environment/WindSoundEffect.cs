@@ -16,6 +16,11 @@ namespace CurlysWeather
             WeatherCenter.OnWindLevelChanged += WeatherCenter_OnWindLevelChanged;
         }
 
+        void OnDestroy()
+        {
+            WeatherCenter.OnWindLevelChanged -= WeatherCenter_OnWindLevelChanged;
+        }
+
         void WeatherCenter_OnWindLevelChanged(int prevValue, int value)
         {
             if (prevValue == value) return;

@@ -27,6 +27,11 @@ namespace CurlysWeather
             WeatherCenter.OnWeatherChanged += OnWeatherChange; 
         }
 
+        void OnDestroy()
+        {
+            WeatherCenter.OnWeatherChanged -= OnWeatherChange;
+        }
+
         void Update()
         {
             if (InputManager.IsTouchUp())
