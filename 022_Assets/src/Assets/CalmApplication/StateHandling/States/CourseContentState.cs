@@ -460,12 +460,13 @@ namespace LearningLibrary
 
 			prepareError = false;
 
-			// Initialize checks if they have not yet been started.
-			if (!_startedFileDownloading)
+			// Initialize checks if they have not yet been started or backend downloads are unfinished.
+			if (!_startedFileDownloading || _currentDownloads != null)
 			{
 				// No checks have started - initalize default variables. 
 				_hadDownloadError = false;
 				_startedFileDownloading = true;
+				_currentDownloads = null;
 
 				// If there isn't content nothing should be checked.
 				if (_content == null)
