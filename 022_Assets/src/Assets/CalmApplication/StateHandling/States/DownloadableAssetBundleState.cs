@@ -151,7 +151,7 @@ namespace LearningLibrary
 
 					for (int i = 0; i < _assetBundleLoaders.Length; i++)
 					{
-						if (_assetBundleLoaders[i].IsLoadedOrLoading)
+						if (_assetBundleLoaders[i] != null && _assetBundleLoaders[i].IsLoadedOrLoading)
 						{
 							_assetBundleLoaders[i].Unload();
 						}
@@ -163,7 +163,7 @@ namespace LearningLibrary
 
 				for (int i = 0; i < _assetBundleLoaders.Length; i++)
 				{
-					if (_assetBundleLoaders[i].IsLoadedOrLoading)
+					if (_assetBundleLoaders[i] != null && _assetBundleLoaders[i].IsLoadedOrLoading)
 					{
 						allUnloaded = false;
 						_assetBundleLoaders[i].ProcessLoading();
