@@ -106,6 +106,10 @@ namespace Introduce
 					if (sentenceStr.IndexOf (wordStr) == 0) {	/// wordStr의 Index가 0이면
 						textList.Add (sentenceStr.Substring (0, wordStr.Length));
 						sentenceStr = sentenceStr.Substring (wordStr.Length);
+
+						if (sentenceStr.Equals (string.Empty)) {
+							break;
+						}
 					}
 					else if (spaceIndex != -1 && wordIndex != -1 && wordIndex < spaceIndex) {
 						textList.Add (sentenceStr.Substring (0, wordIndex));
