@@ -30,6 +30,7 @@ namespace PageCurl
 
 		private FlipMode mode;
 		private Vector3 corner;
+		private bool completing;
 
 		public int TotalPageCount { get { return bookPages.Length; } }
 
@@ -77,9 +78,14 @@ namespace PageCurl
 			}
 		}
 
+		private void OnDisable()
+		{
+			completing = false;
+		}
+
 		private void StartDrag(FlipMode dragMode, RawImage front, RawImage back, RawImage next, int frontPage, int backPage, int nextPage)
 		{
-			if (IsPageDragging) return;
+			if (IsPageDragging || completing) return;
 			mode = dragMode;
 			IsPageDragging = true;
 			IsActive = true;
@@ -90,6 +96,7 @@ namespace PageCurl
 
 		private IEnumerator Complete(bool flip)
 		{
+			completing = true;
 			Vector3 from = corner;
 			Vector3 end = (mode == FlipMode.RightToLeft) == flip ? EndBottomLeft : EndBottomRight;
 
@@ -107,6 +114,7 @@ namespace PageCurl
 				image.gameObject.SetActive(false);
 			}
 			IsActive = false;
+			completing = false;
 		}
 
 		private void Show(RawImage image, int index)
