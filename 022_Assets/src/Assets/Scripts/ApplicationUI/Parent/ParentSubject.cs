@@ -154,7 +154,8 @@ namespace ApplicationUI
         public void OnPopupShow(int courseIndex)
         {
             ParentsStatistics.StatisticsData courseStatistics = null;
-            if (courseIndex < subjectStatistics.children.Length)
+            if (this.subjectStatistics != null &&
+                courseIndex < this.subjectStatistics.children.Length)
             {
                 courseStatistics = this.subjectStatistics.children[courseIndex];
             }
