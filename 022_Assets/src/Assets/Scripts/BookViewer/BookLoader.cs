@@ -729,6 +729,7 @@ namespace Acronym
             {
                 this.nextPage.DestroyPage();
                 this.nextPage.Available = true;
+                this.nextPage = null;
             }
 
             yield return StartCoroutine(this.LoadCurrentPageCoroutine(index));
@@ -919,6 +920,7 @@ namespace Acronym
             {
                 this.nextPage.DestroyPage();
                 this.nextPage.Available = true;
+                this.nextPage = null;
             }
 
             yield return StartCoroutine(this.LoadCurrentPageCoroutine(index));
