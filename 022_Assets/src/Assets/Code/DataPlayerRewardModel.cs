@@ -44,8 +44,8 @@ public static class DataPlayerRewardModel
 		if(OnRewardUpdated != null)
 		{
 			OnRewardUpdated ();
-			SaveRewards ();
 		}
+		SaveRewards ();
 	}
 
 	public static void SetPlantsProgress(GardenPlant[] values)
@@ -60,8 +60,8 @@ public static class DataPlayerRewardModel
 		if(OnRewardUpdated != null)
 		{
 			OnRewardUpdated ();
-			SaveRewards ();
 		}
+		SaveRewards ();
 	}
 
 	public static void SaveRewards()

@@ -74,8 +74,8 @@ public static class DataPlayerProgressionModel
         if (onResultsUpdated != null)
         {
             onResultsUpdated();
-            SaveGameResult();
         }
+        SaveGameResult();
     }
   
     public static void SaveGameResult()
@@ -102,9 +102,19 @@ public static class DataPlayerProgressionModel
             Bf.Binder = new PlayResultBinder();
             System.IO.FileStream Fs = System.IO.File.Open(Application.persistentDataPath + "/PlayerData.dat", System.IO.FileMode.Open);
          
-            List<PlayResult> _results = (List<PlayResult>)Bf.Deserialize(Fs);
-            Fs.Close();
-            results = _results;
+            try
+            {
+                List<PlayResult> _results = (List<PlayResult>)Bf.Deserialize(Fs);
+                results = _results;
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("Could not load player data: " + e.Message);
+            }
+            finally
+            {
+                Fs.Close();
+            }
         }
     }
 
