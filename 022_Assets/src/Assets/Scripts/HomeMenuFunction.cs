@@ -393,7 +393,7 @@ namespace ApplicationUI
                 }
             }
 
-            Content[] contentsByRandom = new Content[6];
+            Content[] contentsByRandom = new Content[Mathf.Min(DailyButtonCount, contents.Count)];
 
             for(int i = 0; i < contentsByRandom.Length; ++i)
             {
@@ -654,7 +654,10 @@ namespace ApplicationUI
 
         public void VideoButtonWait()
         {
-            StopCoroutine(videoCorutineControl);
+            if (videoCorutineControl != null)
+            {
+                StopCoroutine(videoCorutineControl);
+            }
             this.videoCorutineControl = VideoButtonControll();
             StartCoroutine(videoCorutineControl);
         }
@@ -937,7 +940,10 @@ namespace ApplicationUI
             }
 
             videoButtonAnimationPlaying = false;
-            StopCoroutine(videoCorutineControl);
+            if (videoCorutineControl != null)
+            {
+                StopCoroutine(videoCorutineControl);
+            }
         }
 
         IEnumerator VideoButtonControll()
