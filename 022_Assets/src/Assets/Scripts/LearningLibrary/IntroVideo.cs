@@ -38,7 +38,7 @@ namespace LearningLibrary
         /// </summary>
         [Tooltip("The fade out curve.")]
         [SerializeField]
-        private AnimationCurve fadeOutCurve = AnimationCurve.EaseInOut(1f, 1f, 0f, 0f);
+        private AnimationCurve fadeOutCurve = AnimationCurve.EaseInOut(0f, 1f, 1f, 0f);
 
         private void OnEnable()
         {
