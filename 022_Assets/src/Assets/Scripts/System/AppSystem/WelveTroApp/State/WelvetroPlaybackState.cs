@@ -284,9 +284,9 @@ namespace LearningLibrary
                     }
 
                     book.Load(bookAssetReference);
-
-                    sceneIsLoaded = true;
                 }
+
+                sceneIsLoaded = true;
             }
 
             // Indicates that the implementation is now ready to be opened.
@@ -387,7 +387,7 @@ namespace LearningLibrary
         public string GetLocalizatedText(string key)
         {
             Debug.LogFormat("Welvetro: GetLocalizatedText({0})", key);
-            return string.Format("{{0}}", key);
+            return string.Format("{{{0}}}", key);
         }
 
         public string GetPersistentDataPath(string filePath)
