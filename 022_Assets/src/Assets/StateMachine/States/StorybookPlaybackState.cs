@@ -226,6 +226,7 @@ namespace LearningLibrary
 					else
 					{
 						Debug.LogErrorFormat("Couldn't get asset path for asset {0}", assetFiles[0]);
+						CancelStateLoading();
 						return false;
 					}
 				}
