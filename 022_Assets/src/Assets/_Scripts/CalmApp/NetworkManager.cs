@@ -505,6 +505,8 @@ namespace ApplicationUI
 			if(session != null && session.IsAccountSession) {
 				IDs.RemoveAll(id => { return id < 1; });
 				accountManager.Profiles.DeleteAccountProfile(IDs.ToArray(), DeleteProfileDone);
+			} else {
+				LoadingStop();
 			}
 		}
 
