@@ -467,7 +467,7 @@ namespace IntroduceSightword
                 sightwords[i].transform.localPosition = new Vector3(startPos + 600f, sightwords[i].transform.localPosition.y, sightwords[i].transform.localPosition.z);
                 sightwords[i].IntroduceWord(wordPos);
                 startPos += sightwords[i].GetComponent<RectTransform>().sizeDelta.x / 2f + size;
-                yield return new WaitForSeconds(sightwords[i].WordClip.length + 0.5f);
+                yield return new WaitForSeconds((sightwords[i].WordClip != null ? sightwords[i].WordClip.length : 0f) + 0.5f);
             }
 
             StartCoroutine(StartAnimation());

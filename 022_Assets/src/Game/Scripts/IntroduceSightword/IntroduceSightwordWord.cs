@@ -292,7 +292,7 @@ namespace IntroduceSightword
                 yield return null;
             }
             gameManager.PlayClipSound(wordClip);
-            AnimationName("TextAlarm", wordClip.length);
+            AnimationName("TextAlarm", wordClip != null ? wordClip.length : 0f);
             yield return null;
         }
         /// <summary>
@@ -386,7 +386,7 @@ namespace IntroduceSightword
                 gameManager.Effect(Vector3.zero, 5, this.gameObject, 0.5f);
                 GetComponent<Animation>().Play("TextSizeUp");
                 gameManager.PlayClipSound(wordClip);
-                yield return new WaitForSeconds(wordClip.length + 0.7f);
+                yield return new WaitForSeconds((wordClip != null ? wordClip.length : 0f) + 0.7f);
             }
             GetComponent<BoxCollider2D>().enabled = true;
             SetCollinderBoxSize();

@@ -97,6 +97,9 @@ namespace IntroduceSightword
 					{
 						tempText.Add(tempTextString.Substring(0,wordString.Length));
 						tempTextString = tempTextString.Substring(wordString.Length);
+
+						if( tempTextString.Equals(string.Empty) )
+							break;
 					}
 					else if( tempSpace != -1 && tempIndex != -1 && tempIndex < tempSpace )
 					{
@@ -320,8 +323,9 @@ namespace IntroduceSightword
 			for( int i = 0 ; i < count ; ++ i)
 			{
 				GetComponent<Animation>().Play("TextSizeUp");
-				gameManager.PlayClipSound(sentenceClip);
-				yield return new WaitForSeconds(sentenceClip.length+0.7f);
+				if( sentenceClip != null )
+					gameManager.PlayClipSound(sentenceClip);
+				yield return new WaitForSeconds((sentenceClip != null ? sentenceClip.length : 0f)+0.7f);
 			}
 			isPlaySentence = false;
 			yield return 0;
@@ -338,8 +342,9 @@ namespace IntroduceSightword
 			{
 				gameManager.Effect(sentenceList[answerIndex].transform.localPosition,6,gameObject,1f);
 				GetComponent<Animation>().Play("TextSizeUp");
-				gameManager.PlayClipSound(sentenceClip);
-				yield return new WaitForSeconds(sentenceClip.length+0.7f);
+				if( sentenceClip != null )
+					gameManager.PlayClipSound(sentenceClip);
+				yield return new WaitForSeconds((sentenceClip != null ? sentenceClip.length : 0f)+0.7f);
 			}
 			
 			isPlaySentence = false;
