@@ -370,7 +370,7 @@ namespace IntroduceSightword
                 obj[i].BigPosX = obj[i].transform.localPosition;
             }
             transform.localPosition = Vector3.zero;
-            returnPos = transform.position;
+            returnPos = transform.localPosition;
             step = 1;
             yield return 0;
         }
