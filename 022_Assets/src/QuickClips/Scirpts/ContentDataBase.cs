@@ -83,6 +83,10 @@ namespace QuickClips
             if (initailze)
             {
                 ApplyUserDataInContentData();
+                contentData.Sort((a, b) =>
+                {
+                    return a.SortingKey - b.SortingKey;
+                });
                 initailzed = true;
             }
         }
