@@ -20,6 +20,7 @@ namespace Acronym
         private AudioSource musicSource;
 
         private readonly List<AudioSource> effectSources = new List<AudioSource>();
+        private readonly Dictionary<AudioSource, int> playCounts = new Dictionary<AudioSource, int>();
         private bool muted;
 
         public bool IsMuted { get { return muted; } }
@@ -110,6 +111,7 @@ namespace Acronym
             musicSource.Stop();
             effectSources.ForEach(s => Destroy(s));
             effectSources.Clear();
+            playCounts.Clear();
         }
 
         public void Toggle()
@@ -142,17 +144,31 @@ namespace Acronym
             source.volume = volume;
             source.mute = muted;
             source.loop = false;
+            playCounts[source] = PlayCount(source) + 1;
             source.Play();
+        }
+
+        private int PlayCount(AudioSource source)
+        {
+            int count;
+            playCounts.TryGetValue(source, out count);
+            return count;
         }
 
         private IEnumerator FadeOut(AudioSource source, float duration)
         {
             float start = source.volume;
+            int play = PlayCount(source);
 
-            for (float time = 0f; time < duration && source.isPlaying; time += Time.deltaTime)
+            for (float time = 0f; time < duration && source.isPlaying && PlayCount(source) == play; time += Time.deltaTime)
             {
                 source.volume = Mathf.Lerp(start, 0f, time / duration);
                 yield return null;
+            }
+
+            if (PlayCount(source) != play)
+            {
+                yield break;
             }
 
             source.Stop();
