@@ -400,12 +400,13 @@ namespace Acronym
         /// </summary>
         public void DisableNavButtons(bool instant)
         {
+            ENB_enabled = false;
+
             if (ENB_buttonsShowing == false)
             {
                 return;
             }
 
-            ENB_enabled = false;
             ENB_readingDone = false;
             ENB_buttonsShowing = false;
 
