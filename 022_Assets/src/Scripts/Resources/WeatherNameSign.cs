@@ -42,6 +42,11 @@ namespace CurlysWeather
 			WeatherCenter.OnWeatherChanged		+= this.OnWeatherChagned;		// 날씨가 바뀔때 간판 갱신.
 		}
 
+		private void OnDestroy ()
+		{
+			WeatherCenter.OnWeatherChanged		-= this.OnWeatherChagned;
+		}
+
 		private void OnWeatherChagned (int prev, int weather)
 		{
 			if (prevWeather == weather)						return;
