@@ -14,6 +14,10 @@ namespace CurlysWeather {
             WeatherCenter.OnWeatherChanged += WeatherCenter_OnWeatherChanged;
         }
 
+        void OnDestroy() {
+            WeatherCenter.OnWeatherChanged -= WeatherCenter_OnWeatherChanged;
+        }
+
         void WeatherCenter_OnWeatherChanged(int prev, int value) {
             if (prev == value) {
                 return;
