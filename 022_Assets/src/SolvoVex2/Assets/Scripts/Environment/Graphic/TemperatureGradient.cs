@@ -24,6 +24,11 @@ namespace CurlysWeather
             WeatherCenter.OnTemperatureChanged += TempreratureChanged;
         }
 
+        void OnDestroy()
+        {
+            WeatherCenter.OnTemperatureChanged -= TempreratureChanged;
+        }
+
         private void TempreratureChanged(int prev, int value)
         {
             float lerp = Mathf.InverseLerp(minTemperature, maxTemperature, value);
