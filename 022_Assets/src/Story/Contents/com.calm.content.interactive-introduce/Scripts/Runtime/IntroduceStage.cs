@@ -54,7 +54,6 @@ namespace Introduce
             textManager.GetComponent<IntroduceText>().SetTextAlpha();
 
             StartCoroutine(MoveToZero());
-            StartCoroutine(MoveToZero());
         }
 
         public void Answer(Vector3 vector)
@@ -212,7 +211,7 @@ namespace Introduce
                 backImage.Add(backgroundTransform);
             }
 
-            switch (backgroundCount)
+            switch (resourceCount)
             {
                 case 1:
                     backImage[0].transform.localPosition = new Vector3(0, 10, 0);
