@@ -479,7 +479,7 @@ namespace LearningPlatform.Tests
         {
             var keyword = new Introduce.IntroduceStageData("keyword", "sun", "The sun, is \"hot\"!");
             Assert.Equal(new[] { "Thesunishot", "background" }, keyword.GetBackgroundTags());
-            Assert.Equal(new[] { "sun", "keyword" }, keyword.GetImageTags());
+            Assert.Equal(new[] { "sun", "keyword", "introduce" }, keyword.GetImageTags());
             Assert.Equal(new[] { "Thesunishot", "introduce", "sentence" }, keyword.GetSentenceSoundTags());
             var number = new Introduce.IntroduceStageData("number", "4", "Four little sheep.");
             Assert.Equal(new[] { "random", "background" }, number.GetBackgroundTags());

@@ -84,7 +84,7 @@ namespace Introduce
                     {
                         imageTags = new string[] { value, parameterType, "introduce" };
                     }
-                    imageTags = new string[] { value, parameterType };
+                    imageTags = imageTags ?? new string[] { value, parameterType };
                     break;
             }
 
