@@ -124,7 +124,7 @@ namespace Acronym.HiddenObjectGame
 		{
 			hiddenTweens.AddRange(GetComponents<TweenBase>().Where(tb => tb.enabled == true));
 
-			if (ColliderInFront)
+			if (ColliderInFront && Application.isPlaying)
 			{
 				frontCollider = new GameObject(string.Format("{0} (Button)", name), new System.Type[] { typeof(RectTransform), typeof(CanvasRenderer), typeof(Image), typeof(Button) });
 				frontCollider.transform.SetParent(transform.parent, false);
@@ -138,7 +138,7 @@ namespace Acronym.HiddenObjectGame
 				button.transition = Selectable.Transition.None;
 				button.onClick.AddListener(Find);
 			}
-			else
+			else if (!ColliderInFront)
 			{
 				// Add button so we can be clicked
 				var button = this.GetOrAddComponent<Button>();
