@@ -247,7 +247,7 @@ namespace ApplicationUI
 
         private IEnumerator CircleAnimation(int index, int length)
         {
-            for (int i = 0, count = circleValue[index]; i <= count; ++i)
+            for (int i = 0, count = index < circleValue.Count ? circleValue[index] : 0; i <= count; ++i)
             {
                 var fillAmount = SafeNormalize(i, 100);
                 circleClass[index].circle.fillAmount = fillAmount;
