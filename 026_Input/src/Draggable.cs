@@ -52,6 +52,7 @@ namespace InputModule
         private DragMode currentDragMode;
         private Vector3 currentPointerDragPoint;
         private RigidbodyConstraints originalConstraints;
+        private bool originalUseGravity;
         private CollisionDetectionMode originalCollisionDetectionMode;
         private float originalDrag;
         private float originalAngularDrag;
@@ -329,6 +330,7 @@ namespace InputModule
                 else
                 {
                     currentDragMode = DragMode.CollisionOnly;
+                    originalUseGravity = rigidBody.useGravity;
                     rigidBody.useGravity = false;
                 }
 
@@ -542,6 +544,8 @@ namespace InputModule
             }
             else if (currentDragMode == DragMode.CollisionOnly)
             {
+                rigidBody.constraints = originalConstraints;
+                rigidBody.useGravity = originalUseGravity;
                 rigidBody.collisionDetectionMode = originalCollisionDetectionMode;
                 rigidBody.velocity = Vector3.zero;
             }
@@ -587,7 +591,12 @@ namespace InputModule
             List<Droppable> droppableObjects = new List<Droppable>(2);
 
             // Save layer, and move to special layer: when we check for objects below, we don't want to raycast into ourselves
-            int originalLayer = gameObject.layer;
+            Transform[] layeredTransforms = GetComponentsInChildren<Transform>(true);
+            int[] originalLayers = new int[layeredTransforms.Length];
+            for (int i = 0; i < layeredTransforms.Length; ++i)
+            {
+                originalLayers[i] = layeredTransforms[i].gameObject.layer;
+            }
             PlaceObjectAndChildrenInLayer(transform, 2);
 
             Ray ray;
@@ -680,7 +689,10 @@ namespace InputModule
                 objectBelow2DHits[i] = default(RaycastHit2D);
             }
 
-            PlaceObjectAndChildrenInLayer(transform, originalLayer);
+            for (int i = 0; i < layeredTransforms.Length; ++i)
+            {
+                layeredTransforms[i].gameObject.layer = originalLayers[i];
+            }
 
             return droppableObjects;
         }
