@@ -180,9 +180,9 @@ namespace InputModule
             var ray = InputComponent.MainCamera.ScreenPointToRay(screenPosition);
 
             RaycastHit hit;
-            if (Physics.Raycast(ray, out hit))
+            bool hasHit3D = Physics.Raycast(ray, out hit);
             {
-                TracePoint tracePoint = hit.transform.gameObject.GetComponent<TracePoint>();
+                TracePoint tracePoint = hasHit3D ? hit.transform.gameObject.GetComponent<TracePoint>() : null;
 
                 if (tracePoint != null && tracePoint == tracePointZeroIndex)
                 {
