@@ -60,6 +60,9 @@ namespace InputModule.ResourceManager
             Debug.LogWarningFormat(spawnedResourceObject,
                 "The spawned resource had no collider, the input collider will not be able to adapt to the spawned resource.");
 
+            // Clear input collider of all previous colliders
+            ClearAllExistingInputCollidersOn(inputObject);
+
             // Create the fallback box collider input collider
             var inputCollider = (Collider)inputObject.AddComponent<BoxCollider>();
             inputCollider.isTrigger = true;
@@ -137,6 +140,8 @@ namespace InputModule.ResourceManager
                 var capsuleCollider = resourceCollider as CapsuleCollider;
                 (newInputCollider as CapsuleCollider).center = capsuleCollider.center;
                 (newInputCollider as CapsuleCollider).radius = capsuleCollider.radius * ColliderSizeIncrease;
+                (newInputCollider as CapsuleCollider).height = capsuleCollider.height * ColliderSizeIncrease;
+                (newInputCollider as CapsuleCollider).direction = capsuleCollider.direction;
             }
 
             else
@@ -192,6 +197,7 @@ namespace InputModule.ResourceManager
                 var capsuleResourceCollider2D = resourceCollider as CapsuleCollider2D;
                 (newInputCollider as CapsuleCollider2D).offset = capsuleResourceCollider2D.offset;
                 (newInputCollider as CapsuleCollider2D).size = capsuleResourceCollider2D.size * ColliderSizeIncrease;
+                (newInputCollider as CapsuleCollider2D).direction = capsuleResourceCollider2D.direction;
             }
 
             else
