@@ -137,7 +137,7 @@ namespace LearningPath
         private void LateUpdate()
         {
             // Check to see if we need to interpolate.
-            if (movementTime >= 0.0f)
+            if (movementTime > 0.0f)
             {
                 elapsedTime += Time.deltaTime;
 
