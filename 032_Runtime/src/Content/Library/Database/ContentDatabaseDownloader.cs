@@ -119,6 +119,8 @@ namespace LibraryContent.Database
                         File.Copy(this.temporaryDownloadPath, this.databasePath, true);
                         Debug.LogFormat("Successfully downloaded and replaced the {0} database.", this.databaseName);
                     }
+
+                    UpdateDatabaseInfo();
                 }
                 catch (Exception ex) {
                     Debug.LogErrorFormat("An exception occured when updating the {0} database.\nSee below for more details.", this.databaseName);
