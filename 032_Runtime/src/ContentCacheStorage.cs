@@ -63,7 +63,7 @@ namespace LibraryContent
         public long StorageSizeLimit
         {
             get { return storageSizeLimit; }
-            set { storageSizeLimit = value; EvictForStorageSize(value); }
+            set { storageSizeLimit = value; if (index != null) { EvictForStorageSize(value); } }
         }
 
         public ContentCacheStorage(string storageLocation)
@@ -599,7 +599,7 @@ namespace LibraryContent
                 UnityEngine.Debug.LogException(e);
             }
 
-            index.RemoveFile(evictFileInfo);
+            index.RemoveFile(evictFileInfo.CachePath);
         }
 
         /// <summary>
@@ -656,6 +656,10 @@ namespace LibraryContent
             }
 
             ContentCacheIndex.IndexedFileInformation indexedInformation = index.GetFile(fileID, version);
+            if (indexedInformation == null)
+            {
+                return null;
+            }
             if (updateUsedTime)
             {
                 indexedInformation.UsedTime = DateTime.UtcNow;
