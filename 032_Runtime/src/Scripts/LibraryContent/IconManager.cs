@@ -1100,7 +1100,10 @@ namespace LibraryContent
             public void Destroy()
             {
                 if (this.sprite != null)
+                {
+                    UnityEngine.Object.Destroy(this.sprite.texture);
                     UnityEngine.Object.Destroy(this.sprite);
+                }
                 this.sprite = null;
             }
         }
