@@ -115,7 +115,7 @@ namespace LibraryContent.ResourceExtension
 				foreach (var assemblyType in GetAssemblyTypes(assemblies[assi]))
 				{
 					// Ignore abstract classes
-					if (assemblyType.IsAbstract || assemblyType.IsValueType || assemblyType.IsPrimitive)
+					if (assemblyType == null || assemblyType.IsAbstract || assemblyType.IsValueType || assemblyType.IsPrimitive)
 						continue;
 
 					if(typeInterface.IsAssignableFrom(assemblyType) == false)
