@@ -644,6 +644,7 @@ namespace LibraryProgression
 					}
 					else
 					{
+						this.isSynchronizing = false;
 						if (req.Error != null)
 							Debug.LogErrorFormat ("Unable to synchronize exam result for profile {0} (exam {1}). Error received from server: {2}", profileID, this.contentID, req.Error);
 						else if (req.Exception != null)
