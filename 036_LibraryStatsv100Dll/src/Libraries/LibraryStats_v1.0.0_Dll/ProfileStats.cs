@@ -175,9 +175,12 @@ namespace LibraryStats
 
         private bool GetDayContentStatistics(int dayKey, int contentID, out ContentStatistics contentStatistics)
         {
-            var dayStats = GetDayStatistics(dayKey, false);
-            if (dayStats != null)
-                return dayStats.GetContentStatistics(contentID, out contentStatistics);
+            lock (syncObj)
+            {
+                var dayStats = GetDayStatistics(dayKey, false);
+                if (dayStats != null)
+                    return dayStats.GetContentStatistics(contentID, out contentStatistics);
+            }
             
             contentStatistics = default(ContentStatistics);
             return false;
