@@ -153,6 +153,7 @@ namespace Localization.Behaviours
 				
 				while (MeasureLineWidth(currentLine, fontSize, generatorSettings) > maxWidth && !couldNotWrap)
 				{
+					couldNotWrap = currentLine.Length <= 1;
 					for (int tempCharIndex = currentLine.Length - 1; tempCharIndex > 0; tempCharIndex--)
 					{
 						if (char.IsWhiteSpace(currentLine[tempCharIndex]))
