@@ -102,6 +102,7 @@ namespace LearningPlatform.Tests
             // Runs are reversed within each line, Arabic runs read backwards, tags stay around their text.
             string shown = Texts.ConvertToRTL("مرحبا Ali <b>نجمة</b> 12\nسطر ثاني");
             Assert.Equal(" 12<b>ةمجن</b> Ali ابحرم\nيناث رطس", shown);
+            Assert.Equal(" b<a ", Texts.ConvertToRTL("a < b")); // a lone '<' is text, not a tag
 
             Assert.Equal("ﺔﻤﺠﻧ ١٢ ﻚﻳﺩﻟ", Texts.ConvertArabic(Texts.ConvertToRTL("لديك 12 نجمة")));
             LanguageLoader.SetLanguage("fa"); // right to left, with Western digits

@@ -92,7 +92,11 @@ namespace Localization.Internal
 
 			// scanning until corresponding end
 			int tagTokenStart = tokenizer.ScanLocation;
-			if (!tokenizer.MoveToNextOccurence(TagEndCharacter)) return null;
+			if (!tokenizer.MoveToNextOccurence(TagEndCharacter))
+			{
+				tokenizer.RevertToPosition(tagTokenStart);
+				return null;
+			}
 
 			bool isEnd = false;
 			int tagTokenEnd = tokenizer.ScanLocation;
@@ -224,7 +228,8 @@ namespace Localization.Internal
 				
 				if (!IsTextCharacter(character))
 				{
-					tokenizer.RevertRelativePosition(-1);
+					if (tokenizer.ScanLocation - 1 > startLocation)
+						tokenizer.RevertRelativePosition(-1);
 					break;
 				}
 			}
@@ -300,6 +305,10 @@ namespace Localization.Internal
 					if (tag != null) 
 					{
 						nodeData.Add(tag);
+					}
+					else
+					{
+						nodeData.Add(ParseText(tokenizer));
 					}
 					break;
 					
