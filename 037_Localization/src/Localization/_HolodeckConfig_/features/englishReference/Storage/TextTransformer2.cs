@@ -192,6 +192,12 @@ namespace Localization.Internal
                     List<NodeData> nested = (children[i] as NodeHierarchy).RegroupNestedNewLine();
                     children.RemoveAt(i);
                     children.InsertRange(i, nested.ToArray());
+                    if (nested.Count == 0)
+                    {
+                        --i;
+                        continue;
+                    }
+                    nodeType = children[i].GetType();
                 }
 
                 if (nodeType == typeof (NewLine))
@@ -312,6 +318,10 @@ namespace Localization.Internal
                         result += FlipString(section);
                     }
 
+                }
+                else if (current < input.Length)
+                {
+                    result += input[current];
                 }
 
                 start = current = current + 1;
