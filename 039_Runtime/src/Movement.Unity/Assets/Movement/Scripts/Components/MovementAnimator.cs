@@ -180,6 +180,7 @@ namespace Movement.Components
                     if (spd >= this.minWalkSpeed)
                     {
                         this.animator.SetBool(this.walkBoolParameter, true);
+                        this.wasWalking = true;
 
                         if (spd >= this.minRunSpeed)
                         {
