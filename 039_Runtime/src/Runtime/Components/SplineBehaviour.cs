@@ -372,7 +372,15 @@ namespace Movement.Components
             SplineBase spline = Spline;
             if (spline != null)
             {
-                return spline.GetClosestPoint(point, samples);
+                if (optimized)
+                {
+                    return spline.GetClosestPoint(point, samples);
+                }
+                else
+                {
+                    Vector3 closest = spline.GetClosestPoint(transform.InverseTransformPoint(point), samples);
+                    return transform.TransformPoint(closest);
+                }
             }
 
             return Vector3.zero;
@@ -389,7 +397,7 @@ namespace Movement.Components
             SplineBase spline = Spline;
             if (spline != null)
             {
-                return spline.GetClosestT(point, samples);
+                return spline.GetClosestT(optimized ? point : transform.InverseTransformPoint(point), samples);
             }
 
             return 0f;
@@ -406,7 +414,14 @@ namespace Movement.Components
             SplineBase spline = Spline;
             if (spline != null)
             {
-                return spline.GetDistanceFromPoint(point, samples);
+                if (optimized)
+                {
+                    return spline.GetDistanceFromPoint(point, samples);
+                }
+                else
+                {
+                    return Vector3.Distance(point, GetClosestPoint(point, samples));
+                }
             }
 
             return 0f;
