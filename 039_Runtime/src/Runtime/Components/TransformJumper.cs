@@ -221,6 +221,16 @@ namespace Movement.Components
             }
             deactivatedGroundMover = null;
 
+            // Re-enable navmesh position & rotation
+            NavMeshAgent navAgent = transform.GetComponent<NavMeshAgent>();
+            if (navAgent != null)
+            {
+                navAgent.Warp(transform.position);
+                navAgent.updatePosition = true;
+                navAgent.updateRotation = true;
+                navAgent.isStopped = false;
+            }
+
             // We're finished
             isJumping = false;
 
