@@ -48,6 +48,7 @@ namespace Movement.Splines
             this.startPoint = startPoint;
             this.control = control;
             this.endPoint = endPoint;
+            CalculateDistance();
         }
 
         public override void SetPoint(int index, Vector3 point)
@@ -55,6 +56,7 @@ namespace Movement.Splines
             if (index == 0) startPoint = point;
             else if (index == 1) control = point;
             else if (index == 2) endPoint = point;
+            CalculateDistance();
         }
 
         public override void DrawGizmos(Transform transform = null, float controlPointScale = 1, int steps = 100)

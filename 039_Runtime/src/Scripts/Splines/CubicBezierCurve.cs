@@ -90,6 +90,7 @@ namespace Movement.Splines
             this.endPoint = endPoint;
             this.control1 = control1;
             this.control2 = control2;
+            CalculateDistance();
         }
 
         /// <inheritdoc />
@@ -99,6 +100,7 @@ namespace Movement.Splines
             else if (index == 1) control1 = point;
             else if (index == 2) control2 = point;
             else if (index == 3) endPoint = point;
+            CalculateDistance();
         }
 
         /// <inheritdoc />
