@@ -287,7 +287,7 @@ namespace Movement.Splines
         {
             float range = times[times.Length - 1] - times[0];
             t1 = t1 % range;
-            if (t2 > 1.0f) t2 = t2 % range;
+            if (t2 > times[times.Length - 1]) t2 = t2 % range;
             if (t1 < 0) t1 = -t1;
             if (t2 < 0) t2 = -t2;
 
