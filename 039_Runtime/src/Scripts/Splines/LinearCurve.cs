@@ -139,6 +139,7 @@ namespace Movement.Splines
         {
             startPoint = start;
             endPoint = end;
+            CalculateDistance();
         }
 
         /// <inheritdoc />
@@ -146,6 +147,7 @@ namespace Movement.Splines
         {
             if (index == 0) startPoint = point;
             else if (index == 1) endPoint = point;
+            CalculateDistance();
         }
 
         /// <inheritdoc />
