@@ -39,12 +39,14 @@ namespace Movement.ScriptingNodes
 		private Quaternion toRot = Quaternion.identity;
 
 		private GroundMover deactivatedGroundMover = null;
+		private NavMeshAgent stoppedAgent = null;
 
 		//////////////////////////////////////////////////////////////////////////
 
 		protected override void OnInit(bool stage)
 		{
 			deactivatedGroundMover = null;
+			stoppedAgent = null;
 
 			base.OnInit(stage);
 		}
@@ -63,6 +65,7 @@ namespace Movement.ScriptingNodes
 				NavMeshAgent agent = actorVal.GetComponent<NavMeshAgent>();
 				if (agent != null)
 				{
+					stoppedAgent = agent;
 					agent.isStopped = true;
 
 					agent.updatePosition = false; //Don't let the NavMeshAgent override the jump position!
@@ -155,6 +158,21 @@ namespace Movement.ScriptingNodes
 			}
 
 			deactivatedGroundMover = null;
+
+			//Give control back to the NavMeshAgent at the landing position.
+			if (stoppedAgent != null)
+			{
+				if (tmpTransform != null)
+				{
+					stoppedAgent.Warp(tmpTransform.position);
+				}
+
+				stoppedAgent.updatePosition = true;
+				stoppedAgent.updateRotation = true;
+				stoppedAgent.isStopped = false;
+			}
+
+			stoppedAgent = null;
 
 			SetAsDone();
         }
