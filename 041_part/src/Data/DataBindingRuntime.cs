@@ -20,8 +20,9 @@ namespace MVVM.Data
         public DataBindingRuntime(PropertyInfo property, DataAttribute attribute)
         {
             staticData = new DataBindingStatic(property.Name, property.PropertyType, attribute);
-            getMethod = property.GetGetMethod(true);
-            setMethod = property.GetSetMethod(true);
+            PropertyInfo declared = property.DeclaringType.GetProperty(property.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) ?? property;
+            getMethod = declared.GetGetMethod(true);
+            setMethod = declared.GetSetMethod(true);
         }
 
         /// <summary>

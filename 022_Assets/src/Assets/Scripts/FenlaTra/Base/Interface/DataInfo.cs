@@ -29,8 +29,9 @@ namespace FenlaTra.MVVM.Data
             description = attribute.Description;
             isDeprecated = attribute.Deprecated;
 
-            getMethod = property.GetGetMethod(false);
-            setMethod = property.GetSetMethod(true);
+            PropertyInfo declared = property.DeclaringType.GetProperty(property.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) ?? property;
+            getMethod = declared.GetGetMethod(false);
+            setMethod = declared.GetSetMethod(true);
         }
 
         /// <summary>
