@@ -101,7 +101,7 @@ namespace MVVM.ScriptNodes
       MethodInfo configurationMethod, int parameterIndex, object[] parameters, MVVM.ViewModel.ViewModel viewModel, MVVM.ViewModel.ViewModel configure)
     {
       DataBindingStatic staticBinding = DataBindingStatic.GetDataMatchingString(dataString, staticDataBindings);
-      if (staticBinding == null)
+      if (staticBinding == null || viewModel == null)
         return;
 
       DataBindingEvent dynamicBinding = new DataBindingEvent(staticBinding, (dataName, dataType, dataValue) =>
