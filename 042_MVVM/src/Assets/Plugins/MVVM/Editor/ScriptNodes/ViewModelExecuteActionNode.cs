@@ -103,6 +103,11 @@ namespace MVVM.ScriptNodes
           LogError("view-model is null.");
           SetAsDone();
         }
+        else if(configuredAction == null)
+        {
+          LogError("action not set.");
+          SetAsDone();
+        }
         else
         {
           object[] actionArguments = new object[actionArgumentInputPorts.Length];
