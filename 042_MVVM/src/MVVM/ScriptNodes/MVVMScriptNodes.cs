@@ -300,6 +300,14 @@ namespace MVVM.ScriptNodes
 			}
 			
 			ViewModel.ViewModel viewModel = viewModelPort.GetValue() as ViewModel.ViewModel;
+			if( viewModel == null )
+			{
+				string error = string.Format( "View-model is unsupported type {0}", viewModelPort.GetValue().GetType() );
+				LogError( error );
+				
+				SetAsDone();
+				return;
+			}
 			UnityEngine.Object viewInstance = viewPort.GetValue();
 			
 			//get or create view

@@ -50,6 +50,13 @@ namespace MVVM.ScriptNodes
 
 			// We need to get the concerete object of the View Model.
 			ViewModel.ViewModel viewModel = viewModelPort.GetValue() as ViewModel.ViewModel;
+			if (viewModel == null)
+			{
+				LogError(string.Format("View-model is unsupported type {0}", viewModelPort.GetValue().GetType()));
+
+				SetAsDone();
+				return;
+			}
 
 			var dataContext = viewModel.DataContext;
 
