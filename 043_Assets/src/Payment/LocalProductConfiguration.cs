@@ -19,6 +19,10 @@ namespace Payment
         {
             get
             {
+                if (products == null)
+                {
+                    return new ProductDefinition[0];
+                }
                 ProductDefinition[] def = new ProductDefinition[products.Length];
                 for (int i = 0; i < products.Length; i++)
                 {
