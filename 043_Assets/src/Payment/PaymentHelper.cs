@@ -40,7 +40,10 @@ namespace Payment
 
         public void ExecuteOnMainThread(Action action)
         {
-            executeQueue.Enqueue(action);
+            lock (executeQueue)
+            {
+                executeQueue.Enqueue(action);
+            }
         }
 
         public void ValidatePurchasedProduct(Product purchasedProduct)
@@ -60,7 +63,11 @@ namespace Payment
         {
             while (executeQueue.Count > 0)
             {
-                var action = executeQueue.Dequeue();
+                Action action;
+                lock (executeQueue)
+                {
+                    action = executeQueue.Dequeue();
+                }
                 action();
             }
 
