@@ -98,6 +98,7 @@ namespace Profiles.MVVM
             if (photoTexture != null && ownPhotoTexture) {
                 Object.Destroy (photoTexture);
             }
+            ownPhotoTexture = false;
 
             if (profileID != -1) {
                 Texture2D texture = null;
