@@ -128,7 +128,7 @@ namespace Puzzle
         private void PuzzleImageApply(Texture texture)
         {
             var position = transform.position;
-            guideScale = new Vector2(position.x, position.z);
+            guideScale = Vector2.zero;
             // Change the actual piece appearance, and find out the guide dimensions.
             ApplyImageToPuzzlePieces(texture);
             ApplyImageToPuzzleGuide(texture);
@@ -147,7 +147,7 @@ namespace Puzzle
                     var childTransform = clusterLocal.transform.GetChild(j);
                     var childRenderer = childTransform.GetComponent<MeshRenderer>();
                     guideBounds = childRenderer.bounds;
-                    var maxBounds = guideBounds.max;
+                    var maxBounds = transform.InverseTransformPoint(guideBounds.max);
                     if(maxBounds.z > guideScale.y)
                     {
                         guideScale.y = maxBounds.z;
