@@ -365,6 +365,10 @@ namespace ResourceManager
 		internal void OnLoadAborted(ResourceLoadRequest loadRequest)
 		{
 			loadRequests.Remove(loadRequest);
+			if (references.Count == 0 && mainAsset == null)
+			{
+				Unload();
+			}
 		}
 		#endregion
 
