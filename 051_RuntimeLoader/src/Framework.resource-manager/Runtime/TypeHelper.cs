@@ -233,7 +233,7 @@ namespace ResourceManager
 			while (type != null && !IsSafeForRuntime(type))
 			{
 				type = type.BaseType;
-				if (type.Equals(typeof(object)))
+				if (type != null && type.Equals(typeof(object)))
 				{
 					// the end of the inheritance means there is no match
 					type = null;
