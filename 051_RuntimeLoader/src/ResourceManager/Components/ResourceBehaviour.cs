@@ -130,6 +130,9 @@ namespace ResourceManager.Components
                     sum += loadRequests[index].Progress;
                 }
 
+                if (count == 0)
+                    return isDone ? 1.0f : 0.0f;
+
                 return sum / count;
             }
         }
