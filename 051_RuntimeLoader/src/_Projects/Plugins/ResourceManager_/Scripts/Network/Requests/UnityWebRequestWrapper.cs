@@ -97,8 +97,8 @@ namespace ResourceManager.Network.Requests
 
             originalUrl = url;
 
-            activeRequests.Add(this);
             webRequest = new UnityWebRequest(url, method, downloadHandler, uploadHandler);
+            activeRequests.Add(this);
         }
 
         bool IEnumerator.MoveNext()
@@ -156,7 +156,8 @@ namespace ResourceManager.Network.Requests
             if (writeToFile != null)
             {
                 var dataBuffer = downloadHandler.data;
-                writeToFile.Write(dataBuffer, 0, dataBuffer.Length);
+                if (dataBuffer != null)
+                    writeToFile.Write(dataBuffer, 0, dataBuffer.Length);
                 writeToFile.Flush();
                 writeToFile.Close();
                 writeToFile.Dispose();
