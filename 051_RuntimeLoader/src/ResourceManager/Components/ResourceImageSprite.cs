@@ -55,6 +55,7 @@ namespace ResourceManager.Components
         private int previousFillOrigin;
         private float previousFillAmount;
         private bool previousFillClockwise;
+        private bool previewActive = false;
 
         #endregion Fields
 
@@ -163,14 +164,18 @@ namespace ResourceManager.Components
         protected override void OnSetupPreview(UnityEngine.Object previewAsset)
         {
             image = GetComponent<Image>();
-            previousSprite = image.sprite;
-            previousImageType = image.type;
-            previousPreserveAspect = image.preserveAspect;
-            previousFillCenter = image.fillCenter;
-            previousFillMethod = image.fillMethod;
-            previousFillOrigin = image.fillOrigin;
-            previousFillAmount = image.fillAmount;
-            previousFillClockwise = image.fillClockwise;
+            if (!previewActive)
+            {
+                previousSprite = image.sprite;
+                previousImageType = image.type;
+                previousPreserveAspect = image.preserveAspect;
+                previousFillCenter = image.fillCenter;
+                previousFillMethod = image.fillMethod;
+                previousFillOrigin = image.fillOrigin;
+                previousFillAmount = image.fillAmount;
+                previousFillClockwise = image.fillClockwise;
+                previewActive = true;
+            }
 
             image.overrideSprite = previewAsset as Sprite;
             image.type = imageType;
@@ -186,6 +191,7 @@ namespace ResourceManager.Components
 
         protected override void OnDestroyPreview()
         {
+            previewActive = false;
             if (image != null)
             {
                 image.overrideSprite = null;

@@ -23,6 +23,7 @@ namespace ResourceManager.Components
         private Renderer renderer;
         private Material instantiatedMaterial;
         private Material[] previousMaterials;
+        private bool previewActive = false;
 
         #endregion Fields
 
@@ -142,13 +143,18 @@ namespace ResourceManager.Components
         protected override void OnSetupPreview(UnityEngine.Object previewAsset)
         {
             renderer = GetComponent<Renderer>();
-            previousMaterials = renderer.sharedMaterials;
+            if (!previewActive)
+            {
+                previousMaterials = renderer.sharedMaterials;
+                previewActive = true;
+            }
             renderer.sharedMaterial = previewAsset as Material;
         }
 
 
         protected override void OnDestroyPreview()
         {
+            previewActive = false;
             if (renderer != null)
             {
                 renderer.sharedMaterials = previousMaterials;

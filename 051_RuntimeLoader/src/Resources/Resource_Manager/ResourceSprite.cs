@@ -11,6 +11,7 @@ namespace ResourceManager.Components
     {
         private SpriteRenderer spriteRenderer;
         private Sprite previousSprite;
+        private bool previewActive = false;
 
         public override Type AssetType
         {
@@ -89,12 +90,17 @@ namespace ResourceManager.Components
         protected override void OnSetupPreview(UnityEngine.Object previewAsset)
         {
             spriteRenderer = GetComponent<SpriteRenderer>();
-            previousSprite = spriteRenderer.sprite;
+            if (!previewActive)
+            {
+                previousSprite = spriteRenderer.sprite;
+                previewActive = true;
+            }
             spriteRenderer.sprite = previewAsset as Sprite;
         }
 
         protected override void OnDestroyPreview()
         {
+            previewActive = false;
             if (spriteRenderer != null)
             {
                 spriteRenderer.sprite = previousSprite;

@@ -11,6 +11,7 @@ namespace ResourceManager.Components
     {
         private Skybox skybox;
         private Material previousMaterial;
+        private bool previewActive = false;
 
         public override Type AssetType
         {
@@ -88,12 +89,17 @@ namespace ResourceManager.Components
         protected override void OnSetupPreview(UnityEngine.Object previewAsset)
         {
             skybox = GetComponent<Skybox>();
-            previousMaterial = skybox.material;
+            if (!previewActive)
+            {
+                previousMaterial = skybox.material;
+                previewActive = true;
+            }
             skybox.material = previewAsset as Material;
         }
 
         protected override void OnDestroyPreview()
         {
+            previewActive = false;
             if (skybox != null)
             {
                 skybox.material = previousMaterial;

@@ -67,6 +67,7 @@ namespace ResourceManager.Components
         /// The texture that is being shown in the material right now, used for previews.
         /// </summary>
         private Texture previousTexture = null;
+        private bool previewActive = false;
 
         /// <summary>
         /// Called when no longer necessary to keep the resource.
@@ -183,7 +184,11 @@ namespace ResourceManager.Components
             if (previewMaterial != null)
             {
                 previewPropertyID = Shader.PropertyToID(propertyName);
-                previousTexture = previewMaterial.GetTexture(previewPropertyID);
+                if (!previewActive)
+                {
+                    previousTexture = previewMaterial.GetTexture(previewPropertyID);
+                    previewActive = true;
+                }
                 var texture = previewAsset as Texture;
                 previewMaterial.SetTexture(previewPropertyID, texture);
             }
@@ -198,6 +203,7 @@ namespace ResourceManager.Components
         /// </remarks>
         protected override void OnDestroyPreview()
         {
+            previewActive = false;
             if (previewMaterial != null)
             {
                 previewMaterial.SetTexture(previewPropertyID, previousTexture);

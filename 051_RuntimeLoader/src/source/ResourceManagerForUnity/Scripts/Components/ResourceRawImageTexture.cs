@@ -44,6 +44,11 @@ namespace ResourceManager.Components
         private Texture previousTexture = null;
 
         /// <summary>
+        /// Whether a preview is currently shown and <see cref="previousTexture"/> holds the original texture.
+        /// </summary>
+        private bool previewActive = false;
+
+        /// <summary>
         /// Forces the UI RawImage to redraw itself with this change.
         /// </summary>
         /// <param name="rawImage">The component if any.</param>
@@ -169,7 +174,11 @@ namespace ResourceManager.Components
         protected override void OnSetupPreview(Object previewAsset)
         {
             rawImage = GetComponent<RawImage>();
-            previousTexture = rawImage.texture;
+            if (!previewActive)
+            {
+                previousTexture = rawImage.texture;
+                previewActive = true;
+            }
             rawImage.texture = previewAsset as Texture;
             ForceImageUpdate(rawImage);
         }
@@ -183,6 +192,7 @@ namespace ResourceManager.Components
         /// </remarks>
         protected override void OnDestroyPreview()
         {
+            previewActive = false;
             if (rawImage != null)
             {
                 rawImage.texture = previousTexture;
