@@ -205,7 +205,7 @@ namespace Screens
         /// <returns>True if the bundle is loaded or in the process of being loaded.</returns>
         public bool BundleIsLoadedOrLoading(string bundle)
         {
-            return desiredBundlesList.ContainsKey(bundle);
+            return desiredBundlesList.ContainsKey(AssetBundleLoader.FixAssetBundlePath(bundle));
         }
 
         private void ProcessLoadingUnloading()
@@ -213,13 +213,17 @@ namespace Screens
             LoadQueuedBundles();
             UnloadQueuedBundles();
 
+            int loadingCount = loadingBundles.Count;
             float progress = ProcessLoadingBundles();
 
-            int loadingCount = loadingBundles.Count;
-            bool stillLoading = (loadingCount > 0);
-            if (stillLoading == true)
+            bool stillLoading = (loadingBundles.Count > 0);
+            if (loadingCount > 0)
             {
                 progress = progress / loadingCount;
+            }
+            else
+            {
+                progress = 1f;
             }
 
             sceneLoader.ProcessSceneOperations();
