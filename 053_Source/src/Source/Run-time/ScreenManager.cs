@@ -336,6 +336,15 @@ namespace Screens
                 return;
             }
 
+            bundleLoader.OnIsLoadingChanged -= bundleLoader_OnIsLoadingChanged;
+            if (loadAndActivateBundles != null)
+            {
+                for (int i = 0; i < loadAndActivateBundles.Length; i++)
+                {
+                    bundleLoader.RemoveBundle(loadAndActivateBundles[i]);
+                }
+            }
+
             int bundleCount = (bundles != null) ? bundles.Length : 0;
 
             loadAndActivateBundles = new string[bundleCount];
