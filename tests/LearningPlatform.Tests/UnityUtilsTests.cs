@@ -26,6 +26,13 @@ public class UnityUtilsTests
 
         Engine.Frame();
         Assert.Equal(mainThread, ranOn);
+
+        int runs = 0;
+        Action again = null;
+        again = () => { if (++runs < 3) MainThreadScheduler.Schedule(again); }; // a job that schedules itself runs in the next frame
+        MainThreadScheduler.Schedule(again);
+        Engine.Frame();
+        Assert.Equal(1, runs);
     }
 
     [Fact]

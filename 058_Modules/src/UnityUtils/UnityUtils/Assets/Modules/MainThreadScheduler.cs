@@ -20,19 +20,21 @@ namespace Utils.Unity
 
         internal static void DoWork()
         {
+            IJob[] jobs;
             lock (jobsSyncObj)
             {
-                while (jobQueue.Count > 0)
+                jobs = jobQueue.ToArray();
+                jobQueue.Clear();
+            }
+            foreach (IJob job in jobs)
+            {
+                try
                 {
-                    IJob job = jobQueue.Dequeue();
-                    try
-                    {
-                        job.Run();
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
+                    job.Run();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
                 }
             }
         }
