@@ -134,8 +134,8 @@ namespace Utils.Unity.ScreenDistribution
                 screenPointList.Add(camera.WorldToViewportPoint(point6));
                 screenPointList.Add(camera.WorldToViewportPoint(point7));
 
-                Vector3 minScreenPoint = Vector3.one;
-                Vector3 maxScreenPoint = Vector3.zero;
+                Vector3 minScreenPoint = screenPointList[0];
+                Vector3 maxScreenPoint = screenPointList[0];
                 for (int n = 0; n < screenPointList.Count; n++)
                 {
                     if (screenPointList[n].x < minScreenPoint.x)
