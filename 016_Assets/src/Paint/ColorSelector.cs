@@ -108,7 +108,7 @@ namespace Exercise.Paint
                     }
                 }
 
-                completePercentage = objLength == 0 ? 0 : Mathf.FloorToInt((float)nrPainted / (float)objLength * 100);
+                completePercentage = objLength == 0 ? 0 : Mathf.FloorToInt((float)nrPainted / objLength * 100);
             }
             else
             {

@@ -67,7 +67,7 @@ namespace UnityEngine.EventSystems
         /// <summary>The mouse buttons' pointer data at the mouse position.</summary>
         protected virtual MouseState GetMousePointerEventData(int id)
         {
-            PointerEventData left = GetPointerData(kMouseLeftId, input.mousePosition, out bool created);
+            PointerEventData left = GetPointerData(kMouseLeftId, input.mousePosition, out _);
             left.button = PointerEventData.InputButton.Left;
             mouseState.SetButtonState(PointerEventData.InputButton.Left, left);
             mouseState.SetButtonState(PointerEventData.InputButton.Right, Copy(left, kMouseRightId, PointerEventData.InputButton.Right));
@@ -77,7 +77,7 @@ namespace UnityEngine.EventSystems
 
         PointerEventData Copy(PointerEventData from, int id, PointerEventData.InputButton button)
         {
-            GetPointerData(id, from.position, out bool created).button = button;
+            GetPointerData(id, from.position, out _).button = button;
             return pointerData[id];
         }
 

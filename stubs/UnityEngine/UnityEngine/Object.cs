@@ -47,8 +47,8 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null, false); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate(original, null, false); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate(original, parent, false); }
 
         /// <summary>A copy put at the world position and rotation under the parent, placed before it awakes.</summary>
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object

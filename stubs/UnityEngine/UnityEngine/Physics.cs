@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2); // all but Ignore Raycast
 
-        public static bool Raycast(Ray ray) { return Raycast(ray, out RaycastHit hitInfo); }
+        public static bool Raycast(Ray ray) { return Raycast(ray, out _); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 

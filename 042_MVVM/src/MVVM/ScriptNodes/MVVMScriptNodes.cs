@@ -302,8 +302,7 @@ namespace MVVM.ScriptNodes
 			ViewModel.ViewModel viewModel = viewModelPort.GetValue() as ViewModel.ViewModel;
 			if( viewModel == null )
 			{
-				string error = string.Format( "View-model is unsupported type {0}", viewModelPort.GetValue().GetType() );
-				LogError( error );
+				LogError( string.Format( "View-model is unsupported type {0}", viewModelPort.GetValue().GetType() ) );
 				
 				SetAsDone();
 				return;

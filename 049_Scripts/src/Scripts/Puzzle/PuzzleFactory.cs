@@ -127,7 +127,6 @@ namespace Puzzle
 
         private void PuzzleImageApply(Texture texture)
         {
-            var position = transform.position;
             guideScale = Vector2.zero;
             // Change the actual piece appearance, and find out the guide dimensions.
             ApplyImageToPuzzlePieces(texture);
@@ -243,16 +242,16 @@ namespace Puzzle
             // This time, copy quad mesh of the guide, and adjust the new mesh. As this will be displayed on top of the upcoming guide, but without a clip texture on top of it.
             quadMesh = trayFilter.mesh;
             // Define the adjustment multiplier
-            var trayGuideAdjustion = new Vector2(trayGuideScaleX, trayGuideScaleY);
+            var trayGuideAdjustment = new Vector2(trayGuideScaleX, trayGuideScaleY);
             // Apply the mesh multiplier and the new adjustments
-            vertices[0].x = -guideScale.x * trayGuideAdjustion.x + trayGuideOffsetX;
-            vertices[0].z = -guideScale.y * trayGuideAdjustion.y + trayGuideOffsetY;
-            vertices[1].x = -guideScale.x * trayGuideAdjustion.x + trayGuideOffsetX;
-            vertices[1].z = guideScale.y * trayGuideAdjustion.y + trayGuideOffsetY;
-            vertices[2].x = guideScale.x * trayGuideAdjustion.x + trayGuideOffsetX;
-            vertices[2].z = guideScale.y * trayGuideAdjustion.y + trayGuideOffsetY;
-            vertices[3].x = guideScale.x * trayGuideAdjustion.x + trayGuideOffsetX;
-            vertices[3].z = -guideScale.y * trayGuideAdjustion.y + trayGuideOffsetY;
+            vertices[0].x = -guideScale.x * trayGuideAdjustment.x + trayGuideOffsetX;
+            vertices[0].z = -guideScale.y * trayGuideAdjustment.y + trayGuideOffsetY;
+            vertices[1].x = -guideScale.x * trayGuideAdjustment.x + trayGuideOffsetX;
+            vertices[1].z = guideScale.y * trayGuideAdjustment.y + trayGuideOffsetY;
+            vertices[2].x = guideScale.x * trayGuideAdjustment.x + trayGuideOffsetX;
+            vertices[2].z = guideScale.y * trayGuideAdjustment.y + trayGuideOffsetY;
+            vertices[3].x = guideScale.x * trayGuideAdjustment.x + trayGuideOffsetX;
+            vertices[3].z = -guideScale.y * trayGuideAdjustment.y + trayGuideOffsetY;
             quadMesh.vertices = vertices;
             trayFilter.mesh = quadMesh;
         }

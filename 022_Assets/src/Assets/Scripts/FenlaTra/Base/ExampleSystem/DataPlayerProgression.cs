@@ -104,8 +104,7 @@ public static class DataPlayerProgressionModel
          
             try
             {
-                List<PlayResult> _results = (List<PlayResult>)Bf.Deserialize(Fs);
-                results = _results;
+                results = (List<PlayResult>)Bf.Deserialize(Fs);
             }
             catch (Exception e)
             {
