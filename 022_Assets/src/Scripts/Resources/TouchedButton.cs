@@ -77,11 +77,11 @@ namespace CurlysWeather
 			// 터치시 처리.
 			iTween.PunchScale(gameObject, Vector3.one * 0.5f, fadeOutTime);
 			OnFadeOutAction(this);	// 해당 버튼을 제외한 나머지 버튼들이 꺼짐
-			StartCoroutine (DeactiveAfterFewSecons ());
+			StartCoroutine (DeactivateAfterFewSeconds ());
 		}
 
 		// 페이드아웃 이후에 호출한다.
-		private IEnumerator DeactiveAfterFewSecons ()
+		private IEnumerator DeactivateAfterFewSeconds ()
 		{
 			yield return new WaitForSeconds (fadeOutTime);
 			transform.parent.gameObject.SetActive (false);

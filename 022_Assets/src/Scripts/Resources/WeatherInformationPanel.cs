@@ -99,7 +99,7 @@ namespace CurlysWeather
             // 아이템 이미지 로딩
 			List<Sprite> spriteList = weatherImageArrayList.FindSpriteLIstByName(weatherInfo.SpriteListId);
 
-            if (spriteList != null)      InsertImageInPotoPanel(spriteList);
+            if (spriteList != null)      InsertImageInPhotoPanel(spriteList);
 			
             // 날씨 이름 색 변경
 			if		(weather == Element.Weather.Sun.Value)          mainName.color = new Color32(255, 255, 170, 255);
@@ -136,7 +136,7 @@ namespace CurlysWeather
             return text;
         }
 
-        private void InsertImageInPotoPanel(List<Sprite> spriteList)
+        private void InsertImageInPhotoPanel(List<Sprite> spriteList)
         {
             if (spriteList.Count > 3)       // 기상특보 아이템부터 3개 이상일 때 3개만 가져오기 위해서.
             {
@@ -155,7 +155,7 @@ namespace CurlysWeather
             int curChild = photoContent.childCount;
 
             for (int i = 0; i < addChild; i++)          // 이미지 자식 photoContent에 추가
-                MakeImageOjbect(null, imageWidth, imageGap, curChild + i);
+                MakeImageObject(null, imageWidth, imageGap, curChild + i);
                         
             var images = photoContent.GetComponentsInChildren<Image>();
 
@@ -167,7 +167,7 @@ namespace CurlysWeather
         }
 
         //New_Ojbect & adding element
-        private void MakeImageOjbect(Sprite sprite, float width, int gap, int i)
+        private void MakeImageObject(Sprite sprite, float width, int gap, int i)
 		{
 			GameObject go = new GameObject ("Image", new System.Type[]{typeof(RectTransform)});
 

@@ -7,13 +7,13 @@ namespace CurlysWeather
 	// 현재 날씨를 출력해준다.
 	public class WeatherNameSign : MonoBehaviour
 	{
-		private Image				backGroudImage;
+		private Image				backgroundImage;
 		private RectTransform		textPanel;
 
 		private Text				text;
         //날씨 이름
 
-		private Vector3				textBeginPostion;
+		private Vector3				textBeginPosition;
         //텍스트 초기 위치
 
         private int					prevWeather;
@@ -34,20 +34,20 @@ namespace CurlysWeather
 
 		private void Awake ()
 		{
-			backGroudImage		= transform.GetChild (0).GetComponent<Image> ();
+			backgroundImage		= transform.GetChild (0).GetComponent<Image> ();
 			textPanel			= transform.GetChild (1).GetComponent<RectTransform> ();
 			text				= textPanel.GetComponent<Text> ();
-			textBeginPostion	= textPanel.transform.localPosition;
+			textBeginPosition	= textPanel.transform.localPosition;
 
-			WeatherCenter.OnWeatherChanged		+= this.OnWeatherChagned;		// 날씨가 바뀔때 간판 갱신.
+			WeatherCenter.OnWeatherChanged		+= this.OnWeatherChanged;		// 날씨가 바뀔때 간판 갱신.
 		}
 
 		private void OnDestroy ()
 		{
-			WeatherCenter.OnWeatherChanged		-= this.OnWeatherChagned;
+			WeatherCenter.OnWeatherChanged		-= this.OnWeatherChanged;
 		}
 
-		private void OnWeatherChagned (int prev, int weather)
+		private void OnWeatherChanged (int prev, int weather)
 		{
 			if (prevWeather == weather)						return;
 
@@ -112,37 +112,37 @@ namespace CurlysWeather
 			IsSigning = true;
             BlockInputPlane.Instance.PreventInput();
 
-            float fill		= backGroudImage.fillAmount;
+            float fill		= backgroundImage.fillAmount;
 			while(fill < 1f)
 			{
 				fill	+= 3f * Time.deltaTime;
-				backGroudImage.fillAmount = fill;
+				backgroundImage.fillAmount = fill;
 				yield return null;
 			}
 
-			StartCoroutine (TextApperance ());
+			StartCoroutine (TextAppearance ());
 			StartCoroutine (TextFadeIN ());
 		}
 
 		// 백패널(배경) 그림 클로즈 코루틴
 		private IEnumerator BackPanelClose ()
 		{
-			float fill		= backGroudImage.fillAmount;
-            backGroudImage.fillOrigin = 1;
+			float fill		= backgroundImage.fillAmount;
+            backgroundImage.fillOrigin = 1;
             while (fill > 0f)
 			{
 				fill	-= 5f * Time.deltaTime;
-				backGroudImage.fillAmount = fill;
+				backgroundImage.fillAmount = fill;
 				yield return null;
 			}
 			IsSigning = false;
 
-            backGroudImage.fillOrigin = 0;
+            backgroundImage.fillOrigin = 0;
             BlockInputPlane.Instance.AllowInput();
         }
 
 		// 텍스트가 우측에서 좌측으로 등장함
-		private IEnumerator TextApperance()
+		private IEnumerator TextAppearance()
 		{
 			float	xPos		= textPanel.localPosition.x;
 
@@ -186,7 +186,7 @@ namespace CurlysWeather
 				yield return null;
 			}
             // 보였다가 다시 닫히면 원래 위치 스타트
-            textPanel.localPosition = textBeginPostion;
+            textPanel.localPosition = textBeginPosition;
             StartCoroutine (BackPanelClose());
         }
     }

@@ -35,16 +35,16 @@ namespace CurlysWeather
 
             this.SwitchKiteSetting(true);
 
-            this.OnWindLevelChaged(-1, WeatherCenter.GetWeather().WindLevel);
-            WeatherCenter.OnWindLevelChanged += OnWindLevelChaged;
+            this.OnWindLevelChanged(-1, WeatherCenter.GetWeather().WindLevel);
+            WeatherCenter.OnWindLevelChanged += OnWindLevelChanged;
 
-            this.coroutine = ImpurseForceToKite();
+            this.coroutine = ImpulseForceToKite();
             StartCoroutine(coroutine);
         }
 
         private void OnDestroy()
         {
-            WeatherCenter.OnWindLevelChanged -= OnWindLevelChaged;
+            WeatherCenter.OnWindLevelChanged -= OnWindLevelChanged;
             StopCoroutine(coroutine);
         }
 
@@ -60,7 +60,7 @@ namespace CurlysWeather
             }
         }
 
-        private void OnWindLevelChaged(int prev, int level)
+        private void OnWindLevelChanged(int prev, int level)
         {
             if (level == (int)Element.WindLevel.One.Value)
             {
@@ -90,7 +90,7 @@ namespace CurlysWeather
             this.rope.gameObject.SetActive(!isOn);
         }
 
-        private System.Collections.IEnumerator ImpurseForceToKite()
+        private System.Collections.IEnumerator ImpulseForceToKite()
         {
             yield return null;
             this.power = this.originPower;

@@ -74,9 +74,9 @@ namespace CurlysWeather.BehaviourTree
         {
             // This is Layer for conditional execution.
             var conditionalSequencer = new Sequencer(blackboard);
-            var invertedSuquencer = new Sequencer(blackboard);
+            var invertedSequencer = new Sequencer(blackboard);
             root.AddChild(conditionalSequencer);
-            root.AddChild(new Inverter(blackboard).SetChild(invertedSuquencer));
+            root.AddChild(new Inverter(blackboard).SetChild(invertedSequencer));
 
             string boolName = "Is" + triggerName;
 
@@ -113,7 +113,7 @@ namespace CurlysWeather.BehaviourTree
                 }));
 
             // 2) else reset bool and quit sequence.
-            invertedSuquencer
+            invertedSequencer
                 .AddChild(new Inverter(blackboard)
                     .SetChild(new LambdaAction(actDelegate)))
                 .AddChild(new LambdaAction(() =>

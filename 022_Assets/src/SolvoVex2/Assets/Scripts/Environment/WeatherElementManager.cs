@@ -63,7 +63,7 @@ namespace CurlysWeather
 
 			onConditionChanged = (int prev, int value) =>
 			{
-				SetButtonInteractableByCondtitionsPerWeather();
+				SetButtonInteractableByConditionsPerWeather();
 			};
 			WeatherCenter.OnTemperatureChanged += onConditionChanged;
 			WeatherCenter.OnWindLevelChanged += onConditionChanged;
@@ -93,7 +93,7 @@ namespace CurlysWeather
 			DeleteCloudsExceptSameKind(cloudKind);
 			SetCloudNumberByWeatherCondition(condition, cloudKind);
 
-			SetButtonInteractableByCondtitionsPerWeather();
+			SetButtonInteractableByConditionsPerWeather();
 		}
 
         void GlobalGameEvents_OnDroppedWeatherElement(string elementName, Vector3 worldPosition)
@@ -345,7 +345,7 @@ namespace CurlysWeather
 				ChangeWeatherIfCloudCountIsMatching(conditionCandidates, clouds.Count);
 			}
 
-			SetButtonInteractableByCondtitionsPerWeather();
+			SetButtonInteractableByConditionsPerWeather();
 		}
 
         void CheckWeatherChangeWhenRemoved()
@@ -362,7 +362,7 @@ namespace CurlysWeather
 				ChangeWeatherIfCloudCountIsMatching(conditionCandidates, clouds.Count);
 			}
 
-			SetButtonInteractableByCondtitionsPerWeather();
+			SetButtonInteractableByConditionsPerWeather();
 		}
 
 		/// <summary>
@@ -392,12 +392,12 @@ namespace CurlysWeather
 			return isChanged;
 		}
 
-		int CalculateCloudCountIfNotInitialized(int refferedCount, int currentCount)
+		int CalculateCloudCountIfNotInitialized(int referredCount, int currentCount)
 		{
-			return (refferedCount >= 0) ? refferedCount : currentCount;
+			return (referredCount >= 0) ? referredCount : currentCount;
 		}
 
-		void SetButtonInteractableByCondtitionsPerWeather()
+		void SetButtonInteractableByConditionsPerWeather()
 		{
 			var conditionCandidates = weatherChangeConditions.FindAll(x => (x.ActivateButton != null));
 

@@ -10,7 +10,7 @@ namespace CurlysWeather
         SpriteRenderer snowPileBig;
         SpriteRenderer snowPileSmall;
         bool isSnowyDay = false;
-        bool isSnowPileSwithching = false;
+        bool isSnowPileSwitching = false;
 
         bool isTimerStart = false;
         float resetTimer;
@@ -64,7 +64,7 @@ namespace CurlysWeather
                 isTimerStart = false;
 				if (!isSnowyDay) return;
 
-                if (isSnowPileSwithching) return;
+                if (isSnowPileSwitching) return;
 
                 touchCount++;
                 if (touchCount > 0 && touchCount < 2)
@@ -97,8 +97,8 @@ namespace CurlysWeather
 
         void SwitchSnowPile(int state)
         {
-            isSnowPileSwithching = true;
-            Action endTask = () => { isSnowPileSwithching = false; };
+            isSnowPileSwitching = true;
+            Action endTask = () => { isSnowPileSwitching = false; };
 
             float adjust = adjustSpeed * 0.7f;
 			switch (state)

@@ -21,15 +21,15 @@ namespace CurlysWeather
 
         void Start()
         {
-            WeatherCenter.OnTemperatureChanged += TempreratureChanged;
+            WeatherCenter.OnTemperatureChanged += TemperatureChanged;
         }
 
         void OnDestroy()
         {
-            WeatherCenter.OnTemperatureChanged -= TempreratureChanged;
+            WeatherCenter.OnTemperatureChanged -= TemperatureChanged;
         }
 
-        private void TempreratureChanged(int prev, int value)
+        private void TemperatureChanged(int prev, int value)
         {
             float lerp = Mathf.InverseLerp(minTemperature, maxTemperature, value);
             lerp = Mathf.Clamp01(lerp);
