@@ -280,9 +280,9 @@ namespace LearningLibrary
             return null;
         }
 
-        private static string GetLegacyCourseID(string sujectName, string courseName)
+        private static string GetLegacyCourseID(string subjectName, string courseName)
         {
-            return string.Format("{0}.{1}", sujectName, courseName);
+            return string.Format("{0}.{1}", subjectName, courseName);
         }
 
         private static bool ParseLegacyProgressionID(string progressionID, out string subjectName, out string courseName, out int contentIndex)

@@ -295,7 +295,7 @@ namespace LearningPlatform.Tests
             Assert.True(scene.Thumbnail.activeSelf);
             Assert.False(buttons[0].activeSelf || buttons[1].activeSelf);
             Assert.Equal((true, new Vector2(1280f, 720f)), (home.FullScreenValue, ((RectTransform)scene.Video.transform).sizeDelta));
-            Assert.NotNull(Boot.Get<System.Collections.IEnumerator>(home, "videoCorutineControl"));
+            Assert.NotNull(Boot.Get<System.Collections.IEnumerator>(home, "videoCoroutineControl"));
             Assert.Equal(12, Boot.Get<CourseButton>(select, "courseButton").CourseID);
         }
     }

@@ -93,7 +93,7 @@ namespace ApplicationUI
 
         private bool videoButtonAnimationPlaying = false;  //애니메이션 도중 버튼 클릭 못 하도록 설정
         private bool videoButtonAnimationState = false;     //비디오 버튼 페이드 인아웃
-        private IEnumerator videoCorutineControl;
+        private IEnumerator videoCoroutineControl;
         private VideoPlaybackState videoState = VideoPlaybackState.Stop; //비디오 플레이 상태
 
         private int checkChange = 99;
@@ -654,12 +654,12 @@ namespace ApplicationUI
 
         public void VideoButtonWait()
         {
-            if (videoCorutineControl != null)
+            if (videoCoroutineControl != null)
             {
-                StopCoroutine(videoCorutineControl);
+                StopCoroutine(videoCoroutineControl);
             }
-            this.videoCorutineControl = VideoButtonControll();
-            StartCoroutine(videoCorutineControl);
+            this.videoCoroutineControl = VideoButtonControl();
+            StartCoroutine(videoCoroutineControl);
         }
 
         //비디오 이벤트
@@ -940,13 +940,13 @@ namespace ApplicationUI
             }
 
             videoButtonAnimationPlaying = false;
-            if (videoCorutineControl != null)
+            if (videoCoroutineControl != null)
             {
-                StopCoroutine(videoCorutineControl);
+                StopCoroutine(videoCoroutineControl);
             }
         }
 
-        IEnumerator VideoButtonControll()
+        IEnumerator VideoButtonControl()
         {
             float timer = 2;
 
@@ -1033,7 +1033,7 @@ namespace ApplicationUI
             VideoControlButton[0].SetActive(false);
             VideoControlButton[1].SetActive(false);
 
-            videoCorutineControl = VideoButtonControll();
+            videoCoroutineControl = VideoButtonControl();
         }
 
         void InitializeFullScreen()

@@ -482,7 +482,7 @@ namespace IntroduceSightword
             Animation textBox = this.textBox.GetComponent<Animation>();
             badaAni.gameObject.SetActive(true);
 
-            Vector3 badaGolePos = new Vector3(-0.69f, -1.86f, 5.94f);
+            Vector3 badaGoalPos = new Vector3(-0.69f, -1.86f, 5.94f);
             Vector3 badaStartPos = new Vector3(-5.28f, -1.86f, 5.94f);
 
             float time = 0f;
@@ -498,11 +498,11 @@ namespace IntroduceSightword
             {
                 time += Time.deltaTime;
                 ratio = time / 0.4f;
-                bada.transform.localPosition = Vector3.Lerp(badaStartPos, badaGolePos, ratio);
+                bada.transform.localPosition = Vector3.Lerp(badaStartPos, badaGoalPos, ratio);
                 yield return null;
             }
 
-            bada.transform.localPosition = badaGolePos;
+            bada.transform.localPosition = badaGoalPos;
 
             yield return new WaitForSeconds(0.2f);
 
@@ -524,7 +524,7 @@ namespace IntroduceSightword
             {
                 time += Time.deltaTime;
                 ratio = time / 0.4f;
-                bada.transform.localPosition = Vector3.Lerp(badaGolePos, badaStartPos, ratio);
+                bada.transform.localPosition = Vector3.Lerp(badaGoalPos, badaStartPos, ratio);
                 yield return null;
             }
 
@@ -548,7 +548,7 @@ namespace IntroduceSightword
 
             float screenWidth = -Screen.width;
 
-            Vector3 badaGolePos = new Vector3(-0.69f, -1.86f, 5.94f);
+            Vector3 badaGoalPos = new Vector3(-0.69f, -1.86f, 5.94f);
             Vector3 badaStartPos = new Vector3(-5.28f, -1.86f, 5.94f);
 
             float time = 0f;
@@ -569,11 +569,11 @@ namespace IntroduceSightword
 
                 time += Time.deltaTime;
                 ratio = time / 0.4f;
-                bada.transform.localPosition = Vector3.Lerp(badaStartPos, badaGolePos, ratio);
+                bada.transform.localPosition = Vector3.Lerp(badaStartPos, badaGoalPos, ratio);
                 yield return null;
             }
 
-            bada.transform.localPosition = badaGolePos;
+            bada.transform.localPosition = badaGoalPos;
 
             yield return new WaitForSeconds(0.2f);
 

@@ -18,8 +18,8 @@ namespace QuickClips
 
         private int bigCount;
         private int smallCount;
-        //Check for initailzed when ContentDataBase was initailzed
-        private bool initailzed;
+        //Check for initialized when ContentDataBase was initialized
+        private bool initialized;
 
         private void Start()
         {
@@ -29,10 +29,10 @@ namespace QuickClips
 
         private void Update()
         {
-            if (!initailzed && ContentDataBase.initailzed)
+            if (!initialized && ContentDataBase.initailzed)
             {
                 ShowAllContents();
-                initailzed = true;
+                initialized = true;
             }
         }
 
@@ -40,7 +40,7 @@ namespace QuickClips
         {
             var datas = ContentDataBase.contentData;
 
-            InitailzeButtons(datas.ToArray());
+            InitializeButtons(datas.ToArray());
         }
 
         private void DestroyAllButtons()
@@ -53,7 +53,7 @@ namespace QuickClips
             buttons.Clear();
         }
 
-        private void InitailzeButtons(Content[] contents)
+        private void InitializeButtons(Content[] contents)
         {
             DestroyAllButtons();
 
@@ -126,7 +126,7 @@ namespace QuickClips
         public void ShowContents(Helper.ContentType[] types, Helper.Difficult[] levels)
         {
             Content[] selectedContents = ContentDataBase.GetContentsByTriggers(types, levels);
-            InitailzeButtons(selectedContents);
+            InitializeButtons(selectedContents);
         }
     }
 }

@@ -86,7 +86,7 @@ namespace ApplicationUI
 				RegisterFinish();
 			}
 			if(forgotPasswordFinished) {
-				ForgorPasswordFinish();
+				ForgotPasswordFinish();
 			}
 			if(changePasswordFinished) {
 				ChangePasswordFinish();
@@ -254,7 +254,7 @@ namespace ApplicationUI
 			Debug.LogFormat("ForgotPassword.Finished {0} {1}", successful, message);
 		}
 
-		private void ForgorPasswordFinish()
+		private void ForgotPasswordFinish()
 		{
 			forgotPasswordFinished = false;
 			errorFinished = true;

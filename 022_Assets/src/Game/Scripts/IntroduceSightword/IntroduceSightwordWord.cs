@@ -17,15 +17,15 @@ namespace IntroduceSightword
         private int step, letterCount, touchCount = 8, index;
         private GameObject resetButton;
         Vector3 returnPos = Vector3.zero;
-        Vector3 golePos = Vector3.zero;
+        Vector3 goalPos = Vector3.zero;
         private IntroduceSightwordLetter[] obj;
         private AudioClip wordClip;
         bool goal;
         float fontRatio;
-        private Coroutine animationCorutine;
+        private Coroutine animationCoroutine;
         public IntroduceSightwordGameManager IntroduceSightwordGameManager { set { gameManager = value; } }
         public IntroduceSightwordSentence IntroduceSightwordSentence { set { this.sentence = value; } }
-        public Vector3 GolePos { get { return golePos; } set { golePos = value; } }
+        public Vector3 GolePos { get { return goalPos; } set { goalPos = value; } }
         public AudioClip WordClip { get { return wordClip; } set { wordClip = value; } }
         public int Index {
             get { return index; }
@@ -54,7 +54,7 @@ namespace IntroduceSightword
         {
             if (gameManager != null && !gameManager.IsLockLayout && step == 0)
             {
-                StopCoroutine(animationCorutine);
+                StopCoroutine(animationCoroutine);
                 this.transform.localScale = Vector3.one;
                 GetComponent<CalmUI.UITextOutline>().effectColor = Color.white;
                 gameManager.StartSightword(index);
@@ -67,8 +67,8 @@ namespace IntroduceSightword
         /// <summary>
         /// Run Animation of Word Introduce
         /// </summary>
-        /// <param name="golePos">end point of move</param>
-        public void IntroduceWord(Vector3 golePos) { StartCoroutine(intro(golePos)); }
+        /// <param name="goalPos">end point of move</param>
+        public void IntroduceWord(Vector3 goalPos) { StartCoroutine(intro(goalPos)); }
         /// <summary>
         /// Run specific animation as long as input time
         /// </summary>
@@ -76,7 +76,7 @@ namespace IntroduceSightword
         /// <param name="time">running time</param>
         public void AnimationName(string animationName, float time)
         {
-            animationCorutine = StartCoroutine(WordAnimation(animationName, time));
+            animationCoroutine = StartCoroutine(WordAnimation(animationName, time));
         }
         /// <summary>
         /// Listener onEnable when letter is touched
@@ -194,7 +194,7 @@ namespace IntroduceSightword
             {
                 goal = true;
                 Vector3 posCollision = transform.parent.transform.InverseTransformPoint(collision.transform.position);
-                golePos = posCollision;
+                goalPos = posCollision;
             }
         } // 잠재 목표 지점으로 이동
         private void OnDestroy() {
@@ -227,7 +227,7 @@ namespace IntroduceSightword
                     obj[i].GetComponent<Text>().fontSize += ((int)((65f - obj[i].GetComponent<Text>().fontSize) * 0.15f));
                 }
                 //온트리거 범위
-                SetCollinderBoxSize();
+                SetColliderBoxSize();
             }
         }
         /// <summary>
@@ -259,7 +259,7 @@ namespace IntroduceSightword
             }
         }
         
-        private void SetCollinderBoxSize()
+        private void SetColliderBoxSize()
         {
             if (obj == null || obj.Length == 0) {
                 return;
@@ -271,22 +271,22 @@ namespace IntroduceSightword
         /// <summary>
         /// Coroutine of intro
         /// </summary>
-        IEnumerator intro(Vector3 golePos)
+        IEnumerator intro(Vector3 goalPos)
         {
             float speed = -10f;
             while (true)
             {
                 this.transform.localPosition += new Vector3(speed, 0f, 0f);
-                if (this.transform.localPosition.x < golePos.x) break;
+                if (this.transform.localPosition.x < goalPos.x) break;
                 yield return null;
             }
             while (true)
             {
                 speed += 0.7f;
                 this.transform.localPosition += new Vector3(speed, 0f, 0f);
-                if (this.transform.localPosition.x > golePos.x)
+                if (this.transform.localPosition.x > goalPos.x)
                 {
-                    this.transform.localPosition = golePos;
+                    this.transform.localPosition = goalPos;
                     break;
                 }
                 yield return null;
@@ -389,7 +389,7 @@ namespace IntroduceSightword
                 yield return new WaitForSeconds((wordClip != null ? wordClip.length : 0f) + 0.7f);
             }
             GetComponent<BoxCollider2D>().enabled = true;
-            SetCollinderBoxSize();
+            SetColliderBoxSize();
             pos = new Vector3(GetComponent<BoxCollider2D>().size.x / 2, GetComponent<BoxCollider2D>().size.y / 2, 0f);
             sentence.gameObject.SetActive(true);
             resetButton.transform.localPosition = pos;
@@ -412,7 +412,7 @@ namespace IntroduceSightword
         }
         private IEnumerator GoBackWord()
         {
-            Vector3 pos = golePos;
+            Vector3 pos = goalPos;
             if (!goal)
             {
                 pos = returnPos;
@@ -420,7 +420,7 @@ namespace IntroduceSightword
             while (true)
             {
                 this.transform.localPosition += (pos - this.transform.localPosition) * ANIMATIONSPEED;
-                SetCollinderBoxSize();
+                SetColliderBoxSize();
                 if (goal)
                 {
                     for (int i = 0; i < obj.Length; i++)

@@ -19,7 +19,7 @@ namespace Match
 
         private int step;
         private bool goal, isDrag;
-        private Vector3 startPos = Vector3.zero, golePos = Vector3.zero;
+        private Vector3 startPos = Vector3.zero, goalPos = Vector3.zero;
         
         public Color SetFrameColor {
             set { this.frame.color = value; } 
@@ -60,7 +60,7 @@ namespace Match
             {
                 goal = true;
                 Vector3 posCollision = transform.parent.transform.InverseTransformPoint(other.transform.position);
-                golePos = new Vector3(posCollision.x, posCollision.y, this.transform.localPosition.z);
+                goalPos = new Vector3(posCollision.x, posCollision.y, this.transform.localPosition.z);
             }
 
         } // 잠재 목표 지점으로 이동
@@ -100,9 +100,9 @@ namespace Match
 
                 if (goal)
                 {
-                    this.transform.localPosition += (golePos - this.transform.localPosition) * ANIMATIONSPEED;
+                    this.transform.localPosition += (goalPos - this.transform.localPosition) * ANIMATIONSPEED;
 
-                    if (Vector3.Distance(this.transform.localPosition, golePos) < 0.1f)
+                    if (Vector3.Distance(this.transform.localPosition, goalPos) < 0.1f)
                     {
                         step = 2;
                         StartCoroutine(EndPiece());

@@ -383,7 +383,7 @@ namespace LearningLibrary
 			}
 
 				// All the files are downloaded, check for error or do a progress update and return.
-				bool allFilesDoneDownlading = true;
+				bool allFilesDoneDownloading = true;
 
 				int totalDownloads = _currentDownloads.Count;
 				long totalBytes = 0;
@@ -398,14 +398,14 @@ namespace LearningLibrary
 
 					if (!request.IsDone)
 					{
-						allFilesDoneDownlading = false;
+						allFilesDoneDownloading = false;
 					}
 				}
 
 				float progress = Mathf.Clamp01((float) totalBytes/(float) totalDownloadSize);
 				loadingScreenController.UpdateDownload(this, progress);
 
-				if (!allFilesDoneDownlading)
+				if (!allFilesDoneDownloading)
 				{
 					return false;
 				}

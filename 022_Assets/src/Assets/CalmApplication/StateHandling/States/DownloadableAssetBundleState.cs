@@ -316,7 +316,7 @@ namespace LearningLibrary
 
 				// All the files are downloaded, check for error or do a progress
 				// update and return.
-				bool allFilesDoneDownlading = true;
+				bool allFilesDoneDownloading = true;
 
 				int totalDownloads = downloadRequests.Count;
 				long totalBytes = 0;
@@ -331,14 +331,14 @@ namespace LearningLibrary
 
 					if (!request.IsDone)
 					{
-						allFilesDoneDownlading = false;
+						allFilesDoneDownloading = false;
 					}
 				}
 
 				float progress = Mathf.Clamp01((float) totalBytes/(float) totalDownloadSize);
 				loadingScreenController.UpdateDownload(this, progress);
 
-				if (!allFilesDoneDownlading)
+				if (!allFilesDoneDownloading)
 				{
 					return false;
 				}

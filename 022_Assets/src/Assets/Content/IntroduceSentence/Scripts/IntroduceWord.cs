@@ -10,7 +10,7 @@ namespace Introduce
 		[SerializeField] private IntroduceText textManager;
 		
 		private Vector3 returnPos = new Vector3 (0, 276f, 0f);
-		private Vector3 golePos = Vector3.zero;
+		private Vector3 goalPos = Vector3.zero;
 
 		private bool goal = false;
 		private float lineAnimationOffset = 0f;
@@ -18,8 +18,8 @@ namespace Introduce
 
 		public Vector3 GolePos
 		{
-			get { return golePos; }
-			set { golePos = value; }
+			get { return goalPos; }
+			set { goalPos = value; }
 		}
 
 		private void OnTriggerExit2D(Collider2D collision) 
@@ -31,7 +31,7 @@ namespace Introduce
 		private void OnTriggerEnter2D(Collider2D collision)
 		{
 			goal = true;
-			returnPos = golePos;
+			returnPos = goalPos;
 		}
 
 		private void OnMouseUp()
@@ -53,7 +53,7 @@ namespace Introduce
 
 		private void Tutorial()
 		{
-			Vector3 distance = golePos - gameObject.transform.localPosition;
+			Vector3 distance = goalPos - gameObject.transform.localPosition;
 
 			float angle = Mathf.Atan2 (distance.y, distance.x) * Mathf.Rad2Deg;
 		}

@@ -46,16 +46,16 @@ namespace ApplicationUI
 
 		void Start()
 		{
-			RestRectTransformScaleAndRatation(GetComponent<RectTransform>());
+			ResetRectTransformScaleAndRotation(GetComponent<RectTransform>());
 
 			var rectTransforms = GetComponentsInChildren<RectTransform>();
 			foreach (var rectTransform in rectTransforms)
 			{
-				RestRectTransformScaleAndRatation(rectTransform);
+				ResetRectTransformScaleAndRotation(rectTransform);
 			}
 		}
 
-		void RestRectTransformScaleAndRatation(RectTransform rectTransform)
+		void ResetRectTransformScaleAndRotation(RectTransform rectTransform)
 		{
 			if (rectTransform == null)
 			{

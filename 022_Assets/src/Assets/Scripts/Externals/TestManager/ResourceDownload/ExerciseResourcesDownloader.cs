@@ -40,7 +40,7 @@ namespace Exercises.ResourceDownload
                 return;
             }
             ExerciseTagRules tagRules = new ExerciseTagRules();
-            tagRules.InitalizeContentType(tagData.Select(tag => tag.contentID).Distinct().ToArray());
+            tagRules.InitializeContentType(tagData.Select(tag => tag.contentID).Distinct().ToArray());
             tagRules.PickoutDownloadDataByExercise(tagData);
         }
     }

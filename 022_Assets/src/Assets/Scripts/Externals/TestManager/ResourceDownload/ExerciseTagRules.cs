@@ -82,7 +82,7 @@ namespace Exercises.ResourceDownload
             isLoadedContentsTag.Clear();
         }
 
-        public void InitalizeContentType(string[] contentType)
+        public void InitializeContentType(string[] contentType)
         {
             if (contentType == null)
             {

@@ -202,7 +202,7 @@ namespace ApplicationUI
             if (reAccountInformation)
             {
                 reAccountInformation = false;
-                AccountInfomationInitialize();
+                AccountInformationInitialize();
             }
             if (rePurchasedCoursesInformation)
             {
@@ -277,7 +277,7 @@ namespace ApplicationUI
             }
         }
 
-        private void AccountInfomationInitialize() // 이메일, 계정 정보
+        private void AccountInformationInitialize() // 이메일, 계정 정보
         {
             if (accountManager == null)
             {
@@ -332,7 +332,7 @@ namespace ApplicationUI
             }
 
 
-            AccountInfomationInitialize();
+            AccountInformationInitialize();
             PurchasedInitialize();
             PasswordValueChageEmpty();
             OnClosePasswordChangePopup();

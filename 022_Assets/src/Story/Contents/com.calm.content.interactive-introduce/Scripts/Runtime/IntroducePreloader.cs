@@ -62,7 +62,7 @@ namespace Introduce
 
             // Again Sounds.
             {
-                string agianSoundID = string.Format("Sound_Again");
+                string againSoundID = string.Format("Sound_Again");
                 string[] againSoundTags = GetAgainSoundTags();
                 ResourceFilterRules againSoundFilterRules = ResourceFilterRules.CreateFromTags(againSoundTags);
 
@@ -74,7 +74,7 @@ namespace Introduce
 
                     ResourceFilterRule[] filterRules = { new ResourceFilterRule(ResourceRuleTypes.AnimalName, false, theData.Path) };
 
-                    ResourcePreloader.Preload(agianSoundID, new ResourceFilterRules(filterRules), globalSoundsParent, typeof(AudioClip));
+                    ResourcePreloader.Preload(againSoundID, new ResourceFilterRules(filterRules), globalSoundsParent, typeof(AudioClip));
                 }
             }
 
@@ -148,8 +148,8 @@ namespace Introduce
 
                         Debug.LogFormat("Preloading: {0}", theData.Path);
                         ResourceFilterRule backgroundFilterRule = new ResourceFilterRule(ResourceRuleTypes.AnimalName, false, theData.Path);
-                        ResourceFilterRules backgroundFilterRulesh = new ResourceFilterRules(new ResourceFilterRule[] { backgroundFilterRule });
-                        ResourcePreloader.Preload(backgroundID, backgroundFilterRulesh, parent, typeof(Sprite));
+                        ResourceFilterRules backgroundPathFilterRules = new ResourceFilterRules(new ResourceFilterRule[] { backgroundFilterRule });
+                        ResourcePreloader.Preload(backgroundID, backgroundPathFilterRules, parent, typeof(Sprite));
                     }
                 }
 

@@ -50,7 +50,7 @@ namespace ApplicationUI
         float elapsedTime = 0f;
 
         bool isIndexDone       = false;
-        bool isProgreesDone    = false;
+        bool isProgressDone    = false;
 
         float backAlpha        = 0f;
         float backAlphaTarget  = 0f;
@@ -96,7 +96,7 @@ namespace ApplicationUI
             SetProgress(0f);
 
             isIndexDone = false;
-            isProgreesDone = false;
+            isProgressDone = false;
 
             progressBar.SetActive(true);
 
@@ -140,7 +140,7 @@ namespace ApplicationUI
                 showTime = ShowCharacterTime;
             }
 
-            if (isProgreesDone && isIndexDone)
+            if (isProgressDone && isIndexDone)
             {
                 if (progressBar.activeSelf)
                     HideProgressBar();
@@ -238,7 +238,7 @@ namespace ApplicationUI
             progressEcco.transform.localPosition = new Vector3(-590f + (BarWidth * progress) , -172f, 0f);
 
 
-            isProgreesDone = value >= 1f;
+            isProgressDone = value >= 1f;
         }
 
         public void ShowBack() 
