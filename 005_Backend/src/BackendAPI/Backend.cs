@@ -43,7 +43,7 @@ namespace BackendAPI
 
         #region Error codes.
 
-        private const string ErrorNotAutenticated = "NOT_AUTHENTICATED";
+        private const string ErrorNotAuthenticated = "NOT_AUTHENTICATED";
         private const string ErrorNotLoggedIn = "NOT_LOGGED_IN";
 
         #endregion

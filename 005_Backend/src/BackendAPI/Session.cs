@@ -284,8 +284,8 @@ namespace BackendAPI
         private void ReactivateSessionWithRefreshToken()
         {
             accessToken = null;
-            string accounntIdStr = accountId.ToString();
-            reactivateRequest = Authentication.Reauthenticate(accounntIdStr, refreshToken, deviceID, HandleReactivationResponse);
+            string accountIdStr = accountId.ToString();
+            reactivateRequest = Authentication.Reauthenticate(accountIdStr, refreshToken, deviceID, HandleReactivationResponse);
         }
 
         private void ReactivateSessionWithAPIKey()

@@ -115,9 +115,9 @@ namespace BackendAPI.Simple
 			// if two files are const and only one needs to be written all other files that should have the same date
 			// are pushed forward as well preventing identical timestamps, also bigger files take precedence
 			// over small files.
-			int ticks = (int)((fileInfo.LastWriteTimeUtc - DateTime.UtcNow).TotalMinutes);
+			int minutes = (int)((fileInfo.LastWriteTimeUtc - DateTime.UtcNow).TotalMinutes);
 			int size = (int)(fileInfo.Length / BytesPerMinuteScore);
-			return ticks + size;
+			return minutes + size;
 		}
 		/// <summary>
 		/// Compare two cache file informations by their score.

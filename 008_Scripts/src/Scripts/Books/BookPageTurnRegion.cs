@@ -79,7 +79,7 @@ namespace WelveTro.Books
 		/// <summary>
 		/// The current drag direction.
 		/// </summary>
-		private Vector2 DragDireciton
+		private Vector2 DragDirection
 		{
 			get
 			{
@@ -159,7 +159,7 @@ namespace WelveTro.Books
 					{
 						// Get x/y dot product between drag direction and allowed directions
 						var dragDirection = touch.deltaPosition / touch.deltaTime / screenDpi;
-						var direction = Vector2.Dot(dragDirection.normalized, DragDireciton);
+						var direction = Vector2.Dot(dragDirection.normalized, DragDirection);
 
 						// If dragging in a valid direction
 						if (dragDirection.sqrMagnitude > dragThreshold * dragThreshold && direction >= DragPageDirectionThreshold)
@@ -259,7 +259,7 @@ namespace WelveTro.Books
 				{
 					// Get x/y dot product between drag direction and allowed directions
 					var dragDirection = posDelta / timeDelta / screenDpi;
-					var direction = Vector2.Dot(dragDirection.normalized, DragDireciton);
+					var direction = Vector2.Dot(dragDirection.normalized, DragDirection);
 
 					// If dragging in a valid direction
 					if (dragDirection.sqrMagnitude >= dragThreshold * dragThreshold && direction >= DragPageDirectionThreshold)

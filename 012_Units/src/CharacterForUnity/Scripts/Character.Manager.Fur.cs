@@ -267,11 +267,11 @@ namespace Character
 					var cmUVs = cm1.uv;
 					var cmbw = cm1.boneWeights;
 					int actualCount = 0;
-					int vertexCcountLength = cmvs.Length;
+					int vertexCountLength = cmvs.Length;
 
 					for (int m = 0; m < shellAmount; m++)
 					{
-						for (int k = 0; k < vertexCcountLength; k++)
+						for (int k = 0; k < vertexCountLength; k++)
 						{
 							// We have a formal way of knowing that this vertex in the mesh
 							// computes to our particular index, or negative for checking
@@ -310,7 +310,7 @@ namespace Character
 						}
 					}
 
-					startOffset += vertexCcountLength;
+					startOffset += vertexCountLength;
 					partsVxLength[i] = actualCount * shellAmount;
 				}
 

@@ -15,7 +15,7 @@ namespace LibraryProgression
 		public class CourseProgression : ISerializationCallbacks
 		{
 			#region Constants
-			const string ProgressVerisonOutdatedErrorID = "PROGRESS_VERSION_OUTDATED";
+			const string ProgressVersionOutdatedErrorID = "PROGRESS_VERSION_OUTDATED";
 			#endregion // Constants
 
 
@@ -345,7 +345,7 @@ namespace LibraryProgression
 							}
 							else
 							{
-								if (string.Equals (req.Error, ProgressVerisonOutdatedErrorID))
+								if (string.Equals (req.Error, ProgressVersionOutdatedErrorID))
 								{
 									Debug.LogWarningFormat ("Unable to clear user progress for course {0} and profile {1}, because the progress version was simply outdated.", this.courseID, profileID);
 									this.unsynchronizedClearVersion = -1;
@@ -392,7 +392,7 @@ namespace LibraryProgression
 								}
 								else
 								{
-									if (string.Equals (req.Error, ProgressVerisonOutdatedErrorID))
+									if (string.Equals (req.Error, ProgressVersionOutdatedErrorID))
 									{
 										Debug.LogWarningFormat ("Unable to report user progress for course {0} and profile {1}, because the progress version was simply outdated.", this.courseID, profileID);
 										this.versionOutdated = true;
@@ -433,7 +433,7 @@ namespace LibraryProgression
 							}
 							else
 							{
-								if (string.Equals (req.Error, ProgressVerisonOutdatedErrorID))
+								if (string.Equals (req.Error, ProgressVersionOutdatedErrorID))
 								{
 									Debug.LogWarningFormat ("Unable to report user progress for course {0} and profile {1}, because the progress version was simply outdated.", this.courseID, profileID);
 									this.versionOutdated = true;

@@ -37,7 +37,7 @@ namespace ResourceManager
 		private static List<Resource> resourceList = new List<Resource>();
 		private static Dictionary<string, Resource> resourceMap = new Dictionary<string, Resource>();
 		private static Dictionary<string, TagCollection> tagMap = new Dictionary<string, TagCollection>();
-		private static Dictionary<string, string[]> localBundleDepencencies = new Dictionary<string, string[]>();
+		private static Dictionary<string, string[]> localBundleDependencies = new Dictionary<string, string[]>();
 		private static bool isDownloadingDatabase = false;
 		private static ResourceManager.Databases.ResourceDatabaseInfo loadedDatabaseInfo;
 		private static Resource[] EmptyResourceArray = new Resource[0];
@@ -170,7 +170,7 @@ namespace ResourceManager
 								{
 									dependencies[i] = dependencies[i].Trim();
 								}
-								localBundleDepencencies.Add(bundleID, dependencies);
+								localBundleDependencies.Add(bundleID, dependencies);
 							}
 						}
 					}
@@ -224,7 +224,7 @@ namespace ResourceManager
 							string dependencyName = ResourceLoader.GetBundleIDFromFilename(dependencyNames[i]);
 							dependencies[i] = dependencyName;
 						}
-						localBundleDepencencies.Add(bundleID, dependencies);
+						localBundleDependencies.Add(bundleID, dependencies);
 					}
 				}
 
@@ -604,10 +604,10 @@ namespace ResourceManager
 				{
 					for (int i = 0; i < tags.Length; i++)
 					{
-						var tagColleciton = GetTagCollection(tags[i]);
-						if (tagColleciton != null && tagColleciton.UnregisterResource(resource) && tagColleciton.IsEmpty)
+						var tagCollection = GetTagCollection(tags[i]);
+						if (tagCollection != null && tagCollection.UnregisterResource(resource) && tagCollection.IsEmpty)
 						{
-							DestroyTagCollection(tagColleciton);
+							DestroyTagCollection(tagCollection);
 						}
 					}
 				}
@@ -626,7 +626,7 @@ namespace ResourceManager
 		internal static string[] GetLocalBundleDependencies(string bundleID)
 		{
 			string[] dependencies;
-			if (localBundleDepencencies.TryGetValue(bundleID, out dependencies))
+			if (localBundleDependencies.TryGetValue(bundleID, out dependencies))
 			{
 				return dependencies;
 			}

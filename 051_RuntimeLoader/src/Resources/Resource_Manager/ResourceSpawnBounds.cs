@@ -203,9 +203,9 @@ namespace ResourceManager.Components
 
                 Vector3 boundsTransformPosition = transform.position;
                 Vector3 newCenterPosition = new Vector3(boundsTransformPosition.x, boundsTransformPosition.y - (size * 0.5f), boundsTransformPosition.z);
-                Vector3 offsetFromNewBotom = newCenterPosition - spawnedGameObject.transform.position;
+                Vector3 offsetFromNewBottom = newCenterPosition - spawnedGameObject.transform.position;
 
-                spawnedGameObject.transform.position = spawnedGameObject.transform.position + offsetFromNewBotom + currentResourceOffset;
+                spawnedGameObject.transform.position = spawnedGameObject.transform.position + offsetFromNewBottom + currentResourceOffset;
             }
         }
 

@@ -23,7 +23,7 @@ namespace LearningPath
         private bool isDraggingMouse;
 
         private int trackedTouchDrag = -1;
-        private Vector3 lastTouchPosision = Vector3.zero;
+        private Vector3 lastTouchPosition = Vector3.zero;
 
         /// <summary>
         /// Update this instance.
@@ -39,7 +39,7 @@ namespace LearningPath
                 if (touch.phase == TouchPhase.Began)
                 {
                     trackedTouchDrag = touch.fingerId;
-                    lastTouchPosision = touch.position;
+                    lastTouchPosition = touch.position;
                 }
                 else if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
                 {
@@ -48,12 +48,12 @@ namespace LearningPath
                     if (trackedTouchDrag != touch.fingerId)
                     {
                         trackedTouchDrag = touch.fingerId;
-                        lastTouchPosision = touch.position;
+                        lastTouchPosition = touch.position;
                     }
 
                     Vector2 currentTouchPosition = touch.position;
-                    HandleInputDrag(lastTouchPosision, currentTouchPosition);
-                    lastTouchPosision = currentTouchPosition;
+                    HandleInputDrag(lastTouchPosition, currentTouchPosition);
+                    lastTouchPosition = currentTouchPosition;
                 }
                 else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                 {

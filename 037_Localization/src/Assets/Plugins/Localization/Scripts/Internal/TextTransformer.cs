@@ -72,7 +72,7 @@ namespace Localization.Internal
 			/// </summary>
 			/// <returns>Whether successful or not</returns>
 			/// <param name="character">character to find</param>
-			public bool MoveToNextOccurence(char character)
+			public bool MoveToNextOccurrence(char character)
 			{
 				bool found = false;
 
@@ -92,7 +92,7 @@ namespace Localization.Internal
 
 			// scanning until corresponding end
 			int tagTokenStart = tokenizer.ScanLocation;
-			if (!tokenizer.MoveToNextOccurence(TagEndCharacter))
+			if (!tokenizer.MoveToNextOccurrence(TagEndCharacter))
 			{
 				tokenizer.RevertToPosition(tagTokenStart);
 				return null;

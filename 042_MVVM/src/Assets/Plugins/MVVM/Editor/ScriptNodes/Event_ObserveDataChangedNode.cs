@@ -21,11 +21,11 @@ namespace MVVM.ScriptNodes
     protected override void OnInit(bool stage)
     {
       // init the observed data queue.
-      View.View globaScene = View.GlobalSceneView.GetOrCreateGlobalSceneView();
-      observedDataQueue = globaScene.gameObject.GetComponent<ObservedDataQueue>();
+      View.View globalScene = View.GlobalSceneView.GetOrCreateGlobalSceneView();
+      observedDataQueue = globalScene.gameObject.GetComponent<ObservedDataQueue>();
       if (observedDataQueue == null)
       {
-        observedDataQueue = globaScene.gameObject.AddComponent<ObservedDataQueue>();
+        observedDataQueue = globalScene.gameObject.AddComponent<ObservedDataQueue>();
       }
 
       base.OnInit(stage);

@@ -64,14 +64,14 @@ namespace MVVM.ScriptNodes
         {
           ViewModel.ViewModel viewModel = (ViewModel.ViewModel)Activator.CreateInstance(viewModelType);
 
-          int paramterPortIndex = 0;
+          int parameterPortIndex = 0;
           for (int methodIndex = 0; configurationMethods != null && methodIndex < configurationMethods.Length; ++methodIndex)
           {
             int parameterLength = configurationMethods[methodIndex].GetParameters().Length;
             object[] parameters = new object[parameterLength];
             for (int parameterIndex = 0; parameterIndex < parameterLength; ++parameterIndex)
             {
-              ScriptNode.ExtraInputPort configurationPort = configurationParameterInputPorts[paramterPortIndex++];
+              ScriptNode.ExtraInputPort configurationPort = configurationParameterInputPorts[parameterPortIndex++];
               parameters[parameterIndex] = configurationPort.port.GetRawValue();
             }
             configurationMethods[methodIndex].Invoke(viewModel, parameters);
