@@ -84,7 +84,6 @@ namespace Introduce
                     {
                         imageTags = new string[] { value, parameterType, "introduce" };
                     }
-                    imageTags = imageTags ?? new string[] { value, parameterType };
                     break;
             }
 
