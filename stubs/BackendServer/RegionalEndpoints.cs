@@ -135,7 +135,7 @@ namespace BackendServer
                 return null;
             });
 
-            // Kakao push: the POST forms name the device and push type; the GET forms act on the session's device.
+            // Kakao push: the GET register acts on the session's device; the other forms name the device and push type.
             Route("POST", "kakao/push/register", Access.Account, call =>
             {
                 string deviceId = call.Text("deviceId"), pushType = call.Text("pushType");
@@ -160,7 +160,8 @@ namespace BackendServer
             });
             Route("GET", "kakao/push/deregister", Access.Account, call =>
             {
-                State.Pushes.RemoveAll(p => p.AccountId == call.Account.Id && p.DeviceId == call.Token.DeviceId);
+                string deviceId = call.Text("deviceId"), pushType = call.Text("pushType");
+                State.Pushes.RemoveAll(p => p.AccountId == call.Account.Id && p.DeviceId == deviceId && p.PushType == pushType);
                 return null;
             });
         }

@@ -83,5 +83,14 @@ namespace LearningPlatform.Tests
 
             Assert.Equal(server.State.Settings["weather"]["KR"].ToJsonString(), Ok(Weather.GetWeather(session)).WeatherResult);
         }
+
+        [Fact]
+        public void KakaoPushDeregisterRemovesTheNamedDevicesPush()
+        {
+            Session session = BackendStandIn.Account(server, "seo@example.com");
+            Assert.Equal(server.State.Setting("pushTokenExpireDays"), Ok(KakaoPush.KakaoPushRegisterAndKakaoServerUpdate(session, "tablet", "fcm", "token-1")).PushTokenExpireDay);
+            Ok(KakaoPush.KakaoPushDeregister(session, "tablet", "fcm"));
+            Assert.Empty(server.State.Pushes);
+        }
     }
 }

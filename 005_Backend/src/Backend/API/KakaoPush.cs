@@ -44,7 +44,12 @@ namespace BackendAPI
             if (!RequestHelper.CheckAccountSession(request)) return request;
 
             request.Priority = KakaoPushPriority;
-            request.MakeGetRequest<JsonObject>(APIEndpoint, "kakao/push/deregister", null, null);
+
+            QueryData queryData = new QueryData();
+            queryData.Add("deviceId", deviceID);
+            queryData.Add("pushType", pushType);
+
+            request.MakeGetRequest<JsonObject>(APIEndpoint, "kakao/push/deregister", queryData, null);
             return request;
         }
 
