@@ -117,6 +117,16 @@ namespace LearningPlatform.Tests
             Callbacks.InvokePending();
             Assert.Equal(mainThread, calledOn);
             Assert.False(Callbacks.HasPendingCallbacks);
+
+            // A callback may wait for a request that starts when another, whose end queues its callback, ends.
+            Configuration.MaxConcurrentRequests = 1;
+            bool waited = false;
+            Backend.Ping(ServerEndpoint.Regional, (first, u) =>
+            {
+                Backend.Ping(ServerEndpoint.Regional, (second, v) => { });
+                waited = Backend.Ping(ServerEndpoint.Regional).WaitUntilDone(5000);
+            });
+            BackendStandIn.UntilOnMainThread(() => waited);
         }
     }
 }

@@ -175,15 +175,17 @@ namespace BackendAPI
 
         public static void InvokePending()
         {
+            ICallback[] pending;
             lock (syncObj)
             {
-                for (int c = 0; c < callbacks.Count; c++)
-                {
-                    try { callbacks[c].Invoke(); }
-                    catch (Exception e) { Utils.Logging.LogException(e); }
-                }
-
+                pending = callbacks.ToArray();
                 callbacks.Clear();
+            }
+
+            for (int c = 0; c < pending.Length; c++)
+            {
+                try { pending[c].Invoke(); }
+                catch (Exception e) { Utils.Logging.LogException(e); }
             }
         }
 
