@@ -114,7 +114,8 @@ namespace LearningPlatform.Tests
             Library.Online();
             Boot.Add(new GameObject("Library"), typeof(CurriculumDefaultIcons), ("defaultCourseIcon", Blank("course")), ("defaultContentIcon", Blank("content")),
                 ("overrideDefaultContentIcons", new[] { new CurriculumDefaultIcons.ContentIconOverride(MediaType.Storybook, Blank("book")),
-                    new CurriculumDefaultIcons.ContentIconOverride(ActivityMediaSubType.Trace, Blank("trace")) }));
+                    new CurriculumDefaultIcons.ContentIconOverride(ActivityMediaSubType.Trace, Blank("trace")),
+                    new CurriculumDefaultIcons.ContentIconOverride(MediaType.Storybook, MediaSubType.Welvetro, Blank("picture book")) }));
             IconManager icons = ContentApplication.IconManager;
             ContentDatabase db = Library.Db;
 
@@ -127,7 +128,7 @@ namespace LearningPlatform.Tests
 
             Assert.Equal("course", icons.GetIconSync(db.GetCourseByID(12), out isDefault).name);
             Assert.True(isDefault);
-            Assert.Equal(new[] { "trace", "book", "content" }, new[] { 1002, 1003, 1004 }.Select(id => icons.GetIconSync(db.GetContentByID(id)).name));
+            Assert.Equal(new[] { "trace", "book", "content", "picture book" }, new[] { 1002, 1003, 1004, 1007 }.Select(id => icons.GetIconSync(db.GetContentByID(id)).name));
 
             Sprite letters = null;
             Assert.True(icons.GetIconAsync(db.GetCourseByID(11), (course, sprite, byDefault) => letters = sprite)); // downloaded first

@@ -90,7 +90,7 @@ namespace LibraryContent
 
       private static bool HasMediaSubType(Database.MediaType mediaType)
       {
-         return mediaType == Database.MediaType.Activity;
+         return mediaType == Database.MediaType.Activity || mediaType == Database.MediaType.Storybook;
       }
 
       [System.Serializable]
