@@ -300,10 +300,13 @@ namespace LibraryContent
             }
          }
 
-         for (int i = 0; i < newRequests.Count; ++i)
+         lock (syncObj)
          {
-            DownloadRequest downloadRequest = newRequests[i];
-            downloadQueue.Add(downloadRequest);
+            for (int i = 0; i < newRequests.Count; ++i)
+            {
+               DownloadRequest downloadRequest = newRequests[i];
+               downloadQueue.Add(downloadRequest);
+            }
          }
 
          UpdateDownloadQueue();
