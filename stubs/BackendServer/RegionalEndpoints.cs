@@ -152,18 +152,14 @@ namespace BackendServer
                 foreach (PushRegistration push in pushes) result = RenewPush(push);
                 return result;
             });
-            Route("POST", "kakao/push/deregister", Access.Account, call =>
+            Func<Call, JsonNode> deregister = call =>
             {
                 string deviceId = call.Text("deviceId"), pushType = call.Text("pushType");
                 State.Pushes.RemoveAll(p => p.AccountId == call.Account.Id && p.DeviceId == deviceId && p.PushType == pushType);
                 return null;
-            });
-            Route("GET", "kakao/push/deregister", Access.Account, call =>
-            {
-                string deviceId = call.Text("deviceId"), pushType = call.Text("pushType");
-                State.Pushes.RemoveAll(p => p.AccountId == call.Account.Id && p.DeviceId == deviceId && p.PushType == pushType);
-                return null;
-            });
+            };
+            Route("POST", "kakao/push/deregister", Access.Account, deregister);
+            Route("GET", "kakao/push/deregister", Access.Account, deregister);
         }
 
         JsonObject RenewPush(PushRegistration push)
