@@ -75,6 +75,12 @@ namespace LearningPlatform.Tests
             LanguageLoader.SetLanguage("ar");
             Assert.True(LanguageLoader.SetLanguage(""));
             Assert.Equal(("en", "English", "en"), (LanguageLoader.CurrentLanguage, Texts.CurrentLanguageName, PlayerPrefs.GetString("SetLang")));
+
+            // At the start, a saved language that has no texts gives way to the default one.
+            LanguageLoader.SetLanguage("ar");
+            PlayerPrefs.SetString("SetLang", "xx");
+            Library.Rerun(typeof(Texts)); // the start of a restarted player
+            Assert.Equal(("en", "English"), (Texts.CurrentLanguageCode, Texts.CurrentLanguageName));
         }
 
         [Fact]

@@ -93,7 +93,8 @@ namespace Localization
         {
             // Initialize for current language
             string defaultLanguageCode = LanguageLoader.GetDefaultLanguage();
-            LanguageLoader.SetLanguage(defaultLanguageCode);
+            if (!LanguageLoader.SetLanguage(defaultLanguageCode))
+                LanguageLoader.SetLanguage(LanguageLoader.DefaultLanguageCode);
         }
 
         internal static void SetDB(LocalizationDatabase database)
