@@ -65,6 +65,12 @@ namespace LearningPlatform.Tests
             Assert.False(store.Persistence.ProfileHasPhoto(bo));
             Assert.Equal(bo, store.Selection.SelectedProfile);
 
+            // Another persistence ID keeps files of its own: none of these, until the default ID is set again.
+            store.Persistence.SetPersistenceID("other");
+            Assert.Null(store.Persistence.ReadData(ari));
+            store.Persistence.SetPersistenceID("default");
+            Assert.Equal((true, bo), (store.Persistence.ReadData(ari) != null, store.Persistence.SelectedProfile));
+
             store.Listing.RemoveProfile(ari);
             Assert.Throws<InvalidOperationException>(() => store.Listing.RemoveProfile(ari));
             store.Persistence.EraseData(ari);

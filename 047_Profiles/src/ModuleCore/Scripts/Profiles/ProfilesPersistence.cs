@@ -279,7 +279,7 @@ namespace Profiles
 		{
 			var containingDataDirectory = Path.Combine (persistentDataPath, ProfileDataDirectory);
 			var fullPersistencePath = Path.Combine (containingDataDirectory, persistenceID);
-			fullPersistencePath = Path.GetDirectoryName (fullPersistencePath);
+			fullPersistencePath = Path.GetFullPath (fullPersistencePath);
 			selectionDataPath = Path.Combine (fullPersistencePath, SelectionDataFile);
 			dataDirectoryPath = fullPersistencePath;
 		}
