@@ -195,6 +195,11 @@ namespace LearningPlatform.Tests
             Assert.Equal(new[] { "cow", "lion", "pig" }, ResourceScene.Names(ResourceDatabase.GetRandomResources(typeof(Sprite), ResourceScene.Tags("animal"), 5, false)));
             Assert.Equal(5, ResourceDatabase.GetRandomResources(typeof(Sprite), ResourceScene.Tags("animal"), 5, true).Length);
             Assert.Null(ResourceDatabase.GetRandomResource(typeof(Sprite), ResourceScene.Tags("nothing")));
+
+            // The one chosen first takes its weight along: the farm's two, just chosen and weighing nothing, follow in their order.
+            Engine.RunFrames(1);
+            ResourceDatabase.GetRandomResources(typeof(Sprite), farm, 2, false);
+            Assert.Equal(new[] { "lion", "cow" }, ResourceDatabase.GetRandomResources(typeof(Sprite), ResourceScene.Tags("animal"), 2, false).Select(r => r.Name));
         }
 
         [Fact]

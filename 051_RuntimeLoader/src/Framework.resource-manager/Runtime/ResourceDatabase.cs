@@ -478,13 +478,13 @@ namespace ResourceManager
 						}
 
 						var resource = resourceList[index];
+						totalWeight -= GetRandomSelectWeight(resource);
 						resource.OnRandomSelected();
 
 						// remove it from the list and add it to the result list
 						resourceList.RemoveAt(index);
 						resultList.Add(resource);
 
-						totalWeight -= GetRandomSelectWeight(resource);
 						itemCount--;
 					}
 					else
