@@ -421,6 +421,13 @@ namespace LearningPlatform.Tests
             Assert.InRange(placed.transform.position.y, -3.2f, -2f);
             WeatherCenter.OnWeatherButtonClicked("temperature", "10");
             Assert.True(Boot.FramesUntil(() => placed == null));
+
+            // an item whose icon is empty still takes its place in the list, and goes with the list at the next change
+            icons.FindByName("item_reset").sprite = null;
+            WeatherCenter.OnWeatherButtonClicked("temperature", "15");
+            WeatherCenter.OnWeatherButtonClicked("temperature", "10");
+            Engine.Frame();
+            Assert.Equal(ItemTable.Find(WeatherCenter.GetWeather()).Count, inventory.transform.childCount);
         }
 
         sealed class ApproximateTuple : System.Collections.Generic.IEqualityComparer<(float, float, float)>

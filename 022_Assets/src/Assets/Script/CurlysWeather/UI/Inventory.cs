@@ -59,6 +59,7 @@ namespace CurlysWeather
             foreach (var item in list)
             {
                 var obj = Instantiate(itemPrefab);
+                itemObjects.Add(obj);
                 obj.name = item.Id;
                 obj.transform.SetParent(this.transform);
                 obj.transform.localScale = Vector3.one;
@@ -73,8 +74,6 @@ namespace CurlysWeather
 
                 var ui = obj.GetComponent<UiItem>();
                 ui.Initialize(item, img);
-
-                itemObjects.Add(obj);                 
             }
         }
     }
