@@ -695,6 +695,14 @@ namespace LearningPlatform.Tests
             WeatherCenter.DayNightChanged(false);
             Assert.True(Boot.FramesUntil(() => light.activeSelf));
             Assert.True(Vector2.Distance(moon.transform.position, new Vector2(3f, 3f)) <= 0.3f);
+
+            // leaving the game: the trees shut down with the scene, and a later change reaches none of their animators
+            UnityEngine.Object.Destroy(GameObject.Find("Behaviour Tree"));
+            Engine.Frame();
+            scene.Curly.SetBool("WeatherChanged", false);
+            scene.Ecco.SetBool("WeatherChanged", false);
+            WeatherCenter.WeatherChanged(Now.Weather, Weather.Sun.Value);
+            Assert.False(scene.Curly.GetBool("WeatherChanged") || scene.Ecco.GetBool("WeatherChanged"));
         }
     }
 }

@@ -81,7 +81,15 @@ namespace CurlysWeather.BehaviourTree
             weatherChangeTree = null;
             effectTree = null;
 
+            if (null != characterAnimationTree)
+            {
+                characterAnimationTree.Shutdown();
+            }
             characterAnimationTree = null;
+            foreach (var eccoAnimationTree in eccoAnimationTrees)
+            {
+                eccoAnimationTree.Shutdown();
+            }
             eccoAnimationTrees.Clear();
 
             eccoAnimationTrees = null;

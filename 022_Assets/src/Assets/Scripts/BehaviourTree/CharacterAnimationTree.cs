@@ -11,6 +11,11 @@ namespace CurlysWeather.BehaviourTree
         private Character character;
         private EquipmentManager equipmentManager;
 
+        private System.Action onStartTornado, onEndTornado, onThundered;
+        private System.Action<bool> onChangedCloth, onUsingItem, onChangedHasItem, onDragging;
+        private System.Action<string> onTouchedCharacter;
+        private System.Action<int, int> onWeatherChanged, onTemperatureChanged, onWindLevelChanged;
+
         public CharacterAnimationTree(Animator animator) :
             base(animator)
         {
@@ -54,7 +59,7 @@ namespace CurlysWeather.BehaviourTree
 
             var characterCollider = character.GetComponent<Collider>();
 
-            GlobalGameEvents.OnStartTornado += () =>
+            GlobalGameEvents.OnStartTornado += onStartTornado = () =>
             {
                 if (equipmentManager)
                 {
@@ -74,7 +79,7 @@ namespace CurlysWeather.BehaviourTree
                 }
                 Run(animator);
             };
-            GlobalGameEvents.OnEndTornado += () =>
+            GlobalGameEvents.OnEndTornado += onEndTornado = () =>
             {
                 blackboard.Set("StartTornado", false);
                 blackboard.Set("GoDownWithParachute", true);
@@ -84,28 +89,28 @@ namespace CurlysWeather.BehaviourTree
                 }
                 Run(animator);
             };
-            GlobalGameEvents.OnChangedCloth += (gotCloth) =>
+            GlobalGameEvents.OnChangedCloth += onChangedCloth = (gotCloth) =>
             {
                 blackboard.Set("GotCloth", gotCloth);
                 Run(animator);
                 blackboard.Set("GotCloth", false);
             };
-            GlobalGameEvents.OnUsingItem += (usingItem) =>
+            GlobalGameEvents.OnUsingItem += onUsingItem = (usingItem) =>
             {
                 blackboard.Set("UsingItem", usingItem);
                 Run(animator);
                 blackboard.Set("UsingItem", false);
             };
-            GlobalGameEvents.OnChangedHasItem += (hasItem) =>
+            GlobalGameEvents.OnChangedHasItem += onChangedHasItem = (hasItem) =>
             {
                 Run(animator);
             };
-            GlobalGameEvents.OnDragging += (isDropped) =>
+            GlobalGameEvents.OnDragging += onDragging = (isDropped) =>
             {
                 blackboard.Set("UsingItem", false);
                 Run(animator);
             };
-            GlobalGameEvents.OnTouchedCharacter += (name) =>
+            GlobalGameEvents.OnTouchedCharacter += onTouchedCharacter = (name) =>
             {
                 if (name != animator.transform.parent.GetComponentInChildren<Collider>().gameObject.name)
                 {
@@ -116,13 +121,13 @@ namespace CurlysWeather.BehaviourTree
                 Run(animator);
                 blackboard.Set("Touched", false);
             };
-            GlobalGameEvents.OnThundered += () =>
+            GlobalGameEvents.OnThundered += onThundered = () =>
             {
                 blackboard.Set("Thundered", true);
                 Run(animator);
                 blackboard.Set("Thundered", false);
             };
-            WeatherCenter.OnWeatherChanged += (prev, value) =>
+            WeatherCenter.OnWeatherChanged += onWeatherChanged = (prev, value) =>
             {
                 bool isSunnyOrCloudy = value == Weather.Sun.Value || value == Weather.Cloud1.Value;
                 bool isRainyOrLightingOrTornadoOrTyphoon = value == Weather.Raindrop.Value ||
@@ -152,16 +157,34 @@ namespace CurlysWeather.BehaviourTree
                     blackboard.Set("Rainy", false);
                 }
             };
-            WeatherCenter.OnTemperatureChanged += (prev, value) =>
+            WeatherCenter.OnTemperatureChanged += onTemperatureChanged = (prev, value) =>
             {
                 DeleteItemIfNotInCondition();
                 Run(animator);
             };
-            WeatherCenter.OnWindLevelChanged += (prev, value) =>
+            WeatherCenter.OnWindLevelChanged += onWindLevelChanged = (prev, value) =>
             {
                 DeleteItemIfNotInCondition();
                 Run(animator);
             };
+        }
+
+        /// <summary>
+        /// Removes the tree's handlers from the game's and the weather's events.
+        /// </summary>
+        public void Shutdown()
+        {
+            GlobalGameEvents.OnStartTornado -= onStartTornado;
+            GlobalGameEvents.OnEndTornado -= onEndTornado;
+            GlobalGameEvents.OnChangedCloth -= onChangedCloth;
+            GlobalGameEvents.OnUsingItem -= onUsingItem;
+            GlobalGameEvents.OnChangedHasItem -= onChangedHasItem;
+            GlobalGameEvents.OnDragging -= onDragging;
+            GlobalGameEvents.OnTouchedCharacter -= onTouchedCharacter;
+            GlobalGameEvents.OnThundered -= onThundered;
+            WeatherCenter.OnWeatherChanged -= onWeatherChanged;
+            WeatherCenter.OnTemperatureChanged -= onTemperatureChanged;
+            WeatherCenter.OnWindLevelChanged -= onWindLevelChanged;
         }
 
         private void DeleteItemIfNotInCondition()

@@ -7,6 +7,10 @@ namespace CurlysWeather.BehaviourTree
 {
     public class EccoAnimationTree : AnimationTree
     {
+        private System.Action onThundered;
+        private System.Action<string> onTouchedCharacter;
+        private System.Action<int, int> onWeatherChanged, onTemperatureChanged;
+
         public EccoAnimationTree(Animator animator) :
             base(animator)
         {
@@ -29,7 +33,7 @@ namespace CurlysWeather.BehaviourTree
             MakeAnimationTreeWithBoolAndTriggerParam(this.root, this.blackboard, animator, () => TryMatchCondition(WeatherCondition.GetByElement(Weather.Tornado)), "Wet", false, true);
             MakeAnimationTreeWithBoolAndTriggerParam(this.root, this.blackboard, animator, () => TryMatchCondition(WeatherCondition.GetByElement(Weather.Typhoon)), "Wet", false, true);
 
-            GlobalGameEvents.OnTouchedCharacter += (name) =>
+            GlobalGameEvents.OnTouchedCharacter += onTouchedCharacter = (name) =>
             {
                 var sampleCollider = animator.GetComponentInChildren<Collider>();
                 if (null == sampleCollider || name != sampleCollider.gameObject.name)
@@ -41,20 +45,31 @@ namespace CurlysWeather.BehaviourTree
                 Run(animator);
                 blackboard.Set("Touched", false);
             };
-            GlobalGameEvents.OnThundered += () =>
+            GlobalGameEvents.OnThundered += onThundered = () =>
             {
                 blackboard.Set("Thundered", true);
                 Run(animator);
                 blackboard.Set("Thundered", false);
             };
-            WeatherCenter.OnWeatherChanged += (prev, value) =>
+            WeatherCenter.OnWeatherChanged += onWeatherChanged = (prev, value) =>
             {
                 Run(animator);
             };
-            WeatherCenter.OnTemperatureChanged += (prev, value) =>
+            WeatherCenter.OnTemperatureChanged += onTemperatureChanged = (prev, value) =>
             {
                 Run(animator);
             };
+        }
+
+        /// <summary>
+        /// Removes the tree's handlers from the game's and the weather's events.
+        /// </summary>
+        public void Shutdown()
+        {
+            GlobalGameEvents.OnTouchedCharacter -= onTouchedCharacter;
+            GlobalGameEvents.OnThundered -= onThundered;
+            WeatherCenter.OnWeatherChanged -= onWeatherChanged;
+            WeatherCenter.OnTemperatureChanged -= onTemperatureChanged;
         }
     }
 }
