@@ -229,6 +229,9 @@ namespace LearningPlatform.Tests
 
             carry.ForcePickup();
             Assert.True(box.IsParentedTo(character.transform));
+            carry.ForcePickup(ball); // forcing another pickup drops the held one
+            Assert.False(box.Owned);
+            carry.ForcePickup(box);
             box.Drop();
             Assert.False(box.Owned);
         }

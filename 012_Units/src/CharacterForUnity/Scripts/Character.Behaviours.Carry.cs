@@ -165,6 +165,12 @@ namespace Character
 
 			if (newPickup != null)
 			{
+				// Drop the held pickup if another one is forced.
+				if (pickup != null && pickup.IsParentedTo(transform))
+				{
+					pickup.Drop();
+				}
+
 				pickup = newPickup;
 			}
 
