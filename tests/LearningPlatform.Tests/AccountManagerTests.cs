@@ -325,7 +325,8 @@ namespace LearningPlatform.Tests
             scene.Login(Email);
             AccountProfiles profiles = scene.Manager.Profiles;
             int profilesChanged = 0;
-            profiles.OnProfilesChanged += () => profilesChanged++;
+            var onServerAtChange = new List<int>();
+            profiles.OnProfilesChanged += () => { onServerAtChange.Add(scene.Server.State.Profiles.Count); profilesChanged++; };
             ProfilesData data = scene.Store.Data;
             data.SetProfileName(50, "Ari");
             data.SetAgeYears(50, 2018);
@@ -359,6 +360,7 @@ namespace LearningPlatform.Tests
             Assert.Equal((false, "PROFILE_LIMIT_EXHAUSTED"), (refused[0].ok, refused[0].request.Error));
             BackendStandIn.Until(() => Volatile.Read(ref profilesChanged) >= 3); // each operation calls back, then tells
             Assert.Equal(3, profilesChanged);
+            Assert.Equal(new[] { 1, 1, 0 }, onServerAtChange); // a deletion tells once the server has deleted
 
             scene.Manager.Authentication.Deauthenticate();
             var noAccount = new Calls();

@@ -80,11 +80,12 @@ namespace Accounts
                     {
                         if (finishedCallback != null)
                             finishedCallback(request.IsSuccessful, request, profileID);
+
+                        if (request.IsSuccessful)
+                            onProfilesChanged();
                     }, null
                 );
             }
-
-            onProfilesChanged();
         }
 
         public void EditAccountProfile(int profileID, ProfilesData.ProfileData profileData, ProfileOperationFinished onFinished)
