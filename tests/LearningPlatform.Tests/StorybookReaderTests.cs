@@ -278,6 +278,29 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
+        public void WithoutACountDisplayAHiddenObjectIsStillRevealed()
+        {
+            ReaderScene reader = ReaderScene.Create();
+            HiddenObjectManager.Instance.CurrentCountDisplay = null; // a book scene that shows no count
+            new TestContentHost { BookPageLoadType = BookPageLoadTypes.TwoPages }.Set();
+            try
+            {
+                reader.Open();
+                Book.PageTurnMethod.LoadPage(2);
+                reader.Settle();
+                Engine.RunFrames(3);
+                using (var log = new LogCapture())
+                {
+                    reader.Page.transform.Find("Acorn (Button)").GetComponent<Button>().onClick.Invoke();
+                    AudioScene.Seconds(5f); // revealed, counted and faded
+                    Assert.Equal(HiddenObjectStatus.Fade, reader.Page.transform.Find("Acorn").GetComponent<HiddenObject>().Status);
+                    Assert.Empty(log.Texts(LogType.Exception));
+                }
+            }
+            finally { Close(); }
+        }
+
+        [Fact]
         public void TheMagicWandOfAWandPageDrawsTouchTrailsAsThePagesStamps()
         {
             var (reader, host) = Open(BookPageLoadTypes.TwoPages);

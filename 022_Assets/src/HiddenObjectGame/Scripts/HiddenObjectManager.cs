@@ -127,8 +127,8 @@ namespace Acronym.HiddenObjectGame
                 }
                 DisplayState = HiddenObjectDisplayState.Off;
                 RefreshCountDisplay();
+                countDisplayInitialized = true;
             }
-            countDisplayInitialized = true;
         }
 
         private IEnumerator FadeCountDisplayAfterDelay() {
