@@ -515,6 +515,23 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
+        public void TheStateMachineStartsOnItsFirstUseAndFollowsTheWindLevel()
+        {
+            var scene = WeatherScene.Build();
+            WeatherScene.Child(scene.Curly.gameObject, "Item", typeof(Animator)); // the states take Curly's item animator
+            scene.Start();
+            using (var log = new LogCapture())
+            {
+                CurlysWeather.State.StateMachine.ChangeState(new CurlysWeather.State.MaxWindLevelState());
+                Engine.RunFrames(3);
+                WeatherCenter.WindLevelChanged(WindLevel.Four.Value, WindLevel.One.Value);
+                Engine.RunFrames(3);
+                Assert.Equal(new[] { "Sunny state enter.", "Normal wind level state enter.", "Normal wind level state exit.", "Max wind level state enter.",
+                    "Max wind level state exit.", "Normal wind level state enter." }, log.Texts(LogType.Log).Where(t => t.Contains(" state ")));
+            }
+        }
+
+        [Fact]
         public void CheckConditionComparesThePreviousOrTheNewValueByTheMetaOperators()
         {
             var expected = new[] { (1, false), (2, true), (3, false), (4, true), (5, true), (6, false), (7, false) };

@@ -8,6 +8,11 @@ namespace CurlysWeather.State
         private static IState weatherState;
         private static IState windLevelState;
 
+        static StateMachine()
+        {
+            Initialize();
+        }
+
         private static void Initialize()
         {
             weatherState = new SunnyState();
