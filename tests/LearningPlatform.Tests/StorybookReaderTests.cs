@@ -301,6 +301,22 @@ namespace LearningPlatform.Tests
         }
 
         [Fact]
+        public void AnAlwaysOnCountDisplayShowsOnceTheBookHasLoaded()
+        {
+            ReaderScene reader = ReaderScene.Create();
+            HiddenObjectManager.Instance.CountDisplayStyle = HiddenObjectCountDisplayStyle.AlwaysOn;
+            new TestContentHost { BookPageLoadType = BookPageLoadTypes.TwoPages }.Set();
+            try
+            {
+                reader.Open();
+                reader.Settle();
+                Assert.True(reader.Count.gameObject.activeSelf);
+                Assert.Equal(new[] { "0", "2" }, reader.Count.GetComponentsInChildren<Text>().Select(t => t.text));
+            }
+            finally { Close(); }
+        }
+
+        [Fact]
         public void TheMagicWandOfAWandPageDrawsTouchTrailsAsThePagesStamps()
         {
             var (reader, host) = Open(BookPageLoadTypes.TwoPages);

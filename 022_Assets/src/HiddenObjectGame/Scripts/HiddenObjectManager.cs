@@ -125,9 +125,9 @@ namespace Acronym.HiddenObjectGame
                 while (bookLoader != null && bookLoader.BookAsset == null) {
                     yield return new WaitForEndOfFrame();
                 }
+                countDisplayInitialized = true;
                 DisplayState = HiddenObjectDisplayState.Off;
                 RefreshCountDisplay();
-                countDisplayInitialized = true;
             }
         }
 
