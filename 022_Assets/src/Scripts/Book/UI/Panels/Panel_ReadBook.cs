@@ -473,7 +473,7 @@ namespace Acronym
 
         private void PlayPositionTween(GameObject go, bool forward, bool instant)
         {
-            if (disableOnDevice.Find(dod => dod.Target == go) != null)
+            if (disableOnDevice.Find(dod => dod.Target == go && (dod.Scope == DisableScope.Always || !Application.isEditor)) != null)
             {
                 go.SetActive(false);
                 return;
